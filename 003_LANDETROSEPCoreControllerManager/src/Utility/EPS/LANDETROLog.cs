@@ -1,0 +1,20 @@
+using LANDETRO.SEP.Core.ConfigurationService.Base;
+using EndPointSecurityComm;
+using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
+using AgentFramework;
+
+namespace LANDETRO.SEP.Core.ControllerManager.Utility.EPS
+{
+    /// <summary>
+    /// Writes errors under a fixed category name.
+    /// </summary>
+    class LANDETROLog
+    {
+        private static string CAT = "EPSPolicySettings";
+        public static void LogError(string message, params object[] args)
+        {
+            // Only the message is logged; the args are not formatted into it.
+            LANDETRO.Common.Utilities.Logger.Error(message, CAT);
+        }
+    }
+}

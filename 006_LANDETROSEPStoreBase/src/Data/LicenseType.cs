@@ -1,0 +1,36 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace LANDETRO.SEP.Store.Base.Data
+{
+    // Summary:
+    //     Type of license.
+    [DataContract]
+    public enum LicenseType
+    {
+        // Summary:
+        //     Unknown license type.
+        [EnumMember()]
+        NA = 0,
+        // Summary:
+        //     Trial license.
+        [EnumMember()]
+        Trial = 1,
+        // Summary:
+        //     Monthly subscription license.
+        [EnumMember()]
+        MonthlySubscription = 2,
+        // Summary:
+        //     Yearly subscription license.
+        [EnumMember()]
+        Annual = 3,
+        // Summary:
+        //     Standard license with unlimited lifetime.
+        [EnumMember()]
+        Perpetual = 4,
+        // Summary:
+        //     Unlicensed anti-virus.
+        [EnumMember()]
+        Unlicensed = 5
+    }
+}

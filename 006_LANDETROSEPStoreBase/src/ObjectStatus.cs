@@ -1,0 +1,35 @@
+/*
+ * Gives the status of a scanned object. As a data contract enum it crosses the wire by member
+ * name, so renaming a member breaks peers. default(ObjectStatus) is NotAvailable.
+ */
+using System.Runtime.Serialization;
+
+namespace LANDETRO.SEP.Store.Base
+{
+    [DataContract]
+    public enum ObjectStatus
+    {
+        [EnumMember()]
+        NotAvailable = 0,
+        [EnumMember()]
+        Infected = 1,
+        [EnumMember()]
+        Warning = 2,
+        [EnumMember()]
+        Suspicious = 3,
+        [EnumMember()]
+        ByUser = 4,
+        [EnumMember()]
+        FalseAlarm = 5,
+        [EnumMember()]
+        Cured = 6,
+        [EnumMember()]
+        Clean = 7,
+        [EnumMember()]
+        PasswordProtected = 8,
+        [EnumMember()]
+        Deleted = 9,
+        [EnumMember()]
+        NeedSendToKL = 10
+    }
+}

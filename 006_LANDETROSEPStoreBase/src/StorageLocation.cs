@@ -1,0 +1,23 @@
+/*
+ * Tells where a handled file is kept: quarantine, backup, unprocessed, restored or deleted.
+ * Quarantine is zero and so the default.
+ */
+using System.Runtime.Serialization;
+
+namespace LANDETRO.SEP.Store.Base
+{
+    [DataContract]
+    public enum StorageLocation
+    {
+        [EnumMember()]
+        Quarantine = 0,
+        [EnumMember()]
+        Backup = 1,
+        [EnumMember()]
+        UnprocessedFiles = 2,
+        [EnumMember()]
+        Restored = 3,
+        [EnumMember()]
+        Deleted = 4
+    }
+}

@@ -1,0 +1,19 @@
+using LANDETRO.SEP.Core.DirectoryManagement.Base;
+using LANDETRO.SEP.Core.DirectoryManagement.Base.Data;
+using System.DirectoryServices;
+using LANDETRO.SEP.Core.ConfigurationService.Base.Service;
+using LANDETRO.SEP.Core.ConfigurationService.Base.Service.Commands;
+using System.ServiceModel;
+using LANDETRO.SEP.WCF.Client;
+using LANDETRO.Common.Utilities.Trace;
+
+namespace LANDETRO.SEP.Core.DirectoryManagement
+{
+	/// <summary>
+	/// Used to cache AD records for faster lookup
+	/// </summary>
+	public class DirectoryCache
+	{
+		private DirectoryManagement management;
+	}
+}

@@ -1,0 +1,163 @@
+namespace LANDETRO.SEP.Store.Repo.Migrations.AssetTracking
+{
+    using System.Data.Entity.Migrations;
+    using System.CodeDom.Compiler;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.2-31219")]
+    public sealed partial class InitialCreate : DbMigration
+    {
+        public override void Up()
+        {
+            string sql = LANDETRO.SEP.Store.Repo.Properties.Resources.AssetTrackingPrincipalContext_InitialCreate_SQLCode;
+            this.Sql(sql);
+        }
+        
+        public override void Down()
+        {
+            DropForeignKey("dbo.AssetTrackingInfoes", "Software_Id", "dbo.AssetTrackingSoftwares");
+            DropForeignKey("dbo.AssetTrackingSoftwares", "SpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.WebBrowserSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.WebBrowserSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.VpnClientSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.VpnClientSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.VirtualMachineSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.VirtualMachineSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.UrlFilteringSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.UrlFilteringSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.SoftwareUpdate", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.SoftwareUpdate", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.SoftwareDetail", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.SoftwareDetail", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.SpecificSoftwareEntry", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.PatchManagementSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.PatchManagementSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.P2pSoftware", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.P2pSoftware", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.InstantMessengerSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.InstantMessengerSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.HealthAgentSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.HealthAgentSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.FirewallSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.FirewallSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.DiskEncryptionSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.DiskEncryptionSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.DeviceAccessControlSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.DeviceAccessControlSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.DataLossPreventionSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.DataLossPreventionSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.BackupClientSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.BackupClientSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.AntivirusSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.AntispywareSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.AntiPhishingSoftwares", "AssetTrackingSpecificSoftware_Id", "dbo.SpecificSoftware");
+            DropForeignKey("dbo.GenericSoftware", "AssetTrackingSoftware_Id", "dbo.AssetTrackingSoftwares");
+            DropForeignKey("dbo.AssetTrackingInfoes", "Hardware_Id", "dbo.Hardware");
+            DropForeignKey("dbo.NetworkCards", "AssetTrackingHardware_Id3", "dbo.Hardware");
+            DropForeignKey("dbo.NetworkCards", "AssetTrackingHardware_Id2", "dbo.Hardware");
+            DropForeignKey("dbo.NetworkCards", "AssetTrackingHardware_Id1", "dbo.Hardware");
+            DropForeignKey("dbo.UsbDevices", "Hardware_Id", "dbo.Hardware");
+            DropForeignKey("dbo.StorageDevices", "AssetTrackingHardware_Id", "dbo.Hardware");
+            DropForeignKey("dbo.AssetTrackingProcessors", "Hardware_Id", "dbo.Hardware");
+            DropForeignKey("dbo.Hardware", "Motherboard_Id", "dbo.Motherboards");
+            DropForeignKey("dbo.Hardware", "Memory_Id", "dbo.Memories");
+            DropForeignKey("dbo.HardwareDevices", "Hardware_Id", "dbo.Hardware");
+            DropForeignKey("dbo.NetworkCards", "AssetTrackingHardware_Id", "dbo.Hardware");
+            DropForeignKey("dbo.NetworkCards", "Hardware_Id", "dbo.Hardware");
+            DropForeignKey("dbo.Drives", "Hardware_Id", "dbo.Hardware");
+            DropForeignKey("dbo.DisplayAdapters", "AssetTrackingHardware_Id", "dbo.Hardware");
+            DropForeignKey("dbo.Hardware", "ComputerSystem_Id", "dbo.ComputerSystems");
+            DropForeignKey("dbo.AntivirusSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.AntispywareSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropForeignKey("dbo.AntiPhishingSoftwares", "Software_Id", "dbo.SpecificSoftwareEntry");
+            DropIndex("dbo.WebBrowserSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.WebBrowserSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.VpnClientSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.VpnClientSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.VirtualMachineSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.VirtualMachineSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.UrlFilteringSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.UrlFilteringSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.SoftwareUpdate", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.SoftwareUpdate", new[] { "Software_Id" });
+            DropIndex("dbo.SoftwareDetail", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.SoftwareDetail", new[] { "Software_Id" });
+            DropIndex("dbo.PatchManagementSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.PatchManagementSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.P2pSoftware", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.P2pSoftware", new[] { "Software_Id" });
+            DropIndex("dbo.InstantMessengerSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.InstantMessengerSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.HealthAgentSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.HealthAgentSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.FirewallSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.FirewallSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.DiskEncryptionSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.DiskEncryptionSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.DeviceAccessControlSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.DeviceAccessControlSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.DataLossPreventionSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.DataLossPreventionSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.BackupClientSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.BackupClientSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.GenericSoftware", new[] { "AssetTrackingSoftware_Id" });
+            DropIndex("dbo.AssetTrackingSoftwares", new[] { "SpecificSoftware_Id" });
+            DropIndex("dbo.UsbDevices", new[] { "Hardware_Id" });
+            DropIndex("dbo.StorageDevices", new[] { "AssetTrackingHardware_Id" });
+            DropIndex("dbo.AssetTrackingProcessors", new[] { "Hardware_Id" });
+            DropIndex("dbo.HardwareDevices", new[] { "Hardware_Id" });
+            DropIndex("dbo.NetworkCards", new[] { "AssetTrackingHardware_Id3" });
+            DropIndex("dbo.NetworkCards", new[] { "AssetTrackingHardware_Id2" });
+            DropIndex("dbo.NetworkCards", new[] { "AssetTrackingHardware_Id1" });
+            DropIndex("dbo.NetworkCards", new[] { "AssetTrackingHardware_Id" });
+            DropIndex("dbo.NetworkCards", new[] { "Hardware_Id" });
+            DropIndex("dbo.Drives", new[] { "Hardware_Id" });
+            DropIndex("dbo.DisplayAdapters", new[] { "AssetTrackingHardware_Id" });
+            DropIndex("dbo.Hardware", new[] { "Motherboard_Id" });
+            DropIndex("dbo.Hardware", new[] { "Memory_Id" });
+            DropIndex("dbo.Hardware", new[] { "ComputerSystem_Id" });
+            DropIndex("dbo.AssetTrackingInfoes", new[] { "Software_Id" });
+            DropIndex("dbo.AssetTrackingInfoes", new[] { "Hardware_Id" });
+            DropIndex("dbo.AntivirusSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.AntivirusSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.AntispywareSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.AntispywareSoftwares", new[] { "Software_Id" });
+            DropIndex("dbo.SpecificSoftwareEntry", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.AntiPhishingSoftwares", new[] { "AssetTrackingSpecificSoftware_Id" });
+            DropIndex("dbo.AntiPhishingSoftwares", new[] { "Software_Id" });
+            DropTable("dbo.WebBrowserSoftwares");
+            DropTable("dbo.VpnClientSoftwares");
+            DropTable("dbo.VirtualMachineSoftwares");
+            DropTable("dbo.UrlFilteringSoftwares");
+            DropTable("dbo.SoftwareUpdate");
+            DropTable("dbo.SoftwareDetail");
+            DropTable("dbo.PatchManagementSoftwares");
+            DropTable("dbo.P2pSoftware");
+            DropTable("dbo.InstantMessengerSoftwares");
+            DropTable("dbo.HealthAgentSoftwares");
+            DropTable("dbo.FirewallSoftwares");
+            DropTable("dbo.DiskEncryptionSoftwares");
+            DropTable("dbo.DeviceAccessControlSoftwares");
+            DropTable("dbo.DataLossPreventionSoftwares");
+            DropTable("dbo.BackupClientSoftwares");
+            DropTable("dbo.SpecificSoftware");
+            DropTable("dbo.GenericSoftware");
+            DropTable("dbo.AssetTrackingSoftwares");
+            DropTable("dbo.UsbDevices");
+            DropTable("dbo.StorageDevices");
+            DropTable("dbo.AssetTrackingProcessors");
+            DropTable("dbo.Motherboards");
+            DropTable("dbo.Memories");
+            DropTable("dbo.HardwareDevices");
+            DropTable("dbo.NetworkCards");
+            DropTable("dbo.Drives");
+            DropTable("dbo.DisplayAdapters");
+            DropTable("dbo.ComputerSystems");
+            DropTable("dbo.Hardware");
+            DropTable("dbo.AssetTrackingInfoes");
+            DropTable("dbo.AntivirusSoftwares");
+            DropTable("dbo.AntispywareSoftwares");
+            DropTable("dbo.SpecificSoftwareEntry");
+            DropTable("dbo.AntiPhishingSoftwares");
+        }
+    }
+}

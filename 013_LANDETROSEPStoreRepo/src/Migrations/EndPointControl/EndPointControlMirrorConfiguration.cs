@@ -1,0 +1,15 @@
+namespace LANDETRO.SEP.Store.Repo.Migrations.EndPointControl
+{
+    using System.Data.Entity.Migrations;
+    using LANDETRO.SEP.Store.Repo.Context.EndPointControl;
+
+    internal sealed class EndPointControlMirrorConfiguration : DbMigrationsConfiguration<EndPointControlMirrorContext>
+    {
+        public EndPointControlMirrorConfiguration()
+        {
+            AutomaticMigrationsEnabled = false;
+            ContextKey = "LANDETRO.SEP.Store.Repo.Context.EndPointControl.BaseEndPointControlDbContext";
+            this.MigrationsDirectory = @"Migrations\EndPointControl";
+        }
+    }
+}

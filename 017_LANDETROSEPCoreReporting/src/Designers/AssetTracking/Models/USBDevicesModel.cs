@@ -1,0 +1,18 @@
+namespace LANDETRO.SEP.Core.Reporting.Designers.AssetTracking.Models
+{
+    /// <summary>
+    /// Contains all the information required for the USB devices information
+    /// </summary>
+    public class USBDevicesModel
+    {
+        /// <summary>
+        /// Name 
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// Vendor 
+        /// </summary>
+        public string Vendor { get; set; }
+    }
+}

@@ -1,0 +1,26 @@
+#region Using Directives
+
+using System.Runtime.Serialization;
+
+#endregion
+
+namespace LANDETRO.SEP.Core.NotificationServices.Base
+{
+    /// <summary>
+    /// Sources of notifications for the SEP Product.
+    /// </summary>
+    [DataContract]
+    public enum NotificationSource
+    {
+        [EnumMember]
+        Platform,
+        [EnumMember]
+        PatchManagement,
+        [EnumMember]
+        AntiVirus,
+        [EnumMember]
+        AssetTracking,
+        [EnumMember]
+        EndPointControl
+    }
+}

@@ -1,0 +1,22 @@
+using System.Runtime.Serialization;
+
+namespace LANDETRO.SEP.Core.ConfigurationService.Base
+{
+    /// <summary>
+    /// Agent installation state, serialized by name through EnumMember.
+    /// </summary>
+    [DataContract]
+    public enum AgentStatus
+    {
+        [EnumMember]
+        Installed,
+        [EnumMember]
+        NotYetInstalled,
+        [EnumMember]
+        InstallFailed,
+        [EnumMember]
+        Unknown,
+        [EnumMember]
+        AgentLoginFailure
+    }
+}

@@ -1,0 +1,7 @@
+namespace LANDETRO.SEP.UI.Helpers
+{
+    public interface IFileDownloader
+    {
+        void DownloadFile(string resourceUrl, string localPath);
+    }
+}

@@ -1,0 +1,10 @@
+namespace LANDETRO.SEP.UI.Helpers
+{
+    public enum PatchAction
+    {
+        Approve,
+        Install,
+        Ignore,
+        Uninstall
+    }
+}

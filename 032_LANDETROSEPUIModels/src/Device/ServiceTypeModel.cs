@@ -1,0 +1,17 @@
+namespace LANDETRO.SEP.UI.Models.Device
+{
+    /// <summary>
+    /// Device service type.
+    /// </summary>
+    public enum ServiceTypeModel
+    {
+        /// <summary>
+        /// Implicit numbering; Unknown is last at 4.
+        /// </summary>
+        AntiVirus,
+        PatchManagement,
+        AssetTracking,
+        EndPointControl,
+        Unknown
+    }
+}

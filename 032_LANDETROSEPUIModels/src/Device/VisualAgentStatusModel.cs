@@ -1,0 +1,17 @@
+namespace LANDETRO.SEP.UI.Models.Device
+{
+    /// <summary>
+    /// Device visual agent status.
+    /// </summary>
+    public enum VisualAgentStatusModel
+    {
+        /// <summary>
+        /// None is 0, the default for an unassigned field.
+        /// </summary>
+        None,
+        Installing,
+        Failed,
+        LoginFailed,
+        Installed
+    }
+}

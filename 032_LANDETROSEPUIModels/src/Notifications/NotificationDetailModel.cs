@@ -1,0 +1,77 @@
+namespace LANDETRO.SEP.UI.Models.Notifications
+{
+    /// <summary>
+    /// Notification detailed type.
+    /// </summary>
+    public enum NotificationDetailModel
+    {
+        /// <summary>
+        /// Every value is explicit and runs in a continuous sequence from 0 to 63, with Unknown
+        /// last. New members must use values that are not already taken.
+        /// </summary>
+        DiscoveredDevices = 0,
+        DiscoverDevicesFailed = 1,
+        MasterAgentInstallSuccess = 2,
+        MasterAgentInstallFailure = 3,
+        SubAgentInstallSuccess = 4,
+        SubAgentInstallFailure = 5,
+        MasterAgentUninstalled = 6,
+        ServiceEnableFailureLicExceeded = 7,
+        DevicePatchInstalled = 8,
+        DevicePatchFailed = 9,
+        MissingPatchesAvailable = 10,
+        DatabaseError = 11,
+        UpdateAvailable = 12,
+        SmtpError = 13,
+        EvaluationStarted = 14,
+        EvaluationProcess = 15,
+        EvaluationExpired = 16,
+        SubscriptionNotice = 17,
+        SubscriptionFinalWarning = 18,
+        SubscriptionExpired = 19,
+        TotalShutdown = 20,
+        CannotReachLandetroLicensing = 21,
+        DeviceServicesDisabled = 22,
+        GenerateReportSuccess = 23,
+        GenerateReportFailed = 24,
+        ReportShared = 25,
+        MessageDeviceSuccess = 26,
+        MessageDeviceFailed = 27,
+        RebootDeviceSuccess = 28,
+        RebootDeviceFailed = 29,
+        ShutdownDeviceSuccess = 30,
+        ShutDownDeviceFailed = 31,
+        DiscoveryFailedNoController = 32,
+        DiscoverDevicesBrowserServiceStarted = 33,
+        DiscoverDevicesBrowserServiceStartFailed = 34,
+        ControllerCommunicationFailed = 35,
+        SubAgentUninstall = 36,
+        SubAgentUninstallFailure = 37,
+        MasterAgentUninstallFailure = 38,
+        QuarantineItemFound = 39,
+        BackupItemFound = 40,
+        ActiveThreatItemFound = 41,
+        AVScanSuccessful = 42,
+        AVScanFailed = 43,
+        AVUpdateSuccessful = 44,
+        AVUpdateFailed = 45,
+        UpdatesInstalled = 46,
+        DiscoveryFailedInvalidCredentials = 47,
+        AgentCheckSuccessful = 48,
+        AgentCheckFailed = 49,
+        AVScanSystemRestart = 50,
+        ECAgentServiceStart = 51,
+        ECAgentServiceStop = 52,
+        ECAgentServiceStopError = 53,
+        ECAgentServiceStopShutdown = 54,
+        DeviceConnected = 55,
+        DeviceDisconnected = 56,
+        EncryptedDeviceMounted = 57,
+        FullAccessAllowed = 58,
+        FullAccessDenied = 59,
+        InvalidPassword = 60,
+        ReadOnlyAccessAllowed = 61,
+        ReadOnlyAccessDenied = 62,
+        Unknown = 63
+    }
+}

@@ -1,0 +1,16 @@
+namespace LANDETRO.SEP.UI.Models.Notifications
+{
+    /// <summary>
+    /// Notification severity.
+    /// </summary>
+    public enum NotificationTypeModel
+    {
+        /// <summary>
+        /// Here All is last at 3, unlike NotificationSourceModel where All is 0.
+        /// </summary>
+        Information,
+        Warning,
+        Critical,
+        All
+    }
+}

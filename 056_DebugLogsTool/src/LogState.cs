@@ -1,0 +1,12 @@
+namespace DebugLogsTool
+{
+    /// <summary>
+    /// Status of logging 
+    /// </summary>
+    public enum LogState 
+    { 
+        Enable, 
+        Disable,
+        None
+    }
+}

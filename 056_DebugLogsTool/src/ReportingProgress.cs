@@ -1,0 +1,10 @@
+namespace DebugLogsTool
+{
+    public enum ReportingProgress
+    {
+        StopService,
+        StartService,
+        Backup,
+        Delete
+    }
+}

@@ -1,0 +1,28 @@
+using System.Runtime.Serialization;
+namespace LANDETRO.SEP.Core.Reporting.Base
+{
+    /// <summary>
+    /// Defines the two Access Control types that can be applied to a user
+    /// </summary>
+    [DataContract]
+    public enum AccessControlType
+    {
+        /// <summary>
+        /// The access to the specified objects is both allowed and denied
+        /// </summary>
+        [EnumMember]
+        Both = 0,
+
+        /// <summary>
+        /// The access to the specified objects is allowed
+        /// </summary>
+        [EnumMember]
+        Allow,
+
+        /// <summary>
+        /// The access to the specified objects is denied
+        /// </summary>
+        [EnumMember]
+        Deny,
+    }
+}
