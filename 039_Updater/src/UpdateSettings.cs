@@ -450,7 +450,7 @@ namespace Updater
             public enum StatusType
             {
                 None,
-                Running,
+                inProgress,
                 Success,
                 Failed
             }
