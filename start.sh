@@ -1,0 +1,19 @@
+#!/usr/bin/env bash
+# Builds the plug-in host (058_MLSvc) with its plug-ins and starts it in console mode under Mono.
+# The host loads the plug-ins listed in 058_MLSvc/Settings/ASettings.xml; Enter stops them.
+set -e
+cd "$(dirname "$0")"
+
+dotnet build 058_MLSvc/ML.Svc.csproj -nologo -v q
+
+# ---- Services the plug-ins need (MariaDB, the LDAP directory, the SMTP listener, the stand-in
+# ---- agent), all on 127.0.0.1: start each one here, before the host, and stop it in
+# ---- stop_services, which runs when the host has exited.
+stop_services() {
+    :
+}
+trap stop_services EXIT
+# ---- end of services
+
+cd 058_MLSvc/bin/Debug
+MONO_IOMAP=all mono ML.Svc.exe
