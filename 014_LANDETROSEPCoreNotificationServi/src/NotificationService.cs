@@ -3,6 +3,7 @@
 using LANDETRO.Common.EmailCreator;
 using LANDETRO.Common.SMTP;
 using LANDETRO.Common.Utilities;
+using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;

@@ -121,7 +121,7 @@ namespace LANDETRO.Common.EmailCreator
             attachmentStream = null;
             if (bodyPart != null)
             {
-                Marshal.ReleaseComObject(bodyPart);
+                if (Marshal.IsComObject(bodyPart)) Marshal.ReleaseComObject(bodyPart);
             }
             bodyPart = null;
         }

@@ -118,7 +118,7 @@ namespace LANDETRO.Common.EmailCreator
                     // Commit runs before the release, so the written bytes are in the part when
                     // the stream is let go.
                     htmlTextStream.Commit(0);
-                    Marshal.ReleaseComObject(htmlTextStream);
+                    if (Marshal.IsComObject(htmlTextStream)) Marshal.ReleaseComObject(htmlTextStream);
                 }
 
                 if (plainText.Length > 0)
@@ -130,7 +130,7 @@ namespace LANDETRO.Common.EmailCreator
                     utfTextStream.Write(aaa, aaa.Length, IntPtr.Zero);
 
                     utfTextStream.Commit(0);
-                    Marshal.ReleaseComObject(utfTextStream);
+                    if (Marshal.IsComObject(utfTextStream)) Marshal.ReleaseComObject(utfTextStream);
                 }
             }
 
@@ -305,7 +305,7 @@ namespace LANDETRO.Common.EmailCreator
         /// </summary>
         public void Dispose()
         {
-            Marshal.ReleaseComObject(msg);
+            if (Marshal.IsComObject(msg)) Marshal.ReleaseComObject(msg);
             if (messageStream != null)
             {
                 messageStream.Close();

@@ -304,7 +304,7 @@ namespace LANDETRO.Common.EmailCreator
                 byte[] textArrBy = Encoding.UTF8.GetBytes(plainTextBody.ToString());
                 stTextStrm.Write(textArrBy, textArrBy.Length, IntPtr.Zero);
                 stTextStrm.Commit(0);
-                Marshal.ReleaseComObject(stTextStrm);
+                if (Marshal.IsComObject(stTextStrm)) Marshal.ReleaseComObject(stTextStrm);
                 hasValidNotification = true;
             }
 
@@ -316,7 +316,7 @@ namespace LANDETRO.Common.EmailCreator
                 byte[] htmlArrBy = Encoding.UTF8.GetBytes(htmlTextBody.ToString());
                 stTextStrm.Write(htmlArrBy, htmlArrBy.Length, IntPtr.Zero);
                 stTextStrm.Commit(0);
-                Marshal.ReleaseComObject(stTextStrm);
+                if (Marshal.IsComObject(stTextStrm)) Marshal.ReleaseComObject(stTextStrm);
                 hasValidNotification = true;
             }
 
@@ -436,7 +436,7 @@ namespace LANDETRO.Common.EmailCreator
                         {
                             if (imgStream != null)
                             {
-                                System.Runtime.InteropServices.Marshal.ReleaseComObject(imgStream);
+                                if (System.Runtime.InteropServices.Marshal.IsComObject(imgStream)) System.Runtime.InteropServices.Marshal.ReleaseComObject(imgStream);
                             }
                         }
                     }
@@ -501,7 +501,7 @@ namespace LANDETRO.Common.EmailCreator
                     {
                         if (attStream != null)
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(attStream);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(attStream)) System.Runtime.InteropServices.Marshal.ReleaseComObject(attStream);
                         }
                     }
                 }

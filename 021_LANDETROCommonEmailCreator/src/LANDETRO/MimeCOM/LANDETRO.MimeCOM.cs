@@ -36,6 +36,7 @@ namespace LANDETRO.MimeCOM
 
         public static IMimeMessage CreateMimeMessage(IntPtr context)
         {
+            if (MimeLibrary.InUse) return MimeLibrary.CreateMimeMessage(context);
             // A pointer size of 4 bytes means a 32-bit process, which can only load the 32-bit
             // library; anything else goes to the x64 library.
             if (IntPtr.Size == 4)
@@ -54,6 +55,7 @@ namespace LANDETRO.MimeCOM
         /// </summary>
         public static void InitW(string TempPath, out IntPtr context)
         {
+            if (MimeLibrary.InUse) { MimeLibrary.InitW(TempPath, out context); return; }
             if (IntPtr.Size == 4)
             {
                 InitW32(TempPath, out context);
@@ -70,6 +72,7 @@ namespace LANDETRO.MimeCOM
         /// </summary>
         public static void Uninit(IntPtr context)
         {
+            if (MimeLibrary.InUse) { MimeLibrary.Uninit(context); return; }
             if (IntPtr.Size == 4)
             {
                 Uninit32(context);
