@@ -266,9 +266,9 @@ namespace TroubleShooter.UI
 
         void ConnectMethod()
         {
-            // Authenticate overwrites this value, and the catch below sets CONNECTION_EXCEPTION,
-            // so only SUCCESS leads on to the tenant fetch.
-            AUTH_STATUS status = AUTH_STATUS.INVALID_CREDENTIALS;
+            // Authenticate overwrites this value, and the catch below sets Error,
+            // so only Success leads on to the tenant fetch.
+            AUTH_STATUS status = AUTH_STATUS.Fail;
 
             try
             {
@@ -277,24 +277,24 @@ namespace TroubleShooter.UI
                 CanConnect = false;
                 status = alraDexHelper.Authenticate(Username, Password);
 
-                if (status == AUTH_STATUS.SUCCESS)
+                if (status == AUTH_STATUS.Success)
                 {
                     IsAuthenticated = true;
                     // A fresh sign-in resets the select-all toggle and its link label.
                     SelectAll = false;
                     SelectAllText = Properties.Resources.LabelSelectAll;
                 }
-                else if (status == AUTH_STATUS.INCOMPATIBLE_TIER)
+                else if (status == AUTH_STATUS.SuperUserExpected)
                 {
                     IsAuthenticated = false;
                     MessageBox.Show(Resources.Msg_Connection_SuperUserExpected, "LANDETRO LogCollector", MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
-                else if (status == AUTH_STATUS.INVALID_CREDENTIALS)
+                else if (status == AUTH_STATUS.Fail)
                 {
                     IsAuthenticated = false;
                     MessageBox.Show(Resources.Msg_Connection_Fail, "LANDETRO LogCollector", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
-                else if (status == AUTH_STATUS.CONNECTION_EXCEPTION)
+                else if (status == AUTH_STATUS.Error)
                 {
                     IsAuthenticated = false;
                     MessageBox.Show(Resources.Msg_Connection_Error, "LANDETRO LogCollector", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -303,7 +303,7 @@ namespace TroubleShooter.UI
             catch (Exception ex)
             {
                 this.IsAuthenticated = false;
-                status = AUTH_STATUS.CONNECTION_EXCEPTION;
+                status = AUTH_STATUS.Error;
                 MessageBox.Show(Resources.Msg_Connection_Error, "LANDETRO LogCollector", MessageBoxButton.OK, MessageBoxImage.Error);
             }
 
@@ -311,7 +311,7 @@ namespace TroubleShooter.UI
             //If Auth success, fetch tenants
             try
             {
-                if (status == AUTH_STATUS.SUCCESS)
+                if (status == AUTH_STATUS.Success)
                 {
                     Tenants = alraDexHelper.GetTenants();
 

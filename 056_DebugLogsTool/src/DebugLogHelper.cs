@@ -339,7 +339,7 @@ namespace DebugLogsTool
 				var serviceHandle = service.ServiceHandle;
 				ret = true;
 			}
-			catch (InvalidOperationException e)
+			catch (Exception e) when (e is InvalidOperationException || e is NotImplementedException)
 			{
 				Trace.WriteLine(string.Format("error: CheckServiceExists: {0}, {1}.", service.ServiceName, e.ToString()), CAT);
 			}
@@ -356,6 +356,11 @@ namespace DebugLogsTool
             try
             {
                 return new ServiceController() { ServiceName = serviceName };
+            }
+            catch (NotImplementedException)
+            {
+                // No service control on this platform (Mono): the service counts as not installed.
+                return new ServiceController();
             }
             catch (Exception exc)
             {

@@ -30,6 +30,9 @@ namespace LANDETRO.SEP.Installation.UI.Helpers
 		public static int KEY_CREATE_SUB_KEY = 0x0004;
 		public static int KEY_ENUMERATE_SUB_KEYS = 0x0008;
 
+		// Win32 result of the registry functions
+		public static uint ERROR_SUCCESS = 0;
+
 		// WOW constants
 		public static int KEY_WOW64_64KEY = 0x0100;
 		public static int KEY_WOW64_32KEY = 0x0200;

@@ -392,7 +392,7 @@ namespace TroubleShooter.Core.CustomTasks
         public void SetWCFClientSettings(string installPath)
         {
             var clientSettings = Path.Combine(installPath, "Core", "Data");
-            var fi = new FileInfo(clientSettings);
+            var fi = new DirectoryInfo(clientSettings);
             if (fi.Exists)
             {
                 WCFEnvironment.ClientSettingsPath = clientSettings;
