@@ -46,7 +46,7 @@ namespace LANDETRO.SEP.Core.Authentication {
 			// one is rejected before any directory access.
 			if (principalIdentity == null || string.IsNullOrEmpty(principalIdentity.CompanyName)) {
 				Logger.Error("ResetPassword: Expected SEPIdentity for company name <<", Category);
-				throw new FaultException<SEPCoreAuthenticationException>(new SEPCoreAuthenticationException(SEPCoreErrorType.InvalidAccessSettings));
+				throw new FaultException<SEPCoreAuthenticationException>(new SEPCoreAuthenticationException(SEPCoreErrorType.SEPIdentityExpected));
 			}
 
 			// The tenant lookup runs as the guest identity rather than the caller, so provisioning
@@ -65,11 +65,11 @@ namespace LANDETRO.SEP.Core.Authentication {
 						if (comError != null) {
 							Logger.Warn("ResetPassword: Failed with Error Code [{0}]", Category, comError.HResult.ToString());
 							// This HResult is the one the directory returns when the new password
-							// is refused under policy; only it becomes the PasswordHistoryIssue
+							// is refused under policy; only it becomes the PasswordHistConflict
 							// fault, every other COM code falls through and is rethrown unchanged.
 							if (comError.HResult == -2147022651) {
 								Logger.Warn("ResetPassword: Failed due to password history conflicts <<", Category);
-								throw new FaultException<SEPCoreAuthenticationException>(new SEPCoreAuthenticationException(SEPCoreErrorType.PasswordHistoryIssue), "Password History Conflict");
+								throw new FaultException<SEPCoreAuthenticationException>(new SEPCoreAuthenticationException(SEPCoreErrorType.PasswordHistConflict), "Password History Conflict");
 							}
 						}
 						throw;

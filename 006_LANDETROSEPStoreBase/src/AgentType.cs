@@ -7,14 +7,14 @@ namespace LANDETRO.SEP.Store.Base
     public enum AgentType
     {
         Antivirus = 0,
-        PatchInfoReporting = 2,// PatchInfo
-        PatchSummaryReporting = 3,// PatchSummary
+        PatchReporting = 2,// PatchInfo
+        PatchManagement = 3,// PatchSummary
         Notifications = 4,
         AgentSystemInfo = 5,
         AssetTracking = 6,
-        AntivirusMeta = 7,
-        AntivirusDeviceSummary = 8,
-        EndPointControlDvcAccess = 9,
-        EndPointControlAlerts = 10
+        AntivirusMetadata = 7,
+        AntivirusSummaryDevice = 8,
+        EndpointControlDevice = 9,
+        EndpointControlAlerts = 10
     }
 }

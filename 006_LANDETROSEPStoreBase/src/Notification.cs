@@ -40,7 +40,7 @@ namespace LANDETRO.SEP.Store.Base
         /// <summary>
         /// Notification Date
         /// </summary>
-        [Column(TypeName = "datetime2")]
+        [SqlColumnType("datetime2")]
         [DataMember]
         public DateTime Date { get; set; }
         /// <summary>

@@ -15,7 +15,7 @@ using LANDETRO.SEP.Core.DirectoryManagement.Base;
 using LANDETRO.SEP.Core.DirectoryManagement.Base.Data;
 
 using LANDETRO.Common.WCF.Base;
-using LANDETRO.Common.DirectoryElements.SyncFramework;
+using System.Collections;
 using LANDETRO.SEP.Core.DirectoryManagement.Base.Utility;
 using LANDETRO.Common.WCF.Base.exceptions;
 using System.ComponentModel;
@@ -95,9 +95,9 @@ namespace LANDETRO.SEP.Core.DirectoryManagement
             }
 
             using (SEPClient<LANDETRO.SEP.Core.ConfigurationService.Base.IConfigurationManager, SEPFormsInspector> client = new SEPClient<LANDETRO.SEP.Core.ConfigurationService.Base.IConfigurationManager, SEPFormsInspector>(
-                            serviceEvent: new CSCallback(tenantName),
-                            authenticationMode: Authentication.FormsAuth,
-                            lifetime: ClientLifeTime.PerCall))
+                            new CSCallback(tenantName),
+                            Authentication.FormsAuth,
+                            ClientLifeTime.PerCall))
             {
                 String adminGroup = client.Client.GetAdminGroup(tenantName);
 
@@ -295,7 +295,7 @@ namespace LANDETRO.SEP.Core.DirectoryManagement
             {
                 if (!_ldapURLAssignment.ContainsKey(tenantName.ToLower().Trim()))
                 {
-                    using (var prvClient = new SEPClient<IProvisioning, SEPFormsInspector>(authenticationMode: Authentication.FormsAuth))
+                    using (var prvClient = new SEPClient<IProvisioning, SEPFormsInspector>(Authentication.FormsAuth))
                     {
                         var tnt = prvClient.Client.GetTenant(tenantName);
                         Logger.Info("Tenant {0} has LDAP URL {1}", Category, tenantName, tnt.LdapUrl);
@@ -479,7 +479,7 @@ namespace LANDETRO.SEP.Core.DirectoryManagement
                     // Format of the error message  : 80090308: LdapErr: DSID-0C09042C, comment: AcceptSecurityContext error, data <error code>, vece 
                     // Error code tells you whether password is expired or account is disabled - http://technet.microsoft.com/en-us/library/aa996687(v=exchg.65).aspx
 
-                    var errorCode = ADHelper.RetrieveLDAPErrorCodeFromMessage(dsc.ExtendedErrorMessage);
+                    var errorCode = Utility.RetrieveLDAPErrorCodeFromMessage(dsc.ExtendedErrorMessage);
 
                     if (errorCode.Equals("532"))
                     {

@@ -251,7 +251,7 @@ namespace LANDETRO.SEP.Provisioning
             // The 15-character limit applies to both AddTenant overloads.
             if (string.IsNullOrEmpty(tenantName) || tenantName.Length > 15)
             {
-                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantNameInput));
+                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantName));
             }
 
             using (CrossProcessLockFactory.CreateCrossProcessLock(MutexName))
@@ -260,7 +260,7 @@ namespace LANDETRO.SEP.Provisioning
                 if (ProvisioningData.Tenants.Any())
                 {
                     Logger.Info("AddTenant: Tenants already exists.", CAT);
-                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.CreateFailedTenantAlreadyExist));
+                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.TenantAlreadyExists));
                 }
 
                 var tenant = new Tenant
@@ -313,8 +313,8 @@ namespace LANDETRO.SEP.Provisioning
                 {
                     Logger.Error("AddTenant: Could not retrieve LDAP Url failed with [{0}].", CAT, ex.ToString());
                     // Failing to read RootDSE means no domain can be reached, so the caller gets
-                    // ProvisioningEnvironmentInvalid and nothing is saved.
-                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.ProvisioningEnvironmentInvalid));
+                    // LdapUrlFailure and nothing is saved.
+                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.LdapUrlFailure));
                 }             
 
                 // try to add the tenant
@@ -328,7 +328,7 @@ namespace LANDETRO.SEP.Provisioning
                 catch (Exception ex)
                 {
                     Logger.Error("AddTenant: {0}", CAT, ex.ToString());
-                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.GeneralTenantCreationException), ex.Message);
+                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.UnknownError), ex.Message);
 
                 }
             }
@@ -338,17 +338,17 @@ namespace LANDETRO.SEP.Provisioning
         {
             if (tenant == null)
             {
-                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.TenantIsNull));
+                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.NullTenant));
             }
 
             if (string.IsNullOrEmpty(tenant.TenantName) || tenant.TenantName.Length > 15)
             {
-                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantNameInput));
+                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantName));
             }
 
             if (string.IsNullOrEmpty(suUserName) || suUserName.Length > 20)
             {
-                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantSuperUserNameInput));
+                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidSuperUserName));
             }
 
             using (CrossProcessLockFactory.CreateCrossProcessLock(MutexName))
@@ -357,7 +357,7 @@ namespace LANDETRO.SEP.Provisioning
                 if (TenantExists(tenant.TenantName))
                 {
                     Logger.Info("AddTenant: Tenant {0} already exists.", CAT, tenant.TenantName);
-                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.CreateFailedTenantAlreadyExist));
+                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.TenantAlreadyExists));
                 }
 
                 try
@@ -400,7 +400,7 @@ namespace LANDETRO.SEP.Provisioning
                     {
                         // This fault is thrown inside the try, so the catch below catches it and
                         // throws the same error type again.
-                        throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.SuperUserOrDirectoryNotCreated));
+                        throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.DirectoryObjectCreationFailed));
                     }
                 }
                 catch (Exception ex)
@@ -417,12 +417,12 @@ namespace LANDETRO.SEP.Provisioning
                         if (errorCode.Equals("0x52D", StringComparison.InvariantCultureIgnoreCase))
                         {
                             Logger.Error("The supplied password is incorrect: {0}", CAT, "Unable to update the password. The value provided for the new password does notmeet the length, complexity, or history requirements of the domain.");
-                            throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.IncorrectSuperuserPassword));
+                            throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.PasswordComplexityFailure));
                         }
                     }
 
                     Logger.Error("AddTenant: {0}", CAT, ex.ToString());
-                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.SuperUserOrDirectoryNotCreated));
+                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.DirectoryObjectCreationFailed));
                 }
             }
 
@@ -432,12 +432,12 @@ namespace LANDETRO.SEP.Provisioning
         {
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantNameInput));
+                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantName));
             }
         
             if (string.IsNullOrEmpty(newDisplayName))
             {
-                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidDisplayNameInput));
+                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidDisplayName));
             }
 
             using (CrossProcessLockFactory.CreateCrossProcessLock(MutexName))
@@ -488,7 +488,7 @@ namespace LANDETRO.SEP.Provisioning
         {
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantNameInput));
+                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantName));
             }
 
             using (CrossProcessLockFactory.CreateCrossProcessLock(MutexName))
@@ -649,7 +649,7 @@ namespace LANDETRO.SEP.Provisioning
 
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantNameInput));
+                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantName));
             }
 
             using (CrossProcessLockFactory.CreateCrossProcessLock(MutexName))
@@ -708,17 +708,17 @@ namespace LANDETRO.SEP.Provisioning
                     if (((DirectoryServicesCOMException)ex).ErrorCode == -2147016656)
                     {
                         // custom error report
-                        throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.UnableToRetrieveObject));
+                        throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.SuperUserNotInDirectory));
 
                     }
 
                     // custom error report
-                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.GeneralTenantCreationException));
+                    throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.UnknownError));
 
                 }
 
                 // else: custom error report
-                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.GeneralTenantCreationException));
+                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.UnknownError));
 
 
             }
@@ -1286,7 +1286,7 @@ namespace LANDETRO.SEP.Provisioning
         {
             if (string.IsNullOrEmpty(key))
             {
-                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.HandshakeKeyEmpty));
+                throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.InvalidTenantKey));
             }
 
             using (CrossProcessLockFactory.CreateCrossProcessLock(MutexName))

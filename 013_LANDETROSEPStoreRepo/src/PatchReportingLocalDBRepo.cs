@@ -9,7 +9,6 @@ using LANDETRO.SEP.Base;
 using LANDETRO.SEP.Store.Base;
 using LANDETRO.SEP.Store.Base.Utility;
 using LANDETRO.SEP.Store.Repo.Context.PatchManagement;
-using LANDETRO.SEP.Store.Repo.Context.AssetManagement;
 
 namespace LANDETRO.SEP.Store.Repo
 {
@@ -87,9 +86,9 @@ namespace LANDETRO.SEP.Store.Repo
             {
                 switch(patchStatus)
                 {
-                    case PatchStatus.Pending:
-                    case PatchStatus.Active:
-                    case PatchStatus.Inactive:
+                    case PatchStatus.Missing:
+                    case PatchStatus.Ignored:
+                    case PatchStatus.Approved:
                         return this.Count(patchInfo => hostnames.Contains(patchInfo.Hostname) &&
                                       patchInfo.ScanDate >= startScanDate && patchInfo.ScanDate <= endScanDate &&
                                       patchInfo.Status == patchStatus);
@@ -109,9 +108,9 @@ namespace LANDETRO.SEP.Store.Repo
             {
                 switch (patchStatus)
                 {
-                    case PatchStatus.Pending:
-                    case PatchStatus.Active:
-                    case PatchStatus.Inactive:
+                    case PatchStatus.Missing:
+                    case PatchStatus.Ignored:
+                    case PatchStatus.Approved:
                         return this.Count(patchInfo => patchInfo.ScanDate >= startScanDate && patchInfo.ScanDate <= endScanDate &&
                                       patchInfo.Status == patchStatus);
 
@@ -231,7 +230,7 @@ namespace LANDETRO.SEP.Store.Repo
 		{
             if(!Update(patchInfo))
             {
-                throw new SEPStoreException(SEPStoreErrorType.DBEntryNotFound);
+                throw new SEPStoreException(SEPStoreErrorType.RecordNotFound);
             }
 		}
 
@@ -344,6 +343,16 @@ namespace LANDETRO.SEP.Store.Repo
         public void Update(PatchInfo updated, int key)
         {
             base.Update(updated, key);
+        }
+
+        public Entry Get(int id)
+        {
+            return base.Get(id);
+        }
+
+        public IEnumerable<Entry> GetAll()
+        {
+            return base.GetAll();
         }
 
         public IEnumerable<PatchInfo> GetAll(Expression<Func<PatchInfo, bool>> match)
@@ -550,7 +559,7 @@ namespace LANDETRO.SEP.Store.Repo
             // Expression.GreaterThanOrEqual throws when the tree is built.
             switch (dateFilter.SearchDateField)
             {
-                case SearchDateField.PublishDate:
+                case SearchDateField.Date:
                     dateTimeExpression = Expression.PropertyOrField(param, ParamDate);
                     type = typeof(System.DateTime);
                     break;
@@ -558,7 +567,7 @@ namespace LANDETRO.SEP.Store.Repo
                     dateTimeExpression = Expression.PropertyOrField(param, ParamFailedDate);
                     type = typeof(System.Nullable<System.DateTime>);
                     break;
-                case SearchDateField.Foundate:
+                case SearchDateField.FoundDate:
                     dateTimeExpression = Expression.PropertyOrField(param, ParamFoundDate);
                     type = typeof(System.Nullable<System.DateTime>);
                     break;
@@ -575,8 +584,8 @@ namespace LANDETRO.SEP.Store.Repo
             // FoundDate, PublishDate and ScanDate take a plain range check with no found-date
             // fallback. Any other field value reaches the null-checked branch, including one that
             // fell to the ScanDate default above.
-            if (dateFilter.SearchDateField != SearchDateField.Foundate &&
-                    dateFilter.SearchDateField != SearchDateField.PublishDate && 
+            if (dateFilter.SearchDateField != SearchDateField.FoundDate &&
+                    dateFilter.SearchDateField != SearchDateField.Date && 
                     dateFilter.SearchDateField != SearchDateField.ScanDate)
             {
                 // FailedDate and InstalledDate are nullable, so the null check comes before the

@@ -55,7 +55,7 @@ namespace LANDETRO.SEP.Store.Repo
             if ( string.IsNullOrEmpty( tenantName ) )
             {
                 Logger.Error( "Repo: Identity found empty could not resolve tenant name to retrieve repository", Category );
-                throw new SEPStoreException( SEPStoreErrorType.UnknownError );
+                throw new SEPStoreException( SEPStoreErrorType.Unknown );
             }
 
             return GetRepoForTenant<T>( tenantName );
@@ -145,7 +145,7 @@ namespace LANDETRO.SEP.Store.Repo
                     repository = new EndPointControlAlertsLocalDBRepo(storeConfig.ReadConnectionString, storeConfig.WriteConnectionString) as TRepo;
                     break;
                 default:
-                    throw new SEPStoreException( SEPStoreErrorType.UnknownError );
+                    throw new SEPStoreException( SEPStoreErrorType.Unknown );
             }
             Logger.Info( "Create: Repository created <<", Category );
             return repository;
@@ -208,7 +208,7 @@ namespace LANDETRO.SEP.Store.Repo
                 if ( config == null )
                 {
                     Logger.Error( "Create: CS does not yet have the connection string for Tenant: {0}, Database: {1}. ", Category, tenantName , databaseType);
-                    throw new SEPStoreException( SEPStoreErrorType.ConfigurationNotPresent, new Exception( String.Format( "Database Type [{0}] for Tenant [{1}] is not yet configured in CS", agentType, tenantName ) ) );
+                    throw new SEPStoreException( SEPStoreErrorType.DatabaseNotConfigured, new Exception( String.Format( "Database Type [{0}] for Tenant [{1}] is not yet configured in CS", agentType, tenantName ) ) );
                 }
 
                 return config;
@@ -218,7 +218,7 @@ namespace LANDETRO.SEP.Store.Repo
                 Logger.Error( "Create: Failed connecting with CS to retrieve connection string for Tenant: {0}, Database: {1}. ", Category, tenantName, agentType );
                 // Every failure, including the ConfigurationNotPresent thrown above and any client
                 // error, is wrapped again as ConfigurationNotPresent.
-                throw new SEPStoreException( SEPStoreErrorType.ConfigurationNotPresent, ex );
+                throw new SEPStoreException( SEPStoreErrorType.DatabaseNotConfigured, ex );
             }
         }
 
@@ -247,7 +247,7 @@ namespace LANDETRO.SEP.Store.Repo
             if (repoType == typeof(IEndPointControlAlertsRepo))
                 return AgentType.EndpointControlAlerts;
 
-            throw new SEPStoreException( SEPStoreErrorType.UnknownError );
+            throw new SEPStoreException( SEPStoreErrorType.Unknown );
         }
 
         internal static DatabaseType ConvertToDatabaseType( AgentType aType )
@@ -257,21 +257,21 @@ namespace LANDETRO.SEP.Store.Repo
                 case AgentType.Antivirus:
                 case AgentType.AntivirusMetadata:
                 case AgentType.AntivirusSummaryDevice:
-                    return DatabaseType.ANTIVIRUS;
+                    return DatabaseType.Antivirus;
                 case AgentType.PatchReporting:
                 case AgentType.PatchManagement:
-                    return DatabaseType.PATCH;
+                    return DatabaseType.PatchManagement;
                 case AgentType.Notifications:
-                    return DatabaseType.NOTIFICATION;
+                    return DatabaseType.Notifications;
                 case AgentType.AgentSystemInfo:
-                    return DatabaseType.SYSTEM;
+                    return DatabaseType.AgentSystemInfo;
                 case AgentType.AssetTracking:
-                    return DatabaseType.ASSET;
+                    return DatabaseType.AssetTracking;
                 case AgentType.EndpointControlDevice:
                 case AgentType.EndpointControlAlerts:
-                    return DatabaseType.ENDPOINTCONTROL;
+                    return DatabaseType.EndPointControl;
             }
-            throw new SEPStoreException( SEPStoreErrorType.UnknownError );
+            throw new SEPStoreException( SEPStoreErrorType.Unknown );
         }
 
         /// <summary>

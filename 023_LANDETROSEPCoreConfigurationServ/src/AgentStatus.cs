@@ -17,6 +17,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
         [EnumMember]
         Unknown,
         [EnumMember]
-        AgentLoginFailure
+        AgentLoginFailure,
+        [EnumMember]
+        Running,
+        [EnumMember]
+        None
     }
 }

@@ -382,7 +382,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
 		[OperationContract(IsOneWay = true)]
 		void OnAntivirusSettingsChanged(ConfigurationServiceEventArgs<Antivirus> settingsChanges, string tenantName);
 		[OperationContract(IsOneWay = true)]
-		void OnEndPointControlSettingsChanged(ConfigurationServiceEventArgs<EndPointControl> settingsChanges, string tenantName);
+		void OnEndPointControlSettingsChanged(ConfigurationServiceEventArgs<Services.EndPointControl> settingsChanges, string tenantName);
 
 		[OperationContract(IsOneWay = true)]
 		void OnTenantConfigurationInitialized(string tenantName);
@@ -478,6 +478,20 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
 		UnknownError,
 		EmptyOrNullObject,
 		DatabaseConfigNotAvailable,
+		AccessDenied,
+		ENTITY_NOT_FOUND,
+		E_DB,
+		E_UpdateDB,
+		E_FunctionNotSupported,
+		FAILED_TO_UPDATE_ENTITY,
+		INVALID_DATA,
+		INVALID_DEVICE_DETAILS,
+		INVALID_GROUP_DETAILS,
+		METHOD_NOT_SUPPORTED_FOR_SEP_SERVICE,
+		PostInstallationSettingsNotFound,
+		RBAC_INVALID_DETAILS,
+		SET_POLICY_FOR_TENANT_INVALID_ARGUMENT,
+		UnlockIdMismatch,
 	}
 }
 
@@ -810,7 +824,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.RBAC
 		[EnumMember]
 		ManageDeviceOperations,
 		[EnumMember]
-		ManageJobs
+		ManageJobs,
+		[EnumMember]
+		RefreshGroupEndpoint
 	}
 	[DataContract]
 	public enum PlatformPermissionType
@@ -841,7 +857,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.RBAC
 		// Platform role
 		Platform,
 		[EnumMember]
-		Operations
+		Operations,
+		[EnumMember]
+		Viewer
 	}
 }
 
@@ -887,6 +905,16 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Store
 		[EnumMember]
 		AgentSystemInfo,
 		[EnumMember]
-		EndPointControl
+		EndPointControl,
+		[EnumMember]
+		COMMON,
+		[EnumMember]
+		REMOTECONTROL,
+		[EnumMember]
+		LOGGING,
+		[EnumMember]
+		DPMANAGER,
+		[EnumMember]
+		IDENTITY
 	}
 }

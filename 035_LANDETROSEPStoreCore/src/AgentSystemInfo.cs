@@ -24,6 +24,7 @@ using LANDETRO.SEP.Store.Base.Utility;
 using LANDETRO.SEP.Store.Base.Data;
 
 using LANDETRO.SEP.Core.ControllerManager.Base;
+using ControllerManager = LANDETRO.SEP.Core.ControllerManager;
 
 
 
@@ -117,7 +118,7 @@ namespace LANDETRO.SEP.Store.Core
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
 
                 // The client gets only the error type. The exception details stay in the log.
-                throw new FaultException<SEPStoreException>(new SEPStoreException((SEPStoreErrorType.StoreAgentSystemInfoFailed)));
+                throw new FaultException<SEPStoreException>(new SEPStoreException((SEPStoreErrorType.ErrorStoringAgentSysInfo)));
 
             }
 
@@ -507,7 +508,7 @@ namespace LANDETRO.SEP.Store.Core
 
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
 
-                throw new FaultException<SEPStoreException>(new SEPStoreException((SEPStoreErrorType.StoreAgentSystemInfoFailed)));
+                throw new FaultException<SEPStoreException>(new SEPStoreException((SEPStoreErrorType.ErrorStoringAgentSysInfo)));
 
             }
 
@@ -1273,7 +1274,7 @@ namespace LANDETRO.SEP.Store.Core
 
                 // Both arguments are checked before any role or repository access, and each has
                 // its own fault type.
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.TenantNameNull), "Tenant name must not be empty!");
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.TenantNameMissing), "Tenant name must not be empty!");
 
             }
 
@@ -1283,7 +1284,7 @@ namespace LANDETRO.SEP.Store.Core
 
             {
 
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReportOriginatorGuidNull), "Report Originator GUID must not be empty!");
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReportOriginatorGuidMissing), "Report Originator GUID must not be empty!");
 
             }
 
@@ -1320,7 +1321,7 @@ namespace LANDETRO.SEP.Store.Core
 
                         // Raised inside the try, so it passes through the FaultException catch and
                         // keeps its type.
-                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UserNotAuthorizedToGenerateReport), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
+                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unauthorized), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
 
                     }
 
@@ -1383,7 +1384,7 @@ namespace LANDETRO.SEP.Store.Core
 
 
 
-                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UserNotAuthorizedToGenerateReport), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
+                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unauthorized), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
 
                 }
 

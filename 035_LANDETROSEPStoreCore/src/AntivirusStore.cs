@@ -1,10 +1,6 @@
-using LANDETRO.Common.Base;
-using LANDETRO.Common.Notifications;
 using LANDETRO.Common.Utilities;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Base;
-using LANDETRO.SEP.Base.Base;
-using LANDETRO.SEP.Base.Service;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
 using LANDETRO.SEP.Core.ConfigurationService.Client;
@@ -12,13 +8,10 @@ using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.SEP.Core.DirectoryManagement.Base;
 using LANDETRO.SEP.Core.NotificationServices.Base;
 using LANDETRO.SEP.Provisioning.Base;
-using LANDETRO.SEP.Provisioning.Base.Messages;
 using LANDETRO.SEP.Store.API;
-using LANDETRO.SEP.Store.API.Telemetry;
 using LANDETRO.SEP.Store.Base;
 using LANDETRO.SEP.Store.Base.Data;
 using LANDETRO.SEP.Store.Base.Data.Antivirus.Filters;
-using LANDETRO.SEP.Store.Base.Telemetry;
 using LANDETRO.SEP.Store.Repo;
 using LANDETRO.SEP.WCF.Client;
 using System;
@@ -94,7 +87,7 @@ namespace LANDETRO.SEP.Store.Core
                 // Write failures are reported as StorageWriteError so that clients can tell them
                 // apart from read failures, which use StorageError. The full exception goes only
                 // to the log, and the fault carries just the message.
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageWriteError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorStoringAntivirus), ex.Message);
             }
             Logger.Info("AddEntry <<", TraceCategory);
         }
@@ -126,7 +119,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetAntivirusEntries <<", TraceCategory);
@@ -154,7 +147,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetThreatStatusForThreat <<", TraceCategory);
@@ -184,7 +177,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetThreatInfo <<", TraceCategory);
@@ -211,7 +204,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetThreatStatus <<", TraceCategory);
@@ -238,7 +231,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetThreatSeverity <<", TraceCategory);
@@ -290,7 +283,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetMetaDataForGroupsForReporting <<", TraceCategory);
@@ -317,7 +310,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             } 
 
             Logger.Info("GetMetaData <<", TraceCategory);
@@ -348,7 +341,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UnknownError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unknown), ex.Message);
             }
 
             Logger.Info("TimestampUpdate <<", TraceCategory);
@@ -376,7 +369,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageWriteError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorStoringAntivirus), ex.Message);
             }
             Logger.Info("AddEntry <<", TraceCategory);
         }
@@ -405,7 +398,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetAntivirusEntries <<", TraceCategory);
@@ -434,7 +427,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetThreatStatusForThreat <<", TraceCategory);
@@ -462,7 +455,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetThreatInfo <<", TraceCategory);
@@ -489,7 +482,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetThreatStatus <<", TraceCategory);
@@ -516,7 +509,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetThreatSeverity <<", TraceCategory);
@@ -544,7 +537,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.StorageError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("GetMetaData <<", TraceCategory);
@@ -571,7 +564,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UnknownError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unknown), ex.Message);
             }
 
             Logger.Info("TimestampUpdate <<", TraceCategory);
@@ -599,7 +592,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UnknownError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unknown), ex.Message);
             }
         }
 
@@ -626,7 +619,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UnknownError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unknown), ex.Message);
             }
         }
 
@@ -651,7 +644,7 @@ namespace LANDETRO.SEP.Store.Core
             catch(Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UnknownError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unknown), ex.Message);
             }
         }
 
@@ -750,7 +743,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UnknownError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unknown), ex.Message);
             }
          
         }
@@ -776,7 +769,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UnknownError), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unknown), ex.Message);
             }
         }
   

@@ -93,7 +93,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ASSET_TRACKING_STORE_FAILED));
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorStoringAssetTrackingInfo));
             }
 
             Logger.Info("<< StoreAssetTrackingInfo", TraceCategory);
@@ -114,7 +114,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ASSET_TRACKING_RETRIEVAL_FAILED), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("<< GetRamInfo", TraceCategory);
@@ -136,7 +136,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ASSET_TRACKING_RETRIEVAL_FAILED), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("<< GetSoftwareAverageInfo", TraceCategory);
@@ -184,14 +184,14 @@ namespace LANDETRO.SEP.Store.Core
                     else
                     {
                         Logger.Error("GetAssetTrackingInfo: User's identity is not as expected. Can not work out authorization claims", TraceCategory);
-                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.INVALID_AUTHENTICATION), "User is not properly authenticated");
+                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UndefinedIdentity), "User is not properly authenticated");
                     }
                 }
             }
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ASSET_TRACKING_RETRIEVAL_FAILED), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), ex.Message);
             }
 
             Logger.Info("<< GetAssetTrackingInfo", TraceCategory);
@@ -212,7 +212,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ASSET_TRACKING_STORE_FAILED));
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorStoringAssetTrackingInfo));
             }
 
             Logger.Info("<< StoreAssetTrackingInfo", TraceCategory);
@@ -262,12 +262,12 @@ namespace LANDETRO.SEP.Store.Core
         {
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.INVALID_PARAMETER), "Tenant name must not be empty!");
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.DetailsMissing), "Tenant name must not be empty!");
             }
 
             if (string.IsNullOrEmpty(reportOriginatorGuid))
             {
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.INVALID_USER_GUID), "Report Originator GUID must not be empty!");
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UndefinedIdentity), "Report Originator GUID must not be empty!");
             }
 
             List<AssetTrackingInfo> result = new List<AssetTrackingInfo>();
@@ -282,7 +282,7 @@ namespace LANDETRO.SEP.Store.Core
                     if (!ContractServiceBase.UserCanGenerateReports(tenantName, reportOriginatorGuid))
                     {
                         Logger.Warn("GetAssetInfoForReporting: User with GUID {0} does not have permission to generate reports for tenant {1}!", TraceCategory, reportOriginatorGuid, tenantName);
-                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.INVALID_AUTHENTICATION), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
+                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UndefinedIdentity), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
                     }
                     
                     var devicesUserCanAccess = GetAvailableDevicesWithPermissionForReporting(tenantName, reportOriginatorGuid);
@@ -306,7 +306,7 @@ namespace LANDETRO.SEP.Store.Core
                 else
                 {
                     Logger.Error("Only system and super users can trigger the generation of reports. (Call failed for user with GUID: {0}).", TraceCategory, Thread.CurrentPrincipal.Identity.Name);
-                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.INVALID_AUTHENTICATION), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
+                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UndefinedIdentity), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
                 }
             }
             catch (FaultException fe)
@@ -317,7 +317,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("GetAssetInfoForReporting: Failed with [{0}]", TraceCategory, ex.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UNKNOWN_ERROR), ex.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unknown), ex.Message);
             }
 
             Logger.Info("GetAssetInfoForReporting: <<", TraceCategory);

@@ -38,10 +38,10 @@ namespace LANDETRO.SEP.Store.Core
 
                 //else get list of all devices for this user
                 var allAvailableGroupsForUser = directoryManagerClient.Client.GetAllGroupsForUser(reportOriginatorGuid, tenantName).Select(p => p.ObjectGuid);
-                // Non-super users get only devices granted ViewData to their own guid or to any of
+                // Non-super users get only devices granted ViewGroups to their own guid or to any of
                 // their group guids. Guid matching throughout is ordinal, so case must match
                 // exactly.
-                return csCli.GetUserDevicesForPermission(reportOriginatorGuid, allAvailableGroupsForUser, OperationsPermissionType.ViewData, tenantName);
+                return csCli.GetUserDevicesForPermission(reportOriginatorGuid, allAvailableGroupsForUser, OperationsPermissionType.ViewGroups, tenantName);
             }
         }
 
@@ -57,14 +57,14 @@ namespace LANDETRO.SEP.Store.Core
                 var csRbac = csClient.GetRoleBasedAccess(tenantName);
 
                 // first checking if the user guid is directly within the list of accepted users
-                if (csRbac.GetOwnersForPermission(PlatformPermissionType.ViewConsoleLogs, ADObjectType.User)
+                if (csRbac.GetOwnersForPermission(PlatformPermissionType.GenerateReports, ADObjectType.User)
                     .Any(userGuid => string.Equals(userGuid, reportOriginatorGuid, System.StringComparison.Ordinal)))
                 {
                     return true;
                 }
 
                 // get user groups, and check if any of the groups within the list of accepted users is any of the user groups
-                var splUserGroups = csRbac.GetOwnersForPermission(PlatformPermissionType.ViewConsoleLogs, ADObjectType.Group);
+                var splUserGroups = csRbac.GetOwnersForPermission(PlatformPermissionType.GenerateReports, ADObjectType.Group);
                 // The directory client is only opened once the direct user grant has failed.
                 using (var directoryManagerClient = new SEPClient<IDirectoryManagement, SEPFormsInspector>(Authentication.Forms))
                 {

@@ -70,7 +70,7 @@ namespace LANDETRO.SEP.Store.Core
             var deviceIds = new List<string>();
             try
             {
-                var allAvailableGroupsForUser = formsIdentity.GetAvailableGroupsWithPermission(OperationsPermissionType.ViewData.ToString());
+                var allAvailableGroupsForUser = formsIdentity.GetAvailableGroupsWithPermission(OperationsPermissionType.ViewGroups.ToString());
                 // A null result means no groups. It is logged separately and then treated as an
                 // empty sequence in the loop.
                 if (allAvailableGroupsForUser == null)

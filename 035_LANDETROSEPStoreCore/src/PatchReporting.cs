@@ -5,6 +5,7 @@ using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.ConfigurationService.Client;
 using LANDETRO.SEP.Store.API;
+using LANDETRO.SEP.Store.Base;
 using LANDETRO.SEP.Store.Repo;
 using LANDETRO.SEP.Store.Telemetry;
 using System;
@@ -64,7 +65,7 @@ namespace LANDETRO.SEP.Store.Core
         {
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.InvalidCallOptions), "Tenant name must not be empty!");
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.TenantNameMissing), "Tenant name must not be empty!");
             }
 
             List<PatchInfo> results = null;
@@ -106,14 +107,14 @@ namespace LANDETRO.SEP.Store.Core
                     else
                     {
                         Logger.Error("GetPatchesByStatus: User's identity is not as expected. Can not work out authorization claims", TraceCategory);
-                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.SecurityIssue), "User is not properly authenticated");
+                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unauthorized), "User is not properly authenticated");
                     }
                 }
             }
             catch (Exception e)
             {
                 Logger.Error("GetPatchesByStatus: Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
             }
 
             Logger.Info("GetPatchesByStatus: <<", TraceCategory);
@@ -142,7 +143,7 @@ namespace LANDETRO.SEP.Store.Core
 
                     using (IPatchInfoReportingRepo repo = RepoFactory.GetRepoForTenant<IPatchInfoReportingRepo>(tenantName))
                     {
-                        results = PerformApprovalChecks(repo.GetPatchesInfo(null), tenantName);
+                        results = PerformApprovalChecks(repo.GetPatchesInfo((string[])null), tenantName);
                     }
                 }
                 else
@@ -167,14 +168,14 @@ namespace LANDETRO.SEP.Store.Core
                     else
                     {
                         Logger.Error("GetPatchesStatus: User's identity is not as expected. Can not work out authorization claims", TraceCategory);
-                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.SecurityIssue), "User is not properly authenticated");
+                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unauthorized), "User is not properly authenticated");
                     }
                 }
             }
             catch (Exception e)
             {
                 Logger.Error("GetPatchesStatus: Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
             }
 
             Logger.Info("GetPatchesStatus: <<", TraceCategory);
@@ -224,14 +225,14 @@ namespace LANDETRO.SEP.Store.Core
                     else
                     {
                         Logger.Error("GetPatchesStatusWDates: User's identity is not as expected. Can not work out authorization claims", TraceCategory);
-                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.SecurityIssue), "User is not properly authenticated");
+                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unauthorized), "User is not properly authenticated");
                     }
                 }
             }
             catch (Exception e)
             {
                 Logger.Error("GetPatchesStatusWDates: Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
             }
 
             Logger.Info("GetPatchesStatusWDates: <<", TraceCategory);
@@ -310,7 +311,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
             }
 
 
@@ -382,7 +383,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
             }
 
 
@@ -407,7 +408,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
             }
 
             Logger.Info("GetLastScanDateAndVersion <<", TraceCategory);
@@ -444,7 +445,7 @@ namespace LANDETRO.SEP.Store.Core
                 catch (Exception e)
                 {
                     Logger.Error("GetPatchesInfo: Failed with [{0}]", TraceCategory, e.ToString());
-                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
                 }
             }
             else
@@ -473,7 +474,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
             }
 
 
@@ -503,7 +504,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
             }
 
 
@@ -528,7 +529,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
             }
 
 
@@ -562,7 +563,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
             }
 
 
@@ -587,7 +588,7 @@ namespace LANDETRO.SEP.Store.Core
                 if (count != 1)
                 {
                     Logger.Error("AddPatchesInfo: Found [{0}] different hostnames, only one hostname in list is supported for this method call", TraceCategory, count);
-                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.WriteInvalidData), "Multiple hostnames found in list. This is not supported");
+                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.AddPatchesInfoFailure), "Multiple hostnames found in list. This is not supported");
                 }
 
                 String hostname = patchInfoes.First().Hostname;
@@ -665,7 +666,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("AddPatchesInfo: Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.WriteInvalidData));
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.AddPatchesInfoFailure));
             }
 
             Logger.Info("AddPatchesInfo: <<", TraceCategory);
@@ -685,7 +686,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.WriteFailed));
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorUpdatingPatchManagement));
             }
 
             Logger.Info("AddPatchSummary <<", TraceCategory);
@@ -710,7 +711,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.WriteFirstPartyDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorUpdatingPatchManagement), e.Message);
             }
 
             Logger.Info("UpdatePatchesStatusPatches <<", TraceCategory);
@@ -738,7 +739,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.WriteFirstPartyDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorUpdatingPatchManagement), e.Message);
             }
 
             Logger.Info("UpdatePatchStatusPatch <<", TraceCategory);
@@ -763,7 +764,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.WriteFirstPartyDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorUpdatingPatchManagement), e.Message);
             }
 
             Logger.Info("UpdatePatchStatusHashes <<", TraceCategory);
@@ -791,7 +792,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.WriteFirstPartyDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorUpdatingPatchManagement), e.Message);
             }
 
             Logger.Info("UpdatePatchStatusHash <<", TraceCategory);
@@ -801,12 +802,12 @@ namespace LANDETRO.SEP.Store.Core
         {
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.InvalidCallOptions), "Tenant name must not be empty!");
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.TenantNameMissing), "Tenant name must not be empty!");
             }
 
             if (string.IsNullOrEmpty(reportOriginatorGuid))
             {
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UserNotFound), "Report Originator GUID must not be empty!");
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReportOriginatorGuidMissing), "Report Originator GUID must not be empty!");
             }
 
             IEnumerable<PatchInfo> results = new List<PatchInfo>();
@@ -823,7 +824,7 @@ namespace LANDETRO.SEP.Store.Core
                     if (ContractServiceBase.UserCanGenerateReports(tenantName, reportOriginatorGuid) == false)
                     {
                         Logger.Warn("GetPatchesStatusForReporting: User with GUID {0} does not have permission to generate reports for tenant {1}!", TraceCategory, reportOriginatorGuid, tenantName);
-                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.SecurityIssue), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
+                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unauthorized), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
                     }
 
                     IEnumerable<string> devicesWithPermission = GetAvailableDevicesWithPermissionForReporting(tenantName, reportOriginatorGuid);
@@ -848,7 +849,7 @@ namespace LANDETRO.SEP.Store.Core
                 else
                 {
                     Logger.Error("Only system and super users can trigger the generation of reports. (Call failed for user with GUID: {0}).", TraceCategory, Thread.CurrentPrincipal.Identity.Name);
-                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.SecurityIssue), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
+                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unauthorized), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
                 }
             }
             catch (FaultException e)
@@ -859,7 +860,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("GetPatchesStatusForReporting: Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Generic), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unknown), e.Message);
             }
 
             Logger.Info("GetPatchesStatusForReporting: <<", TraceCategory);
@@ -874,12 +875,12 @@ namespace LANDETRO.SEP.Store.Core
         {
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.InvalidCallOptions), "Tenant name must not be empty!");
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.TenantNameMissing), "Tenant name must not be empty!");
             }
 
             if (string.IsNullOrEmpty(reportOriginatorGuid))
             {
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.UserNotFound), "Report Originator GUID must not be empty!");
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReportOriginatorGuidMissing), "Report Originator GUID must not be empty!");
             }
 
             List<PatchInfo> results = null;
@@ -896,7 +897,7 @@ namespace LANDETRO.SEP.Store.Core
                     if (ContractServiceBase.UserCanGenerateReports(tenantName, reportOriginatorGuid) == false)
                     {
                         Logger.Warn("GetPatchesByStatusForReporting: User with GUID {0} does not have permission to generate reports for tenant {1}!", TraceCategory, reportOriginatorGuid, tenantName);
-                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.SecurityIssue), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
+                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unauthorized), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
                     }
 
                     IEnumerable<string> devicesWithPermission = GetAvailableDevicesWithPermissionForReporting(tenantName, reportOriginatorGuid);
@@ -921,7 +922,7 @@ namespace LANDETRO.SEP.Store.Core
                 else
                 {
                     Logger.Error("GetPatchesByStatusForReporting: Only system and super users can trigger the generation of reports. (Call failed for user with GUID: {0}).", TraceCategory, Thread.CurrentPrincipal.Identity.Name);
-                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.SecurityIssue), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
+                    throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unauthorized), string.Format("User with GUID {0} is not authorized to generate reports.", reportOriginatorGuid));
                 }
             }
             catch (FaultException e)
@@ -932,7 +933,7 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception e)
             {
                 Logger.Error("GetPatchesByStatusForReporting: Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Generic), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unknown), e.Message);
             }
 
             Logger.Info("GetPatchesByStatusForReporting: <<", TraceCategory);
@@ -957,7 +958,7 @@ namespace LANDETRO.SEP.Store.Core
         {
             if (patchInfoStored == null)
             {
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.InvalidItemToUpdate), "Record does not exist whilst attempt to update");
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.RecordNotFound), "Record does not exist whilst attempt to update");
             }
 
             if (status == PatchStatus.Installed)
@@ -977,7 +978,7 @@ namespace LANDETRO.SEP.Store.Core
         {
             // if the patch already FAILED and the status could be changed into 'APPROVED' (when the policy is changed), 
             // this will force it back to 'FAILED', because no SW can tell what is the exact error message, otherwise it will always re-try to install this patch
-            if (patchInfo.Status == PatchStatus.Failed && status != PatchStatus.Blocked)
+            if (patchInfo.Status == PatchStatus.Failed && status != PatchStatus.Ignored)
             {
                 return;
             }
@@ -1057,10 +1058,10 @@ namespace LANDETRO.SEP.Store.Core
                 }
                 switch (patchInfo.UpdateType)
                 {
-                    case PatchUpdateType.Security:
+                    case PatchUpdateType.SecurityUpdate:
                         ChangePatchStatus(patchInfo, application.SecurityUpdatesAction);
                         break;
-                    case PatchUpdateType.NonSecurity:
+                    case PatchUpdateType.NonSecurityUpdate:
                         ChangePatchStatus(patchInfo, application.NonSecurityUpdatesAction);
                         break;
                     case PatchUpdateType.ServicePack:
@@ -1072,8 +1073,8 @@ namespace LANDETRO.SEP.Store.Core
 
         private void ChangePatchStatus(PatchInfo patchInfo, ApprovalAction approval)
         {
-            if (approval == ApprovalAction.Block)
-                ChangePatchStatus(patchInfo, PatchStatus.Blocked);
+            if (approval == ApprovalAction.Ignore)
+                ChangePatchStatus(patchInfo, PatchStatus.Ignored);
             else if (approval == ApprovalAction.Approve)
                 ChangePatchStatus(patchInfo, PatchStatus.Approved);
         }
@@ -1083,7 +1084,7 @@ namespace LANDETRO.SEP.Store.Core
         {
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.InvalidCallOptions), "Tenant name must not be empty!");
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.TenantNameMissing), "Tenant name must not be empty!");
             }
 
             int result = -1;
@@ -1125,14 +1126,14 @@ namespace LANDETRO.SEP.Store.Core
                     else
                     {
                         Logger.Error("GetPatchCountBytStatus: User's identity is not as expected. Can not work out authorization claims", TraceCategory);
-                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.SecurityIssue), "User is not properly authenticated");
+                        throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.Unauthorized), "User is not properly authenticated");
                     }
                 }
             }
             catch (Exception e)
             {
                 Logger.Error("GetPatchCountBytStatus: Failed with [{0}]", TraceCategory, e.ToString());
-                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ReadDataFailed), e.Message);
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorReadingData), e.Message);
             }
 
             Logger.Info("GetPatchCountBytStatus: <<", TraceCategory);

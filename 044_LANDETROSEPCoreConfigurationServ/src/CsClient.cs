@@ -182,7 +182,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
         {
             if (String.IsNullOrEmpty(pTenantName))
             {
-                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNamenullorempty);
+                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNameNotSpecified);
             }
             // The database config is loaded once and kept. InvalidateCache does not reload it, so
             // it reflects the service state at first use.
@@ -213,7 +213,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
             Logger.Info("+++GetDevices()", CAT);
             if (String.IsNullOrEmpty(pTenantName))
             {
-                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNamenullorempty);
+                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNameNotSpecified);
             }
 
             if (devicesCache == null)
@@ -263,7 +263,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
         {
             if (String.IsNullOrEmpty(pTenantName))
             {
-                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNamenullorempty);
+                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNameNotSpecified);
             }
             if (groupsCache == null)
             {
@@ -302,7 +302,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
         {
             if (String.IsNullOrEmpty(pTenantName))
             {
-                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNamenullorempty);
+                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNameNotSpecified);
             }
             if (policiesCache == null)
             {
@@ -337,7 +337,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
         {
             if (String.IsNullOrEmpty(pTenantName))
             {
-                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNamenullorempty);
+                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNameNotSpecified);
             }
             if (rbacCache == null)
             {
@@ -374,7 +374,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
         {
             if (String.IsNullOrEmpty(pTenantName))
             {
-                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNamenullorempty);
+                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNameNotSpecified);
             }
             if (settingsCache == null)
             {
@@ -411,7 +411,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
         {
             if (String.IsNullOrEmpty(pTenantName))
             {
-                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNamenullorempty);
+                throw new SEPConfigurationException(SEPConfigurationErrorType.TenantNameNotSpecified);
             }
             if (servicesCache == null)
             {
@@ -1354,7 +1354,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
             Device device = GetDevices(this.tenantName).FindDeviceByName(hostName);
             if (device != null)
             {
-                GroupPolicyRelation gpr = GetPolicies(this.tenantName).FindEffectiveGroupPolicyRelation(device.ParentGuid, Service.Antivirus);
+                GroupPolicyRelation gpr = GetPolicies(this.tenantName).FindEffectiveGroupPolicyRelation(device.ParentGuid, Service.AntiVirus);
                 
                 // Only the first policy of the effective relation decides the exclusion mode. With
                 // no policies, the result is empty and the device's own entries are not added
@@ -1362,10 +1362,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
                 if (gpr.Policies.Count > 0)
                 {
                     AntivirusPolicy previousPolicy = gpr.Policies[0] as AntivirusPolicy;
-                    // DefaultGlobal takes the tenant-wide antivirus exclusion list. Any other mode
+                    // Global takes the tenant-wide antivirus exclusion list. Any other mode
                     // uses the policy's custom entries. A missing global settings object adds
                     // nothing.
-                    if (previousPolicy.ExclusionListMode == ExclusionListMode.DefaultGlobal)
+                    if (previousPolicy.ExclusionListMode == ExclusionListMode.Global)
                     {
                         Antivirus gavs = GetServices(this.tenantName).AntivirusSettings;
                         if (gavs != null)

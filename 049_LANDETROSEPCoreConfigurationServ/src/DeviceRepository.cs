@@ -188,7 +188,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal
                                 var existingApproval = existing.PatchApprovals.FirstOrDefault(
                                     pa =>
                                     pa.PatchTitle.Equals(approval.PatchTitle, StringComparison.InvariantCultureIgnoreCase)
-                                    && (((pa.PatchDate == approval.PatchDate) && (pa.PatchDate.HasValue && approval.PatchDate.HasValue)) ||
+                                    && (((pa.PatchDate == approval.PatchDate) && (pa.PatchDate != DateTime.MinValue && approval.PatchDate != DateTime.MinValue)) ||
                                           ((pa.PatchDate == null) && (approval.PatchDate == null))));
 
                                 if (existingApproval != null)

@@ -20,6 +20,16 @@ namespace LANDETRO.SEP.Core.DirectoryManagement.Base
         PasswordExpired = 1003,
         UserLockedOut = 1004,
         IncorrectUsernameOrPassword = 1005,
+        ADFailedToAuthenticateLocked = 1006,
+        ADFailedToAuthenticateMismatch = 1007,
+        ADFailedToGetUser = 1008,
+        ADFailedToInit = 1009,
+        ADMustChangePasswordAtNextLogon = 1010,
+        ADPasswordExpired = 1011,
+        LoginInvalidCredentials = 1012,
+        LoginUserCantChangePassword = 1013,
+        LoginUserInvalidUsername = 1014,
+        LoginUserIsLockedOut = 1015,
     }
 
     /// <summary>

@@ -171,7 +171,7 @@ namespace LANDETRO.SEP.Core.TempAccess
 
                 RequestKeyCode code = this.IsRequestKeyValid(requestKey);
 
-                if (code != RequestKeyCode.RequestKeyValid)
+                if (code != RequestKeyCode.ValidKey)
                 {
                     return accessCode;
                 }
@@ -317,7 +317,7 @@ namespace LANDETRO.SEP.Core.TempAccess
                 RequestKey = requestKey
             };
 
-            if (requestKeyCode == RequestKeyCode.RequestKeyValid)
+            if (requestKeyCode == RequestKeyCode.ValidKey)
             {
                 //get tracked device name
                 var deviceGuid = GetDeviceIdentfier(requestKey);
@@ -350,7 +350,7 @@ namespace LANDETRO.SEP.Core.TempAccess
                 if (device == null)
                 {
                     Logger.Warn("The computer which requested the temporary access having guid {0} does not exist in the computer list!", CAT, deviceGuid);
-                    return RequestKeyCode.ComputerNoExist;
+                    return RequestKeyCode.NoDevice;
                 }
                 var serviceStatus = device.ServiceStatuses.FirstOrDefault(p => p.Service == Service.MainAgent);
                 if (serviceStatus == null || (serviceStatus.SubagentStatus != AgentStatus.Installed))
@@ -398,23 +398,23 @@ namespace LANDETRO.SEP.Core.TempAccess
                 if (nrCRC != crc)
                 {
                     Logger.Warn("Invalid request key checksum!", CAT);
-                    return RequestKeyCode.CrcInvalid;
+                    return RequestKeyCode.InvalidRequesstKey;
                 }
                 for (int i = 0; i < 12; i++)
                 {
                     if (GetBit(138 + i, KeyType.RequestKey) != GetBit(116 + i, KeyType.RequestKey))
                     {
                         Logger.Warn("Invalid request key checksum!", CAT);
-                        return RequestKeyCode.CrcInvalid;
+                        return RequestKeyCode.InvalidRequesstKey;
                     }
                     
                 }
-                return RequestKeyCode.RequestKeyValid;
+                return RequestKeyCode.ValidKey;
             }
             catch (Exception ex)
             {
                 Logger.Error("Error while determining whether the request key is valid: {0}", CAT, ex.Message);
-                return RequestKeyCode.InvalidRequestKey;
+                return RequestKeyCode.InvalidRequesstKey;
             }
 
         }

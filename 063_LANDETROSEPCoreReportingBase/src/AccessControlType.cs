@@ -24,5 +24,11 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// </summary>
         [EnumMember]
         Deny,
+
+        /// <summary>
+        /// Access type not known
+        /// </summary>
+        [EnumMember]
+        Unknown
     }
 }

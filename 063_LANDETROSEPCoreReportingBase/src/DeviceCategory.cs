@@ -69,6 +69,32 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// Human interface devices such as mice, keyboards etc..
         /// </summary>
         [EnumMember]
-        HID
+        HID,
+
+        /// <summary>
+        /// Device classes reported by the endpoint control alerts
+        /// </summary>
+        [EnumMember]
+        All,
+        [EnumMember]
+        Bluetooth,
+        [EnumMember]
+        Card,
+        [EnumMember]
+        Cdrom,
+        [EnumMember]
+        Fixed,
+        [EnumMember]
+        FloppyDisks,
+        [EnumMember]
+        Serial,
+        [EnumMember]
+        Smartphone,
+        [EnumMember]
+        Tape,
+        [EnumMember]
+        Unknown,
+        [EnumMember]
+        Usb
     }
 }

@@ -43,5 +43,19 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// </summary>
         [EnumMember]
         Restored,
+
+        /// <summary>
+        /// Where the detected object was stored
+        /// </summary>
+        [EnumMember]
+        EmailExchange,
+        [EnumMember]
+        EndpointDrive,
+        [EnumMember]
+        EndpointEmailExchange,
+        [EnumMember]
+        EndpointNetworkShare,
+        [EnumMember]
+        SharePoint
     }    
 }

@@ -135,6 +135,17 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         {
         }
 
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="reportType">The asset report type.</param>
+        /// <param name="deviceHostNames">The list of host names used for filtering.</param>
+        /// <param name="reportGeneratorGuid">The report generator guid (User's guid)</param>
+        protected AssetByDeviceFilter(ReportType reportType, IEnumerable<string> deviceHostNames, string reportGeneratorGuid)
+            : base(reportType, default(Store.Base.SearchDateField), deviceHostNames, reportGeneratorGuid)
+        {
+        }
+
 
 
         /// <summary>
@@ -215,6 +226,17 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// </summary>
         protected AssetByGroupFilter()
             : base()
+        {
+        }
+
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="reportType">The asset report type.</param>
+        /// <param name="groupNames">The list of group guids used for filtering.</param>
+        /// <param name="reportGeneratorGuid">The report generator guid (User's guid)</param>
+        protected AssetByGroupFilter(ReportType reportType, IEnumerable<string> groupNames, string reportGeneratorGuid)
+            : base(reportType, default(Store.Base.SearchDateField), null, null, groupNames, reportGeneratorGuid)
         {
         }
 
@@ -723,7 +745,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// <param name="reportOriginatorGuid">The unique identifier of the user creating the report.</param>
         /// <param name="hostNames">The device or list of host names used for filtering.</param>
         public InstalledUpdatesByDeviceFilter(DateTime startDate, DateTime endDate, String reportOriginatorGuid, IEnumerable<String> hostNames)
-            : base(ReportType.InstalledUpdatesByDevice, Store.Base.SearchDateField.DateInstalledChanged, Store.Base.PatchStatus.Installed, startDate, endDate, hostNames, reportOriginatorGuid)
+            : base(ReportType.InstalledUpdatesByDevice, Store.Base.SearchDateField.Date/*TMPMAP:DateInstalledChanged*/, Store.Base.PatchStatus.Installed, startDate, endDate, hostNames, reportOriginatorGuid)
         {
         }
 

@@ -10,7 +10,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
     /// Serialized as a data contract, so renaming a member changes the wire and stored form.
     /// </summary>
     [DataContract]
-    public class ReportConfigData
+    public partial class ReportConfigData
     {
         [DataMember]
         public string TenantName { get; set; }

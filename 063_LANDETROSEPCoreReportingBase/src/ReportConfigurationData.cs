@@ -11,15 +11,8 @@ namespace LANDETRO.SEP.Core.Reporting.Base
     /// Report configuration data
     /// </summary>
     [KnownType("GetDerivedTypes")]
-    [DataContract]
-    public class ReportConfigData
+    public partial class ReportConfigData
     {
-        /// <summary>
-        /// Get or set the type of the report
-        /// </summary>
-        [DataMember]
-        public int ReportTypeId { get; set; }
-
         /// <summary>
         /// Get or set the configuration GUID
         /// </summary>

@@ -80,7 +80,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
                 userGroupGuids = client.Client.GetAllGroupsForUser(userGuid, this.ConfigurationData.TenantName).Select(x => x.ObjectGuid).ToList();
             }
 
-            using (var client = new CsClient(this.ConfigurationData.TenantName, populateCache: true))
+            using (var client = new CsClient(this.ConfigurationData.TenantName, true))
             {
                 var csDirectGroups = client.GetAccessibleGroupsForUser(userGuid).Select(csGroup => csGroup.Guid);
                 if (csDirectGroups.Count() > 0)
@@ -104,7 +104,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         protected string GetGroupOfDevice(string deviceName)
         {
             string parrentGroup = string.Empty;
-            using (var client = new CsClient(this.ConfigurationData.TenantName, populateCache: true))
+            using (var client = new CsClient(this.ConfigurationData.TenantName, true))
             {
                 // FindDeviceByName's result is dereferenced without a check.
                 parrentGroup = client.GetDevices(this.ConfigurationData.TenantName).FindDeviceByName(deviceName).ParentGuid;
@@ -116,7 +116,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         {
             List<string> deviceNames = new List<string>();
 
-            using (var client = new CsClient(this.ConfigurationData.TenantName, populateCache: true))
+            using (var client = new CsClient(this.ConfigurationData.TenantName, true))
             {
                 deviceNames = client.GetDevices(this.ConfigurationData.TenantName).GetDevicesForGroup(groupGuid).Select(a => a.FriendlyName).ToList();
             }
@@ -127,7 +127,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         protected List<string> GetAllGroups()
         {
             List<string> computerGroups = new List<string>();
-            using (var client = new CsClient(this.ConfigurationData.TenantName, populateCache: true))
+            using (var client = new CsClient(this.ConfigurationData.TenantName, true))
             {
                 // The unclassified group is always excluded from the list of all groups.
                 computerGroups = client.GetGroups(this.ConfigurationData.TenantName).Groups.Where(g => g.Guid != ConfigurationService.Base.Group.UNCLASSIFIED_GRP_GUID).Select(group => group.Guid).ToList();
@@ -145,9 +145,9 @@ namespace LANDETRO.SEP.Core.Reporting.Base
             {
                 throw new InvalidOperationException("Report Filter Dates");
             }
-            if (status == PatchStatus.All)
+            if (status == (PatchStatus)(-1)/*TMPMAP*/)
             {
-                return new SearchDateFilter(SearchDateField.CreationDate, this.ConfigurationData.ReportFilters.FromDate.Value, ConfigurationData.ReportFilters.ToDate.Value);
+                return new SearchDateFilter(SearchDateField.Date/*TMPMAP:CreationDate*/, this.ConfigurationData.ReportFilters.FromDate.Value, ConfigurationData.ReportFilters.ToDate.Value);
             }
             else
             {
@@ -162,14 +162,14 @@ namespace LANDETRO.SEP.Core.Reporting.Base
             var filters = new List<SearchDateFilter>();
             using (var client = new WCFClient<IPatchReporting, SEPFormsInspector>(Authentication.ASFormsAuthentication))
             {
-                if (patchStatus == PatchStatus.All)
+                if (patchStatus == (PatchStatus)(-1)/*TMPMAP*/)
                 {
                     // The single filter list is reused for each status. It is cleared after every
                     // call, so each request sends exactly one date filter.
                     foreach (PatchStatus status in Enum.GetValues(typeof(PatchStatus)).Cast<PatchStatus>())
                     {
                         // Excluded patches are never part of an All report.
-                        if (status != PatchStatus.Excluded)
+                        if (status != PatchStatus.Ignored/*TMPMAP*/)
                         {
                             filters.Add(ResolveSearchFilter(status));
                             var list = client.Client.GetPatchesByStatusForReporting(filters, status, this.ConfigurationData.TenantName, this.ConfigurationData.ReportFilters.ReportOriginatorGuid, this.ConfigurationData.ReportFilters.DeviceHostNames);

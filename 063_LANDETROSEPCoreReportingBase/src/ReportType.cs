@@ -174,6 +174,12 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// Encryption is not applied or failed on devices assigned to selected group
         /// </summary>
         [EnumMember]
-        EncryptionAlertsAttachedToGroup = 28
+        EncryptionAlertsAttachedToGroup = 28,
+
+        /// <summary>
+        /// A report type defined in the report extension file (ReportingSettings.ReportExtensionFileName)
+        /// </summary>
+        [EnumMember]
+        CreateCustomReport = 29
     }
 }

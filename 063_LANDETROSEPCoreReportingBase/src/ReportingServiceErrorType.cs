@@ -147,6 +147,42 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// <summary>
         /// When the supplied devices are empty or null
         /// </summary>
-        DevicesNotSelected
+        DevicesNotSelected,
+        /// <summary>
+        /// Errors the reporting service, its store, its generators and its scheduler raise by name
+        /// </summary>
+        CastingReportConfigDataFailed,
+        ConnectionStringFailed,
+        CreateReportObjectFailed,
+        ERR_MISS_PARAM,
+        EmptyIdentity,
+        EmptyTenantProvided,
+        EndDateAfterStartDate,
+        ErrorProcessingSEPIdentity,
+        FilterDateOutOfRange,
+        GeneralError,
+        IdentifierMissingOrInvalid,
+        InvalidDateRangeException,
+        InvalidFilterType,
+        InvalidReportConfigGuid,
+        InvalidScheduledReportConfiguration,
+        MissingTenant,
+        NoDeviceIsSpecified,
+        NoPermissionToGenerateReports,
+        NullOrEmptyUserGuid,
+        ReportConfigDataNullException,
+        ReportConfigGuidNotSpecified,
+        ReportDataNotGenerated,
+        ReportGeneratorFailedInitializingExpectedReportConfigurationNotPassed,
+        ReportGuidNotSpecified,
+        ReportNullException,
+        ReportScheduleDataNullException,
+        ReportTypeResolverFailedGeneratingReport,
+        ReportTypeResovererFailedResovingReportDetail,
+        ReportUnknownGuid,
+        StartDateAfterEndDate,
+        TenantNameNotSpecified,
+        UnexpectedError,
+        UserNotAllowedToGenerateReports
     }
 }

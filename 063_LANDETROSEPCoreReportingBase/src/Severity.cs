@@ -25,6 +25,12 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// Critical
         /// </summary>
         [EnumMember]
-        Critical
+        Critical,
+
+        /// <summary>
+        /// Severity not known
+        /// </summary>
+        [EnumMember]
+        Unknown
     }
 }

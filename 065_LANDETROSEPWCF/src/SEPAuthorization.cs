@@ -60,17 +60,15 @@ namespace LANDETRO.SEP.WCF
                 {
                     CleanClaimsCache();
                 };
-                // These three handlers are assigned with = rather than +=, so they replace any
-                // handler already attached to these members.
-                client.PermissionsChanged = (o, p) =>
+                client.PermissionsChanged += (o, p) =>
                 {
                     CleanClaimsCache();
                 };
-                client.RoleAssignmentsChanged = (o, r) =>
+                client.RoleAssignmentsChanged += (o, r) =>
                 {
                     CleanClaimsCache();
                 };
-                client.RoleRelationsChanged = (o, r) =>
+                client.RoleRelationsChanged += (o, r) =>
                 {
                     CleanClaimsCache();
                 };
@@ -381,7 +379,7 @@ namespace LANDETRO.SEP.WCF
                         CsClient.GetRoleBasedAccess(tenantName).GetFailSafePermissions(CsClient.GetGroups(tenantName))
                             .ForEach(permission =>
                             {
-                                claimsToAdd.Add(new Claim(ClaimTypes.Authorization, permission));
+                                claimsToAdd.Add(new Claim(ClaimTypes.AuthorizationDecision, permission));
                                 Logger.Info("ResolveClaimsForUser: Added default/fail-safe permission [{0}] for user [{1}]", Category, permission, formsIdentity.Name);
                             });
                     }
@@ -399,7 +397,7 @@ namespace LANDETRO.SEP.WCF
                             {
                                 permissions.ForEach(permission =>
                                 {
-                                    claimsToAdd.Add(new Claim(ClaimTypes.Authorization, permission));
+                                    claimsToAdd.Add(new Claim(ClaimTypes.AuthorizationDecision, permission));
                                     Logger.Info("ResolveClaimsForUser: Added permission [{0}] for user [{1}]", Category, permission, formsIdentity.Name);
                                 });
                             }
@@ -434,7 +432,7 @@ namespace LANDETRO.SEP.WCF
                                                     {
                                                         permissions.ForEach(permission =>
                                                         {
-                                                            claimsToAdd.Add(new Claim(ClaimTypes.Authorization, permission));
+                                                            claimsToAdd.Add(new Claim(ClaimTypes.AuthorizationDecision, permission));
                                                             Logger.Info("ResolveClaimsForUser: Added permission [{0}] for user [{1}]", Category, permission, formsIdentity.Name);
 
                                                         });

@@ -27,7 +27,7 @@ namespace LANDETRO.SEP.WCF
         /// <summary>
         /// LANDETRO Namespace
         /// </summary>
-        private const string LandetroNamespace = "http://www.landetro.com";
+        private const string LandetroNamespace = "http://www.vendor.example";
 
         private const string CanReauthenticateHeader = "CanReauthenticate";
 

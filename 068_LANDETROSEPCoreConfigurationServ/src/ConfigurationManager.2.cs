@@ -262,7 +262,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService {
             } catch (Exception ex) {
                 Logger.Error("SetGroupsForTenant: {0}", this.TraceCategory, ex.ToString());
                 throw new System.ServiceModel.FaultException<SEPConfigurationException>(
-                    new SEPConfigurationException(SEPConfigurationErrorType.GroupCouldNotBeSaved));
+                    new SEPConfigurationException(SEPConfigurationErrorType.SaveGroupFailure));
             }
         }
 

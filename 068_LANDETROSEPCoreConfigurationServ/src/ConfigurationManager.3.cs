@@ -8,7 +8,6 @@ using System.Threading;
 using LANDETRO.Common.Utilities;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Base;
-using LANDETRO.SEP.Base.Authentication;
 using LANDETRO.SEP.WCF.Base;
 using LANDETRO.SEP.WCF.Client;
 using LANDETRO.SEP.Provisioning.Base;
@@ -87,7 +86,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
         if (group.Guid.Equals(group.ParentGuid))
         {
           Logger.Error("SetGroupsForTenant: Group GUID equals Parent GUID: Display name [{0}], Guid [{1}], Parent Guid [{2}]", TraceCategory, group.DisplayName, group.Guid, group.ParentGuid);
-          throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.PARENT_GROUP_GUID_EQUALS_GROUP_GUID));
+          throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.GroupGuidSameAsParent));
         }
       }
     }
@@ -102,7 +101,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
 
       using (var provisioningClient = new SEPClient<IProvisioning, SEPFormsInspector>(Authentication.Forms))
       {
-        List<string> tenantNames = provisioningClient.Client.GetTenantNames();
+        List<string> tenantNames = provisioningClient.Client.GetTenantNames().ToList();
         foreach(string tenantName in tenantNames)
         {
           var tenantDevices = GetDevicesForTenant(tenantName);
@@ -213,7 +212,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
       // no single tenant identity to write into.
       if (Thread.CurrentPrincipal.IsInRole("System"))
       {
-        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ACCESS_DENIED));
+        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.AccessDenied));
       }
 
       try
@@ -224,7 +223,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
       catch (Exception ex)
       {
         Logger.Error("SetDevices: {0}", TraceCategory, ex.ToString());
-        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SAVING_DEVICES));
+        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SaveDeviceFailure));
       }
     }
 
@@ -366,7 +365,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
              ex)
       {
         Logger.Error("SetDevicesForTenant: {0}", TraceCategory, ex.ToString());
-        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SAVING_DEVICES));
+        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SaveDeviceFailure));
       }
     }
 
@@ -385,7 +384,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
       // Only SYSTEM may read the database configuration of all tenants.
       if (!IsSystem)
       {
-        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ACCESS_DENIED));
+        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.AccessDenied));
       }
 
       try
@@ -395,7 +394,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
       catch (Exception ex)
       {
         Logger.Error("GetStore: {0}", TraceCategory, ex.ToString());
-        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.GET_DB_CONFIG));
+        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.DatabaseConfigNotAvailable));
       }
     }
     
@@ -419,7 +418,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
 
           using (var provisioningClient = new SEPClient<IProvisioning, SEPFormsInspector>(Authentication.Forms))
           {
-            List<string> tenantNames = provisioningClient.Client.GetTenantNames();
+            List<string> tenantNames = provisioningClient.Client.GetTenantNames().ToList();
             foreach (string tenantName in tenantNames)
             {
               CSRoleBasedAccess tenantRBAC = GetRoleBasedAccessForTenant(tenantName);
@@ -447,7 +446,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
     {
       if (Thread.CurrentPrincipal.IsInRole("System"))
       {
-        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ACCESS_DENIED));
+        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.AccessDenied));
       }
 
       try
@@ -458,7 +457,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
       catch (Exception ex)
       {
         Logger.Error("SetRoleBasedAccess: {0}", TraceCategory, ex.ToString());
-        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.RBAC_SAVING));
+        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SaveRbacFailure));
       }
     }
 
@@ -540,7 +539,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
       {
         Logger.Error("SetRoleBasedAccessForTenant: {0}", TraceCategory, ex.ToString());
         // Unlike the other handlers, this fault carries the inner exception.
-        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.RBAC_SAVING, ex));
+        throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SaveRbacFailure, ex));
       }
     }
     #endregion RBAC

@@ -6,11 +6,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using System.ServiceModel;
-using LANDETRO.SEP.Core.ConfigurationService.Business.Exceptions;
 using LANDETRO.SEP.Core.ConfigurationService.Business;
 using LANDETRO.Common.Utilities;
-using LANDETRO.SEP.Core.ConfigurationService.DAL.SPcalls;
-using LANDETRO.SEP.Core.ConfigurationService.DAL;
+using LANDETRO.SEP.Core.ConfigurationService.Dal;
 using LANDETRO.SEP.Core.ConfigurationService.Base.RBAC;
 using LANDETRO.SEP.Core.ConfigurationService.Telemetry;
 

@@ -454,7 +454,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("SetPoliciesForTenant: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SET_POLICY_FOR_TENANT_FAILED));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SavePoliciesFailure));
             }
         }
     }

@@ -2,9 +2,6 @@ using LANDETRO.Common.Utilities;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
-using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects.PolicyTree;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Exceptions;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Extensions;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Services;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Settings;
@@ -13,7 +10,6 @@ using LANDETRO.SEP.Core.ConfigurationService.Telemetry;
 using LANDETRO.SEP.Provisioning.Base;
 using LANDETRO.SEP.WCF.Base;
 using LANDETRO.SEP.WCF.Client;
-using LANDETRO.SEP.WCF.Client.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -106,7 +102,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                     // through GetSettingsForTenant, which applies its own access check.
                     using (SEPClient<IProvisioning, SEPFormsInspector> client = new SEPClient<IProvisioning, SEPFormsInspector>(Authentication.Forms))
                     {
-                        string[] tenantNames = client.Client.GetTenantNames();
+                        string[] tenantNames = client.Client.GetTenantNames().ToArray();
                         foreach (string tenantName in tenantNames)
                         {
                             CSSettings csSettings = GetSettingsForTenant(tenantName);
@@ -132,7 +128,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("GetSettings: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ConfigurationGettingSettingsUnexpected));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.LoadSettingsFailure));
             }
         }
 
@@ -149,7 +145,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             if (Thread.CurrentPrincipal.IsInRole("System"))
             {
                 Logger.Info("---SetSettings() throw: System", TraceCategory);
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ConfigurationSettingsAccessDenied));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.AccessDenied));
             }
 
             try
@@ -162,7 +158,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("---SetSettings() throw: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ConfigurationSettingsSaveException));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SaveSettingsFailure));
             }
 
             Logger.Info("---SetSettings()", TraceCategory);
@@ -202,7 +198,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("GetSettingsForTenant: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ConfigurationGettingSettingsUnexpected));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.LoadSettingsFailure));
             }
         }
 
@@ -283,7 +279,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("SetSettingsForTenant: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ConfigurationSettingsSaveException));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SaveSettingsFailure));
             }
         }
         #endregion
@@ -308,7 +304,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
 
                 using (SEPClient<IProvisioning, SEPFormsInspector> client = new SEPClient<IProvisioning, SEPFormsInspector>(Authentication.Forms))
                 {
-                    string[] tenantNames = client.Client.GetTenantNames();
+                    string[] tenantNames = client.Client.GetTenantNames().ToArray();
                     foreach (string tenantName in tenantNames)
                     {
                         CSLicensing tenantLicensing = GetLicensingForTenant(tenantName);
@@ -327,7 +323,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("GetLicensing: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ConfigurationGettingLicensingException));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.LicensingComputationFailure));
             }
         }
 
@@ -361,11 +357,11 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                             // counts.
                             if (relationPM != null && relationPM.Enabled) licensing.PatchManagementDeviceCount += groupsBusiness.GetChildDevices(g.Guid).Length;
 
-                            GroupPolicyRelation relationAV = relations.FirstOrDefault(gpr => gpr.ServiceType == Service.Antivirus);
+                            GroupPolicyRelation relationAV = relations.FirstOrDefault(gpr => gpr.ServiceType == Service.AntiVirus);
                             if (relationAV != null && relationAV.Enabled) licensing.AvDeviceCount += groupsBusiness.GetChildDevices(g.Guid).Length;
 
-                            // Antispam relations are counted into AtDeviceCount.
-                            GroupPolicyRelation relationAT = relations.FirstOrDefault(gpr => gpr.ServiceType == Service.Antispam);
+                            // Asset tracking relations are counted into AtDeviceCount.
+                            GroupPolicyRelation relationAT = relations.FirstOrDefault(gpr => gpr.ServiceType == Service.AssetTracking);
                             if (relationAT != null && relationAT.Enabled) licensing.AtDeviceCount += groupsBusiness.GetChildDevices(g.Guid).Length;
 
                             GroupPolicyRelation relationEPC = relations.FirstOrDefault(gpr => gpr.ServiceType == Service.EndPointControl);
@@ -379,7 +375,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("GetLicensingForTenant: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ConfigurationGettingLicensingException));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.LicensingComputationFailure));
             }
         }
         #endregion
@@ -401,7 +397,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
 
                     using (SEPClient<IProvisioning, SEPFormsInspector> client = new SEPClient<IProvisioning, SEPFormsInspector>(Authentication.Forms))
                     {
-                        string[] tenantNames = client.Client.GetTenantNames();
+                        string[] tenantNames = client.Client.GetTenantNames().ToArray();
                         foreach (string tenantName in tenantNames)
                         {
                             CSServices csServices = GetServicesForTenant(tenantName);
@@ -423,7 +419,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("GetServices: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ConfigurationGettingServicesException));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.LoadServicesFailure));
             }
         }
 
@@ -435,7 +431,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
         {
             // System callers are refused, as in SetSettings, before the try.
             if (Thread.CurrentPrincipal.IsInRole("System"))
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ConfigurationSettingsAccessDenied));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.AccessDenied));
 
             try
             {
@@ -446,7 +442,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("SetServicesForTenant: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ConfigurationSaveServicesException));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SaveServicesFailure));
             }
         }
 
@@ -489,7 +485,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("GetServicesForTenant: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.ConfigurationGettingServicesException));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.LoadServicesFailure));
             }
         }
         #endregion

@@ -1,7 +1,5 @@
 using LANDETRO.Common.Utilities;
 using LANDETRO.Common.WCF.Base;
-using LANDETRO.SEP.Base.Facility;
-using LANDETRO.SEP.Client.CSConfiguration;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
 using LANDETRO.SEP.Core.ConfigurationService.Base.RBAC;
@@ -178,7 +176,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("SetServicesForTenant: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SetServicesSettingsFault));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SaveServicesFailure));
             }
         }
 
@@ -226,7 +224,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("GetPlatformSettings: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.GetPlatformSettingsFault));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.LoadPlatformFailure));
             }
         }
 
@@ -288,7 +286,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("SetPlatformSettings: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SetPlatformSettingsFault));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.SavePlatformFailure));
             }
         }
 
@@ -349,7 +347,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                     {
 
                         Logger.Info("MigrateServiceStatuses() Service status not found. Device: {0}, service: {1}. Applying defaults.", TraceCategory, device.FriendlyName, service.ToString());
-                        device.ServiceStatuses.Add(new ServiceStatus(service, true, AgentStatus.NotInstalled));
+                        device.ServiceStatuses.Add(new ServiceStatus(service, true, AgentStatus.NotYetInstalled));
                         exit = true;
                     }
 

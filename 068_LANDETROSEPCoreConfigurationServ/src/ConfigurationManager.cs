@@ -3,11 +3,9 @@
 using LANDETRO.Common.Utilities;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
-using LANDETRO.SEP.Core.ConfigurationService.Base.CertificationManagement;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.ConfigurationService.Base.PostInstall;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Service_Control_Panel;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Settings;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Store;
 using LANDETRO.SEP.Core.ConfigurationService.Dal;
@@ -23,22 +21,9 @@ using System.Threading;
 using System.Xml.Serialization;
 using System.Text.RegularExpressions;
 using LANDETRO.SEP.Base;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Scheduler;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.Antivirus;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.Asset_Inventory;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.Email_Protection;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.General;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.Identity;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.Patch_Management;
 using LANDETRO.SEP.Core.ConfigurationService.Base.RBAC;
-using ICSTemplate = LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.CentralServerTemplate;
-using IATemplate=LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.Asset_Inventory.InventoryTemplate;
-using EPCTemplate=LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.Email_Protection.EmailProtectionTemplate;
-using ATTemplate=LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.Antivirus.AntivirusTemplate;
-using IDTemplate=LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.Identity.IdentityTemplate;
-using PETemplate=LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.Process_Execution.ProcessExecutionTemplate;
-using GRMTemplate=LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.LANDETRO_Remote_Management.RemoteManagementTemplate;
 using TelemetryClient = LANDETRO.SEP.Core.ConfigurationService.Telemetry.TelemetryClient;
 
 #endregion
@@ -260,7 +245,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("DeleteTenantData: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(LANDETRO.SEP.Core.ConfigurationService.Base.SEPConfigurationErrorType.DeleteTenantDataError));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(LANDETRO.SEP.Core.ConfigurationService.Base.SEPConfigurationErrorType.DeleteTenantFailure));
             }
         }
 
@@ -288,7 +273,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("DeleteTenantDataForTenant: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(LANDETRO.SEP.Core.ConfigurationService.Base.SEPConfigurationErrorType.DeleteTenantDataError));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(LANDETRO.SEP.Core.ConfigurationService.Base.SEPConfigurationErrorType.DeleteTenantFailure));
             }
 
             Logger.Info("<< DeleteTenantDataForTenant", TraceCategory);
@@ -478,11 +463,11 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             roleBasedAccess.AddRole(operationsRole);
             SetRoleBasedAccessForTenant(company, roleBasedAccess);
 
-            List<string> policyGuids = GetGroupsForTenant(company).Groups.Where(a => a.Guid != Group.UNCLASSIFIED_GRP_GUID).Select(b => b.Guid).ToList();
+            List<string> policyGuids = GetGroupsForTenant(company).Groups.Where(a => a.Guid != Base.Group.UNCLASSIFIED_GRP_GUID).Select(b => b.Guid).ToList();
 
             // Add role assignments to tenant data
-            roleBasedAccess.AddRoleAssignment(adminGroupGuid, ADObjectType.UserGroup, operationsRole.Guid, policyGuids.ToArray());
-            roleBasedAccess.AddRoleAssignment(adminGroupGuid, ADObjectType.UserGroup, platformRole.Guid);
+            roleBasedAccess.AddRoleAssignment(adminGroupGuid, ADObjectType.Group, operationsRole.Guid, policyGuids.ToArray());
+            roleBasedAccess.AddRoleAssignment(adminGroupGuid, ADObjectType.Group, platformRole.Guid, new string[0]);
             SetRoleBasedAccessForTenant(company, roleBasedAccess);
         }
 
@@ -536,14 +521,14 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                 //Create Asset Tracking Policies
                 List<GroupPolicyRelation> defaultATGroupPolicyRelations = GetDefaultGroupPolicyRelations(DefaultPolicyGenerator.DefaultAssetTrackingPolicy, defGroupGuid,
                                                                                                         defSubGroupGuid, endPointControlGroupGuid,
-                                                                                                        company, withResultsProcessors: true);
+                                                                                                        company, svcEnabledByDefault: true);
 
                 AddGroupAndSetPolicySettings(defaultATGroupPolicyRelations, company);
 
                 //Create Patch Management policies
                 List<GroupPolicyRelation> defaultPMPGroupPolicyRelations = GetDefaultGroupPolicyRelations(DefaultPolicyGenerator.DefaultPatchManagementPolicy, defGroupGuid,
                                                                                                         defSubGroupGuid, endPointControlGroupGuid,
-                                                                                                        company, withResultsProcessors: false);
+                                                                                                        company, svcEnabledByDefault: false);
 
                 AddGroupAndSetPolicySettings(defaultPMPGroupPolicyRelations, company);
 
@@ -551,7 +536,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                 //Create Antivirus policies
                 List<GroupPolicyRelation> defaultANTVRUSGroupPolicyRelations = GetDefaultGroupPolicyRelations(DefaultPolicyGenerator.DefaultAntivirusPolicy, defGroupGuid,
                                                                                                       defSubGroupGuid, endPointControlGroupGuid,
-                                                                                                       company, withResultsProcessors: false);
+                                                                                                       company, svcEnabledByDefault: false);
 
 
 
@@ -560,7 +545,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                 //Create EPC policies
                 List<GroupPolicyRelation> defaultEPCGroupPolicyRelations = GetDefaultGroupPolicyRelations(DefaultPolicyGenerator.DefaultEndPointControlPolicy, defGroupGuid,
                                                                                                         defSubGroupGuid, endPointControlGroupGuid,
-                                                                                                        company, withResultsProcessors: false);
+                                                                                                        company, svcEnabledByDefault: false);
 
 
                 AddGroupAndSetPolicySettings(defaultEPCGroupPolicyRelations, company);
@@ -580,19 +565,19 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             return new Role("Full Access Manager Group", "Full Access Manager Group Role", Guid.NewGuid().ToString(), RoleType.Operations,
                 new List<Permission> 
                 { 
-                    CreateOperationsPermission(company, OperationsPermissionType.AssessmentView),
-                    CreateOperationsPermission(company, OperationsPermissionType.PolicyManagement),
-                    CreateOperationsPermission(company, OperationsPermissionType.GroupManagement),
-                    CreateOperationsPermission(company, OperationsPermissionType.GroupView),
-                    CreateOperationsPermission(company, OperationsPermissionType.GroupMembershipView),
-                    CreateOperationsPermission(company, OperationsPermissionType.GroupMembershipManagement),
-                    CreateOperationsPermission(company, OperationsPermissionType.DashboardView),
-                    CreateOperationsPermission(company, OperationsPermissionType.ReportingView),
-                    CreateOperationsPermission(company, OperationsPermissionType.ModuleManagement),
-                    CreateOperationsPermission(company, OperationsPermissionType.RemediationManagement),
-                    CreateOperationsPermission(company, OperationsPermissionType.EndpointManagement),
-                    CreateOperationsPermission(company, OperationsPermissionType.AuditManagement),
-                    CreateOperationsPermission(company, OperationsPermissionType.ManualScanningView)
+                    CreateOperationsPermission(company, OperationsPermissionType.AddGroups),
+                    CreateOperationsPermission(company, OperationsPermissionType.ModifyGroups),
+                    CreateOperationsPermission(company, OperationsPermissionType.ViewGroups),
+                    CreateOperationsPermission(company, OperationsPermissionType.MoveDevices),
+                    CreateOperationsPermission(company, OperationsPermissionType.RemoveDevices),
+                    CreateOperationsPermission(company, OperationsPermissionType.ModifyPolicySettings),
+                    CreateOperationsPermission(company, OperationsPermissionType.DefinePolicyExceptions),
+                    CreateOperationsPermission(company, OperationsPermissionType.DisablePolicies),
+                    CreateOperationsPermission(company, OperationsPermissionType.ManageAntiVirus),
+                    CreateOperationsPermission(company, OperationsPermissionType.ManagePatchManagement),
+                    CreateOperationsPermission(company, OperationsPermissionType.ManageEndPointControl),
+                    CreateOperationsPermission(company, OperationsPermissionType.ManageDeviceOperations),
+                    CreateOperationsPermission(company, OperationsPermissionType.ManageJobs)
                 });
         }
 
@@ -605,13 +590,13 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             return new Role("Full Access Platform", "Full Access Platform Role", Guid.NewGuid().ToString(), RoleType.Platform,
                 new List<Permission> 
                 { 
-                    CreatePlatformPermission(companyName, PlatformPermissionType.LicensingManagement),
-                    CreatePlatformPermission(companyName, PlatformPermissionType.AdminGroupManagement),
-                    CreatePlatformPermission(companyName, PlatformPermissionType.ConnectionManagement),
-                    CreatePlatformPermission(companyName, PlatformPermissionType.PolicyTemplateManagement),
-                    CreatePlatformPermission(companyName, PlatformPermissionType.PlatformSettingsManagement),
-                    CreatePlatformPermission(companyName, PlatformPermissionType.TenantManagement),
-                    CreatePlatformPermission(companyName, PlatformPermissionType.IntegratedAuthenticationManagement)
+                    CreatePlatformPermission(companyName, PlatformPermissionType.ConfigureRolesAndPermissions),
+                    CreatePlatformPermission(companyName, PlatformPermissionType.GenerateReports),
+                    CreatePlatformPermission(companyName, PlatformPermissionType.ShareReports),
+                    CreatePlatformPermission(companyName, PlatformPermissionType.ConfigureAuditing),
+                    CreatePlatformPermission(companyName, PlatformPermissionType.GenerateAuditingReports),
+                    CreatePlatformPermission(companyName, PlatformPermissionType.ConfigureSettings),
+                    CreatePlatformPermission(companyName, PlatformPermissionType.ViewActivityMonitor)
                 });
         }
 

@@ -157,18 +157,18 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                     conToReturn = string.Format(conToReturn, @"|DataDirectory|\" + DatabaseType.COMMON + '.' + tenantName + ".mdf");
                     break;
 
-                case DatabaseType.CONFIGURATION:
+                case DatabaseType.Configuration:
                     // Only the configuration database turns on MultipleActiveResultSets. The base
                     // string ends in ';', so the appended key stays a valid separate entry.
-                    conToReturn = string.Format(conToReturn, @"|DataDirectory|\" + DatabaseType.CONFIGURATION + '.' + tenantName + ".mdf") + "MultipleActiveResultSets=true;";
+                    conToReturn = string.Format(conToReturn, @"|DataDirectory|\" + DatabaseType.Configuration + '.' + tenantName + ".mdf") + "MultipleActiveResultSets=true;";
                     break;
 
-                case DatabaseType.PATCHING:
-                    conToReturn = string.Format(conToReturn, @"|DataDirectory|\" + DatabaseType.PATCHING + '.' + tenantName + ".mdf");
+                case DatabaseType.PatchManagement:
+                    conToReturn = string.Format(conToReturn, @"|DataDirectory|\" + DatabaseType.PatchManagement + '.' + tenantName + ".mdf");
                     break;
 
-                case DatabaseType.REPORTING:
-                    conToReturn = string.Format(conToReturn, @"|DataDirectory|\" + DatabaseType.REPORTING + '.' + tenantName + ".mdf");
+                case DatabaseType.Reporting:
+                    conToReturn = string.Format(conToReturn, @"|DataDirectory|\" + DatabaseType.Reporting + '.' + tenantName + ".mdf");
                     break;
                 case DatabaseType.REMOTECONTROL:
                     conToReturn = string.Format(conToReturn, @"|DataDirectory|\" + DatabaseType.REMOTECONTROL + '.' + tenantName + ".mdf");
@@ -211,11 +211,11 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             {
                 databaseConfig = new List<DatabaseConfig>();
                 databaseConfig.Add(new SqlConfig(DatabaseType.COMMON,         GetLocalDBConnectionString(tenantName, DatabaseType.COMMON), isEmbedded));
-                databaseConfig.Add(new SqlConfig(DatabaseType.PATCHING,       GetLocalDBConnectionString(tenantName, DatabaseType.PATCHING), isEmbedded));
-                databaseConfig.Add(new SqlConfig(DatabaseType.CONFIGURATION,  GetLocalDBConnectionString(tenantName, DatabaseType.CONFIGURATION), isEmbedded));
+                databaseConfig.Add(new SqlConfig(DatabaseType.PatchManagement,       GetLocalDBConnectionString(tenantName, DatabaseType.PatchManagement), isEmbedded));
+                databaseConfig.Add(new SqlConfig(DatabaseType.Configuration,  GetLocalDBConnectionString(tenantName, DatabaseType.Configuration), isEmbedded));
                 databaseConfig.Add(new SqlConfig(DatabaseType.IDENTITY,       GetLocalDBConnectionString(tenantName, DatabaseType.IDENTITY), isEmbedded));
                 databaseConfig.Add(new SqlConfig(DatabaseType.REMOTECONTROL,  GetLocalDBConnectionString(tenantName, DatabaseType.REMOTECONTROL), isEmbedded));
-                databaseConfig.Add(new SqlConfig(DatabaseType.REPORTING,      GetLocalDBConnectionString(tenantName, DatabaseType.REPORTING), isEmbedded));
+                databaseConfig.Add(new SqlConfig(DatabaseType.Reporting,      GetLocalDBConnectionString(tenantName, DatabaseType.Reporting), isEmbedded));
                 databaseConfig.Add(new SqlConfig(DatabaseType.LOGGING,        GetLocalDBConnectionString(tenantName, DatabaseType.LOGGING), isEmbedded));
                 databaseConfig.Add(new SqlConfig(DatabaseType.DPMANAGER,      GetLocalDBConnectionString(tenantName, DatabaseType.DPMANAGER), isEmbedded));
             }
@@ -251,7 +251,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
         /// <returns>A new instance to the desired connection. null if failed.</returns>
         protected virtual T GetNewConnection<T>(string tenantName)
         {
-            string cs = GetConnectionString(tenantName, DatabaseType.CONFIGURATION);
+            string cs = GetConnectionString(tenantName, DatabaseType.Configuration);
             // A tenant with no configuration connection string raises ENTITY_NOT_FOUND instead of
             // returning null, despite the summary above.
             if (string.IsNullOrEmpty(cs))
@@ -351,7 +351,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("GetGroups: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.FAILED_TO_RETRIEVE_GROUPS));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.LoadGroupFailure));
             }
         }
 
@@ -410,7 +410,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception ex)
             {
                 Logger.Error("GetGroupsForTenant: {0}", TraceCategory, ex.ToString());
-                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.FAILED_TO_RETRIEVE_GROUPS));
+                throw new FaultException<SEPConfigurationException>(new SEPConfigurationException(SEPConfigurationErrorType.LoadGroupFailure));
             }
         }
 

@@ -21,7 +21,7 @@ namespace LANDETRO.SEP.Store.Base.Data
         /// datetime2 takes dates before 1753, which the SQL datetime type rejects.
         /// </summary>
         [DataMember]
-        [Column(TypeName = "datetime2")]
+        [SqlColumnType("datetime2")]
         public DateTime? ReleaseDate { get; set; }
         [DataMember]
         public string SerialNumber { get; set; }

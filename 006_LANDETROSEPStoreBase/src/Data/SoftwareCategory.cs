@@ -1,4 +1,3 @@
-using LANDETRO.SEP.Store.Base.Resources;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Runtime.Serialization;

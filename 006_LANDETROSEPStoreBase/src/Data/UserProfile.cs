@@ -17,7 +17,7 @@ namespace LANDETRO.SEP.Store.Base.Data
         /// datetime2 takes dates outside the range of SQL datetime.
         /// </summary>
         [DataMember]
-        [Column(TypeName = "datetime2")]
+        [SqlColumnType("datetime2")]
         public DateTime? LastUseTime { get; set; }
         [DataMember]
         public string SID { get; set; }

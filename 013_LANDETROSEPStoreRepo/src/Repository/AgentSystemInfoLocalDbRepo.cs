@@ -238,12 +238,12 @@ namespace LANDETRO.SEP.Store.Repo.Repository
         private Expression<Func<AgentSystemInfo, bool>> ConstructAgentSystemInfoQuery(ParameterExpression param, SearchDateFilter dateFilter, List<String> hostnames)
         {
             // At the moment the only date that we use it the TimeStamp field
-            if (dateFilter.SearchDateField == SearchDateField.Last_Update_Timestamp)
+            if (dateFilter.SearchDateField == SearchDateField.TimeStamp)
             {
                 // switches used for extensibility if we should ever get more searchable date fields
                 switch (dateFilter.SearchDateField)
                 {
-                    case SearchDateField.Last_Update_Timestamp:
+                    case SearchDateField.TimeStamp:
                         {
                             MemberExpression dateTimePropExp = Expression.PropertyOrField(param, "TimeStamp");
                             Expression minTimeComparissonExp = Expression.GreaterThanOrEqual(dateTimePropExp, Expression.Constant(dateFilter.MinDateRange, typeof(DateTime)));

@@ -72,13 +72,13 @@ namespace LANDETRO.SEP.Store.Repo.Repository
             {
                 switch (dateType)
                 {
-                    case AntivirusDateType.UPDATE:
+                    case AntivirusDateType.UpdateDefinition:
                         metadata.LastUpdateDefinitions = value;
                         break;
-                    case AntivirusDateType.QUICK_SCAN:
+                    case AntivirusDateType.QuickScan:
                         metadata.LastQuickScan = value;
                         break;
-                    case AntivirusDateType.FULL_SCAN:
+                    case AntivirusDateType.FullScan:
                         metadata.LastFullScan = value;
                         break;
                 }
@@ -90,13 +90,13 @@ namespace LANDETRO.SEP.Store.Repo.Repository
                 AntivirusMetadata md = new AntivirusMetadata() { HostName = hostname };
                 switch (dateType)
                 {
-                    case AntivirusDateType.UPDATE:
+                    case AntivirusDateType.UpdateDefinition:
                         md.LastUpdateDefinitions = value;
                         break;
-                    case AntivirusDateType.QUICK_SCAN:
+                    case AntivirusDateType.QuickScan:
                         md.LastQuickScan = value;
                         break;
-                    case AntivirusDateType.FULL_SCAN:
+                    case AntivirusDateType.FullScan:
                         md.LastFullScan = value;
                         break;
                 }

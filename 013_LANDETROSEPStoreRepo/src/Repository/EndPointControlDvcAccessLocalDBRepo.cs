@@ -133,8 +133,8 @@ namespace LANDETRO.SEP.Store.Repo.Repository
             return queryResult.GroupBy(p => p.Timestamp.Date).Select(c => new DeviceAlertSummary()
             {
                 Date = c.Key,
-                TotalAllowed = c.Where(s => s.Status == AccessStatus.Allowed).Count(),
-                TotalBlocked = c.Where(s => s.Status == AccessStatus.Blocked).Count()
+                TotalAllowed = c.Where(s => s.Status == AccessStatus.Allow).Count(),
+                TotalBlocked = c.Where(s => s.Status == AccessStatus.Block).Count()
             }).ToList();
 
         }

@@ -58,13 +58,13 @@ namespace LANDETRO.SEP.Store.Repo.Repository
             // Sort
             switch (sorter)
             {
-                case NotificationSortStrategy.ByDate:
+                case NotificationSortStrategy.NewestFirst:
                     notific = notific.OrderByDescending(no => no.Notification.Date);
                     break;
-                case NotificationSortStrategy.ByDateAsc:
+                case NotificationSortStrategy.OldestFirst:
                     notific = notific.OrderBy(no => no.Notification.Date);
                     break;
-                case NotificationSortStrategy.ById:
+                case NotificationSortStrategy.Default:
                     notific = notific.OrderBy(no => no.Id);
                     break;
             }

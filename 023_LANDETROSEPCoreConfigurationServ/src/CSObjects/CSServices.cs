@@ -9,6 +9,8 @@ using Logger = LANDETRO.Common.Utilities.Logger;
 
 namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
 {
+    using EndPointControl = LANDETRO.SEP.Core.ConfigurationService.Base.Services.EndPointControl;
+
     /// <summary>
     /// Holds the antivirus and device control settings. Either slot may be null, which stands for
     /// "no settings of that kind".

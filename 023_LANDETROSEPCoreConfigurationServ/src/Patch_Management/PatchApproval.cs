@@ -36,7 +36,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Patch_Management
             }
         }
 
-        [System.ComponentModel.DataAnnotations.Schema.Column(TypeName = "datetime2")]
+        [System.ComponentModel.DataAnnotations.Schema.Column(TypeName = "datetime")]
         public DateTime PatchDate
         {
             get { return patchDate; }

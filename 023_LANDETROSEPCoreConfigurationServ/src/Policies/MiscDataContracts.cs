@@ -36,7 +36,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		{
 			// The exception ID and the entity Guid start as the same new value; changing
 			// ExceptionID later does not update Guid.
-			ExceptionID = Guid.NewGuid().ToString();
+			ExceptionID = System.Guid.NewGuid().ToString();
 			Guid = ExceptionID;
 		}
 

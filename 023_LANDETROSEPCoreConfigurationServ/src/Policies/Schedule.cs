@@ -56,7 +56,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		/// Gets or sets the date.
 		/// </summary>
 		/// <value>The date.</value>
-		[Column(TypeName = "datetime2")]
+		[Column(TypeName = "datetime")]
 		public DateTime Date
 		{
 			get

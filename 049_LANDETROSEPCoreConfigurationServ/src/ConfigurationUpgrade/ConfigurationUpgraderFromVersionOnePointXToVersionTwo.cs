@@ -85,7 +85,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.ConfigurationUpgrade
             // endpoint control policy matters, not its tenant or group.
             var policies = _databaseContext.Policies.ToList();
             var endpointPolicy =
-                policies.FirstOrDefault(p => p.ServiceType == Service.EndpointControlService);
+                policies.FirstOrDefault(p => p.ServiceType == Service.EndPointControl);
 
             // no policies indicates a fresh installation,
             // an endpoint protection policy indicates an upgraded configuration
@@ -103,9 +103,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.ConfigurationUpgrade
         {
             // Order matters: relations and tenant names are fixed first, then roles, then devices;
             // only the relation step saves, so the rest persists only when the caller saves.
-            UpgradeGroupPolicyRelations(Service.EndpointControlService);
+            UpgradeGroupPolicyRelations(Service.EndPointControl);
             UpgradeRolesAndPermissions();
-            UpgradeDevices(Service.EndpointControlService);
+            UpgradeDevices(Service.EndPointControl);
         }
 
         #endregion

@@ -70,7 +70,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.Repositories
             if (entity != null)
             {
                 // Unlike add and update, no SaveChanges call follows here.
-                this.context.Remove<EndPointControl>(entity, true);
+                this.context.Remove(entity, true);
             }
         }
 

@@ -154,7 +154,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.Repositories
 
         public IEnumerable<Policy> FindAntivirusPoliciesForGroup(string groupGuid, bool retrieveInherited)
         {
-            return this.FindPoliciesForGroup(groupGuid, retrieveInherited, Service.Antivirus);
+            return this.FindPoliciesForGroup(groupGuid, retrieveInherited, Service.AntiVirus);
         }
 
 
@@ -165,7 +165,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.Repositories
 
         public IEnumerable<Policy> FindEndPointControlPoliciesForGroup(string groupGuid, bool retrieveInherited)
         {
-            return this.FindPoliciesForGroup(groupGuid, retrieveInherited, Service.EndpointControl);
+            return this.FindPoliciesForGroup(groupGuid, retrieveInherited, Service.EndPointControl);
         }
 
         /// <summary>
@@ -233,9 +233,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.Repositories
             Logger.Info("GetAllPolicies: Retrieving all policies from the database", CAT);
 
             var patchManagementPolicies = this.GetFullPolicies(Service.PatchManagement);
-            var antiVirusPolicies = this.GetFullPolicies(Service.Antivirus);
+            var antiVirusPolicies = this.GetFullPolicies(Service.AntiVirus);
             var assetTrackingPolicies = this.GetFullPolicies(Service.AssetTracking);
-            var endPointControlPolicies = this.GetFullPolicies(Service.EndpointControl);
+            var endPointControlPolicies = this.GetFullPolicies(Service.EndPointControl);
 
             // Three services come back as materialized lists. Asset tracking comes back as a live
             // query and is evaluated during enumeration.
@@ -526,7 +526,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.Repositories
 
             if(policy is AntivirusPolicy)
             {
-                var antivir = this.GetFullPolicies(Service.Antivirus).FirstOrDefault(p => p.Id == policy.Id) as AntivirusPolicy;
+                var antivir = this.GetFullPolicies(Service.AntiVirus).FirstOrDefault(p => p.Id == policy.Id) as AntivirusPolicy;
                 if (antivir != null)
                 {
                     existing = antivir;
@@ -555,7 +555,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.Repositories
 
             if (policy is EndPointControlProtectionPolicy)
             {
-                var endpoint = this.GetFullPolicies(Service.EndpointControl).FirstOrDefault(p => p.Id == policy.Id) as EndPointControlProtectionPolicy;
+                var endpoint = this.GetFullPolicies(Service.EndPointControl).FirstOrDefault(p => p.Id == policy.Id) as EndPointControlProtectionPolicy;
                 if(endpoint != null)
                 {
                     existing = endpoint;
@@ -611,7 +611,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.Repositories
                                             .Include(pmp => pmp.DigestRecipients)
                                             .Include(pmp => pmp.AlertRecipients)
                                             .Include(pmp => pmp.VendorApprovals.Select(va => va.Applications)).ToList();
-                case Service.Antivirus:
+                case Service.AntiVirus:
                     return context.Policies.OfType<AntivirusPolicy>()
                                             .Include(avp => avp.AlertRecipients)
                                             .Include(avp => avp.CustomExclusionEntries)
@@ -619,17 +619,21 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.Repositories
                                             .Include(avp => avp.ThreatDetectionSettings).ToList();
                 case Service.AssetTracking:
                     return context.Policies.OfType<AssetTrackingPolicy>();
-                case Service.EndpointControl:
+                case Service.EndPointControl:
+                    // The rules' lists are loaded first, from the rules themselves: the MySQL provider can't
+                    // translate them as nested includes of the policies. The context then joins the rules
+                    // it already holds to the policies.
+                    context.EndPointControlPolicyRules
+                                            .Include(r => r.PolicyUsers)
+                                            .Include(r => r.PowerUsers)
+                                            .Include(r => r.FileTypes)
+                                            .Include(r => r.ContentTemplates)
+                                            .Include(r => r.BitLockerRestrictedFileTypes)
+                                            .Include(r => r.CustomBlacklistedExceptions)
+                                            .Include(r => r.CustomWhitelistedExceptions)
+                                            .Include(r => r.AlertRecipients).Load();
                     return context.Policies.OfType<EndPointControlProtectionPolicy>()
-                                            .Include(ecp => ecp.PolicyRules)
-                                            .Include(ecp => ecp.PolicyRules.Select(r => r.PolicyUsers))
-                                            .Include(ecp => ecp.PolicyRules.Select(r => r.PowerUsers))
-                                            .Include(ecp => ecp.PolicyRules.Select(r => r.FileTypes))
-                                            .Include(ecp => ecp.PolicyRules.Select(r => r.ContentTemplates))
-                                            .Include(ecp => ecp.PolicyRules.Select(r => r.BitLockerRestrictedFileTypes))
-                                            .Include(ecp => ecp.PolicyRules.Select(r => r.CustomBlacklistedExceptions))
-                                            .Include(ecp => ecp.PolicyRules.Select(r => r.CustomWhitelistedExceptions))
-                                            .Include(ecp => ecp.PolicyRules.Select(r => r.AlertRecipients)).ToList();
+                                            .Include(ecp => ecp.PolicyRules).ToList();
                 default:
                     return Enumerable.Empty<Policy>();
             }

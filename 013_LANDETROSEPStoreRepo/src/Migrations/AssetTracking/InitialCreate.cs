@@ -3,7 +3,6 @@ namespace LANDETRO.SEP.Store.Repo.Migrations.AssetTracking
     using System.Data.Entity.Migrations;
     using System.CodeDom.Compiler;
     
-    [GeneratedCode("EntityFramework.Migrations", "6.1.2-31219")]
     public sealed partial class InitialCreate : DbMigration
     {
         public override void Up()

@@ -4,7 +4,6 @@ namespace LANDETRO.SEP.Store.Repo.Migrations.EndPointControl
     using System.Data.Entity.Migrations;
     using System.CodeDom.Compiler;
     
-    [GeneratedCode("EntityFramework.Migrations", "6.1.2-31219")]
     public sealed partial class RequestedAccessColumnAdded : DbMigration
     {
         public override void Up()

@@ -25,9 +25,9 @@ namespace LANDETRO.SEP.Core.Reporting
             // Last day of the month that dateToStart falls in. The backward search starts here, so
             // it finds the latest matching weekday of the month.
             DateTime monthEnd = new DateTime(dateToStart.Year, dateToStart.Month, DateTime.DaysInMonth(dateToStart.Year, dateToStart.Month));
-            // Any setting other than First takes the separate backward search, which writes the
+            // A day criteria (any setting other than NotSet) takes the separate backward search, which writes the
             // schedule itself.
-            if (reportConfig.FirstOrLast != FirstLastType.First)
+            if (reportConfig.FirstOrLast != DaysCriteria.NotSet)
             {
                 Logger.Info("UpdateReportNextSheduledAtMonthEnd - additional day criteria used", CAT);
 
@@ -86,7 +86,7 @@ namespace LANDETRO.SEP.Core.Reporting
             DateTime onTime = DateTime.MinValue;
             //keep track of month start
             DateTime monthStart = new DateTime(dateToStart.Year, dateToStart.Month, 1);
-            if (reportConfig.FirstOrLast != FirstLastType.First)
+            if (reportConfig.FirstOrLast != DaysCriteria.NotSet)
             {
                 Logger.Info("UpdateReportNextSheduledAtMonthStart - additional day criteria used", CAT);
 

@@ -1,0 +1,410 @@
+namespace LANDETRO.Common.WCF.Base
+{
+    using System;
+    using System.Collections.Concurrent;
+    using System.Linq;
+    using System.Reflection;
+    using System.Runtime.Remoting.Messaging;
+    using System.Runtime.Remoting.Proxies;
+    using System.Security.Principal;
+    using System.ServiceModel;
+    using System.ServiceModel.Description;
+    using System.Threading;
+
+    using LANDETRO.Common.Utilities;
+
+    /// <summary>
+    /// Client of a service published by the host: finds the endpoint of TChannel in the client
+    /// settings file, attaches a TInspector (a CustomMessageInspector) that sends the identity the
+    /// authentication asks for, and hands out the channel as Client. Each call through Client takes a
+    /// channel according to the lifetime, puts the credentials' identity on the thread while it runs,
+    /// and is tried again up to numRetries times, retryTimeout milliseconds apart, while the service
+    /// can't be reached.
+    /// </summary>
+    public class WCFClient<TChannel, TInspector> : IDisposable
+        where TChannel : class
+        where TInspector : class
+    {
+        private const string Category = "WCFClient";
+
+        /// <summary>
+        /// Channel factories shared by the clients of this type, by endpoint and inspector mode.
+        /// </summary>
+        private static readonly ConcurrentDictionary<string, ChannelFactory<TChannel>> FactoryCache = new ConcurrentDictionary<string, ChannelFactory<TChannel>>();
+
+        private readonly object callback;
+
+        private readonly ClientLifeTime lifeTime;
+
+        private readonly ClientCredentials credentials;
+
+        private readonly int numRetries;
+
+        private readonly long retryTimeout;
+
+        private readonly Authentication inspectorMode;
+
+        private readonly object channelLock = new object();
+
+        private readonly bool useFactoryCache;
+
+        /// <summary>
+        /// This client's own factories, by inspector mode, when the cache is disallowed.
+        /// </summary>
+        private readonly ConcurrentDictionary<Authentication, ChannelFactory<TChannel>> ownFactories = new ConcurrentDictionary<Authentication, ChannelFactory<TChannel>>();
+
+        private string address;
+
+        private string binding;
+
+        private TChannel keptChannel;
+
+        private TChannel client;
+
+        private bool disposed;
+
+        public WCFClient()
+            : this(null, Authentication.Guest, ClientLifeTime.CreateClientForCall, null)
+        {
+        }
+
+        public WCFClient(Authentication authentication)
+            : this(null, authentication, ClientLifeTime.CreateClientForCall, null)
+        {
+        }
+
+        /// <param name="callback">Instance that receives the callbacks of a duplex service.</param>
+        public WCFClient(object callback)
+            : this(callback, Authentication.Guest, ClientLifeTime.CreateClientForCall, null)
+        {
+        }
+
+        public WCFClient(object callback, int numRetries, long retryTimeout)
+            : this(callback, Authentication.Guest, ClientLifeTime.CreateClientForCall, null, numRetries, retryTimeout)
+        {
+        }
+
+        public WCFClient(object callback, Authentication authentication, ClientLifeTime lifeTime, ClientCredentials credentials)
+            : this(callback, authentication, lifeTime, credentials, 0, 0)
+        {
+        }
+
+        public WCFClient(object callback, Authentication authentication, ClientLifeTime lifeTime, ClientCredentials credentials, int numRetries, long retryTimeout)
+        {
+            this.callback = callback;
+            this.lifeTime = lifeTime;
+            this.credentials = credentials;
+            this.numRetries = Math.Max(0, numRetries);
+            this.retryTimeout = Math.Max(0, retryTimeout);
+            inspectorMode = GetInspectorMode(authentication);
+            useFactoryCache = !DisallowChannelFactoryCache;
+        }
+
+        /// <summary>
+        /// When set, the clients of this type made from then on build their own channel factory and
+        /// close it on Dispose instead of sharing a cached one.
+        /// </summary>
+        public static bool DisallowChannelFactoryCache { get; set; }
+
+        /// <summary>
+        /// The service's operations. The endpoint is looked up on first use, so a missing settings
+        /// file or endpoint throws a WCFException here.
+        /// </summary>
+        public TChannel Client
+        {
+            get
+            {
+                if (disposed)
+                {
+                    throw new ObjectDisposedException(GetType().Name);
+                }
+
+                if (client == null)
+                {
+                    WCFClientSettings.GetEndpoint(typeof(TChannel), out address, out binding);
+                    client = (TChannel)new CallProxy(this).GetTransparentProxy();
+                }
+
+                return client;
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposeManagedResources)
+        {
+            if (disposed || !disposeManagedResources)
+            {
+                return;
+            }
+
+            disposed = true;
+            lock (channelLock)
+            {
+                Close(keptChannel as ICommunicationObject);
+                keptChannel = null;
+            }
+
+            foreach (var factory in ownFactories.Values)
+            {
+                Close(factory);
+            }
+        }
+
+        /// <summary>
+        /// Maps the authentication onto the inspector's four modes (see Authentication).
+        /// </summary>
+        private static Authentication GetInspectorMode(Authentication authentication)
+        {
+            switch (authentication)
+            {
+                case Authentication.Guest:
+                case Authentication.GUEST:
+                case Authentication.None:
+                case Authentication.No:
+                case Authentication.Anonymous:
+                case Authentication.Unauthenticated:
+                case Authentication.Default:
+                    return Authentication.Guest;
+                case Authentication.Administrator:
+                case Authentication.Admin:
+                case Authentication.ADMIN:
+                case Authentication.admin:
+                    return Authentication.Administrator;
+                case Authentication.SendUserIdentity:
+                case Authentication.Forms:
+                case Authentication.Form:
+                case Authentication.FormsAuth:
+                case Authentication.SEPForms:
+                case Authentication.SEP_FORMS:
+                case Authentication.ASFormsAuthentication:
+                case Authentication.CurrentUser:
+                case Authentication.User:
+                case Authentication.Yes:
+                case Authentication.Credentials:
+                case Authentication.Basic:
+                case Authentication.UserPasswordClaimAuthentication:
+                    return Authentication.SendUserIdentity;
+                default:
+                    return Authentication.System;
+            }
+        }
+
+        private static void Close(ICommunicationObject communicationObject)
+        {
+            if (communicationObject == null)
+            {
+                return;
+            }
+
+            try
+            {
+                if (communicationObject.State == CommunicationState.Faulted)
+                {
+                    communicationObject.Abort();
+                }
+                else
+                {
+                    communicationObject.Close();
+                }
+            }
+            catch (Exception)
+            {
+                communicationObject.Abort();
+            }
+        }
+
+        /// <summary>
+        /// A channel is kept for the client's life when the lifetime asks for it, when the client
+        /// has a callback, or when the contract needs a session.
+        /// </summary>
+        private bool KeepsChannel
+        {
+            get
+            {
+                if (callback != null || lifeTime == ClientLifeTime.Permanent || lifeTime == ClientLifeTime.PerWorkflow)
+                {
+                    return true;
+                }
+
+                var contract = typeof(TChannel).GetCustomAttributes(typeof(ServiceContractAttribute), true).OfType<ServiceContractAttribute>().FirstOrDefault();
+                return contract != null && contract.SessionMode == SessionMode.Required;
+            }
+        }
+
+        private ChannelFactory<TChannel> GetFactory(Authentication mode)
+        {
+            bool duplex = callback != null;
+            if (!useFactoryCache)
+            {
+                return ownFactories.GetOrAdd(mode, m => CreateFactory(m, duplex));
+            }
+
+            string key = string.Join("|", address, binding, mode, duplex);
+            return FactoryCache.GetOrAdd(key, k => CreateFactory(mode, duplex));
+        }
+
+        private ChannelFactory<TChannel> CreateFactory(Authentication mode, bool duplex)
+        {
+            var endpointAddress = new EndpointAddress(address);
+            ChannelFactory<TChannel> factory = duplex
+                ? new DuplexChannelFactory<TChannel>(callback.GetType(), WCFBindings.Create(binding), endpointAddress)
+                : new ChannelFactory<TChannel>(WCFBindings.Create(binding), endpointAddress);
+
+            var inspector = Activator.CreateInstance<TInspector>() as CustomMessageInspector;
+            if (inspector != null)
+            {
+                inspector.AuthenticationMode = mode;
+                factory.Endpoint.Behaviors.Add(inspector);
+            }
+
+            return factory;
+        }
+
+        private TChannel CreateChannel(Authentication mode)
+        {
+            ChannelFactory<TChannel> factory = GetFactory(mode);
+            var duplexFactory = factory as DuplexChannelFactory<TChannel>;
+            TChannel channel = duplexFactory != null ? duplexFactory.CreateChannel(new InstanceContext(callback)) : factory.CreateChannel();
+            ((ICommunicationObject)channel).Open();
+            return channel;
+        }
+
+        /// <summary>
+        /// The user modes send the user's identity when the thread holds one (a FormsIdentity, or
+        /// an identity the services issued); without one the call goes as Guest.
+        /// </summary>
+        private Authentication GetCallMode()
+        {
+            if (inspectorMode != Authentication.SendUserIdentity && inspectorMode != Authentication.Administrator)
+            {
+                return inspectorMode;
+            }
+
+            IIdentity identity = Thread.CurrentPrincipal == null ? null : Thread.CurrentPrincipal.Identity;
+            return identity is FormsIdentity || identity is IErrorIdentity ? inspectorMode : Authentication.Guest;
+        }
+
+        /// <summary>
+        /// Runs one call of the contract, with the lifetime, identity and retries of this client.
+        /// </summary>
+        private object Invoke(MethodBase method, object[] args)
+        {
+            for (int attempt = 0; ; attempt++)
+            {
+                TChannel channel = null;
+                bool kept = KeepsChannel;
+                IPrincipal previous = Thread.CurrentPrincipal;
+                try
+                {
+                    SetCallerIdentity();
+                    Authentication mode = GetCallMode();
+                    if (kept)
+                    {
+                        lock (channelLock)
+                        {
+                            if (keptChannel == null || ((ICommunicationObject)keptChannel).State != CommunicationState.Opened)
+                            {
+                                Close(keptChannel as ICommunicationObject);
+                                keptChannel = CreateChannel(mode);
+                            }
+
+                            channel = keptChannel;
+                        }
+                    }
+                    else
+                    {
+                        channel = CreateChannel(mode);
+                    }
+
+                    object result = method.Invoke(channel, args);
+                    if (!kept)
+                    {
+                        Close((ICommunicationObject)channel);
+                    }
+
+                    return result;
+                }
+                catch (Exception ex)
+                {
+                    Exception error = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+                    if (channel != null && (!kept || ((ICommunicationObject)channel).State == CommunicationState.Faulted))
+                    {
+                        ((ICommunicationObject)channel).Abort();
+                    }
+
+                    bool unreachable = error is EndpointNotFoundException || error is ServerTooBusyException
+                        || error is CommunicationObjectFaultedException || error is TimeoutException;
+                    if (!unreachable || attempt >= numRetries)
+                    {
+                        throw error;
+                    }
+
+                    Logger.Warn("Call {0}.{1} failed, retry {2} of {3}: {4}", Category, typeof(TChannel).Name, method.Name, attempt + 1, numRetries, error.Message);
+                    Thread.Sleep(TimeSpan.FromMilliseconds(retryTimeout));
+                }
+                finally
+                {
+                    Thread.CurrentPrincipal = previous;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Credentials with a user name go on the thread as a FormsIdentity, which the inspector
+        /// sends; credentials with a company only move the thread's forms identity to that company.
+        /// </summary>
+        private void SetCallerIdentity()
+        {
+            if (credentials == null)
+            {
+                return;
+            }
+
+            if (!string.IsNullOrEmpty(credentials.Username))
+            {
+                Thread.CurrentPrincipal = new GenericPrincipal(new FormsIdentity(credentials.Username, credentials.Password, credentials.CompanyName), null);
+                return;
+            }
+
+            var current = Thread.CurrentPrincipal == null ? null : Thread.CurrentPrincipal.Identity as FormsIdentity;
+            if (current != null)
+            {
+                Thread.CurrentPrincipal = new GenericPrincipal(new FormsIdentity(current.Name, current.Password, credentials.CompanyName), null);
+            }
+        }
+
+        /// <summary>
+        /// The object handed out as Client: every call of the contract goes to Invoke.
+        /// </summary>
+        private class CallProxy : RealProxy
+        {
+            private readonly WCFClient<TChannel, TInspector> owner;
+
+            public CallProxy(WCFClient<TChannel, TInspector> owner)
+                : base(typeof(TChannel))
+            {
+                this.owner = owner;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object[] args = call.Args;
+                try
+                {
+                    object result = owner.Invoke(call.MethodBase, args);
+                    return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+                }
+                catch (Exception ex)
+                {
+                    return new ReturnMessage(ex, call);
+                }
+            }
+        }
+    }
+}
