@@ -76,7 +76,7 @@ namespace LANDETRO.SEP.Store.Repo
         }
 
         /// <summary>
-        /// Pending, Active and Inactive count by ScanDate. Installed counts by InstalledDate and
+        /// Missing, Ignored and Approved count by ScanDate. Installed counts by InstalledDate and
         /// Failed by FailedDate. Returns -1 for any other status, so callers must not treat the
         /// result as a count without checking.
         /// </summary>
@@ -224,7 +224,7 @@ namespace LANDETRO.SEP.Store.Repo
 		}
 
 		/// <summary>
-		/// Throws DBEntryNotFound when no record matches by hostname and hash.
+		/// Throws RecordNotFound when no record matches by hostname and hash.
 		/// </summary>
 		public void UpdatePatchInfo(PatchInfo patchInfo)
 		{
@@ -581,7 +581,7 @@ namespace LANDETRO.SEP.Store.Repo
                     break;
             }
 
-            // FoundDate, PublishDate and ScanDate take a plain range check with no found-date
+            // FoundDate, Date and ScanDate take a plain range check with no found-date
             // fallback. Any other field value reaches the null-checked branch, including one that
             // fell to the ScanDate default above.
             if (dateFilter.SearchDateField != SearchDateField.FoundDate &&

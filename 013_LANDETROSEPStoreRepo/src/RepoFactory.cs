@@ -216,8 +216,8 @@ namespace LANDETRO.SEP.Store.Repo
             catch ( Exception ex )
             {
                 Logger.Error( "Create: Failed connecting with CS to retrieve connection string for Tenant: {0}, Database: {1}. ", Category, tenantName, agentType );
-                // Every failure, including the ConfigurationNotPresent thrown above and any client
-                // error, is wrapped again as ConfigurationNotPresent.
+                // Every failure, including the DatabaseNotConfigured thrown above and any client
+                // error, is wrapped again as DatabaseNotConfigured.
                 throw new SEPStoreException( SEPStoreErrorType.DatabaseNotConfigured, ex );
             }
         }
@@ -225,7 +225,7 @@ namespace LANDETRO.SEP.Store.Repo
         internal static AgentType ConvertToAgentType( Type repoType )
         {
             // Only the exact interface types match; a concrete repo type or a derived interface
-            // passed as TRepo throws UnknownError.
+            // passed as TRepo throws Unknown.
             if ( repoType == typeof( IAntivirusRepo ) )
                 return AgentType.Antivirus;
             if ( repoType == typeof( IAntivirusMetadataRepo ) )

@@ -84,8 +84,8 @@ namespace LANDETRO.SEP.Store.Core
             catch (Exception ex)
             {
                 Logger.Error("Failed with [{0}]", TraceCategory, ex.ToString());
-                // Write failures are reported as StorageWriteError so that clients can tell them
-                // apart from read failures, which use StorageError. The full exception goes only
+                // Write failures are reported as ErrorStoringAntivirus so that clients can tell them
+                // apart from read failures, which use ErrorReadingData. The full exception goes only
                 // to the log, and the fault carries just the message.
                 throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorStoringAntivirus), ex.Message);
             }
@@ -334,7 +334,7 @@ namespace LANDETRO.SEP.Store.Core
                 {
                     // If no metadata exists for hostname, the update is ignored rather than
                     // treated as an error, as stated in the summary above. Failures surface as
-                    // UnknownError, not a storage error type.
+                    // Unknown, not a storage error type.
                     repo.UpdateTimestamp(dateType, newDate, hostname);
                 }
             }
@@ -585,7 +585,7 @@ namespace LANDETRO.SEP.Store.Core
                 using (IAntivirusRepo repo = RepoFactory.GetRepoForTenant<IAntivirusRepo>(tenantName))
                 {
                     // Moves the entry identified by daldarioId to the given storage location.
-                    // Failures surface as UnknownError, and no exit log line is written.
+                    // Failures surface as Unknown, and no exit log line is written.
                     repo.UpdateEntryLocation(daldarioId, location);
                 }
             }
@@ -652,7 +652,7 @@ namespace LANDETRO.SEP.Store.Core
         /// Returns per-day totals for the tenant between startDate and endDate, with each missing
         /// day between the first and last summarised day filled with the previous day's values. Any
         /// repo or processing failure is logged and rethrown to the caller as a FaultException with
-        /// UnknownError.
+        /// Unknown.
         /// </summary>
         public List<AntivirusSummary> GetAntivirusSummary(string tenantName, DateTime startDate, DateTime endDate)
         {
@@ -762,7 +762,7 @@ namespace LANDETRO.SEP.Store.Core
                 using (IAntivirusDeviceSummaryRepo repo = RepoFactory.GetRepoForTenant<IAntivirusDeviceSummaryRepo>(tenantName))
                 {
                     // The date comes straight from the repo, and any repo failure is wrapped as
-                    // UnknownError.
+                    // Unknown.
                     return repo.GetLastAntivirusSummaryDate();
                 }
             }

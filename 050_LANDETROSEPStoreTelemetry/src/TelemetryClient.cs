@@ -132,7 +132,7 @@ namespace LANDETRO.SEP.Store.Telemetry
         {
             // The block is created before the try so that a partial block, holding whatever
             // sections were added before a failure, is still returned and transmitted.
-            var tenantTelemetryBlock = new TelemetryBlock(InfoType.Application, '/');
+            var tenantTelemetryBlock = new TelemetryBlock(InfoType.Daily, '/');
             try
             {
                 Logger.Info("Attempting to construct telemetry block for tenant {0}.", LoggingCategory, tenantName);
@@ -302,9 +302,9 @@ namespace LANDETRO.SEP.Store.Telemetry
             var from = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 0, 0, 0, 0, DateTimeKind.Local);
             var to = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 23, 59, 59, 999, DateTimeKind.Local);
 
-            var missingPatches = patchReporting.GetPatchCountBytStatus(from, to, PatchStatus.MISSING, tenantName);
-            var installedPatches = patchReporting.GetPatchCountBytStatus(from, to, PatchStatus.INSTALLED, tenantName);
-            var failedPatch = patchReporting.GetPatchCountBytStatus(from, to, PatchStatus.FAILED, tenantName);
+            var missingPatches = patchReporting.GetPatchCountBytStatus(from, to, PatchStatus.Missing, tenantName);
+            var installedPatches = patchReporting.GetPatchCountBytStatus(from, to, PatchStatus.Installed, tenantName);
+            var failedPatch = patchReporting.GetPatchCountBytStatus(from, to, PatchStatus.Failed, tenantName);
 
             //store the values in telemetry
             telemetryBlock.PropertyBag.Add("Patches/MissingPatches", missingPatches);
@@ -331,14 +331,14 @@ namespace LANDETRO.SEP.Store.Telemetry
             {
                 ReadStatusFilter = new ReadStatusFilter()
                 {
-                    Status = NotificationReadStatus.READ
+                    Status = NotificationReadStatus.Read
                 }
             };
             var unreadFilter = new NotificationFilter
             {
                 ReadStatusFilter = new ReadStatusFilter()
                 {
-                    Status = NotificationReadStatus.UNREAD
+                    Status = NotificationReadStatus.Unread
                 }
             };
 
@@ -378,24 +378,24 @@ namespace LANDETRO.SEP.Store.Telemetry
 
             // States absent from the returned dictionary are reported as 0, so every AV key is
             // always present in the block.
-            int quarantinedCount = threatDictionary.ContainsKey(StorageLocation.QUARANTINED)
-                                       ? threatDictionary[StorageLocation.QUARANTINED]
+            int quarantinedCount = threatDictionary.ContainsKey(StorageLocation.Quarantine)
+                                       ? threatDictionary[StorageLocation.Quarantine]
                                        : 0;
 
-            int blockedCount = threatDictionary.ContainsKey(StorageLocation.BLOCKED)
-                                   ? threatDictionary[StorageLocation.BLOCKED]
+            int blockedCount = threatDictionary.ContainsKey(StorageLocation.Backup)
+                                   ? threatDictionary[StorageLocation.Backup]
                                    : 0;
 
-            int threatenedCount = threatDictionary.ContainsKey(StorageLocation.THREATENED)
-                                      ? threatDictionary[StorageLocation.THREATENED]
+            int threatenedCount = threatDictionary.ContainsKey(StorageLocation.UnprocessedFiles)
+                                      ? threatDictionary[StorageLocation.UnprocessedFiles]
                                       : 0;
 
-            int restoredCount = threatDictionary.ContainsKey(StorageLocation.RESTORED)
-                                    ? threatDictionary[StorageLocation.RESTORED]
+            int restoredCount = threatDictionary.ContainsKey(StorageLocation.Restored)
+                                    ? threatDictionary[StorageLocation.Restored]
                                     : 0;
 
-            int wipedCount = threatDictionary.ContainsKey(StorageLocation.WIPED)
-                                 ? threatDictionary[StorageLocation.WIPED]
+            int wipedCount = threatDictionary.ContainsKey(StorageLocation.Deleted)
+                                 ? threatDictionary[StorageLocation.Deleted]
                                  : 0;
 
             telemetryBlock.PropertyBag.Add("AV/Quarantine", quarantinedCount);

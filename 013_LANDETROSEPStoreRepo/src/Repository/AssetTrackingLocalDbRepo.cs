@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.Linq;
+using System.Linq.Expressions;
 using LANDETRO.SEP.Store.Base;
 using LANDETRO.SEP.Store.Base.Data;
 using LANDETRO.SEP.Store.Base.Utility;
@@ -61,7 +63,7 @@ namespace LANDETRO.SEP.Store.Repo.Repository
 
         public void StoreAssetTrackingInfo(AssetTrackingInfo info)
         {
-            AssetTrackingInfo old = FindForModification(i => i.HostName.Equals(info.HostName, StringComparison.InvariantCultureIgnoreCase), EAGER_LOADED_INFO);
+            AssetTrackingInfo old = Load(WOAVContext, i => i.HostName.Equals(info.HostName, StringComparison.InvariantCultureIgnoreCase)).SingleOrDefault();
             if (old != null)
                 Delete(old);
             Add(info);
@@ -69,7 +71,7 @@ namespace LANDETRO.SEP.Store.Repo.Repository
 
         public AssetTrackingInfo GetAssetTrackingInfo(string hostName)
         {
-            return Find(i => i.HostName.Equals(hostName, StringComparison.InvariantCultureIgnoreCase), EAGER_LOADED_INFO);
+            return Load(ROAVContext, i => i.HostName.Equals(hostName, StringComparison.InvariantCultureIgnoreCase)).SingleOrDefault();
         }
 
         /// <summary>
@@ -115,7 +117,7 @@ namespace LANDETRO.SEP.Store.Repo.Repository
 
         public void DeleteAssetTrackingInfo(string hostName)
         {
-            AssetTrackingInfo old = FindForModification(i => i.HostName.Equals(hostName, StringComparison.InvariantCultureIgnoreCase), EAGER_LOADED_INFO);
+            AssetTrackingInfo old = Load(WOAVContext, i => i.HostName.Equals(hostName, StringComparison.InvariantCultureIgnoreCase)).SingleOrDefault();
             if (old != null)
                 Delete(old);
         }
@@ -126,14 +128,29 @@ namespace LANDETRO.SEP.Store.Repo.Repository
         public IEnumerable<AssetTrackingInfo> GetAssetTrackingInfoForReporting(IEnumerable<SearchDateFilter> dateFilters, IEnumerable<string> deviceHostNames)
         {
             List<string> hostNames = deviceHostNames.ToList();
-            IQueryable<AssetTrackingInfo> query = GetAllAsQueryable(EAGER_LOADED_INFO).Where(i => hostNames.Contains(i.HostName));
+            Expression<Func<AssetTrackingInfo, bool>> match = i => hostNames.Contains(i.HostName);
             foreach (SearchDateFilter filter in dateFilters ?? Enumerable.Empty<SearchDateFilter>())
             {
                 DateTime min = filter.MinDateRange;
                 DateTime max = filter.MaxDateRange;
-                query = query.Where(i => i.Timestamp >= min && i.Timestamp <= max);
+                match = match.CombineWithAndAlso(i => i.Timestamp >= min && i.Timestamp <= max);
             }
-            return query.ToList();
+            return Load(ROAVContext, match);
+        }
+
+        /// <summary>
+        /// The matching reports with their software and hardware. The MySQL provider can't translate one query
+        /// with all the paths, so each path is loaded by a query of its own into the context, which joins the
+        /// parts into one graph.
+        /// </summary>
+        private static List<AssetTrackingInfo> Load(BaseAssetTrackingDbContext context, Expression<Func<AssetTrackingInfo, bool>> match)
+        {
+            IQueryable<AssetTrackingInfo> reports = context.Set<AssetTrackingInfo>().Where(match);
+            foreach (string path in EAGER_LOADED_INFO)
+            {
+                reports.Include(path).Load();
+            }
+            return reports.ToList();
         }
 
         public void Add(Entry entry)
