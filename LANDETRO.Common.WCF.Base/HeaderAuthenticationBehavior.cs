@@ -26,8 +26,6 @@ namespace LANDETRO.Common.WCF.Base
 
         private static readonly string[] CopiedProperties = { PrincipalProperty, "CanReauthenticate" };
 
-        private static readonly bool OnMono = Type.GetType("Mono.Runtime") != null;
-
         private readonly object manager;
 
         private readonly MethodInfo authenticate;
@@ -124,7 +122,7 @@ namespace LANDETRO.Common.WCF.Base
                 {
                     policy.Evaluate(context, ref state);
                 }
-                catch (Exception ex) when (OnMono)
+                catch (Exception ex) when (MonoRuntime.IsRunning)
                 {
                     // Mono's dispatcher turns only a TargetInvocationException into a fault reply
                     // (its wrapping of the operation's own exceptions); any other is dropped and the

@@ -19,7 +19,8 @@ namespace LANDETRO.Common.WCF.Base
     /// authentication asks for, and hands out the channel as Client. Each call through Client takes a
     /// channel according to the lifetime, puts the credentials' identity on the thread while it runs,
     /// and is tried again up to numRetries times, retryTimeout milliseconds apart, while the service
-    /// can't be reached.
+    /// can't be reached. A client of a publishing contract (IPublisher) registers when its channel
+    /// opens, subscribing its callback if it has one, and unregisters on Dispose.
     /// </summary>
     public class WCFClient<TChannel, TInspector> : IDisposable
         where TChannel : class
@@ -60,6 +61,11 @@ namespace LANDETRO.Common.WCF.Base
         private TChannel keptChannel;
 
         private TChannel client;
+
+        /// <summary>
+        /// The name this client registers under with a publishing (duplex) service.
+        /// </summary>
+        private readonly string clientIdentifier = Guid.NewGuid().ToString("N");
 
         private bool disposed;
 
@@ -145,7 +151,31 @@ namespace LANDETRO.Common.WCF.Base
             disposed = true;
             lock (channelLock)
             {
-                Close(keptChannel as ICommunicationObject);
+                var channel = keptChannel as ICommunicationObject;
+                var publisher = keptChannel as IPublisher;
+                if (publisher != null && callback != null && channel.State == CommunicationState.Opened)
+                {
+                    try
+                    {
+                        publisher.Unregister(clientIdentifier);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Warn("Unregister from {0} failed: {1}", Category, typeof(TChannel).Name, ex.Message);
+                    }
+                }
+
+                if (channel != null && MonoRuntime.IsRunning)
+                {
+                    // Mono's close of a session channel waits out its whole close timeout; the
+                    // service sees an aborted session end just the same.
+                    channel.Abort();
+                }
+                else
+                {
+                    Close(channel);
+                }
+
                 keptChannel = null;
             }
 
@@ -271,6 +301,23 @@ namespace LANDETRO.Common.WCF.Base
             var duplexFactory = factory as DuplexChannelFactory<TChannel>;
             TChannel channel = duplexFactory != null ? duplexFactory.CreateChannel(new InstanceContext(callback)) : factory.CreateChannel();
             ((ICommunicationObject)channel).Open();
+
+            // The operations of a publishing service don't open its session: Register does, and
+            // with a callback it also subscribes the callback.
+            var publisher = channel as IPublisher;
+            if (publisher != null)
+            {
+                try
+                {
+                    publisher.Register(callback == null, clientIdentifier);
+                }
+                catch (Exception)
+                {
+                    ((ICommunicationObject)channel).Abort();
+                    throw;
+                }
+            }
+
             return channel;
         }
 

@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Web;
 using LANDETRO.Common.WCF.Base;
-using LANDETRO.SEP.Core.Authentication.Base.Exceptions;
 using LANDETRO.SEP.Store.Base.Data;
 using LANDETRO.SEP.UI.Gateway;
 using LANDETRO.SEP.WCF.Base.Elements;

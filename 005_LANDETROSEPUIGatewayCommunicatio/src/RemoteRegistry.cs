@@ -85,7 +85,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
                     {
                         return client.Client.GetMessages();
                     }
-                }, AuthenticateCallback, true);
+                }, AuthenticateCallback, 1);
         }
 
        

@@ -18,7 +18,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
             string message = sepEx.Message;
             // The message must equal the enum member name exactly, with case-sensitive ordinal
             // comparison. Any other text rethrows the source exception.
-            if (message.Equals(SEPCoreErrorType.Unspecified.ToString()))
+            if (message.Equals(SEPCoreErrorType.Unknown.ToString()))
             {
                 throw new RemoteSecurityException() { ErrorType = SecurityErrorType.Unknown };
             }
@@ -26,7 +26,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
             {
                 throw new RemoteSecurityException() { ErrorType = SecurityErrorType.PasswordHistConflict };
             }
-            else if (message.Equals(SEPCoreErrorType.SEPIdentityExcepted.ToString()))
+            else if (message.Equals(SEPCoreErrorType.SEPIdentityExpected.ToString()))
             {
                 throw new RemoteSecurityException() { ErrorType = SecurityErrorType.SEPIdentityExpected };
             }

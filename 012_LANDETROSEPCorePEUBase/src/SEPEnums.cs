@@ -71,7 +71,23 @@ namespace LANDETRO.SEP.Core.PEU.Base
         /// Failue type received from the EndPointControl service
         /// </summary>
         [EnumMember]
-        EndPointControl = 7
+        EndPointControl = 7,
+
+        // Sources the facades give when the failure comes from elsewhere.
+        [EnumMember]
+        EndPointSecurity = 8,
+
+        [EnumMember]
+        Invalid = 9,
+
+        [EnumMember]
+        NoSource = 10,
+
+        [EnumMember]
+        PEUAdapter = 11,
+
+        [EnumMember]
+        Unmanaged = 12
     }
 
     /// <summary>
@@ -313,6 +329,109 @@ namespace LANDETRO.SEP.Core.PEU.Base
         ControllerNotAvailable = 34,
 
         [EnumMember]
-        DeviceNotManaged = 35
+        DeviceNotManaged = 35,
+
+        // Failures the facades record from the controller, agent and sub-agent errors.
+        [EnumMember]
+        AgentError_AgentInternalException = 36,
+
+        [EnumMember]
+        AgentError_PEUSubAgentServiceUpdatingAgentDetected = 37,
+
+        [EnumMember]
+        AgentNotFound = 38,
+
+        [EnumMember]
+        AntivirusError_AgentAccessDenied = 39,
+
+        [EnumMember]
+        BusyState = 40,
+
+        [EnumMember]
+        ControllerError_ControllerAccessDenied = 41,
+
+        [EnumMember]
+        ControllerError_ControllerDataMissing = 42,
+
+        [EnumMember]
+        ControllerError_ControllerGenericException = 43,
+
+        [EnumMember]
+        ControllerError_ControllerGenericFailure = 44,
+
+        [EnumMember]
+        ControllerError_ControllerProfileNotExist = 45,
+
+        [EnumMember]
+        ControllerError_ControllerUpdaterBusy = 46,
+
+        [EnumMember]
+        ControllerError_InstallUpdatesFileNotFound = 47,
+
+        [EnumMember]
+        DeviceInvalidOnCS = 48,
+
+        [EnumMember]
+        FailedLicenseCheck = 49,
+
+        [EnumMember]
+        FailedStartingStoppingAService = 50,
+
+        [EnumMember]
+        GeneralFailure = 51,
+
+        [EnumMember]
+        InvalidArgument = 52,
+
+        [EnumMember]
+        InvalidConfiguration = 53,
+
+        [EnumMember]
+        InvalidState = 54,
+
+        [EnumMember]
+        JobException = 55,
+
+        [EnumMember]
+        LanGuardError_AgentDetectedDuringEnablingAssetTracking = 56,
+
+        [EnumMember]
+        LanGuardError_ApplyingAgentPolicy = 57,
+
+        [EnumMember]
+        LanGuardError_ComputerScanInProgress = 58,
+
+        [EnumMember]
+        LanGuardError_NewScanRequestedBySNS = 59,
+
+        [EnumMember]
+        LanGuardError_NewScanRequestedBySNS2 = 60,
+
+        [EnumMember]
+        LanGuardError_PeuSubAgentReturnedEarlyForAutoRemediationJob = 61,
+
+        [EnumMember]
+        LanGuardError_UpdaterBusyState = 62,
+
+        [EnumMember]
+        LanGuardError_WaitingForManualScanRequest = 63,
+
+        [EnumMember]
+        LicenseInvalidOnCS = 64,
+
+        [EnumMember]
+        NoFailure = 65,
+
+        [EnumMember]
+        OSNotSupported = 66,
+
+        [EnumMember]
+        ServiceNotEnabled = 67,
+
+        [EnumMember]
+        SubAgentServiceNotInstalledOrInvalidData = 68,
+
+        [EnumMember]
+        UnHandledException = 69
     }
 }

@@ -243,6 +243,80 @@ namespace LANDETRO.SEP.Core.PEU.Base
         Restoring = 35,
 
         [EnumMember]
-        Deleting = 36
+        Deleting = 36,
+
+        // The names the job queue, the picker and the facades give these states.
+        [EnumMember]
+        New = Submitted,
+        [EnumMember]
+        Picked = Dequeued,
+        [EnumMember]
+        Complete = Completed,
+        [EnumMember]
+        Succeeded = Completed,
+        [EnumMember]
+        Error = Invalid,
+        [EnumMember]
+        CheckingAgent = CheckingAgentInstallation,
+        [EnumMember]
+        InstallingController = InstallingAgent,
+        [EnumMember]
+        UninstallingController = UninstallingAgent,
+        [EnumMember]
+        QueuedForMessageToDevice = SendingMessage,
+        [EnumMember]
+        QueuedForRebootingDevice = RebootDevice,
+        [EnumMember]
+        QueuedForShuttingDownDevice = ShutdownDevice,
+        [EnumMember]
+        InstallingAV = InstallingAntivirus,
+        [EnumMember]
+        UninstallingAV = UninstallingAntivirus,
+        [EnumMember]
+        InstallingEndpointControl = InstallingEndPointControl,
+        [EnumMember]
+        UninstallingEndpointControl = UnInstallingEndPointControl,
+        [EnumMember]
+        InstallingAssetTrancking = InstallingAssetTracking,
+        [EnumMember]
+        Scanning = PerformingScan,
+        [EnumMember]
+        ExecutingSavingResults = StoringScanResults,
+        [EnumMember]
+        DeployingUpdates = InstallingMissingPatches,
+        [EnumMember]
+        UninstallingUpdates = UninstallingPatch,
+        [EnumMember]
+        CreatingNotification = NotificationCreating,
+        [EnumMember]
+        CreatingNotificationForReporting = NotificationReportCreating,
+        [EnumMember]
+        Generating = ReportCreating,
+        [EnumMember]
+        ANTIVIRUSQUICKSCAN = DaldarioQuickScanStarted,
+        [EnumMember]
+        ANTIVIRUSFULLSCAN = DaldarioFullScanStarted,
+        [EnumMember]
+        ANTIVIRUSUPDATEDEFINITIONS = DaldarioDefinitionsUpdateStarted,
+        [EnumMember]
+        ANTIVIRUSRESCAN = StartingRescan,
+        [EnumMember]
+        ANTIVIRUSRESTORE = Restoring,
+        [EnumMember]
+        ANTIVIRUSDELETE = Deleting,
+        [EnumMember]
+        PartialComplete = 42,
+        [EnumMember]
+        Canceled = 43,
+        [EnumMember]
+        Remediated = 44,
+        [EnumMember]
+        EnableAntivirusFailed = 45,
+        [EnumMember]
+        EnablePatchManagementFailed = 46,
+        [EnumMember]
+        EnableAssetTrackingFailed = 47,
+        [EnumMember]
+        EnableEndPointControlFailed = 48
     }
 }

@@ -70,25 +70,25 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if (notification == null)
             {
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidParameter,
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidNotification,
                     new ArgumentNullException("notification"));
             }
 
             if (parameters == null)
             {
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTemplateParameter,
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.NullNotificationArgs,
                     new ArgumentNullException("parameters"));
             }
 
             if (notificationOwner == null)
             {
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidNotificationOwnerParameter,
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.NullNotificationOwner,
                     new ArgumentNullException("notificationOwner"));
             }
 
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidNotificationEntry,
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId,
                     new ArgumentException("tenantName cannot be empty", "tenantName"));
             }
 

@@ -52,7 +52,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
             // This throws without an inner exception, unlike the other resolvers.
             if (notification == null)
             {
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidParameter);
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidNotification);
             }
 
             // Every owner is set to Unknown, which the template resolvers map to "en", so after

@@ -78,13 +78,13 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if (notification == null)
             {
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidParameter,
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidNotification,
                     new ArgumentNullException("notification"));
             }
 
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidNotificationEntry,
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId,
                     new ArgumentException("tenantName cannot be empty!", "tenantName"));
             }
 
@@ -145,7 +145,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
         /// </returns>
         public static bool IsShareReport(Notification notification)
         {
-            return notification.Reason == NotificationDetail.ShareReport;
+            return notification.Reason == NotificationDetail.ReportShared;
         }
         
         /// <summary>
@@ -161,7 +161,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             try
             {
-                // Any failure here, including the CSRbacError thrown below, is caught and rethrown
+                // Any failure here, including the NullCSRoleBasedAccess thrown below, is caught and rethrown
                 // as InvalidNotificationOwner with the original as the inner exception.
                 using (CsClient client = new CsClient(tenantName, true))
                 {
@@ -170,7 +170,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
 
                     if (rbacRoles == null)
                     {
-                        throw new SEPNotificationServiceException(NotificationServiceErrorType.CSRbacError);
+                        throw new SEPNotificationServiceException(NotificationServiceErrorType.NullCSRoleBasedAccess);
                     }
 
                     List<string> resultOwners = new List<string>();
@@ -182,51 +182,51 @@ namespace LANDETRO.SEP.Core.NotificationServices
                     if (IsViewGroup(notification))
                     {
                         // Add all owners that has View permissions to the notification owner list
-                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.DeviceView,
+                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ViewGroups,
                             notification.DeviceGroupGuid, ADObjectType.User));
-                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.DeviceView,
+                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ViewGroups,
                             notification.DeviceGroupGuid, ADObjectType.Group));
                     }
                     else if (IsManagePatch(notification))
                     {
                         // Add all owners that has Manage Patch permissions to the notification owner list
-                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManagePatches,
+                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManagePatchManagement,
                             notification.DeviceGroupGuid, ADObjectType.User));
-                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManagePatches,
+                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManagePatchManagement,
                             notification.DeviceGroupGuid, ADObjectType.Group));
                     }
                     else if (IsViewSettings(notification))
                     {
                         // Add all owners that has View Settings permissions to the notification owner list
-                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.ViewSettings, ADObjectType.User));
-                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.ViewSettings, ADObjectType.Group));
+                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.ConfigureSettings, ADObjectType.User));
+                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.ConfigureSettings, ADObjectType.Group));
                     }
                     else if (IsGenerateReport(notification))
                     {
                         // Add all owners that has Generate Report permissions to the notification owner list
-                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.GenerateReport, ADObjectType.User));
-                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.GenerateReport, ADObjectType.Group));
+                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.GenerateReports, ADObjectType.User));
+                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.GenerateReports, ADObjectType.Group));
                     }
                     else if (IsShareReport(notification))
                     {
                         // Add all owners that has Share Report permissions to the notification owner list
-                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.ShareReport, ADObjectType.User));
-                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.ShareReport, ADObjectType.Group));
+                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.ShareReports, ADObjectType.User));
+                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(PlatformPermissionType.ShareReports, ADObjectType.Group));
                     }
                     else if (IsManageAV(notification))
                     {
                         // Add all owners that has Manage AV permissions to the notification owner list.
-                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManageAV,
+                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManageAntiVirus,
                             notification.DeviceGroupGuid, ADObjectType.User));
-                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManageAV,
+                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManageAntiVirus,
                             notification.DeviceGroupGuid, ADObjectType.Group));
                     }
                     else if (IsManageEC(notification))
                     {
                         // Add all owners that has Manage EC permissions to the notification owner list.
-                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManageEC,
+                        resultOwners.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManageEndPointControl,
                             notification.DeviceGroupGuid, ADObjectType.User));
-                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManageEC,
+                        resultOwnerGroups.AddRange(rbacRoles.GetOwnersForPermission(OperationsPermissionType.ManageEndPointControl,
                             notification.DeviceGroupGuid, ADObjectType.Group));
                     }
 

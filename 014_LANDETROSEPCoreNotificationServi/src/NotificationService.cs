@@ -80,7 +80,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if(string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTenant),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId),
                     "Missing tenant name.");
             }
 
@@ -104,7 +104,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
 
                     switch(notification.Type)
                     {
-                        case NotificationType.SendMail:
+                        case NotificationType.Email:
                         {
                             if(notification.Source == NotificationSource.PatchManagement)
                             {   
@@ -163,13 +163,13 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if (string.IsNullOrEmpty(reportGuid))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidReport),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingReportGuid),
                     "Missing report GUID.");
             }
 
             if(string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTenant),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId),
                    "Missing tenant name.");
             }
 
@@ -226,7 +226,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
                     {
                         if (report.ReportConfiguration.IsAttachment)
                         {
-                            var extension = report.ReportConfiguration.ReportDocumentType == ReportDocumentType.PDF
+                            var extension = report.ReportConfiguration.ReportDocumentType == ReportDocumentType.Pdf
                                 ? "pdf"
                                 : "xlsx";
 
@@ -285,7 +285,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTenant),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId),
                     "Missing tenant name.");
             }
 
@@ -297,7 +297,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
 
             if(string.IsNullOrWhiteSpace(policyRuleGuid))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidEndPointControlPolicyRule),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.NullOrInvalidECPolicyRuleGuid),
                     "The guid of the EndPoint Control Policy rule is missing");
             }
 
@@ -321,7 +321,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
 
                     switch(notification.Type)
                     {
-                        case NotificationType.SendMail:
+                        case NotificationType.Email:
                             {
                                 EndPointControlPolicyRule ecPolicyRule = ResolveEndPointControlPolicy(tenantName, policyRuleGuid, notification);
                                 if(ecPolicyRule == null)
@@ -350,7 +350,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
             catch(ArgumentException error)
             {
                 Logger.Info("Error while creating the notification for tenant {0}. Error: {1}.", LoggingCategory, tenantName, error.ToString());
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidEndPointControlPolicyRule),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.NullOrInvalidECPolicyRuleGuid),
                     error.Message);
             }
             catch (Exception error)
@@ -365,13 +365,13 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if (string.IsNullOrEmpty(notificationGuid))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidNotificationId),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingNotificationId),
                     "Missing notification Id.");
             }
 
             if (string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTenant),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId),
                     "Missing tenant Id");
             }
 
@@ -383,7 +383,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
                 if (identity == null)
                 {
                     Logger.Error("Unable to extract SEP Forms Identity for {0} belonging to tenant {1}", LoggingCategory, Thread.CurrentPrincipal.Identity.Name, tenantName);
-                    throw new SEPNotificationServiceException(NotificationServiceErrorType.SepIdentityNotFound);
+                    throw new SEPNotificationServiceException(NotificationServiceErrorType.SEPIdentityExpected);
                 }
 
                 string ownerGuid = identity.ObjectGuid;
@@ -416,13 +416,13 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if(string.IsNullOrEmpty(originator))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidOriginator),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingOriginator),
                     "Missing originator.");
             }
 
             if(string.IsNullOrEmpty(recipient))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidRecipient),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingRecipient),
                     "Missing recipient.");
             }
 
@@ -430,13 +430,13 @@ namespace LANDETRO.SEP.Core.NotificationServices
             {
                 if(string.IsNullOrEmpty(smtpUserName))
                 {
-                    throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidSMTPUserName),
+                    throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.SmtpUserEmpty),
                         "SMTP user name empty.");
                 }
 
                 if(string.IsNullOrEmpty(smtpPassword))
                 {
-                    throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidSMTPPassword),
+                    throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.SmtpPasswordEmpty),
                         "SMTP password empty.");
                 }
             }
@@ -460,10 +460,10 @@ namespace LANDETRO.SEP.Core.NotificationServices
                         // submit the test email
                         smtpTest.SendTestEmail(mailMessage, delegate(SMTPTestResult smtpTestResult, SMTPException smtpException)
                         {
-                            if (smtpTestResult == SMTPTestResult.Failure)
+                            if (smtpTestResult == SMTPTestResult.Fail)
                             {
                                 submissionResult.Error = ResolveSMTPError(smtpException);
-                                submissionResult.Result = EmailSubmissionResult.Failed;
+                                submissionResult.Result = EmailSubmissionResult.Fail;
                             }
                             else
                             {
@@ -487,7 +487,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
                     LoggingCategory, originator, recipient, smtpHost, smtpPort, useSsl, smtpUserName,
                     smtpException.ToString());
                 throw new FaultException<SEPNotificationServiceException>(
-                    new SEPNotificationServiceException(NotificationServiceErrorType.SMTPError), smtpException.Message);
+                    new SEPNotificationServiceException(NotificationServiceErrorType.SmtpError), smtpException.Message);
             }
             catch(Exception error)
             {
@@ -506,19 +506,19 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if(string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTenant),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId),
                     "Missing tenant name.");
             }
 
             if(filter == null)
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidFilter),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.NullFilter),
                     "Null filter.");
             }
 
             if(string.IsNullOrEmpty(owner))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidOwner),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingOwnerId),
                     "Missing owner Id.");
             }
 
@@ -565,19 +565,19 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if (string.IsNullOrEmpty(notificationId))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidNotificationId),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingNotificationId),
                     "Missing notification Id.");
             }
 
             if(string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTenant),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId),
                     "Missing tenant name.");
             }
 
             if(string.IsNullOrEmpty(owner))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidOwner),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingOwnerId),
                     "Missing owner Id.");
             }
 
@@ -612,19 +612,19 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if(string.IsNullOrEmpty(notificationId))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidNotificationId),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingNotificationId),
                     "Missing notification Id");
             }
 
             if(string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTenant),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId),
                     "Missing tenant Id");
             }
 
             if(string.IsNullOrEmpty(owner))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidOwner),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingOwnerId),
                    "Missing owner Id.");
             }
 
@@ -660,19 +660,19 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if(string.IsNullOrEmpty(tenantName))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTenant),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId),
                     "Missing tenant Id");
             }
 
             if(filter == null)
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidFilter),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.NullFilter),
                     "Null filter");
             }
 
             if(string.IsNullOrEmpty(owner))
             {
-                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.InvalidOwner),
+                throw new FaultException<SEPNotificationServiceException>(new SEPNotificationServiceException(NotificationServiceErrorType.MissingOwnerId),
                     "Missing owner Id.");
             }
 
@@ -840,7 +840,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
             
             if(notification.Source == NotificationSource.PatchManagement)
             {
-                if((notification.Reason == NotificationDetail.PatchInstallationFailed && !patchManagement.SendAlertOnFailedPatchInstall) ||
+                if((notification.Reason == NotificationDetail.DevicePatchFailed && !patchManagement.SendAlertOnFailedPatchInstall) ||
                    !patchManagement.EnableAlerts)
                 {
                     canSendEmail = false;
@@ -905,7 +905,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
                 return false;
             }
 
-            if (!avPolicy.NotifyQuarantineAdded && notification.Reason == NotificationDetail.QuarantineAdded)
+            if (!avPolicy.NotifyQuarantineAdded && notification.Reason == NotificationDetail.QuarantineItemFound)
             {
                 return true;
             }
@@ -984,7 +984,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
                 }
             }
 
-            if(!ecPolRule.NotifyWhenEncryptedDeviceIsMounted && notification.Reason == NotificationDetail.DeviceMounted)
+            if(!ecPolRule.NotifyWhenEncryptedDeviceIsMounted && notification.Reason == NotificationDetail.EncryptedDeviceMounted)
             {
                 return true;
             }
@@ -1042,7 +1042,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
 
                         foreach (NotificationDetails owner in notification.Owners)
                         {
-                            teo.Submit(envelopes[owner.OwnerGuid], keepEnvelope: true);
+                            teo.Submit(envelopes[owner.OwnerGuid], viaSmtp: true);
                         }
                     }
                 }
@@ -1085,7 +1085,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
                         Attach(teo, new FileInfo(attachment.FilePath), attachment.ContentType, attachment.IsCompressed);
                     }
 
-                    teo.Submit(envelope, keepEnvelope: true);
+                    teo.Submit(envelope, viaSmtp: true);
                 }
 
                 teo.Dispose();
@@ -1298,7 +1298,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
                     EventLogEntryType eventLogEntryType = EventLogEntryType.Information;
                     switch(notification.Category)
                     {
-                        case NotificationCategory.Info:
+                        case NotificationCategory.Information:
                         {
                             eventLogEntryType = EventLogEntryType.Information;
                             break;
@@ -1308,7 +1308,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
                             eventLogEntryType = EventLogEntryType.Warning;
                             break;
                         }
-                        case NotificationCategory.Error:
+                        case NotificationCategory.Critical:
                         {
                             eventLogEntryType = EventLogEntryType.Error;
                             break;
@@ -1366,27 +1366,27 @@ namespace LANDETRO.SEP.Core.NotificationServices
             {
                 case 6702:
                 {
-                    return new SEPNotificationServiceException(NotificationServiceErrorType.SMTPSendMailError);
+                    return new SEPNotificationServiceException(NotificationServiceErrorType.HostNameEmpty);
                 }
                 case 6703:
                 {
-                    return new SEPNotificationServiceException(NotificationServiceErrorType.SMTPSendMessageToServerError);
+                    return new SEPNotificationServiceException(NotificationServiceErrorType.HostPortOutOfRange);
                 }
                 case 6705:
                 {
-                    return new SEPNotificationServiceException(NotificationServiceErrorType.InvalidSMTPPassword);
+                    return new SEPNotificationServiceException(NotificationServiceErrorType.SmtpPasswordEmpty);
                 }
                 case 6704:
                 {
-                    return new SEPNotificationServiceException(NotificationServiceErrorType.InvalidSMTPUserName);
+                    return new SEPNotificationServiceException(NotificationServiceErrorType.SmtpUserEmpty);
                 }
                 case 6706:
                 {
-                    return new SEPNotificationServiceException(NotificationServiceErrorType.SMTPSendMessageAuthenticationUsernamePasswordError);
+                    return new SEPNotificationServiceException(NotificationServiceErrorType.ConnectFailed);
                 }
                 default:
                 {
-                    return new SEPNotificationServiceException(NotificationServiceErrorType.SMTPGenericError);
+                    return new SEPNotificationServiceException(NotificationServiceErrorType.SmtpTestError);
                 }
             }
         }
@@ -1398,7 +1398,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if(string.IsNullOrEmpty(tenantName))
             {
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTenant);
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId);
             }
 
             try
@@ -1427,7 +1427,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
             catch(Exception error)
             {
                 Logger.Info("Error obtaining SMTP Settings for tenant: {0}.", LoggingCategory, error.ToString());
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.SmtpSettingsNotFound);
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.SmtpSettingsInitializationError);
             }
         }
         
@@ -1468,7 +1468,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if(string.IsNullOrEmpty(tenantName))
             {
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTenant);
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.MissingTenantId);
             }
 
             if(smtpSettings == null)

@@ -52,7 +52,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             if (notification == null)
             {
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidParameter,
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidNotification,
                     new ArgumentNullException("notification"));
             }
 
@@ -64,7 +64,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
             }
             else
             {
-                notification.Type = NotificationType.Event;
+                notification.Type = NotificationType.EventLog;
             }
         }
         
@@ -124,7 +124,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
                     {
                         case NotificationDetail.TaskScheduledComplete:
                         case NotificationDetail.ScheduledReportAvailability:
-                        case NotificationDetail.ShareReport:
+                        case NotificationDetail.ReportShared:
                         case NotificationDetail.EndpointProtectionPatchVersionUpdates:
                             return true;
                         default:
@@ -134,7 +134,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
             }
             else if (notification.Source == NotificationSource.Agent)
             {
-                // Agent and EndpointProtection notifications are decided by reason alone; their
+                // Agent and AntiVirus notifications are decided by reason alone; their
                 // category is ignored.
                 switch (notification.Reason)
                 {
@@ -147,7 +147,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
 
                 }
             }
-            else if (notification.Source == NotificationSource.EndpointProtection)
+            else if (notification.Source == NotificationSource.AntiVirus)
             {
                 switch (notification.Reason)
                 {

@@ -85,7 +85,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
 
             if (string.IsNullOrEmpty(pathTemplate))
             {
-                throw new SEPNotificationServiceException(NotificationServiceErrorType.InvalidTemplatePath);
+                throw new SEPNotificationServiceException(NotificationServiceErrorType.NotificationTemplateNotFound);
             }
 
             // Each template folder must contain a file named text.txt; if it is missing,

@@ -63,7 +63,7 @@ namespace LANDETRO.SEP.Core.Reporting
             {
                 using (ReportingLocalDbRepo repo = RepoFactory.GetRepoForTenant(tenantName))
                 {
-                    repo.AddCustomReportConfiguration(reportConfigData, saveChanges: true);
+                    repo.AddCustomReportConfiguration(reportConfigData, commit: true);
                 }
             }
             catch (Exception ex)
@@ -228,9 +228,9 @@ namespace LANDETRO.SEP.Core.Reporting
             {
                 using (ReportingLocalDbRepo repo = RepoFactory.GetRepoForTenant(tenantName))
                 {
-                    // saveChanges is true, so the configuration is written before listeners are
+                    // commit is true, so the configuration is written before listeners are
                     // notified below.
-                    repo.AddScheduleReportConfiguration(scheduledReportConfigurationData, saveChanges: true);
+                    repo.AddScheduleReportConfiguration(scheduledReportConfigurationData, commit: true);
                 }
 
                 // Raise report scheduled event to notify other subscribers
@@ -438,7 +438,7 @@ namespace LANDETRO.SEP.Core.Reporting
             {
                 using (ReportingLocalDbRepo repo = RepoFactory.GetRepoForTenant(tenantName))
                 {
-                    repo.AddReport(report, saveChanges: true);
+                    repo.AddReport(report, commit: true);
                 }
 
                 // Raise report added event to notify other subscribers

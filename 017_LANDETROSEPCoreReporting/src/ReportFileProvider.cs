@@ -108,8 +108,8 @@ namespace LANDETRO.SEP.Core.Reporting
             {
                 throw new SEPReportingServiceException(ReportingServiceErrorType.EmptyTenantProvided);
             }
-            // Anything other than Xlsx is stored with the .pdf extension.
-            var extension = (reportDocType == ReportDocumentType.Xlsx) ? ".xlsx" : ".pdf";
+            // Anything other than Excel is stored with the .pdf extension.
+            var extension = (reportDocType == ReportDocumentType.Excel) ? ".xlsx" : ".pdf";
             //check tenant existance in the repo, if doesnt make one
             if (!Directory.Exists(Path.Combine(ReportingSettings.ReportBaseRepositoryUri, tenantName)))
             {

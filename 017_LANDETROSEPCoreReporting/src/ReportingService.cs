@@ -1539,10 +1539,10 @@ namespace LANDETRO.SEP.Core.Reporting
             {
                 var rolesAccess = cs.GetRoleBasedAccess(tenantName);
 
-                if (!rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.GeneratePublicReport, ConfigurationService.Base.RBAC.ADObjectType.User).Any(userGuid => String.Equals(userGuid, reportOriginatorGuid, StringComparison.Ordinal)))
+                if (!rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.GenerateReports, ConfigurationService.Base.RBAC.ADObjectType.User).Any(userGuid => String.Equals(userGuid, reportOriginatorGuid, StringComparison.Ordinal)))
                 {
                     var groups =
-                        rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.GeneratePublicReport,
+                        rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.GenerateReports,
                                                            ConfigurationService.Base.RBAC.ADObjectType.Group);
                     using (var directoryCl = new WCF.Client.SEPClient<DirectoryManagement.Base.IDirectoryManagement, WCF.Client.SEPFormsInspector>(Authentication.Forms))
                     {
@@ -1586,9 +1586,9 @@ namespace LANDETRO.SEP.Core.Reporting
 
                         bool userCanGenerate = false;
 
-                        if (!rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.GeneratePublicReport, ConfigurationService.Base.RBAC.ADObjectType.User).Any(user => user == reportOriginatorGuid))
+                        if (!rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.GenerateReports, ConfigurationService.Base.RBAC.ADObjectType.User).Any(user => user == reportOriginatorGuid))
                         {
-                            foreach (var @group in rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.GeneratePublicReport, ConfigurationService.Base.RBAC.ADObjectType.Group))
+                            foreach (var @group in rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.GenerateReports, ConfigurationService.Base.RBAC.ADObjectType.Group))
                             {
                                 if (directoryCl.Client.GetAllUsersInGroup(@group, tenantName).Any(user => string.Equals(user.ObjectGuid, reportOriginatorGuid, StringComparison.Ordinal)))
                                 {
@@ -1608,9 +1608,9 @@ namespace LANDETRO.SEP.Core.Reporting
 
                         bool userCanShare = false;
 
-                        if (!rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.SharePublicReport, ConfigurationService.Base.RBAC.ADObjectType.User).Any(user => user == reportOriginatorGuid))
+                        if (!rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.ShareReports, ConfigurationService.Base.RBAC.ADObjectType.User).Any(user => user == reportOriginatorGuid))
                         {
-                            foreach (var group in rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.SharePublicReport, ConfigurationService.Base.RBAC.ADObjectType.Group))
+                            foreach (var group in rolesAccess.GetOwnersForPermission(ConfigurationService.Base.RBAC.PlatformPermissionType.ShareReports, ConfigurationService.Base.RBAC.ADObjectType.Group))
                             {
                                 if (directoryCl.Client.GetAllUsersInGroup(group, tenantName).Any(user => string.Equals(user.ObjectGuid, reportOriginatorGuid, StringComparison.Ordinal)))
                                 {

@@ -42,7 +42,9 @@ namespace LANDETRO.SEP.Core.NotificationServices.Base
         [EnumMember]
         Spanish,
         [EnumMember]
-        German
+        German,
+        [EnumMember]
+        Unknown
     }
 
     [DataContract]

@@ -13,6 +13,12 @@ namespace LANDETRO.SEP.Core.NotificationServices.Base
         [EnumMember]
         Warning,
         [EnumMember]
-        Critical
+        Critical,
+        [EnumMember]
+        Alert,
+        [EnumMember]
+        Event,
+        [EnumMember]
+        Catalog
     }
 }

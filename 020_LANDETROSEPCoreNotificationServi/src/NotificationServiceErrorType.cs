@@ -44,6 +44,7 @@ namespace LANDETRO.SEP.Core.NotificationServices.Base
         MissingContentType,
         MissingFilePath,
         SEPIdentityExpected,
-        NullOrInvalidECPolicyRuleGuid
+        NullOrInvalidECPolicyRuleGuid,
+        InvalidNotificationOwner
     }
 }

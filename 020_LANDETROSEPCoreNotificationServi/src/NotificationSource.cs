@@ -21,6 +21,14 @@ namespace LANDETRO.SEP.Core.NotificationServices.Base
         [EnumMember]
         AssetTracking,
         [EnumMember]
-        EndPointControl
+        EndPointControl,
+        [EnumMember]
+        WindowsUpdateAgent,
+        [EnumMember]
+        DataProcessing,
+        [EnumMember]
+        Director,
+        [EnumMember]
+        Agent
     }
 }

@@ -111,7 +111,7 @@ namespace LANDETRO.SEP.Core.Reporting.Telemetry
         {
             // A block is returned even if collecting fails, so a tenant whose counts could not be
             // read is still pushed, carrying whatever properties were added before the failure.
-            TelemetryBlock reportingBlock = new TelemetryBlock(InfoType.Command, '/');
+            TelemetryBlock reportingBlock = new TelemetryBlock(InfoType.Daily, '/');
 
             try
             {

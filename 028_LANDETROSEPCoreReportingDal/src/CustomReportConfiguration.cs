@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Runtime.Serialization;
-using LANDETRO.SEP.Core.Reporting.Base.Api;
 using LANDETRO.SEP.Core.Reporting.Base;
 using LANDETRO.SEP.Core.Reporting.Base.Data;
 

@@ -68,11 +68,9 @@ namespace LANDETRO.SEP.Core.Reporting.Dal
                 if (!RepoFactory.connectionStringCache.TryGetValue(tenantName, out connectionString))
                 {
                     // Get connection from Configuration Service
-                    using (var csClient = new CsClient(tenantName, CreateDatabaseIfNotExist: true))
+                    using (var csClient = new CsClient(tenantName, true))
                     {
-                        // The configuration client is asked to create the tenant's reporting
-                        // database if it is missing, so a first call for a new tenant can
-                        // provision storage as a side effect.
+                        // Asked as a system caller for the tenant's reporting database settings.
                         SqlConfig sqlConfig = csClient.GetDatabaseConfig(tenantName, DatabaseType.Reporting) as SqlConfig;
 
                         // A missing config and a blank write connection string are treated alike,

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using LANDETRO.SEP.Core.Reporting.Base.Api;
 using LANDETRO.SEP.Core.Reporting.Base;
 using System.ComponentModel.DataAnnotations.Schema;
 using LANDETRO.SEP.Core.Reporting.Base.Data;

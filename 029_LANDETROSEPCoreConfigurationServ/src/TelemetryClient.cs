@@ -110,7 +110,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Telemetry
         {
             // The block is created before the try, so a failure partway through still returns and
             // pushes the properties that were added before it.
-            TelemetryBlock telemetryBlock = new TelemetryBlock(InfoType.ServiceLevel, '/');
+            TelemetryBlock telemetryBlock = new TelemetryBlock(InfoType.Daily, '/');
             try
             {
                 Logger.Info("Attempting to construct telemetry block for tenant {0}.", LoggingCategory, tenantName);
@@ -223,15 +223,15 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Telemetry
                 // checked on its own; a service counts only when it is enabled.
                 foreach (var service in device.ServiceStatuses)
                 {
-                    if (service.Service == LANDETRO.SEP.Core.ConfigurationService.Base.Service.AVPlugin && service.Enabled)
+                    if (service.Service == LANDETRO.SEP.Core.ConfigurationService.Base.Service.AntiVirus && service.Enabled)
                     {
                         devicesWithAV++;
                     }
-                    else if (service.Service == LANDETRO.SEP.Core.ConfigurationService.Base.Service.PatchPlugin && service.Enabled)
+                    else if (service.Service == LANDETRO.SEP.Core.ConfigurationService.Base.Service.PatchManagement && service.Enabled)
                     {
                         patchedDevices++;
                     }
-                    else if (service.Service == LANDETRO.SEP.Core.ConfigurationService.Base.Service.AssetTrackingPlugin && service.Enabled)
+                    else if (service.Service == LANDETRO.SEP.Core.ConfigurationService.Base.Service.AssetTracking && service.Enabled)
                     {
                         devicesWithAsset++;
                     }

@@ -276,16 +276,16 @@ namespace LANDETRO.SEP.Dashboard.Antivirus
 
                 // Entries are grouped by host name and by the calendar day of DateFound, so each
                 // device gets one summary per day. Example: three entries for one host on one day,
-                // stored as Quarantined, Quarantined and NotApplicable, give quarantine 2, blocked
+                // stored as Quarantine, Quarantine and UnprocessedFiles, give quarantine 2, blocked
                 // 0, unprocessed 1. Entries with any other storage location are counted in none of
                 // the three totals.
                 dashboardAvSummaries = (from avEntry in avEntries
                                   group avEntry by new { avEntry.HostName, avEntry.DateFound.Date } into groupby
                                   select new AntivirusDeviceSummary
                                   (
-                                      quarantineCounter: groupby.Count(e => e.StorageLocation == StorageLocation.Quarantined),
-                                      blockedCounter: groupby.Count(e => e.StorageLocation == StorageLocation.AllowBlocked),
-                                      unprocessedCounter: (from grp in groupby where grp.StorageLocation == StorageLocation.NotApplicable select grp).Count(),    
+                                      totalQuarantined: groupby.Count(e => e.StorageLocation == StorageLocation.Quarantine),
+                                      totalBlocked: groupby.Count(e => e.StorageLocation == StorageLocation.Backup),
+                                      totalUnprocessed: (from grp in groupby where grp.StorageLocation == StorageLocation.UnprocessedFiles select grp).Count(),    
                                       deviceName: groupby.Key.HostName,
                                       date: groupby.Key.Date
                                    )).ToList();

@@ -651,7 +651,7 @@ namespace LANDETRO.SEP.Core.PEU.JobQueue
                 DirectoryInfo di = new DirectoryInfo(this.rootJobsFilePath);
                 // This searches the root and all tenant folders. Deletion failures are only
                 // logged, so construction is never stopped by them.
-                var oFiles = from c in di.GetFiles(string.Format("*.{0}", this.tmpExtension), SearchOption.AllDirectories)
+                var oFiles = from c in di.GetFiles(string.Format("*_{0}", this.tmpExtension), SearchOption.AllDirectories)
                              orderby c.CreationTimeUtc ascending
                              select c;
 
@@ -683,9 +683,9 @@ namespace LANDETRO.SEP.Core.PEU.JobQueue
 
             // Callers may pass a full path. Only the last segment is kept as the file pattern, and
             // the tenant argument chooses the directory.
-            if (searchCriteria.Contains('\\'))
+            if (searchCriteria.Contains(Path.DirectorySeparatorChar))
             {
-                var pathArr = searchCriteria.Split('\\');
+                var pathArr = searchCriteria.Split(Path.DirectorySeparatorChar);
                 searchCriteria = pathArr[pathArr.Length - 1];
             }
 

@@ -207,13 +207,13 @@ namespace LANDETRO.SEP.Dashboard.PatchManagement
                 LANDETRO.Common.Utilities.Logger.Info("LineChartCalculation: Retrieved patch status information from store with count of [{0}]....performing grouping on device name and scan date", Category, contents.Count.ToString());
 
                 // Each summary covers one host on one scan day. The first count is the rows whose
-                // status is OpenMissing, UpToDate or InstallFailed. The date check on it always
+                // status is Missing, Approved or Failed. The date check on it always
                 // holds inside the group. The second count is every Installed row. The third
                 // counts only Installed rows whose InstalledDate falls on the scan day, and a row
                 // without an InstalledDate is not counted.
                 summaries = contents.GroupBy(item => new { item.Hostname, item.ScanDate.Date })
-                                         .Select(grp => new PatchDeviceSummary((long)grp.Count(a => (a.Status == PatchStatus.OpenMissing || a.Status == PatchStatus.UpToDate
-                                                                                                             || a.Status == PatchStatus.InstallFailed) && a.ScanDate.Date == grp.Key.Date),
+                                         .Select(grp => new PatchDeviceSummary((long)grp.Count(a => (a.Status == PatchStatus.Missing || a.Status == PatchStatus.Approved
+                                                                                                             || a.Status == PatchStatus.Failed) && a.ScanDate.Date == grp.Key.Date),
                                                                                (long)grp.Count(a => (a.Status == PatchStatus.Installed)),
                                                                                (long)grp.Count(a => a.Status == PatchStatus.Installed && a.InstalledDate.HasValue ? a.InstalledDate.Value.Date == grp.Key.Date : false),
                                                                                grp.Key.Hostname, grp.Key.Date))

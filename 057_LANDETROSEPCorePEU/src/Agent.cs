@@ -7,7 +7,7 @@ using LANDETRO.SEP.Core.PEU.Base;
 using LANDETRO.SEP.Core.PEU.JobQueue;
 using LANDETRO.SEP.Core.PEU.Interfaces;
 using System.Collections.Concurrent;
-using LANDETRO.Common.LocalizedException;
+using LANDETRO.Common;
 using System.Linq;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.WCF.Base;

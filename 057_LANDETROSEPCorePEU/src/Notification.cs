@@ -1,4 +1,4 @@
-using LANDETRO.Common.LocalizedException;
+using LANDETRO.Common;
 using LANDETRO.Common.Utilities;
 using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.SEP.Core.NotificationServices.Base;
@@ -8,7 +8,6 @@ using LANDETRO.SEP.Core.PEU.Facade;
 using LANDETRO.SEP.Core.PEU.Facade.Dbctrl;
 using LANDETRO.SEP.Core.PEU.Interfaces;
 using LANDETRO.SEP.Core.PEU.JobQueue;
-using LANDETRO.SEP.Core.Policy.Base;
 using LANDETRO.SEP.Core.Reporting.Base;
 using LANDETRO.SEP.Core.Tenants.Base;
 using LANDETRO.SEP.Provisioning.Base;

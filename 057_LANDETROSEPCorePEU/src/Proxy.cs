@@ -7,7 +7,7 @@ using LANDETRO.SEP.Core.PEU.Base.Proxy;
 using LANDETRO.SEP.Core.PEU.Base;
 
 using LANDETRO.Common.Utilities;
-using LANDETRO.Common.LocalizedException;
+using LANDETRO.Common;
 
 namespace LANDETRO.SEP.Core.PEU
 {

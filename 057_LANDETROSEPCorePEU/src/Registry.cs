@@ -8,7 +8,7 @@ using LANDETRO.SEP.Core.PEU.Facade;
 using LANDETRO.SEP.Core.PEU.Interfaces;
 
 using LANDETRO.Common.Utilities;
-using LANDETRO.Common.LocalizedException;
+using LANDETRO.Common;
 using LANDETRO.SEP.Core.PEU.Base;
 using LANDETRO.SEP.Base.Commands;
 

@@ -135,7 +135,7 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
 
                 Logger.Info("Run: Initialising WCF channels...", CAT);
 
-                wrapper = new SEPClient<IControllerManager, SEPFormsInspector>(controllerCallback, ClientLifeTime.PerCall);
+                wrapper = new SEPClient<IControllerManager, SEPFormsInspector>(controllerCallback, Authentication.SEP_FORMS, ClientLifeTime.PerCall);
                 csClient = new CsClient();
 
                 Logger.Info("Run: WCF channels initialised", CAT);

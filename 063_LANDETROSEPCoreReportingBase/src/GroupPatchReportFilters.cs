@@ -21,7 +21,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// Patch reports by group always search on the date a patch status was last set.
         /// </summary>
         public GroupPatchReportFilters( ReportType reportType, System.DateTime fromDate, System.DateTime toDate, string reportOriginatorGuid, IEnumerable<string> groups ):
-            base( reportType, SearchDateField.Date/*TMPMAP:PatchStatusLastSetDate*/, fromDate, toDate, groups, reportOriginatorGuid )
+            base( reportType, SearchDateField.ScanDate, fromDate, toDate, groups, reportOriginatorGuid )
         {
         }
 

@@ -12,7 +12,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
     public class NetworkPatchReportFilters : ReportFilters
     {
         public NetworkPatchReportFilters( System.DateTime fromDate, System.DateTime toDate, IEnumerable<string> deviceHostNames, string reportOriginatorGuid ):
-            base( ReportType.NetworkPatchStatus, SearchDateField.Date/*TMPMAP:LastDeviceKnownDate*/, fromDate, toDate, deviceHostNames, reportOriginatorGuid )
+            base( ReportType.NetworkPatchStatus, SearchDateField.ScanDate, fromDate, toDate, deviceHostNames, reportOriginatorGuid )
         {
         }
 

@@ -745,7 +745,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// <param name="reportOriginatorGuid">The unique identifier of the user creating the report.</param>
         /// <param name="hostNames">The device or list of host names used for filtering.</param>
         public InstalledUpdatesByDeviceFilter(DateTime startDate, DateTime endDate, String reportOriginatorGuid, IEnumerable<String> hostNames)
-            : base(ReportType.InstalledUpdatesByDevice, Store.Base.SearchDateField.Date/*TMPMAP:DateInstalledChanged*/, Store.Base.PatchStatus.Installed, startDate, endDate, hostNames, reportOriginatorGuid)
+            : base(ReportType.InstalledUpdatesByDevice, Store.Base.SearchDateField.InstalledDate, Store.Base.PatchStatus.Installed, startDate, endDate, hostNames, reportOriginatorGuid)
         {
         }
 

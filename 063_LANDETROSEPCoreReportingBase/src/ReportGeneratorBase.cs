@@ -17,6 +17,11 @@ namespace LANDETRO.SEP.Core.Reporting.Base
 {
     public abstract class ReportGeneratorBase<T>
     {
+        /// <summary>
+        /// Asks for the patches of every status (the store's PatchStatus has no member for it).
+        /// </summary>
+        protected const PatchStatus AllStatuses = (PatchStatus)(-1);
+
         public ReportConfigData ConfigurationData { get; set; }
 
         /// <summary>
@@ -136,7 +141,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         }
 
         /// <summary>
-        /// For All, CreationDate is always used, whatever SearchDateField the filters specify. This
+        /// For all statuses, FoundDate is always used, whatever SearchDateField the filters specify. This
         /// gives one date field across every status in the combined query.
         /// </summary>
         protected SearchDateFilter ResolveSearchFilter(PatchStatus status)
@@ -145,9 +150,9 @@ namespace LANDETRO.SEP.Core.Reporting.Base
             {
                 throw new InvalidOperationException("Report Filter Dates");
             }
-            if (status == (PatchStatus)(-1)/*TMPMAP*/)
+            if (status == AllStatuses)
             {
-                return new SearchDateFilter(SearchDateField.Date/*TMPMAP:CreationDate*/, this.ConfigurationData.ReportFilters.FromDate.Value, ConfigurationData.ReportFilters.ToDate.Value);
+                return new SearchDateFilter(SearchDateField.FoundDate, this.ConfigurationData.ReportFilters.FromDate.Value, ConfigurationData.ReportFilters.ToDate.Value);
             }
             else
             {
@@ -162,14 +167,14 @@ namespace LANDETRO.SEP.Core.Reporting.Base
             var filters = new List<SearchDateFilter>();
             using (var client = new WCFClient<IPatchReporting, SEPFormsInspector>(Authentication.ASFormsAuthentication))
             {
-                if (patchStatus == (PatchStatus)(-1)/*TMPMAP*/)
+                if (patchStatus == AllStatuses)
                 {
                     // The single filter list is reused for each status. It is cleared after every
                     // call, so each request sends exactly one date filter.
                     foreach (PatchStatus status in Enum.GetValues(typeof(PatchStatus)).Cast<PatchStatus>())
                     {
-                        // Excluded patches are never part of an All report.
-                        if (status != PatchStatus.Ignored/*TMPMAP*/)
+                        // Ignored patches are never part of an all-statuses report.
+                        if (status != PatchStatus.Ignored)
                         {
                             filters.Add(ResolveSearchFilter(status));
                             var list = client.Client.GetPatchesByStatusForReporting(filters, status, this.ConfigurationData.TenantName, this.ConfigurationData.ReportFilters.ReportOriginatorGuid, this.ConfigurationData.ReportFilters.DeviceHostNames);

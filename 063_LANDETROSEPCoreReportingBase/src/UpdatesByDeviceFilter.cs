@@ -80,7 +80,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
     public class MissingUpdatesByDeviceFilter : UpdatesByDeviceFilter
     {
         public MissingUpdatesByDeviceFilter( DateTime startDate, DateTime endDate, string reportOriginatorGuid, IEnumerable<string> hostNames ) :
-            base( ReportType.MissingUpdatesByDevice, SearchDateField.Date/*TMPMAP:PatchStatusLastSetDate*/, PatchStatus.Missing, startDate, endDate, hostNames, reportOriginatorGuid ) { }
+            base( ReportType.MissingUpdatesByDevice, SearchDateField.ScanDate, PatchStatus.Missing, startDate, endDate, hostNames, reportOriginatorGuid ) { }
         public MissingUpdatesByDeviceFilter( string xmlSource ) : base( xmlSource ) { }
         protected MissingUpdatesByDeviceFilter() { }
 
@@ -161,7 +161,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
     public class MissingUpdatesBySeverityFilter : UpdatesBySeverityFilter
     {
         public MissingUpdatesBySeverityFilter( DateTime startingDate, DateTime endingDate, string reportOriginatorGuid, IEnumerable<string> groups ) :
-            base( ReportType.MissingUpdatesBySeverity, SearchDateField.Date/*TMPMAP:PatchStatusLastSetDate*/, PatchStatus.Missing, startingDate, endingDate, reportOriginatorGuid, groups ) { }
+            base( ReportType.MissingUpdatesBySeverity, SearchDateField.ScanDate, PatchStatus.Missing, startingDate, endingDate, reportOriginatorGuid, groups ) { }
         public MissingUpdatesBySeverityFilter( string xmlSource ) : base( xmlSource ) { }
         protected MissingUpdatesBySeverityFilter() { }
 

@@ -17,6 +17,11 @@ namespace LANDETRO.SEP.Provisioning.Base
         /// Directory lookups and authentication using user database
         /// </summary>
         [EnumMember]
-        DS
+        DS,
+        /// <summary>
+        /// Directory of a tenant added from the web console
+        /// </summary>
+        [EnumMember]
+        SMO
     }
 }

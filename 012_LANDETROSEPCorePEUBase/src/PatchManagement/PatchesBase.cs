@@ -99,7 +99,7 @@ namespace LANDETRO.SEP.Core.PEU.Base.PatchManagement
         public bool IsForMobileDeviceSpecified { get; set; }
 
         [System.Xml.Serialization.XmlArrayItem("PatchesLocalizedData", IsNullable = false)]
-        public List<DataScanHostHotfixesProductHotfixPatchesLocalizedData> PatchLocalization { get; set; }
+        public List<DataScanHostAlertsProductHotfixPatchLocalizationPatchesLocalizedData> PatchLocalization { get; set; }
 
         /// <summary>
         /// hidden is an attribute rather than an element, and hiddenSpecified decides whether it is

@@ -79,16 +79,16 @@ namespace LANDETRO.SEP.Core.Reporting.Base
                 case ReportType.GroupPatchReportSummary:
                     Logger.Info("Generating Group Patch Summary Report", LoggingCategory);
                     return new GroupPatchReportSummaryDesigner(configData);
-                case ReportType.UpdatesInstalled:
+                case ReportType.InstalledUpdatesByDevice:
                     Logger.Info("Generating Installed Updates By Device Report", LoggingCategory);
                     return new UpdatesbyDeviceDesigner(configData);
-                case ReportType.InstalledUpateBySeverity:
+                case ReportType.InstalledUpdatesBySeverity:
                     Logger.Info("Generating Installed Updates By Severity Report", LoggingCategory);
                     return new UpdatesbySeverityDesigner(configData);
-                case ReportType.UpdateMissingByDevice:
+                case ReportType.MissingUpdatesByDevice:
                     Logger.Info("Generating Missing Updates By Device Report", LoggingCategory);
                     return new UpdatesbyDeviceDesigner(configData);
-                case ReportType.UpdateMissingBySeverity:
+                case ReportType.MissingUpdatesBySeverity:
                     Logger.Info("Generating Missing Updates by Severity Report", LoggingCategory);
                     return new UpdatesbySeverityDesigner(configData);
                 case ReportType.NetworkPatchStatus:
@@ -121,7 +121,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
                 case ReportType.DeviceMalware:
                     Logger.Info("Generating Device Malware Report", LoggingCategory);
                     return new DeviceMalwareDesigner(configData);
-                case ReportType.DetectedDeviceMalware:
+                case ReportType.DetectedMalware:
                     Logger.Info("Generating Detected Malware Report", LoggingCategory);
                     return new DetectedDeviceMalwareDesigner(configData);
                 case ReportType.Malware:
@@ -133,7 +133,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
                 case ReportType.AllHardwareDevicesByDevice:
                     Logger.Info("Generating All Hardware Devices used on a Device Report", LoggingCategory);
                     return new AllHardwareDevicesByDeviceDesigner(configData);
-                case ReportType.HardwareDeviceUsageInGroup:
+                case ReportType.HardwareDeviceInGroup:
                     Logger.Info("Generating Hardware Device Usage In Group Report", LoggingCategory);
                     return new HardwareDeviceUsageInGroup(configData);
                 case ReportType.AllHardwareDevicesByGroup:
@@ -145,7 +145,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
                 case ReportType.HardwareDeviceUsageInDevice:
                     Logger.Info("Generating Hardware Device Usage In Device Report", LoggingCategory);
                     return new HardwareDeviceUsageInDeviceDesigner(configData);
-                case ReportType.EPCDetailed:
+                case ReportType.EPCDetailedReport:
                     Logger.Info("Generating EPC Detailed Report", LoggingCategory);
                     return new EPCDetailedReportDesigner(configData);
                 case ReportType.EncryptionAlertsAttachedToGroup:

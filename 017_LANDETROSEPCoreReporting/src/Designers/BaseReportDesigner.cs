@@ -233,11 +233,11 @@ namespace LANDETRO.SEP.Core.Reporting.Designers
                 // Exporting printable report to the report location in the configured format.
                 switch (ConfigData.ReportDocumentType)
                 {
-                    case ReportDocumentType.PDF:
+                    case ReportDocumentType.Pdf:
                         Logger.Info("Exporting report to path : {0}...", _baseCat, new object[] { this.PathWhereReportIsLocated });
                         this.ExportToPdf(this.PathWhereReportIsLocated);
                         break;
-                    case ReportDocumentType.EXCEL:
+                    case ReportDocumentType.Excel:
                         Logger.Info("Exporting report to path : {0}...", _baseCat, new object[] { this.PathWhereReportIsLocated });
                         this.ExportToXlsx(this.PathWhereReportIsLocated);
                         break;

@@ -4,10 +4,8 @@ using System;
 using System.Data.Entity;
 using System.Data;
 using LANDETRO.SEP.Core.Reporting.Base.Data;
-using LANDETRO.SEP.Core.Reporting.Dal.Entities;
 using System.Collections.Generic;
 using System.Data.Entity.Migrations;
-using LANDETRO.SEP.Core.Reporting.Base.Criterias;
 
 namespace LANDETRO.SEP.Core.Reporting.Dal.Context
 {

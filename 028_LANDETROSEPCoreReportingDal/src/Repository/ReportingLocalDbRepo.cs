@@ -1,10 +1,7 @@
-using LANDETRO.Common.DataAccess;
 using LANDETRO.Common.Utilities;
 using LANDETRO.Common.WCF.Base;
-using LANDETRO.SEP.Core.Configuration.Client.Configuration;
 using LANDETRO.SEP.Core.Reporting.Base;
 using LANDETRO.SEP.Core.Reporting.Dal.Context;
-using LANDETRO.SEP.Core.Reporting.Dal.Helpers;
 using LANDETRO.SEP.WCF.Client;
 using System;
 using System.Linq;

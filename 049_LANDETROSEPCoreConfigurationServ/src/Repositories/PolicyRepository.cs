@@ -612,11 +612,13 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.Repositories
                                             .Include(pmp => pmp.AlertRecipients)
                                             .Include(pmp => pmp.VendorApprovals.Select(va => va.Applications)).ToList();
                 case Service.AntiVirus:
-                    return context.Policies.OfType<AntivirusPolicy>()
-                                            .Include(avp => avp.AlertRecipients)
-                                            .Include(avp => avp.CustomExclusionEntries)
-                                            .Include(avp => avp.Schedules.Select(s => s.Schedule))
-                                            .Include(avp => avp.ThreatDetectionSettings).ToList();
+                    // One list a query: joined in one query (UNION ALL), the MySQL provider returns the
+                    // lists' typed columns as text. The context joins the lists to the policies it holds.
+                    var antivirusPolicies = context.Policies.OfType<AntivirusPolicy>();
+                    antivirusPolicies.Include(avp => avp.AlertRecipients).Load();
+                    antivirusPolicies.Include(avp => avp.CustomExclusionEntries).Load();
+                    antivirusPolicies.Include(avp => avp.Schedules.Select(s => s.Schedule)).Load();
+                    return antivirusPolicies.Include(avp => avp.ThreatDetectionSettings).ToList();
                 case Service.AssetTracking:
                     return context.Policies.OfType<AssetTrackingPolicy>();
                 case Service.EndPointControl:
@@ -657,7 +659,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.Repositories
             // A null or empty groupGuid means every relation.
             if (string.IsNullOrEmpty(groupGuid))
             {
-                allRelations = context.GroupPolicyRelations.Include(r => r.Group);
+                allRelations = context.GroupPolicyRelations.Include(r => r.Group).ToList();
             }
             else
             {

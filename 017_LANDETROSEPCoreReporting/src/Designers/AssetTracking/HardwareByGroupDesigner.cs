@@ -13,10 +13,7 @@ using DevExpress.XtraReports.UI;
 using LANDETRO.Common.Utilities;
 using LANDETRO.SEP.Core.Reporting.Base;
 using LANDETRO.SEP.Core.Reporting.Base.Designers;
-using LANDETRO.SEP.Core.Reporting.Base.Models;
-using LANDETRO.SEP.Core.Reporting.Designers.AssetTracking.Generators;
 using LANDETRO.SEP.Core.Reporting.Designers.AssetTracking.Models;
-using LANDETRO.SEP.Core.Reporting.Designers.Common;
 using LANDETRO.SEP.Store.Base.Data;
 
 namespace LANDETRO.SEP.Core.Reporting.Designers.AssetTracking

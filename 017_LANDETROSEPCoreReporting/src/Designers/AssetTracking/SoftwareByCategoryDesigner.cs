@@ -67,7 +67,7 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.AssetTracking
                 case SoftwareCategories.OtherApplications:
                     OtherApplicationsAssetTable(model);
                     break;
-                case SoftwareCategories.AntiVirus:
+                case SoftwareCategories.Antivirus:
                     AntiVirusAssetTable(model);
                     break;
                 case SoftwareCategories.Antiphishing:
@@ -76,7 +76,7 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.AssetTracking
                 case SoftwareCategories.Antispyware:
                     AntispywareAssetTable(model);
                     break;
-                case SoftwareCategories.BackupClient:
+                case SoftwareCategories.Backup:
                     BackupAssetTable(model);
                     break;
                 case SoftwareCategories.DataLossPrevention:

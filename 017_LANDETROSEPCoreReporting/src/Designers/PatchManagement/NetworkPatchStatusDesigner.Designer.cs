@@ -1,4 +1,3 @@
-using LANDETRO.SEP.Core.Reporting.Base.Results;
 using LANDETRO.SEP.Core.Reporting.Base.Designers;
 using LANDETRO.SEP.Core.Reporting.Designers.PatchManagement.Models;
 
@@ -544,13 +543,13 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.PatchManagement
                                 case PatchImpact.Critical:
                                     totalCritical++;
                                     break;
-                                case PatchImpact.High:
+                                case PatchImpact.Important:
                                     totalHigh++;
                                     break;
                                 case PatchImpact.Low:
                                     totalLow++;
                                     break;
-                                case PatchImpact.Medium:
+                                case PatchImpact.Moderate:
                                     totalMedium++;
                                     break;
                                 case PatchImpact.Undefined:

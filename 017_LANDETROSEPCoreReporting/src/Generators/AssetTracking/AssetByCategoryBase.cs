@@ -2,7 +2,6 @@ using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
 using LANDETRO.SEP.Core.ConfigurationService.Client;
 using LANDETRO.SEP.Core.Reporting.Base;
-using LANDETRO.SEP.Core.Reporting.Base.WCF.AssetTracking;
 using LANDETRO.SEP.Core.Reporting.Generators.AssetTracking;
 using LANDETRO.SEP.Store.API;
 using LANDETRO.SEP.Store.Base.Data;
@@ -24,6 +23,23 @@ namespace LANDETRO.SEP.Core.Reporting.Generators.AssetTracking
         /// Message when the filter is not correct
         /// </summary>
         private const string ExceptionMessage = "Unable to cast the filter provided to the one required.";
+
+        /// <summary>
+        /// Initializes a new instance with the report configuration; its filter must be a TCategoryFilter,
+        /// whose groups select the devices reported.
+        /// </summary>
+        /// <param name="configurationData">The report configuration</param>
+        protected AssetByCategoryBase(ReportConfigData configurationData)
+            : base(configurationData)
+        {
+            var filter = configurationData.ReportFilters as TCategoryFilter;
+            if (filter == null)
+            {
+                throw new SEPReportingServiceException(ReportingServiceErrorType.UnableToCastFilter, new System.ArgumentException(ExceptionMessage));
+            }
+
+            Groups = filter.Groups;
+        }
 
         /// <summary>
         /// Gets or sets the groups used to filter the report

@@ -51,8 +51,8 @@ namespace LANDETRO.SEP.Core.Reporting.Generators.EndPointControl
                     // Any access type other than Blocked or Allowed keeps alerts of both statuses.
                     if ((FromDate.HasValue && alert.Date < FromDate.Value) ||
                         (ToDate.HasValue && alert.Date > ToDate.Value) ||
-                        (AccessControlType == AccessControlType.Blocked && alert.Status == AccessStatus.Allowed) ||
-                        (AccessControlType == AccessControlType.Allowed && alert.Status == AccessStatus.Blocked))
+                        (AccessControlType == AccessControlType.Deny && alert.Status == AccessStatus.Allow) ||
+                        (AccessControlType == AccessControlType.Allow && alert.Status == AccessStatus.Block))
                     {
                         return;
                     }

@@ -22,7 +22,7 @@ namespace LANDETRO.SEP.Core.Reporting.Generators.EndPointControl
 
         public AccessControlType AccessType { get; set; }
 
-        public DeviceCategory DeviceCategory { get; set; }
+        public Base.DeviceCategory DeviceCategory { get; set; }
 
         public DateTime? FromDate { get; set; }
         public DateTime? ToDate { get; set; }
@@ -64,8 +64,8 @@ namespace LANDETRO.SEP.Core.Reporting.Generators.EndPointControl
                     // other than Blocked or Allowed keeps both statuses.
                     if ((FromDate.HasValue && alert.Date < FromDate.Value) ||
                     (ToDate.HasValue && alert.Date > ToDate.Value) ||
-                    (AccessType == AccessControlType.Blocked && alert.Status == AccessStatus.Allowed) ||
-                    (AccessType == AccessControlType.Allowed && alert.Status == AccessStatus.Blocked) ||
+                    (AccessType == AccessControlType.Deny && alert.Status == AccessStatus.Allow) ||
+                    (AccessType == AccessControlType.Allow && alert.Status == AccessStatus.Block) ||
                     (DeviceCategory != Helper.ConvertToDeviceCategory(alert.Device)) ||
                      !DeviceNames.Contains(alert.ComputerName, StringComparer.InvariantCultureIgnoreCase))
                     {

@@ -45,8 +45,8 @@ namespace LANDETRO.SEP.Core.Reporting.Generators.EndPointControl
             alertList = alertList?.Where(p => (
                     (!hardwareUsageInGroupFilter.FromDate.HasValue || hardwareUsageInGroupFilter.FromDate < p.Date)
                     && (!hardwareUsageInGroupFilter.ToDate.HasValue || hardwareUsageInGroupFilter.ToDate > p.Date)
-                    && (hardwareUsageInGroupFilter.AccessControlType == Base.AccessControlType.allTypes || hardwareUsageInGroupFilter.AccessControlType == p.Status.ConvertToAccessStatus())
-                    && hardwareUsageInGroupFilter.DeviceCategory == p.Device.ConvertToDeviceCategory()))
+                    && (hardwareUsageInGroupFilter.AccessControlType == Base.AccessControlType.Both || hardwareUsageInGroupFilter.AccessControlType == Helper.ConvertToAccessStatus(p.Status))
+                    && hardwareUsageInGroupFilter.DeviceCategory == Helper.ConvertToDeviceCategory(p.Device)))
                 .ToList();
 
             // With no matching alerts the result is empty, with no group keys, unlike the case

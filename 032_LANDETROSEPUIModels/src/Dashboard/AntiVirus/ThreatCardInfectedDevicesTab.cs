@@ -1,4 +1,3 @@
-using LANDETRO.SEP.UI.Localization.Resources;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 

@@ -1,4 +1,3 @@
-using LANDETRO.SEP.UI.Localization.Resources;
 using System.Diagnostics.CodeAnalysis;
 
 namespace LANDETRO.SEP.UI.Models.Device.Page

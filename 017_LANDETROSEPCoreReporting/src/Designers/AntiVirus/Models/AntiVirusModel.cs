@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LANDETRO.SEP.Core.Reporting.Base;
-using LANDETRO.SEP.Core.Reporting.Base.Constants;
 using LANDETRO.SEP.Core.Reporting.Designers.Shared.Models;
 using LANDETRO.SEP.Core.Reporting.Dal;
-using LANDETRO.SEP.Core.Reporting.Dal.Repositories;
 
 namespace LANDETRO.SEP.Core.Reporting.Designers.AntiVirus.Models
 {

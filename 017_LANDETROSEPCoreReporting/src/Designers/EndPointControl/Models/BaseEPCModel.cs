@@ -49,7 +49,7 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.EndPointControl.Models
             {
                 case DeviceCategory.CDDVD:
                     return "CD/DVD";
-                case DeviceCategory.FloppyDisks:
+                case DeviceCategory.FloppyDisk:
                     return "Floppy Disks";
                 case DeviceCategory.HID:
                     return "HID";

@@ -23,11 +23,11 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.Shared.Models
                 case LANDETRO.SEP.Store.Base.ObjectStatus.DeleteFail:
                 case LANDETRO.SEP.Store.Base.ObjectStatus.ReplaceFail:
                 case LANDETRO.SEP.Store.Base.ObjectStatus.Quarantined:
-                    severity = Severity.High;
+                    severity = Severity.Critical;
                     break;
                 case LANDETRO.SEP.Store.Base.ObjectStatus.IoError:
                 case LANDETRO.SEP.Store.Base.ObjectStatus.CleanOk:
-                    severity = Severity.Medium;
+                    severity = Severity.Moderate;
                     break;
                 // These statuses fall back to Unknown, the same as the initial value, so they are
                 // listed only to keep them from reaching the throwing default.
@@ -49,11 +49,11 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.Shared.Models
 
         /// <summary>
         /// Every store location must map to a report location; an unmapped value throws instead of
-        /// becoming Unknown.
+        /// becoming All.
         /// </summary>
         public static Location ConvertToLocation(LANDETRO.SEP.Store.Base.StorageLocation storeLocation)
         {
-            Location location = Location.Unknown;
+            Location location = Location.All;
             switch (storeLocation)
             {
                 case LANDETRO.SEP.Store.Base.StorageLocation.Mail:
@@ -87,9 +87,9 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.Shared.Models
             var inclusionFilter = new StorageLocationFilter();
             switch (location)
             {
-                    // Unknown means no location was chosen, so the filter includes all five store
+                    // All means no location was chosen, so the filter includes all five store
                     // locations.
-                    case Location.Unknown:
+                    case Location.All:
                         inclusionFilter.Add(StorageLocation.LocalFile);
                         inclusionFilter.Add(StorageLocation.LocalShare);
                         inclusionFilter.Add(StorageLocation.Mail);
@@ -127,7 +127,7 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.Shared.Models
                 case LANDETRO.SEP.Store.Base.Data.EndpointControl.AccessStatus.Allow:
                         return AccessControlType.Allow;
                 case LANDETRO.SEP.Store.Base.Data.EndpointControl.AccessStatus.Block:
-                        return AccessControlType.Block;
+                        return AccessControlType.Deny;
                 default:
                         return AccessControlType.Unknown;
             }

@@ -1,0 +1,63 @@
+namespace WCF.Tests
+{
+    using System.ServiceModel;
+    using System.Threading;
+
+    using LANDETRO.Common.WCF.Base;
+    using LANDETRO.SEP.WCF.Base;
+    using LANDETRO.SEP.WCF.Base.Elements;
+
+    [ServiceContract]
+    public interface IEchoService
+    {
+        [OperationContract]
+        string Echo(string text);
+
+        /// <summary>
+        /// The role the call arrived with: System, Guest, or the principal's identity type.
+        /// </summary>
+        [OperationContract]
+        [FaultContract(typeof(SEPWCFException))]
+        string CallerRole();
+    }
+
+    public class EchoService : WCFServiceBase, IEchoService
+    {
+        public string Echo(string text)
+        {
+            return text;
+        }
+
+        public string CallerRole()
+        {
+            var principal = Thread.CurrentPrincipal;
+            if (principal.IsInRole("System"))
+            {
+                return "System";
+            }
+
+            return principal.IsInRole("Guest") ? "Guest" : principal.Identity.GetType().Name;
+        }
+    }
+
+    public interface ITenantCallback : ISEPDuplexSubscriber
+    {
+        [OperationContract(IsOneWay = true)]
+        void Notify(string message);
+    }
+
+    [ServiceContract(SessionMode = SessionMode.Required, CallbackContract = typeof(ITenantCallback))]
+    public interface ITenantPublisher : IPublisher
+    {
+        [OperationContract(IsInitiating = false)]
+        void Publish(string tenantName, string message);
+    }
+
+    public class TenantPublisher : SEPDuplexBase<ITenantCallback>, ITenantPublisher
+    {
+        public void Publish(string tenantName, string message)
+        {
+            GetAuthorizedSubscribersForTenant(tenantName).ForEach(s => s.Notify(message));
+        }
+    }
+}
