@@ -26,7 +26,7 @@ namespace AgentFramework
         /// <summary>
         /// Agents (ids or names) the next call goes to
         /// </summary>
-        protected List<string> agentDestinations = new List<string>();
+        public List<string> agentDestinations = new List<string>();
 
         public ForwardService(ICommunicationServer server)
             : base(server)

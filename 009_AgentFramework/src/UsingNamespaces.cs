@@ -14,3 +14,8 @@ namespace AgentCommProxy
 {
     internal static class NamespaceAnchor { }
 }
+
+namespace AgentCommProxyService
+{
+    internal static class NamespaceAnchor { }
+}

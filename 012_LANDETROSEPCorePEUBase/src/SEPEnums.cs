@@ -15,7 +15,9 @@ namespace LANDETRO.SEP.Core.PEU.Base
         Evaluation,
         ExpiresSoon,
         InvalidLicense,
-        AccountsLandetroNonAccessible
+        AccountsLandetroNonAccessible,
+        // The name the licensing messages give InvalidLicense.
+        NotValid = InvalidLicense
     }
 
     /// <summary>

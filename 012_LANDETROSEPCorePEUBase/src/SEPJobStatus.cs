@@ -257,6 +257,8 @@ namespace LANDETRO.SEP.Core.PEU.Base
         [EnumMember]
         Error = Invalid,
         [EnumMember]
+        Completed_Failed = Invalid,
+        [EnumMember]
         CheckingAgent = CheckingAgentInstallation,
         [EnumMember]
         InstallingController = InstallingAgent,

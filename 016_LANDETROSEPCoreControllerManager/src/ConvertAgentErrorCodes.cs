@@ -80,7 +80,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         /// Tries the raw number against controller, agent, LanGuard and antivirus codes in that
         /// order, and the first match wins. A number defined in several framework enums is reported
         /// under the earliest category. If nothing matches, the result is ControllerError and
-        /// errorValue is ControllerErrorUnknown.
+        /// errorValue is UnknownError.
         /// </summary>
         public static ErrorCodeType GetErrorAndType(this int value, ref object errorValue)
         {
@@ -88,30 +88,30 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
             ErrorCodeType moudle = ErrorCodeType.ControllerError;
 
             //controller error
-            errorValue = AgentFramework.ControllerErrorCode.ControllerErrorUnknown;
-            AgentFramework.ControllerErrorCode cError = value.ToLocal(controllerCodes, AgentFramework.ControllerErrorCode.ControllerErrorUnknown);
-            if (cError != AgentFramework.ControllerErrorCode.ControllerErrorUnknown)
+            errorValue = AgentFramework.ControllerErrorCode.UnknownError;
+            AgentFramework.ControllerErrorCode cError = value.ToLocal(controllerCodes, AgentFramework.ControllerErrorCode.UnknownError);
+            if (cError != AgentFramework.ControllerErrorCode.UnknownError)
             {
                 errorValue = cError;
                 return ErrorCodeType.ControllerError;
             }
             //agent error
-            AgentFramework.AgentErrorCode aError = value.ToLocal(agentCodes, AgentFramework.AgentErrorCode.ErrorUnknown);
-            if (aError != AgentFramework.AgentErrorCode.ErrorUnknown)
+            AgentFramework.AgentErrorCode aError = value.ToLocal(agentCodes, AgentFramework.AgentErrorCode.UnknownError);
+            if (aError != AgentFramework.AgentErrorCode.UnknownError)
             {
                 errorValue = aError;
                 return ErrorCodeType.AgentError;
             }
             //lanGuard error
-            AgentFramework.LanGuardErrorCode lError = value.ToLocal(languardCodes, AgentFramework.LanGuardErrorCode.LanGuardErrorUnknown);
-            if (lError != AgentFramework.LanGuardErrorCode.LanGuardErrorUnknown)
+            AgentFramework.LanGuardErrorCode lError = value.ToLocal(languardCodes, AgentFramework.LanGuardErrorCode.UnknownError);
+            if (lError != AgentFramework.LanGuardErrorCode.UnknownError)
             {
                 errorValue = lError;
                 return ErrorCodeType.LanguardError;
             }
             //av error
-            AgentFramework.AntivirusErrorCode antiError = value.ToLocal(antivirusCodes, AgentFramework.AntivirusErrorCode.ErrorUnknown);
-            if (antiError != AgentFramework.AntivirusErrorCode.ErrorUnknown)
+            AgentFramework.AntivirusErrorCode antiError = value.ToLocal(antivirusCodes, AgentFramework.AntivirusErrorCode.UnknownError);
+            if (antiError != AgentFramework.AntivirusErrorCode.UnknownError)
             {
                 errorValue = antiError;
                 return ErrorCodeType.AntivirusError;

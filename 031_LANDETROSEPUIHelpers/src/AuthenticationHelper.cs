@@ -261,7 +261,7 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 LogInfo(string.Format("Authenticating User [{0}]", uname), Category);
 
-                var authResult = AuthResult.InvalidCredentials;
+                var authResult = AuthResult.Invalid;
                 SEPPrincipal principal = null;
 
                 // made possible that the cache is disabled
@@ -277,11 +277,11 @@ namespace LANDETRO.SEP.UI.Helpers
 
                     if (principal != null && principal.Identity.IsAuthenticated)
                     {
-                        authResult = AuthResult.Success;
+                        authResult = AuthResult.Authenticated;
                         SEPFormsIdentity identity = principal.Identity as SEPFormsIdentity;
                         if (authenticateAsDomainAdmin && !identity.IsDomainAdministrator && !identity.IsLocalAdministrator)
                         {
-                            authResult = AuthResult.NotADomainAdministrator;
+                            authResult = AuthResult.NotDomainAdminAccount;
                         }
                     }
                 }
@@ -464,11 +464,11 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 LogInfo(string.Format("Change passowrd and authenticate for User [{0}]", uname), Category);
 
-                var authResult = AuthResult.Success;
+                var authResult = AuthResult.Authenticated;
 
                 if (!newPwd.Equals(confirmPwd))
                 {
-                    authResult = AuthResult.PasswordsDontMacth;
+                    authResult = AuthResult.ConfirmPasswordNotMatch;
                     return authResult.ToString();
                 }                                
 
@@ -485,7 +485,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 catch (Exception ex)
                 {
                     LogError(ex, Category, "Authentication failure with generic exception. Assuming invalid credentials as per defined protocol.");
-                    authResult = AuthResult.NotHealthy;
+                    authResult = AuthResult.ChangePwdFailed;
                     return authResult.ToString();
                 }
 
@@ -497,7 +497,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 catch (Exception ex)
                 {
                     LogError(ex, Category, "Failed at authentication with exception");
-                    authResult = AuthResult.InvalidCredentials;
+                    authResult = AuthResult.Invalid;
                     return authResult.ToString();
                 }
             }
@@ -669,7 +669,7 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 try
                 {
-                    if (AuthenticateUser(username, password, true, company, requireDomainAdmin) == AuthResult.Success.ToString())
+                    if (AuthenticateUser(username, password, true, company, requireDomainAdmin) == AuthResult.Authenticated.ToString())
                     {
                         return true;
                     }

@@ -5,10 +5,11 @@ namespace LANDETRO.SEP.UI.Helpers
     using LANDETRO.SEP.Core.ConfigurationService.Base;
     using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
     using LANDETRO.SEP.Core.ConfigurationService.Base.Patch_Management;
+    using AgentCommunicationSettings = LANDETRO.SEP.Core.ControllerManager.Base.AgentCommunicationSettings;
+    using DeviceType = LANDETRO.SEP.Core.ConfigurationService.Base.DeviceType;
     using LANDETRO.SEP.Store.Base.Data;
     using LANDETRO.SEP.UI.Helpers.Exceptions;
     using LANDETRO.SEP.UI.Helpers.WebProfile;
-    using LANDETRO.SEP.UI.Localization.Backend;
     using LANDETRO.SEP.UI.Models;
     using LANDETRO.SEP.UI.Models.Dashboard.PatchManagement;
     using LANDETRO.SEP.UI.Models.Device;
@@ -24,7 +25,7 @@ namespace LANDETRO.SEP.UI.Helpers
     using System.Text;
     using System.Web;
     using Entity = Core.ConfigurationService.Base.Entity;
-    using TenantModel = Models.Tenant.TenantModel;
+    using TenantModel = Models.TenantModel;
     #endregion
 
     public class DevicesHelper : HelperBase

@@ -2,7 +2,6 @@ using LANDETRO.SEP.Core.TempAccess.Base;
 using LANDETRO.SEP.Store.Base.Data.EndpointControl;
 using LANDETRO.SEP.UI.Gateway;
 using LANDETRO.SEP.UI.Gateway.Communication;
-using LANDETRO.SEP.UI.Localization.App_GlobalResources;
 using LANDETRO.SEP.UI.Models.Dashboard.EndpointControl;
 using LANDETRO.SEP.UI.Models.Device;
 using LANDETRO.SEP.UI.Models.TempAccess;
@@ -22,25 +21,25 @@ namespace LANDETRO.SEP.UI.Helpers
     {
         const string CATEGORY = "EndpointControlDashboardHelper";
 
-        public static UI.DeviceControlDonutModel GetDeviceControlChartInfo()
+        public static DeviceControlDonutModel GetDeviceControlChartInfo()
         {
             // Builds both donuts, each with its own service call.
-            return new UI.DeviceControlDonutModel
+            return new DeviceControlDonutModel
             {
                 EndpointControlAccessTypeDonutModel = GetAccessTypesChartInfo(),
                 EndpointControlDeviceUsageDonutModel = GetDeviceUsageChartInfo()
             };
         }
 
-        public static UI.ECAlertsTableInfoModel GetAlertTableInfo()
+        public static ECAlertsTableInfoModel GetAlertTableInfo()
         {
-            return new UI.ECAlertsTableInfoModel
+            return new ECAlertsTableInfoModel
             {
                 AccessAlerts = GetAccessAlertTableModel()
             };
         }
 
-        public static UI.AccessAlertCardModel GetAlertCardInfo(int id)
+        public static AccessAlertCardModel GetAlertCardInfo(int id)
         {
             // The alert comes from the service by id. A missing alert is handled by
             // ConvertToAlertCardModel.
@@ -69,9 +68,9 @@ namespace LANDETRO.SEP.UI.Helpers
             return communication.GetAccessCode(key, keyStructure.RequestKey);
         }
 
-        private static UI.AccessAlertCardModel ConvertToAlertCardModel(DeviceAccessAlert alert)
+        private static AccessAlertCardModel ConvertToAlertCardModel(DeviceAccessAlert alert)
         {
-            UI.AccessAlertCardModel retval = new UI.AccessAlertCardModel();
+            AccessAlertCardModel retval = new AccessAlertCardModel();
 
             // A null alert gives a card model with every field at its default value.
             if (alert != null)
@@ -96,11 +95,11 @@ namespace LANDETRO.SEP.UI.Helpers
             return retval;
         }
 
-        public static UI.ECAlertsTableInfoModel GetECDeviceTabInfo(string deviceName)
+        public static ECAlertsTableInfoModel GetECDeviceTabInfo(string deviceName)
         {
             try
             {
-                var cr = new UI.ECAlertsTableInfoModel();
+                var cr = new ECAlertsTableInfoModel();
 
                 var alerts = RemoteEndpointControlReporting.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).GetAllAlerts().ToList();
                 // Keeps only alerts whose ComputerName exactly equals deviceName, using ordinal,
@@ -126,9 +125,9 @@ namespace LANDETRO.SEP.UI.Helpers
             RemoteEndpointControlReporting.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).HideDeviceAlerts(deviceAlertIds);
         }
 
-        private static IEnumerable<UI.ECDeviceAccessModel> GetAccessAlertTableModel()
+        private static IEnumerable<ECDeviceAccessModel> GetAccessAlertTableModel()
         {
-            var retval = new List<UI.ECDeviceAccessModel>();
+            var retval = new List<ECDeviceAccessModel>();
 
             var communication = RemoteEndpointControlReporting.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen());
             var alerts = communication.GetAllAlerts();
@@ -246,9 +245,9 @@ namespace LANDETRO.SEP.UI.Helpers
             return retval;
         }
 
-        private static UI.EndpointControlAccessTypeDonutModel GetAccessTypesChartInfo()
+        private static EndpointControlAccessTypeDonutModel GetAccessTypesChartInfo()
         {
-            UI.EndpointControlAccessTypeDonutModel retval = new UI.EndpointControlAccessTypeDonutModel();
+            EndpointControlAccessTypeDonutModel retval = new EndpointControlAccessTypeDonutModel();
 
             var communication = RemoteEndpointControlReporting.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen());
             // Counts for statuses other than Allowed and Blocked are not shown. Repeated keys are
@@ -272,9 +271,9 @@ namespace LANDETRO.SEP.UI.Helpers
             return retval;
         }
 
-        private static UI.EndpointControlDeviceUsageDonutModel GetDeviceUsageChartInfo()
+        private static EndpointControlDeviceUsageDonutModel GetDeviceUsageChartInfo()
         {
-            UI.EndpointControlDeviceUsageDonutModel retval = new UI.EndpointControlDeviceUsageDonutModel();
+            EndpointControlDeviceUsageDonutModel retval = new EndpointControlDeviceUsageDonutModel();
 
             var communication = RemoteEndpointControlReporting.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen());
             // Each category count is added to its own field.
@@ -323,9 +322,9 @@ namespace LANDETRO.SEP.UI.Helpers
             return retval;
         }
 
-        private static UI.ECDeviceAccessModel ConvertDeviceAlertToAccessModel(DeviceAccessAlert entry)
+        private static ECDeviceAccessModel ConvertDeviceAlertToAccessModel(DeviceAccessAlert entry)
         {
-            var retval = new UI.ECDeviceAccessModel
+            var retval = new ECDeviceAccessModel
             {
                 Id = entry.Id,
                 AccessStatus = ConvertAlertStatus(entry.Status),
@@ -339,16 +338,16 @@ namespace LANDETRO.SEP.UI.Helpers
             return retval;
         }
 
-        private static UI.AccessStatusEnumModel ConvertAlertStatus(AccessStatus alertStatus)
+        private static AccessStatusEnumModel ConvertAlertStatus(AccessStatus alertStatus)
         {
             switch (alertStatus)
             {
                 case AccessStatus.Allowed :
-                    return UI.AccessStatusEnumModel.Allowed;
+                    return AccessStatusEnumModel.Allowed;
                 case AccessStatus.Blocked :
-                    return UI.AccessStatusEnumModel.Blocked;
+                    return AccessStatusEnumModel.Blocked;
                 // Any status other than Blocked is shown as Allowed.
-                default: return UI.AccessStatusEnumModel.Allowed;
+                default: return AccessStatusEnumModel.Allowed;
             }
         }
 

@@ -1,4 +1,3 @@
-using LANDETRO.SEP.UI.Helpers.Authentication;
 using System;
 using System.Web.Mvc;
 using System.Web.Routing;

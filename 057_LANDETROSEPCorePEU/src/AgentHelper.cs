@@ -48,7 +48,7 @@ namespace LANDETRO.SEP.Core.PEU
         }
 
         //Restarts the machine on which the agent is running
-        public static async Task RebootDevice(string tenantName, string deviceName, bool forced, int minutes, string headerText, string messageText)
+        public static async Task RebootDevice(string tenantName, string deviceName, bool forced, int minutes, string headerText = null, string messageText = null)
         {
             try
             {

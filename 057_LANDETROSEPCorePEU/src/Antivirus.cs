@@ -333,7 +333,7 @@ namespace LANDETRO.SEP.Core.PEU
             // PerformGroupAction runs the lambda for the devices of the group. Each device's error
             // is caught inside the lambda, so one failing device does not stop the rest.
             var ticketList =
-                PerformGroupAction<SEPJobTicket>((device) => 
+                PerformGroupAction((device) => 
                 {
                     // A device whose enqueue fails gives back null instead of a ticket. That
                     // failure is only logged as a warning, not reported to the client.
@@ -380,7 +380,7 @@ namespace LANDETRO.SEP.Core.PEU
 
                     // The tenant name is passed both to the group lookup and to each device scan,
                     // so every job is queued under the same tenant.
-                    ticketList.AddRange(PerformGroupAction<SEPJobTicket>((device) => 
+                    ticketList.AddRange(PerformGroupAction((device) => 
                     {
                         SEPJobTicket ticket = null;
                         try
@@ -465,7 +465,7 @@ namespace LANDETRO.SEP.Core.PEU
 
                     // Each device's failure becomes a null entry plus a warning. It does not fault
                     // the call.
-                    ticketList.AddRange(PerformGroupAction<SEPJobTicket>((device) => 
+                    ticketList.AddRange(PerformGroupAction((device) => 
                     {
                         SEPJobTicket ticket = null;
                         try
@@ -506,7 +506,7 @@ namespace LANDETRO.SEP.Core.PEU
 
             var ticketList = new List<SEPJobTicket>();
             // The list from PerformGroupAction becomes the result.
-            ticketList = PerformGroupAction<SEPJobTicket>((device) => 
+            ticketList = PerformGroupAction((device) => 
             {
                     SEPJobTicket ticket = null;
                     try
@@ -570,7 +570,7 @@ namespace LANDETRO.SEP.Core.PEU
             Logger.Info("UpdateGroupDefinitions: For Group [{0}] and Tenant [{1}] >>", Category, groupGuid, tenantName);
 
             var ticketList = new List<SEPJobTicket>();
-            ticketList = PerformGroupAction<SEPJobTicket>((device) => 
+            ticketList = PerformGroupAction((device) => 
             {
                 SEPJobTicket ticket = null;
                 try
@@ -608,7 +608,7 @@ namespace LANDETRO.SEP.Core.PEU
                 {
                     Logger.Info("UpdateGroupDefinitions: Group [{0}]", Category, group);
 
-                    ticketList.AddRange(PerformGroupAction<SEPJobTicket>((device) => 
+                    ticketList.AddRange(PerformGroupAction((device) => 
                     {
                         SEPJobTicket ticket = null;
                         try

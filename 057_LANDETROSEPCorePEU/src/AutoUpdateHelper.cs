@@ -130,7 +130,7 @@ namespace LANDETRO.SEP.Core.PEU
                                         ReleaseDate = update.date,
                                         FileName = update.fileName,
                                         Size = update.updateSize,
-                                        Classification = update.updateStatus,
+                                        Classification = (UpdateClassification)update.updateStatus,
                                         Description = update.description,
                                         Info = update.updateInfo
                                     });

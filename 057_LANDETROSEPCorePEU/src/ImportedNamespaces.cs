@@ -16,3 +16,4 @@ namespace LANDETRO.SEP.Core.PEU.JobQueue.Interfaces { }
 namespace LANDETRO.SEP.Core.Tenants.Base { }
 namespace TaskService.Base { }
 namespace UpdaterAPIManaged { }
+namespace LANDETRO.SEP.Core.PEU.Base.Settings { }

@@ -311,7 +311,7 @@ namespace LANDETRO.SEP.Core.PEU
                     {
                         // The status is read back from the job manager so that a job cancelled
                         // while it ran is not overwritten with Failed.
-                        SEPJobStatus currentStatus = jobManager.Client.GetJobStatus(job.GetJobTicket());
+                        SEPJobStatus currentStatus = jobManager.Client.GetJobStatus(job.GetJobTicket(LANDETRO.SEP.Core.PEU.JobQueue.JobManager.TruncateHashLength));
                         Logger.Error("ProcessJob: Failed processing job {0} with exception [{1}]. Job status: [{2}]",
                             JobPicker.Category,
                             job.JobType.ToString(),

@@ -42,7 +42,7 @@ namespace LANDETRO.SEP.Core.PEU
             {
                 // A new client is opened for each call and disposed when the work ends, so no
                 // channel is shared between jobs.
-                using (var controller = new SEPClient<IControllerManager, SEPFormsInspector>(callback: controllerCallback, authType: LANDETRO.Common.WCF.Base.Authentication.Credentials))
+                using (var controller = new SEPClient<IControllerManager, SEPFormsInspector>(callback: controllerCallback, authentication: LANDETRO.Common.WCF.Base.Authentication.Credentials))
                 {
                     // SEP20-2682: [win11-TFS19-21] Scanning is not working after downgrading patch scan agent from 2020.10 to 2020.0
                     //                             (The server is busy handling other tasks - please try again in a few minutes)
@@ -88,7 +88,7 @@ namespace LANDETRO.SEP.Core.PEU
 
             await Task.Factory.StartNew(() =>
             {
-                using (var controller = new SEPClient<IControllerManager, SEPFormsInspector>(callback: controllerCallback, authType: LANDETRO.Common.WCF.Base.Authentication.Credentials))
+                using (var controller = new SEPClient<IControllerManager, SEPFormsInspector>(callback: controllerCallback, authentication: LANDETRO.Common.WCF.Base.Authentication.Credentials))
                 {
                     Logger.Info("Scan: Performing Asset Tracking Audit for [{0}]....", Category, deviceName);
                     job.UpdateFileJobStatus(SEPJobStatus.Scanning);
@@ -116,7 +116,7 @@ namespace LANDETRO.SEP.Core.PEU
         {
             Logger.Info("Remediate: Remediating patches for [{0}] with patch digest [{1}] >>", Category, deviceName, patchDigest);
 
-            using (var controller = new SEPClient<IControllerManager, SEPFormsInspector>(callback: controllerCallback, authType: LANDETRO.Common.WCF.Base.Authentication.Credentials))
+            using (var controller = new SEPClient<IControllerManager, SEPFormsInspector>(callback: controllerCallback, authentication: LANDETRO.Common.WCF.Base.Authentication.Credentials))
             {
                 // The controller takes a list of digests; only the one given patch is sent.
                 await controller.Client.LanguardPatchRemediation(tenantName, deviceName, new List<string>() { patchDigest })
@@ -146,7 +146,7 @@ namespace LANDETRO.SEP.Core.PEU
         {
             Logger.Info("UninstallPatch: Uninstalling patch with patch digest [{0}] for device [{1}] >>", Category, patchDigest, deviceName);
 
-            using (var controller = new SEPClient<IControllerManager, SEPFormsInspector>(callback: controllerCallback, authType: LANDETRO.Common.WCF.Base.Authentication.Credentials))
+            using (var controller = new SEPClient<IControllerManager, SEPFormsInspector>(callback: controllerCallback, authentication: LANDETRO.Common.WCF.Base.Authentication.Credentials))
             {
                 // Faults are rethrown in the continuation the same way as in Remediate.
                 await controller.Client.LanguardPatchUninstallation(tenantName, deviceName, new List<string>() { patchDigest })

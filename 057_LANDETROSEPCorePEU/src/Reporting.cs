@@ -21,7 +21,7 @@ namespace LANDETRO.SEP.Core.PEU
 	/// turns every failure into a FaultException&lt;SEPPEUException&gt;, so callers only ever
 	/// receive that one fault contract.
 	/// </summary>
-	public class Reporting : LANDETRO.SEP.WCF.Client.WCFJobService, IReporting, IDisposable
+	public class Reporting : WCFJobService, IReporting, IDisposable
 	{
 		#region Fields
 		/// <summary>

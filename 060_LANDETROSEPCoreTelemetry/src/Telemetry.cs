@@ -27,17 +27,17 @@ namespace LANDETRO.SEP.Core.Telemetry
         {
             if (string.IsNullOrEmpty(tenantId))
             {
-                throw new FaultException<SEPTelemetryException>(new SEPTelemetryException(TelemetryErrorType.TELEMETRY_ERROR_EMPTY_ID), "Tenant Id Empty.");
+                throw new FaultException<SEPTelemetryException>(new SEPTelemetryException(TelemetryErrorType.TenantIdEmpty), "Tenant Id Empty.");
             }
 
             if (string.IsNullOrEmpty(moduleId))
             {
-                throw new FaultException<SEPTelemetryException>(new SEPTelemetryException(TelemetryErrorType.TELEMETRY_ERROR_EMPTY_MODULE), "Module Id Empty.");
+                throw new FaultException<SEPTelemetryException>(new SEPTelemetryException(TelemetryErrorType.ModuleIdEmpty), "Module Id Empty.");
             }
 
             if (statistics == null)
             {
-                throw new FaultException<SEPTelemetryException>(new SEPTelemetryException(TelemetryErrorType.TELEMETRY_ERROR_INVALID), "Telemetry block cannot be null");
+                throw new FaultException<SEPTelemetryException>(new SEPTelemetryException(TelemetryErrorType.TelemetryBlockNull), "Telemetry block cannot be null");
             }
 
             // Any failure in storage is turned into a FaultException so the client receives a
@@ -62,7 +62,7 @@ namespace LANDETRO.SEP.Core.Telemetry
 
                 // Generic failures are reported with the empty-id error type, so callers cannot
                 // tell them apart from an empty tenant by type alone.
-                throw new FaultException<SEPTelemetryException>(new SEPTelemetryException(TelemetryErrorType.TELEMETRY_ERROR_EMPTY_ID), e.Message);
+                throw new FaultException<SEPTelemetryException>(new SEPTelemetryException(TelemetryErrorType.TenantIdEmpty), e.Message);
             }
         }
 

@@ -9,6 +9,8 @@ using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
+using AgentCommunicationSettings = AgentFramework.AgentCommunicationSettings;
+using DiscoveryResultDetail = LANDETRO.SEP.Core.ControllerManager.Base.DiscoveryResultDetail;
 
 namespace LANDETRO.SEP.Core.ControllerWrapper
 {

@@ -30,19 +30,32 @@ namespace ConfigurationService.Tests
             this.fixture = fixture;
         }
 
-        [Fact]
-        public void A_registered_subscriber_receives_the_group_change()
+        private static Uri Address()
         {
             string port = Environment.GetEnvironmentVariable("SEP_CS_TEST_PORT");
-            var address = new Uri("net.tcp://127.0.0.1:" + (string.IsNullOrEmpty(port) ? "18731" : port) + "/ConfigurationManager");
-            var binding = new NetTcpBinding(SecurityMode.None);
+            return new Uri("net.tcp://127.0.0.1:" + (string.IsNullOrEmpty(port) ? "18731" : port) + "/ConfigurationManager");
+        }
 
+        /// <summary>
+        /// Publishes the service as the host's publisher does: one instance, parallel calls.
+        /// </summary>
+        private ServiceHost Publish(Uri address, NetTcpBinding binding, Action setCaller)
+        {
             var host = new ServiceHost(fixture.Service);
             var behavior = host.Description.Behaviors.Find<ServiceBehaviorAttribute>();
             behavior.InstanceContextMode = InstanceContextMode.Single;
             behavior.ConcurrencyMode = ConcurrencyMode.Multiple;
-            host.AddServiceEndpoint(typeof(IConfigurationManager), binding, address).Behaviors.Add(new SystemCaller());
+            host.AddServiceEndpoint(typeof(IConfigurationManager), binding, address).Behaviors.Add(new Caller(setCaller));
             host.Open();
+            return host;
+        }
+
+        [Fact]
+        public void A_registered_subscriber_receives_the_group_change()
+        {
+            Uri address = Address();
+            var binding = new NetTcpBinding(SecurityMode.None);
+            ServiceHost host = Publish(address, binding, ConfigurationServiceFixture.AsSystem);
             var subscriber = new Subscriber();
             var factory = new DuplexChannelFactory<IConfigurationManager>(new InstanceContext(subscriber), binding, new EndpointAddress(address));
             try
@@ -69,11 +82,18 @@ namespace ConfigurationService.Tests
         }
 
         /// <summary>
-        /// Runs every call as the System account, as the host's authorization does for the
-        /// product's own services.
+        /// Puts the caller's principal on the thread of every call, as the host's authorization
+        /// does.
         /// </summary>
-        private class SystemCaller : IEndpointBehavior, ICallContextInitializer
+        private class Caller : IEndpointBehavior, ICallContextInitializer
         {
+            private readonly Action setCaller;
+
+            public Caller(Action setCaller)
+            {
+                this.setCaller = setCaller;
+            }
+
             public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
             {
             }
@@ -97,7 +117,7 @@ namespace ConfigurationService.Tests
             public object BeforeInvoke(InstanceContext instanceContext, IClientChannel channel, Message message)
             {
                 IPrincipal previous = Thread.CurrentPrincipal;
-                ConfigurationServiceFixture.AsSystem();
+                setCaller();
                 return previous;
             }
 

@@ -129,7 +129,7 @@ namespace AgentFramework
             if( fileDigests.Count == 0 )
             {
                 log.Error("File digests list is empty.");
-                throw new RemediationException( LanGuardErrorCode.GENERAL_ERROR, (int) ErrorCode.E_INVALIDARG );
+                throw new RemediationException( LanGuardErrorCode.UnknownError, (int) HResult.E_INVALIDARG );
             }
 
             var updatePatchesParams = new IntegratorLanGuard.UpdatePatchesParameters();
@@ -150,7 +150,7 @@ namespace AgentFramework
             if( resultList.Count != 1 )
             {
                 log.Error("Invalid remediation response received.");
-                throw new RemediationException( LanGuardErrorCode.GENERAL_ERROR, (int) ErrorCode.E_FAIL );
+                throw new RemediationException( LanGuardErrorCode.UnknownError, (int) HResult.E_FAIL );
             }
 
             var result = resultList[0];
@@ -173,7 +173,7 @@ namespace AgentFramework
             if( fileDigests.Count == 0 )
             {
                 log.Error("File digests list is empty.");
-                throw new UninstallPatchesException( LanGuardErrorCode.GENERAL_ERROR, (int) ErrorCode.E_INVALIDARG );
+                throw new UninstallPatchesException( LanGuardErrorCode.UnknownError, (int) HResult.E_INVALIDARG );
             }
 
             var updatePatchesParams = new IntegratorLanGuard.UpdatePatchesParameters();
@@ -192,7 +192,7 @@ namespace AgentFramework
             if( resultList.Count != 1 )
             {
                 log.Error("Invalid uninstall patches response received.");
-                throw new UninstallPatchesException( LanGuardErrorCode.GENERAL_ERROR, (int) ErrorCode.E_FAIL );
+                throw new UninstallPatchesException( LanGuardErrorCode.UnknownError, (int) HResult.E_FAIL );
             }
             var getResult = resultList[0];
             if( !getResult.Succeded )

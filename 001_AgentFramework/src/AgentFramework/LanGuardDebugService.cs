@@ -1,5 +1,6 @@
 using AgentFramework;
 using IntegratorController;
+using static AgentFramework.Common;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -73,6 +73,16 @@ namespace IntegratorController
         { return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
     }
 
+    [ProtoContract(Name = @"NoParams")]
+    [Serializable]
+    public class NoParams : global::ProtoBuf.IExtensible
+    {
+        public NoParams() { }
+        private IExtension extensionObject;
+        IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        { return Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+    }
+
     [ProtoContract(Name = @"DebugSeverityLevel")]
     [Serializable]
     public class DebugSeverityLevel : global::ProtoBuf.IExtensible

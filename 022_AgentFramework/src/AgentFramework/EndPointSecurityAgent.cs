@@ -340,7 +340,7 @@ namespace AgentFramework
             // which policy to fetch.
             IntegratorController.NewSettingsParameters args = new IntegratorController.NewSettingsParameters { 
                 policyId = policyId,
-                settingsId = (int)AgentSettingsId.EndPointSecurity,
+                settingsId = (int)SettingsId.endPointSecuritySettings,
             };
 
             IntegratorController.ResultsList results = await Call<IntegratorController.ResultsList, IntegratorController.NewSettingsParameters>(
@@ -482,7 +482,7 @@ namespace AgentFramework
                     return OnSetAgentLogs(request, clientInfo);
                 default:
                     // The HRESULT used here is the generic unspecified-failure code E_FAIL.
-                    throw new EndPointSecurityAgentException(EndPointSecurityErrorCode.InternalServerError,
+                    throw new EndPointSecurityAgentException(EndPointSecurityErrorCode.UnknownError,
                         unchecked((int)0x80004005), String.Format("Invalid method id:{0}.", serviceCallback.ToString()));
             }
         }

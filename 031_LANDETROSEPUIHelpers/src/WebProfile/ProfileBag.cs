@@ -1,6 +1,5 @@
 using System.Web;
 using System.Xml.Serialization;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Scanning.Approval;
 
 namespace LANDETRO.SEP.UI.Helpers.WebProfile
 {

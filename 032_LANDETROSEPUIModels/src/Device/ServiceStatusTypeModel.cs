@@ -12,6 +12,13 @@ namespace LANDETRO.SEP.UI.Models.Device
         Disabled,
         LicenseFailed,
         InstallFailed,
-        Installing
+        Installing,
+        Failed,
+        Normal,
+        NotInstalled,
+        Ok,
+        Alert,
+        Unknown,
+        NotLicensed
     }
 }

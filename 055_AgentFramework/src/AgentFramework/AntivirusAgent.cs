@@ -6,8 +6,9 @@ using HttpComm;
 
 namespace AgentFramework
 {
-    using IntegratorAntivirus = IntegratorControllerInterfaces.AntivirusService;
-    using IntegratorController = IntegratorControllerInterfaces.ControllerService;
+    using IntegratorAntivirus = global::IntegratorAntivirus;
+    using IntegratorController = global::IntegratorController;
+    using static AgentFramework.Common;
 
     /// <summary>
     /// Requests are routed here only when the service id packed into the request type matches this
@@ -618,7 +619,7 @@ namespace AgentFramework
                     return OnGetSettings(request, clientInfo);
 
                 default:
-                    throw new AntivirusAgentException(AntivirusErrorCode.InvalidProtobufMethod,
+                    throw new AntivirusAgentException(AntivirusErrorCode.UnknownError,
                              unchecked((int)0x80004005), string.Format("Invalid method id:{0}.", method.ToString()));
             }
         }

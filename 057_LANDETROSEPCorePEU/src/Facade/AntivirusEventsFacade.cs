@@ -293,7 +293,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                 // from being stored.
                 foreach (AntivirusEvent av in changes)
                 {
-                    StoreHelper.AddAntivirusEvent(av.Convert(), av.DeviceName, av.TenantName);
+                    StoreHelper.AddAntivirusEvent(AntivirusExtensions.Convert(av), av.DeviceName, av.TenantName);
                 }
             }
             catch (Exception ex)

@@ -18,7 +18,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
 		/// </summary>
 		public IWin32RegistryKey OpenSubKey(string name)
 		{
-			RegistryKey subKey = Registry.LocalMachine.OpenSubKey(name);
+			RegistryKey subKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(name);
 			if (subKey == null)
 			{
 				return null;

@@ -67,17 +67,17 @@ namespace LANDETRO.SEP.Core.Telemetry.FileIO
         {
             if (string.IsNullOrEmpty(tenantId))
             {
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_WRITE_EMPTY_TENNANTID, new ArgumentException("tenantId cannot be empty", "tenantId"));
+                throw new SEPTelemetryException(TelemetryErrorType.TenantIdEmpty, new ArgumentException("tenantId cannot be empty", "tenantId"));
             }
 
             if (string.IsNullOrEmpty(moduleId))
             {
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_WRITE_EMPTY_MODULEID, new ArgumentException("moduleId cannot be empty", "moduleId"));
+                throw new SEPTelemetryException(TelemetryErrorType.ModuleIdEmpty, new ArgumentException("moduleId cannot be empty", "moduleId"));
             }
 
             if (telemetryBlock == null)
             {
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_WRITE_NO_TELEMETRYBLOCK, new ArgumentNullException("telemetryBlock"));
+                throw new SEPTelemetryException(TelemetryErrorType.TelemetryBlockNull, new ArgumentNullException("telemetryBlock"));
             }
 
             // The elements are enumerated once to stamp them and again to write them, which
@@ -133,7 +133,7 @@ namespace LANDETRO.SEP.Core.Telemetry.FileIO
             catch (IOException ex)
             {
                 Logger.Error("Telemetry Log Write Failed (IOException): {0}.", LoggingCategory, ex.ToString());
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_WRITE_FAIL, ex);
+                throw new SEPTelemetryException(TelemetryErrorType.TelemetryWriteError, ex);
             }
             finally
             {
@@ -165,12 +165,12 @@ namespace LANDETRO.SEP.Core.Telemetry.FileIO
         {
             if (string.IsNullOrEmpty(moduleId))
             {
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_WRITE_EMPTY_MODULEID, new ArgumentException("moduleId cannot be empty", "moduleId"));
+                throw new SEPTelemetryException(TelemetryErrorType.ModuleIdEmpty, new ArgumentException("moduleId cannot be empty", "moduleId"));
             }
 
             if (string.IsNullOrEmpty(tenantId))
             {
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_WRITE_EMPTY_TENNANTID, new ArgumentException("tenantId cannot be empty", "tenantId"));
+                throw new SEPTelemetryException(TelemetryErrorType.TenantIdEmpty, new ArgumentException("tenantId cannot be empty", "tenantId"));
             }
 
             //*Construct filepath
@@ -208,7 +208,7 @@ namespace LANDETRO.SEP.Core.Telemetry.FileIO
             catch (IOException ex)
             {
                 Logger.Error("Telemetry Log Read Failed (IOException): {0}.", LoggingCategory, ex.ToString());
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_WRITE_FAIL, ex);
+                throw new SEPTelemetryException(TelemetryErrorType.TelemetryWriteError, ex);
             }
             finally
             {

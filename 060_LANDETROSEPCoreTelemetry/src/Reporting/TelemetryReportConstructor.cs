@@ -42,7 +42,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
             }
             else
             {
-                throw new SEPTelemetryException( TelemetryErrorType.TELEMETRY_ERROR_INVALID_DIR,
+                throw new SEPTelemetryException( TelemetryErrorType.InvalidTelemetryBasePath,
                     new ArgumentException(string.Format(
                         CultureInfo.CurrentCulture,"The path {0} is not a valid directory", basePath), "basePath"));
             }
@@ -71,7 +71,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
             // The value element is defined with as a nested dictionary - to allow the accumulators as per the requirement
             // of the telemetry data. Each module uses a system string as the key to append the statistic attributes to.
             //
-            // i.e: the Module key will hold a list of InfoType.INFO_TELEMETRY_STATISTIC , effectively accumulating newly added data to 
+            // i.e: the Module key will hold a list of InfoType.Accumulative , effectively accumulating newly added data to 
             // existing data.
             var telemetryReport = new Dictionary<string, Dictionary<string, List<TelemetryInfo>>>();
 
@@ -150,7 +150,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
                 }
                 catch (NullReferenceException e)
                 {
-                    throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_ERROR_MALFORMED_XML, e);
+                    throw new SEPTelemetryException(TelemetryErrorType.MissingTelemetryAttribute, e);
                 }
             }).ToList();
         }
@@ -181,19 +181,19 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
         {
             if(telemetryReport == null)
             {
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_ERROR_NULL_DICTIONARY,
+                throw new SEPTelemetryException(TelemetryErrorType.TelemetryReportIsNull,
                     new ArgumentNullException("telemetryReport cannot be null.", "telemetryReport"));
             }
 
             if (rawData == null)
             {
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_ERROR_EMPTY_COLLECTION,
+                throw new SEPTelemetryException(TelemetryErrorType.TelemetryDataIsNull,
                     new ArgumentNullException("rawData cannot be null.", "rawData"));
             }
 
             if(string.IsNullOrEmpty(tenantId))
             {
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_ERROR_EMPTY_ID, 
+                throw new SEPTelemetryException(TelemetryErrorType.TenantIdEmpty, 
                     new ArgumentNullException("tenantId cannot be null or empty.", "tenantId"));
             }
 
@@ -223,21 +223,21 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
 
                     //For information types, save the newer only if its timestamp is
                     //is later than the existing timestamp
-                    if ((storedTelemetryInfo.InformationType == InfoType.INFO_INFORMATION && item.InformationType == InfoType.INFO_INFORMATION) &&
+                    if ((storedTelemetryInfo.InformationType == InfoType.Daily && item.InformationType == InfoType.Daily) &&
                          storedTelemetryInfo.Timestamp < item.Timestamp)
                     {
                         //Information only replacement
                         tenantDictionary[telemetryField].Clear();
                         tenantDictionary[telemetryField].Add(item);
                     }
-                    else if ((storedTelemetryInfo.InformationType == InfoType.INFO_INFORMATION && item.InformationType == InfoType.INFO_INFORMATION) &&
+                    else if ((storedTelemetryInfo.InformationType == InfoType.Daily && item.InformationType == InfoType.Daily) &&
                         storedTelemetryInfo.Timestamp == item.Timestamp)
                     {
                         // With equal timestamps the stored entry is appended again, so that entry
                         // appears twice in the report.
                         tenantDictionary[telemetryField].Add(storedTelemetryInfo);
                     }
-                    else if (storedTelemetryInfo.InformationType == InfoType.INFO_TELEMETRY_STATISTIC)
+                    else if (storedTelemetryInfo.InformationType == InfoType.Accumulative)
                     {
                         //Accumulator types
                         storedTelemetryInfo.Value = ReportAccumulator.Accumulate(storedTelemetryInfo.Value,
@@ -262,14 +262,14 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
         {
             if(telemetryData == null)
             {
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_ERROR_EMPTY_COLLECTION, new ArgumentNullException(@"telemetryData cannot be null.", "telemetryData"));
+                throw new SEPTelemetryException(TelemetryErrorType.TelemetryDataIsNull, new ArgumentNullException(@"telemetryData cannot be null.", "telemetryData"));
             }
 
             //Get the collection that defines the report structure
             var reportElements = GetReportStructure();
 
             //Define the main data block containing the full report
-            var reportData = new TelemetryBlock(InfoType.INFO_INFORMATION, '/');
+            var reportData = new TelemetryBlock(InfoType.Daily, '/');
 
             foreach (var tenantId in telemetryData.Keys)
             {
@@ -278,7 +278,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
 
                 // Each tenant gets a group block; platform data keeps its own paths without the
                 // "Tenant/" prefix or a TenantName entry.
-                var tenantBlock = new TelemetryBlock(InfoType.INFO_INFORMATION_GROUP, '/');
+                var tenantBlock = new TelemetryBlock(InfoType.Daily, '/');
                 var path = string.Empty;
 
                 //TenantName is not being used for the platform information, as that information is separately

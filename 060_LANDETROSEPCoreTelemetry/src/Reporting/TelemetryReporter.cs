@@ -45,7 +45,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
                     // no timer is created.
                     if (sendInXSeconds < (double)1)
                     {
-                        throw new SEPTelemetryException(TelemetryErrorType.TRANSMISSION_TIME_MUST_BE_GREATER_THAN_ONE);
+                        throw new SEPTelemetryException(TelemetryErrorType.InvalidSendInXSecondsValue);
                     }
 
                     timeToNextTransmission = TimeSpan.FromSeconds((double)sendInXSeconds);
@@ -260,7 +260,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
 
             if (string.IsNullOrEmpty(address))
             {
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_POST_NO_CALL_HOME_URL);
+                throw new SEPTelemetryException(TelemetryErrorType.CallHomeURLEmpty);
             }
 
             // Building the URIs only checks the format. The post itself goes to address, not to
@@ -272,7 +272,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
             } 
             catch (UriFormatException ex) 
             { 
-                throw new SEPTelemetryException(TelemetryErrorType.TELEMETRY_POST_CALL_HOME_URL_INVALID, ex); 
+                throw new SEPTelemetryException(TelemetryErrorType.CallHomeURLInvalid, ex); 
             }
 
             using (SEPClient<IProvisioning, SEPFormsInspector> pc = new SEPClient<IProvisioning, SEPFormsInspector>(Authentication.Forms))

@@ -73,7 +73,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Services
         public TelemetryBlock ConstructPlatformInfo()
         {
             //create the new TelemetryBlock and add key-value pairs to the same.
-            var telemetryBlock = new TelemetryBlock(InfoType.INFO_INFORMATION, '/');
+            var telemetryBlock = new TelemetryBlock(InfoType.Daily, '/');
             telemetryBlock.PropertyBag.Add(@"Platform/OS", GetOSFriendlyName());
             telemetryBlock.PropertyBag.Add(@"Platform/CPU", GetCPUDetails());
             telemetryBlock.PropertyBag.Add(@"Platform/Cores", GetNumberOfCores());

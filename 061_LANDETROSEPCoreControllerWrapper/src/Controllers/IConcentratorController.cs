@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using LANDETRO.SEP.Core.ControllerManager.Base;
 
 using AgentFramework;
+using DiscoveryResultDetail = LANDETRO.SEP.Core.ControllerManager.Base.DiscoveryResultDetail;
 
 namespace LANDETRO.SEP.Core.ControllerWrapper.Controllers
 {

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using LANDETRO.SEP.Core.ControllerManager.Base;
 
 using AgentFramework;
-using AgentFramework.AntivirusAgent;
+using static AgentFramework.AntivirusAgent;
 
 namespace LANDETRO.SEP.Core.ControllerWrapper.Controllers
 {

@@ -7,6 +7,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper.Controllers
     using LANDETRO.SEP.Core.ControllerManager.Base;
 
     using AgentFramework;
+    using ControllerInfo = LANDETRO.SEP.Core.ControllerManager.Base.ControllerInfo;
 
     /// <summary>
     /// Exposes the connected concentrators and the active controllers for a tenant. Unlike the

@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 
 using LANDETRO.SEP.Core.ControllerManager.Base;
 using AgentFramework;
+using AgentCommunicationSettings = AgentFramework.AgentCommunicationSettings;
+using AgentInstallerResponse = AgentFramework.AgentInstallerResponse;
 
 namespace LANDETRO.SEP.Core.ControllerWrapper.Controllers
 {

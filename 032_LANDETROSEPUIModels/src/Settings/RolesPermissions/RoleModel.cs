@@ -32,12 +32,12 @@ namespace LANDETRO.SEP.UI.Models.Settings.RolesPermissions
         public List<GroupModel> GroupsAssociatedTo { get; set; }
 
         /// <summary>
-        /// Any role type other than ManageGroup shows "Platform"; this English text is not
+        /// Any role type other than OperationsRole shows "Platform"; this English text is not
         /// localized.
         /// </summary>
         public string RoleTypeTxt
         {
-            get { if (RoleType == RoleTypeModel.ManageGroup)
+            get { if (RoleType == RoleTypeModel.OperationsRole)
                 {
                     return "Manage group";
                 }

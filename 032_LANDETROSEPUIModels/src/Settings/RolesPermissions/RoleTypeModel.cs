@@ -1,11 +1,11 @@
 namespace LANDETRO.SEP.UI.Models.Settings.RolesPermissions
 {
     /// <summary>
-    /// Operations is 0 and the default; Platform is 1.
+    /// OperationsRole is 0 and the default; PlatformRole is 1.
     /// </summary>
     public enum RoleTypeModel
     {
-        Operations,
-        Platform
+        OperationsRole,
+        PlatformRole
     }
 }

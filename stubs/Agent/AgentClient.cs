@@ -1,0 +1,142 @@
+// Stands in for the communication side of an agent's concentrator: long-polls the server's
+// CommServerHost (ServerRequest), answers each request, and sends its own requests (ServerResponse).
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using AgentFramework;
+
+namespace StandInAgent
+{
+    public class AgentClient
+    {
+        private readonly string serverUrl;
+        private readonly string authorization;
+        private int lastRequestId;
+
+        public Guid ControllerId { get; private set; }
+        public AgentOperations Operations { get; private set; }
+        public Action<string> Log { get; set; }
+
+        public AgentClient(string serverUrl, Guid controllerId, string agentName, string agentId, string user, string password)
+        {
+            this.serverUrl = serverUrl.EndsWith("/") ? serverUrl : serverUrl + "/";
+            ControllerId = controllerId;
+            Operations = new AgentOperations(this, agentName, agentId);
+            if (!string.IsNullOrEmpty(user))
+            {
+                // the server decrypts the password it gets with the framework's Security
+                string credentials = user + ":" + Security.Encrypt(password);
+                authorization = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials));
+            }
+        }
+
+        /// <summary>
+        /// Polls until cancelled; each request the server sends is answered on the next post.
+        /// </summary>
+        public async Task RunAsync(CancellationToken ct)
+        {
+            bool announced = false;
+            while (!ct.IsCancellationRequested)
+            {
+                try
+                {
+                    Task<HttpComm.Message> poll = Task.Run(() => Post("ServerRequest", NewMessage(0, 0, 0, null)), ct);
+                    if (!announced)
+                    {
+                        // the poll has registered this controller: the agent announces itself
+                        await Task.Delay(200, ct);
+                        announced = await Task.Run(() => Operations.Announce(), ct);
+                    }
+                    HttpComm.Message request = await poll;
+                    if (request == null || MessageHelper.IsInvalidMessage(request))
+                    {
+                        continue;
+                    }
+                    WriteLog("request " + request.id + " service " + RequestType.GetServiceId(request.type) + " method " + RequestType.GetMethodId(request.type));
+                    HttpComm.Message response = Operations.Answer(request);
+                    response.clientId = ControllerId.ToByteArray();
+                    await Task.Run(() => Post("ServerRequest", response), ct);
+                }
+                catch (OperationCanceledException)
+                {
+                    break;
+                }
+                catch (Exception ex)
+                {
+                    WriteLog("poll failed: " + ex.Message);
+                    try { await Task.Delay(1000, ct); } catch (OperationCanceledException) { break; }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends an agent's own request to a server service and returns the server's answer.
+        /// </summary>
+        public HttpComm.Message SendAgentRequest(byte communicationId, ushort serviceId, ushort methodId, string agentId, string agentName, byte[] data)
+        {
+            var agentRequest = new HttpComm.AgentRequest() { agentId = agentId, agentName = agentName, data = data };
+            byte[] wrapped = ProtoBufDataSerializer.Serialize(agentRequest);
+            HttpComm.Message request = NewMessage(Interlocked.Increment(ref lastRequestId), RequestType.MakeType(serviceId, methodId), communicationId, wrapped);
+            return Post("ServerResponse", request);
+        }
+
+        private HttpComm.Message NewMessage(int id, int type, int tag, byte[] data)
+        {
+            return new HttpComm.Message()
+            {
+                id = id,
+                type = type,
+                tag = tag,
+                flags = (int)MessageFlags.RequestMessageFlag,
+                clientId = ControllerId.ToByteArray(),
+                data = data ?? new byte[0],
+                dataLength = (uint)(data != null ? data.Length : 0)
+            };
+        }
+
+        private HttpComm.Message Post(string requestName, HttpComm.Message message)
+        {
+            byte[] body = MessageHelper.RequestDataFromMessage(message);
+            var http = (HttpWebRequest)WebRequest.Create(serverUrl + requestName);
+            http.Method = "POST";
+            http.ContentType = "application/octet-stream";
+            http.Timeout = 60000;
+            http.ReadWriteTimeout = 60000;
+            http.KeepAlive = false;
+            if (authorization != null)
+            {
+                http.Headers[HttpRequestHeader.Authorization] = authorization;
+            }
+            if (body.Length > 1024)
+            {
+                body = GZip.Compress(body);
+                http.Headers["Content-Encoding"] = "gzip";
+            }
+            http.ContentLength = body.Length;
+            using (Stream s = http.GetRequestStream())
+            {
+                s.Write(body, 0, body.Length);
+            }
+            using (var response = (HttpWebResponse)http.GetResponse())
+            using (var mem = new MemoryStream())
+            {
+                response.GetResponseStream().CopyTo(mem);
+                if (mem.Length == 0)
+                {
+                    return null;
+                }
+                mem.Position = 0;
+                return MessageHelper.MessageFromRequestData(mem, response.Headers["Content-Encoding"] == "gzip");
+            }
+        }
+
+        internal void WriteLog(string line)
+        {
+            Operations.AddLogLine(line);
+            Log?.Invoke(line);
+        }
+    }
+}

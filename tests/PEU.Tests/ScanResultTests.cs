@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using LANDETRO.SEP.Core.PEU.Base.PatchManagement;
+using Xunit;
+
+namespace PEU.Tests
+{
+    /// <summary>
+    /// The patch scan result an agent sends back, read as the patch-scan job reads it.
+    /// </summary>
+    public class ScanResultTests
+    {
+        private const string ScanXml = @"<Data>
+  <ProductVersion>12.0</ProductVersion>
+  <Scan>
+    <hosts>
+      <host visible='1'>
+        <hostname>PC1</hostname>
+        <ip>127.0.0.1</ip>
+        <StartTime>03/04/2026 09:15:00 AM</StartTime>
+        <transports>
+          <device_phisical_wired><CardName>eth0</CardName><MACAddress>00:11</MACAddress></device_phisical_wired>
+          <device_phisical_wireless><CardName>wlan0</CardName><SSID>office</SSID></device_phisical_wireless>
+          <device_virtual><CardName>veth</CardName></device_virtual>
+        </transports>
+        <hotfixes>
+          <product><hotfix><title>KB1</title><filedigest>abc</filedigest></hotfix><hotfix><title>KB2</title></hotfix></product>
+        </hotfixes>
+        <drives><drive name='C:' fs_type='NTFS' total_space='100' free_space='40' /></drives>
+        <processors><processor vendor='Acme' model='X1' speed='2400' /></processors>
+        <Tables>
+          <Table Name='Software'><Record><Field Name='Name'>Editor</Field><Field Name='Version'>1.2</Field></Record></Table>
+        </Tables>
+      </host>
+    </hosts>
+  </Scan>
+</Data>";
+
+        [Fact]
+        public void ScanResultYieldsTheHostsAdaptersPatchesAndInventory()
+        {
+            var data = (Data)new XmlSerializer(typeof(Data)).Deserialize(new StringReader(ScanXml));
+            DataScanHost host = data.Scan.Single().hosts.Single();
+
+            Assert.Equal("PC1", host.hostname);
+            Assert.Equal(new DateTime(2026, 3, 4, 9, 15, 0), host.StartTimeParsed);
+
+            // Adapters keep the kind of transport they were listed under.
+            Assert.Equal(3, host.AllWMINetDevices.Count);
+            Assert.Equal(1, host.AllWMINetDevices.Single(d => d.CardName == "eth0").DeviceType);
+            Assert.Equal("00:11", host.AllWMINetDevices.Single(d => d.CardName == "eth0").MACAddress);
+            Assert.Equal(4, host.AllWMINetDevices.Single(d => d.CardName == "wlan0").DeviceType);
+            Assert.Equal("office", host.AllWMINetDevices.Single(d => d.CardName == "wlan0").SSID);
+            Assert.Equal(2, host.AllWMINetDevices.Single(d => d.CardName == "veth").DeviceType);
+
+            Assert.Equal(new[] { "KB1", "KB2" }, host.hotfixes.Single().hotfix.Select(h => h.title));
+            Assert.Equal("abc", host.hotfixes.Single().hotfix[0].filedigest);
+
+            DataScanHostDrivesDrive drive = host.drives.Single();
+            Assert.Equal("NTFS", drive.fs_type);
+            Assert.Equal("40", drive.free_space);
+            Assert.Equal("2400", host.processors.Single().speed);
+
+            DataScanHostTablesTable table = host.Tables.Single();
+            Assert.Equal("Software", table.Name);
+            Assert.Equal(new[] { "Name:Editor", "Version:1.2" }, table.Record.Single().Field.Select(f => f.Name + ":" + f.Field));
+        }
+    }
+}
