@@ -14,6 +14,9 @@ using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.SEP.Core.ControllerManager.Utility;
 
 using AgentFramework;
+using AgentCommunicationSettings = LANDETRO.SEP.Core.ControllerManager.Base.AgentCommunicationSettings;
+using AgentInstallerResponse = LANDETRO.SEP.Core.ControllerManager.Base.AgentInstallerResponse;
+using ControllerInfo = LANDETRO.SEP.Core.ControllerManager.Base.ControllerInfo;
 using LANDETRO.SEP.Core.ControllerWrapper;
 using LANDETRO.SEP.Core.ControllerWrapper.Controllers;
 using LANDETRO.SEP.Core.ConfigurationService.Client;

@@ -101,6 +101,12 @@ namespace AgentFramework
         [ProtoMember(1)] public string ID;
         [ProtoMember(2)] public string tenantID;
         [ProtoMember(3)] public string hostName;
-        [ProtoMember(4)] public string address;
+        [ProtoMember(4)] private string addressText;
+
+        public System.Net.IPAddress address
+        {
+            get { return string.IsNullOrEmpty(addressText) ? null : System.Net.IPAddress.Parse(addressText); }
+            set { addressText = value == null ? null : value.ToString(); }
+        }
     }
 }

@@ -66,11 +66,28 @@ namespace AgentFramework
                 }
                 return ServiceResponse.Create(request, result);
             }
+            catch (ControllerEnrollmentException e)
+            {
+                log.Error(e.ToString());
+                return MessageHelper.CreateExceptionMessage(request.id, (int)e.ErrorCode, e.HResult);
+            }
             catch (Exception e)
             {
                 log.Error(e.ToString());
                 return ServiceResponse.CreateException(request, e.Message);
             }
         }
+    }
+}
+
+namespace AgentFramework
+{
+    /// <summary>
+    /// A controller's enrollment was refused; the controller gets the code.
+    /// </summary>
+    public class ControllerEnrollmentException : DerivedAgentException<PlatformErrorCode>
+    {
+        public ControllerEnrollmentException(PlatformErrorCode errorCode, int hresult)
+            : base(errorCode, hresult) { }
     }
 }

@@ -13,8 +13,6 @@ namespace AgentFramework
     /// </summary>
     public enum SettingsId
     {
-        agentSettings = 1,
-        controllerSettings = 2,
         antivirusSettings = 3,
         endPointSecuritySettings = 4
     }

@@ -19,3 +19,23 @@ namespace AgentCommProxyService
 {
     internal static class NamespaceAnchor { }
 }
+
+namespace EndPointSecurityComm
+{
+    internal static class NamespaceAnchor { }
+}
+
+namespace LANDETRO.SEP.Core.Comm.AntivirusComm
+{
+    internal static class NamespaceAnchor { }
+}
+
+namespace LANDETRO.SEP.Core.Comm.EndPointSecurityComm
+{
+    internal static class NamespaceAnchor { }
+}
+
+namespace LANDETRO.SEP.Core.Comm.VizualAgentComm
+{
+    internal static class NamespaceAnchor { }
+}

@@ -212,7 +212,13 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         [EnumMember]
         BrowserServiceStarted,
         [EnumMember]
-        BrowserServiceStartFailed
+        BrowserServiceStartFailed,
+        [EnumMember]
+        Unknown,
+        [EnumMember]
+        InvalidCredentials,
+        [EnumMember]
+        NoDevicesDetectedForTheCurrentFilter
     }
 
     [Serializable]

@@ -27,7 +27,7 @@ namespace LANDETRO.SEP.Core.Licensing
     /// <summary>
     /// Service implementation of <see cref="ILicensingInfo"/>.
     /// </summary>
-    public class LicensingInfo : WCFServiceBase, ILicensingInfo
+    public partial class LicensingInfo : WCFServiceBase, ILicensingInfo
     {        
         CsClient confServ;
 
@@ -247,7 +247,7 @@ namespace LANDETRO.SEP.Core.Licensing
             catch (Exception ex)
             {
                 Debug("ValidateCredentialsAsync: Failed with [{0}]", ex.ToString());
-                ret.Code = ReturnCode.OtherError;
+                ret.Code = ReturnCode.GeneralFailure;
                 ret.ErrorMessage = ex.Message;
             }
 
@@ -349,8 +349,8 @@ namespace LANDETRO.SEP.Core.Licensing
                                         account.Services = l.ToArray();
                                         Accounts.Update(account);
                                         Debug("  Successfully added service");
-                                        Helper.SendNotification(NotificationCategory.Acknowledge,
-                                            Helper.GetCommonTemplateData(serviceCode), NotificationDetail.SEPLicenseRegistered, tenantName);
+                                        Helper.SendNotification(NotificationCategory.Information,
+                                            Helper.GetCommonTemplateData(serviceCode), NotificationDetail.EvaluationStarted, tenantName);
                                     }
                                 }
                             }
@@ -361,7 +361,7 @@ namespace LANDETRO.SEP.Core.Licensing
                         }
                         catch (Exception ex)
                         {
-                            ret.Code = ReturnCode.OtherError;
+                            ret.Code = ReturnCode.GeneralFailure;
                             ret.ErrorMessage = ex.Message;
                         }
                     }
@@ -372,12 +372,12 @@ namespace LANDETRO.SEP.Core.Licensing
                 }
                 else
                 {
-                    ret.Code = ReturnCode.NoLicense;
+                    ret.Code = ReturnCode.ContactSupport;
                 }
             }
             else
             {
-                ret.Code = ReturnCode.InvalidTenant;
+                ret.Code = ReturnCode.TenantNameMissing;
             }
 
             Debug("<< RegisterService. {0}", ret.ToString());
@@ -425,23 +425,23 @@ namespace LANDETRO.SEP.Core.Licensing
                         }
                         else
                         {
-                            ret.Code = ReturnCode.AccountInactive;
+                            ret.Code = ReturnCode.AuthorizationFailed;
                         }
                     }
                     else
                     {
-                        ret.Code = ReturnCode.NoLicense;
+                        ret.Code = ReturnCode.ContactSupport;
                         ret.ErrorMessage = "Incorrect License. Please reach out to LANDETRO Support for further information.";
                     }
                 }
                 else
                 {
-                    ret.Code = ReturnCode.InvalidTenant;
+                    ret.Code = ReturnCode.TenantNameMissing;
                 }
             }
             catch (Exception ex)
             {
-                ret.Code = ReturnCode.OtherError;
+                ret.Code = ReturnCode.GeneralFailure;
                 ret.ErrorMessage = ex.Message;
             }
 
@@ -479,18 +479,18 @@ namespace LANDETRO.SEP.Core.Licensing
                     }
                     catch (Exception ex)
                     {
-                        ret.Code = ReturnCode.OtherError;
+                        ret.Code = ReturnCode.GeneralFailure;
                         ret.ErrorMessage = ex.Message;
                     }
                 }
                 else
                 {
-                    ret.Code = ReturnCode.NoLicense;
+                    ret.Code = ReturnCode.ContactSupport;
                 }
             }
             else
             {
-                ret.Code = ReturnCode.InvalidTenant;
+                ret.Code = ReturnCode.TenantNameMissing;
             }
 
             Debug("<< GetShoppingCartURL. {0}", ret.ToString());
@@ -518,12 +518,12 @@ namespace LANDETRO.SEP.Core.Licensing
                     }
                     else
                     {
-                        Debug("  {0}", ReturnCode.NoLicense);
+                        Debug("  {0}", ReturnCode.ContactSupport);
                     }
                 }
                 else
                 {
-                    Debug("  {0}", ReturnCode.InvalidTenant);
+                    Debug("  {0}", ReturnCode.TenantNameMissing);
                 }
             }
             catch (Exception e)
@@ -554,12 +554,12 @@ namespace LANDETRO.SEP.Core.Licensing
                     }
                     else
                     {
-                        Debug("  {0}", ReturnCode.NoLicense);
+                        Debug("  {0}", ReturnCode.ContactSupport);
                     }
                 }
                 else
                 {
-                    Debug("  {0}", ReturnCode.InvalidTenant);
+                    Debug("  {0}", ReturnCode.TenantNameMissing);
                 }
                 Debug("<< IsForceLicenceToExpire. {0}", ret.ToString());
             }
@@ -610,7 +610,7 @@ namespace LANDETRO.SEP.Core.Licensing
                     }
                     else
                     {
-                        ret.Code = ReturnCode.OtherError;
+                        ret.Code = ReturnCode.GeneralFailure;
                         ret.ErrorMessage = string.Format(
                             "UpdateDeviceLicenseStatus: Could not find account for the logged in tenant [{0}]", tenantName);
                         Debug("Warn: UpdateDeviceLicenseStatus: Could not find account for the logged in tenant [{0}]",
@@ -619,7 +619,7 @@ namespace LANDETRO.SEP.Core.Licensing
                 }
                 catch (Exception ex)
                 {
-                    ret.Code = ReturnCode.OtherError;
+                    ret.Code = ReturnCode.GeneralFailure;
                     ret.ErrorMessage = string.Format("UpdateDeviceLicenseStatus: Failed with [{0}] ", ex.ToString());
                     Debug("Error: UpdateDeviceLicenseStatus: Failed with [{0}] ", ex.ToString());
                 }
@@ -643,7 +643,7 @@ namespace LANDETRO.SEP.Core.Licensing
                 }
                 else
                 {
-                    Debug("  {0}", ReturnCode.InvalidTenant);
+                    Debug("  {0}", ReturnCode.TenantNameMissing);
                 }
                 Debug("<< GetUnicornClientId. {0}", ret);
             }
@@ -881,7 +881,7 @@ namespace LANDETRO.SEP.Core.Licensing
 
                         // Only this service is reported split by host type. Every other service
                         // reports a single Unknown count.
-                        if (serviceCode != ServiceCode.SecurityEssentialsCore)
+                        if (serviceCode != ServiceCode.PatchManagement)
                         {
                             Usage.SetCurrentUsage(tenantName, serviceCode, HostType.Unknown, usedDevices);
                         }
@@ -1256,8 +1256,8 @@ namespace LANDETRO.SEP.Core.Licensing
 
                 // The notification goes to the tenant passed in, once for each device tenant
                 // group.
-                Helper.SendNotification(NotificationCategory.Error, templateData,
-                    NotificationDetail.SEPOveruseUnlicensingDevices, tenantName);
+                Helper.SendNotification(NotificationCategory.Critical, templateData,
+                    NotificationDetail.LicensingOverage, tenantName);
             }
         }
 
@@ -1411,7 +1411,7 @@ namespace LANDETRO.SEP.Core.Licensing
                 };
             foreach (var serv in account.Services)
             {
-                if (serv.Code != ServiceCode.SecurityEssentialsCore)
+                if (serv.Code != ServiceCode.PatchManagement)
                 {
                     AddUsage(request.Usage.UsageParameters, tenantName, serv.Code, HostType.Unknown);
                 }
@@ -1522,7 +1522,7 @@ namespace LANDETRO.SEP.Core.Licensing
                 Accounts.Update(account);
 
                 Helper.SendNotification(NotificationCategory.Warning, templateData,
-                    NotificationDetail.SEPUnableToConnectLANDETROServers, account.TenantName);
+                    NotificationDetail.CannotReachLandetroLicensing, account.TenantName);
             }
             else
             {
@@ -1530,8 +1530,8 @@ namespace LANDETRO.SEP.Core.Licensing
                     account.FailedConnectUnicornStartDate);
                 templateData.Add("[DATE]", account.FailedConnectUnicornStartDate.ToShortDateString());
 
-                Helper.SendNotification(NotificationCategory.Error, templateData,
-                    NotificationDetail.SEPUnableToConnectLANDETROServers, account.TenantName);
+                Helper.SendNotification(NotificationCategory.Critical, templateData,
+                    NotificationDetail.CannotReachLandetroLicensing, account.TenantName);
 
                 if (account.ForceLicenseToExpire)
                 {
@@ -1564,7 +1564,7 @@ namespace LANDETRO.SEP.Core.Licensing
                                 licOverview.RegistrationOverview.BillingStatus.Value ==
                                 RegistrationBillingStatus.Disabled)
                             {
-                                ret.Code = ReturnCode.AccountInactive;
+                                ret.Code = ReturnCode.AuthorizationFailed;
                                 ret.ErrorMessage = "Product registration has been marked as disabled";
                                 return ret;
                             }
@@ -1596,13 +1596,13 @@ namespace LANDETRO.SEP.Core.Licensing
                 }
                 catch (Exception ex)
                 {
-                    ret.Code = ReturnCode.OtherError;
+                    ret.Code = ReturnCode.GeneralFailure;
                     ret.ErrorMessage = ex.Message;
                 }
             }
             else
             {
-                ret.Code = ReturnCode.InvalidTenant;
+                ret.Code = ReturnCode.TenantNameMissing;
             }
 
             Debug("<< ValidateUser. {0}", ret.ToString());

@@ -253,7 +253,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (OperationCanceledException)
             {
                 Logger.Info("StartDeviceDiscovery: Cancelled", CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Cancelled));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Aborted));
             }
             catch (Exception ex)
             {
@@ -280,7 +280,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (OperationCanceledException)
             {
                 Logger.Info("StopDeviceDiscovery: Cancelled", CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Cancelled));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Aborted));
             }
             catch (Exception ex)
             {
@@ -332,7 +332,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (OperationCanceledException)
             {
                 Logger.Info("SearchForUser: Cancelled", CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Cancelled));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Aborted));
             }
             catch (Exception ex)
             {
@@ -445,7 +445,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             {
                 Logger.Info("InstallSubagent: Installing {0} subagent on device: {1}", CAT, subagent.ToString(), deviceName);
 
-                await controllers.SubagentDeploymentController.InstallSubagent(subagent, controller, deviceName);
+                await controllers.SubagentDeploymentController.InstallSubagent((SubagentType)subagent, controller, deviceName);
             }
             catch (Exception ex)
             {
@@ -464,7 +464,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             {
                 Logger.Info("UninstallSubagent: Uninstalling {0} subagent from device: {1}", CAT, subagent.ToString(), deviceName);
 
-                await controllers.SubagentDeploymentController.UninstallSubagent(subagent, controller, deviceName);
+                await controllers.SubagentDeploymentController.UninstallSubagent((SubagentType)subagent, controller, deviceName);
             }
             catch (Exception ex)
             {
@@ -517,7 +517,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
         /// <summary>
         /// Rethrows the exception only to dispatch on its type. A ClientNotFoundException becomes a
-        /// DeviceOffline fault; every other type is swallowed here so that the caller's next
+        /// ControllerNotAvailable fault; every other type is swallowed here so that the caller's next
         /// handler can classify it. For that reason, callers always run this before
         /// HandleVisualException or HandleSubagentException.
         /// </summary>
@@ -530,7 +530,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (ClientNotFoundException)
             {
                 Logger.Info("HandleControllerCommunicationException::ClientNotFoundException() method: {0}", CAT, method);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.DeviceOffline));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.ControllerNotAvailable));
             }
             catch (Exception)
             {
@@ -554,7 +554,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             }
             catch (InvalidDestinationEndpoint ex)
             {
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.InvalidController, null, ex.Message));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.InvalidControllerAddress, null, ex.Message));
             }
             catch (DerivedAgentException<ControllerErrorCode> agentException)
             {
@@ -571,12 +571,12 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (OperationCanceledException)
             {
                 Logger.Info(string.Format("{0} was cancelled", method), CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Cancelled));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Aborted));
             }
             catch (Exception ex)
             {
                 LANDETRO.Common.Utilities.Logger.Error(string.Format("{0}: unexpected Ex {1} of type {2}", method, ex.ToString(), ex.GetType().ToString()), CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Unknown, ex));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.UnknownError, ex));
             }
         }
 
@@ -597,7 +597,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             }
             catch (InvalidDestinationEndpoint ex)
             {
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.InvalidController, null, ex.Message));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.InvalidControllerAddress, null, ex.Message));
             }
             catch (FaultException)
             {
@@ -626,12 +626,12 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (OperationCanceledException)
             {
                 Logger.Info(string.Format("{0} was cancelled", method), CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Cancelled));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Aborted));
             }
             catch (Exception ex)
             {
                 LANDETRO.Common.Utilities.Logger.Error(string.Format("{0}: unexpected Ex {1} of type {2}", method, ex.ToString(), ex.GetType().ToString()), CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Unknown, ex));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.UnknownError, ex));
             }
         }
 
@@ -718,15 +718,15 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                         DebugLevel concentratorDebugLevel = await controllers.ConcentratorController.GetConcentratorDebugLevel(controller);
                         retVal = new List<DebugLevel>() { concentratorDebugLevel };
                         break;
-                    case Component.Agent:
+                    case Component.VizualAgent:
                         List<DebugLevel> agentDebugLevel = await controllers.AgentController.GetAgentDebugLevel(controller, deviceName);
                         retVal = agentDebugLevel;
                         break;
-                    case Component.Languard:
+                    case Component.LanguardSubagent:
                         List<DebugLevel> languardDebugLevel = await controllers.LanguardController.GetLanguardDebugLevel(controller, deviceName);
                         retVal = languardDebugLevel;
                         break;
-                    case Component.Daldario:
+                    case Component.AntivirusSubagent:
                         List<DebugLevel> daldarioDebugLevel = await controllers.AntivirusController.GetDaldarioDebugLevel(controller, deviceName);
                         retVal = daldarioDebugLevel;
                         break;
@@ -756,13 +756,13 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                     case Component.Concentrator:
                         await controllers.ConcentratorController.SetConcentratorDebugLevel(level, controller);
                         break;
-                    case Component.Agent:
+                    case Component.VizualAgent:
                         await controllers.AgentController.SetAgentDebugLevel(controller, deviceName, level);
                         break;
-                    case Component.Languard:
+                    case Component.LanguardSubagent:
                         await controllers.LanguardController.SetLanguardDebugLevel(controller, deviceName, level);
                         break;
-                    case Component.Daldario:
+                    case Component.AntivirusSubagent:
                         await controllers.AntivirusController.SetDaldarioDebugLevel(controller, deviceName, level);
                         break;
                 }
@@ -795,15 +795,15 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                         List<byte[]> concentratorLogs = await controllers.ConcentratorController.CollectConcentratorDebugLogs(controller);
                         retVal = concentratorLogs;
                         break;
-                    case Component.Agent:
+                    case Component.VizualAgent:
                         List<byte[]> agentLogs = await controllers.AgentController.CollectAgentDebugLogs(controller, deviceName);
                         retVal = agentLogs;
                         break;
-                    case Component.Languard:
+                    case Component.LanguardSubagent:
                         List<byte[]> languardLogs = await controllers.LanguardController.CollectLanguardDebugLogs(controller, deviceName);
                         retVal = languardLogs;
                         break;
-                    case Component.Daldario:
+                    case Component.AntivirusSubagent:
                         List<byte[]> daldarioLogs = await controllers.AntivirusController.CollectDaldarioDebugLogs(controller, deviceName);
                         retVal = daldarioLogs;
                         break;
@@ -871,13 +871,13 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (OperationCanceledException)
             {
                 Logger.Info("Reboot: Cancelled", CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Cancelled));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Aborted));
             }
             catch (Exception ex)
             {
                 Logger.Info("Reboot: Exception occurred " + ex.Message, CAT);
                 HandleControllerCommunicationException(ex, "Reboot");
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Unknown, ex));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.UnknownError, ex));
             }
             Logger.Info("<< Reboot", CAT);
         }
@@ -901,20 +901,20 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (OperationCanceledException)
             {
                 Logger.Info("Shutdown: Cancelled", CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Cancelled));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Aborted));
             }
             catch (Exception ex)
             {
                 Logger.Info("Shutdown: Exception occurred " + ex.Message, CAT);
                 HandleControllerCommunicationException(ex, "Shutdown");
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Unknown, ex));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.UnknownError, ex));
             }
             Logger.Info("<< Shutdown", CAT);
         }
 
         /// <summary>
         /// This path always ends in a fault on failure. A SendMessageException is converted
-        /// directly, a missing device becomes DeviceOffline, and anything else becomes Unknown.
+        /// directly, a missing device becomes ControllerNotAvailable, and anything else becomes UnknownError.
         /// </summary>
         public async Task SendMessage(Guid controller, string deviceName, string messageText)
         {
@@ -932,20 +932,20 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (OperationCanceledException)
             {
                 Logger.Info("SendMessage: Cancelled", CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Cancelled));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Aborted));
             }
             catch (Exception ex)
             {
                 Logger.Info("SendMessage: Exception occurred " + ex.Message, CAT);
                 HandleControllerCommunicationException(ex, "SendMessage");
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Unknown, ex));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.UnknownError, ex));
             }
             Logger.Info("<< SendMessage", CAT);
         }
 
 
         /// <summary>
-        /// A ControllerException is converted directly. Any other failure ends as DeviceOffline or
+        /// A ControllerException is converted directly. Any other failure ends as ControllerNotAvailable or
         /// as an Unknown fault that doesn't carry the original exception.
         /// </summary>
         public async Task<AgentCommunicationSettings> GetAgentCommunicationSettings(Guid controllerId)
@@ -965,13 +965,13 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (OperationCanceledException)
             {
                 Logger.Info("Get the agent communication settings: Cancelled", CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Cancelled));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Aborted));
             }
             catch (Exception ex)
             {
                 Logger.Error("Get the agent communication settings: {0}", CAT, ex.ToString());
                 HandleControllerCommunicationException(ex, "GetAgentCommunicationSettings");
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Unknown));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.UnknownError));
             }
 
             return retVal;
@@ -997,13 +997,13 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (OperationCanceledException)
             {
                 Logger.Info("Get the agent installer: Cancelled", CAT);
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Cancelled));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Aborted));
             }
             catch (Exception ex)
             {
                 Logger.Error("Get the agent installer: {0}", CAT, ex.ToString());
                 HandleControllerCommunicationException(ex, "GetAgentInstaller");
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.Unknown));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError.UnknownError));
             }
 
             return retVal;
@@ -1149,7 +1149,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                                                                                    deviceName,
                                                                                    daldarioId,
                                                                                    listType,
-                                                                                   AntivirusAgent.QuarantineOperations.Rescan);
+                                                                                   AntivirusAgent.QuarantineOperations.Scan);
             }
             catch (Exception ex)
             {

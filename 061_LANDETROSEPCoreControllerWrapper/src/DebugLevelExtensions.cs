@@ -22,6 +22,21 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             return service.SetLevel((AgentFramework.Common.DebugSeverityLevelType)(int)level, ct);
         }
 
+        public static Task<List<AgentResult>> SetLevel(this LanGuardDebugService service, DebugLevel level, CancellationToken ct)
+        {
+            return service.SetLevel((AgentFramework.Common.DebugSeverityLevelType)(int)level, ct);
+        }
+
+        public static Task<List<AgentResult>> SetDebugLevel(this AntivirusAgent service, DebugLevel level, CancellationToken ct)
+        {
+            return service.SetDebugLevel((AgentFramework.Common.DebugSeverityLevelType)(int)level, ct);
+        }
+
+        public static Task<List<AgentResult>> SetDebugLevel(this EndPointSecurityAgent service, DebugLevel level, CancellationToken ct)
+        {
+            return service.SetDebugLevel((AgentFramework.Common.DebugSeverityLevelType)(int)level, ct);
+        }
+
         public static Task SetLevel(this ControllerDebugService service, DebugLevel level, CancellationToken ct)
         {
             return service.SetLevel((AgentFramework.Common.DebugSeverityLevelType)(int)level, ct);

@@ -74,7 +74,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                 Logger.Info("GetSubagentInfo on device {0} (ctrl {1}) ...", CAT, deviceName, controller.ToString());
                 // The result is returned as the service gives it. When the subagent is missing,
                 // the version is undefined, as the summary states.
-                var version = await service.GetSubagentInfo(deviceName, subagent, CancellationToken.Token);
+                var version = await service.GetSubagentInfo(deviceName, (SubagentType)subagent, CancellationToken.Token);
                 Logger.Info("GetSubagentInfo, {0} done. ", CAT, deviceName);
                 return version;
             }

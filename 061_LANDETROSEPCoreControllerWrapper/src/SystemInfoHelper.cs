@@ -26,7 +26,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
         /// Each inventory section is copied only when the agent sent it. A null section leaves the
         /// matching property at its default instead of throwing. The device type is always set.
         /// </summary>
-        public static AgentSystemInfo FromSystemInfo (SystemInfo systemInfo, AgentSystemInfoType infoType)
+        public static AgentSystemInfo FromSystemInfo (this SystemInfo systemInfo, AgentSystemInfoType infoType)
         {
             var info = new AgentSystemInfo();
          
@@ -44,7 +44,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                 info.Processors = systemInfo.processor.Convert();
             if (systemInfo.userProfile != null)
                 info.UserProfile = systemInfo.userProfile.Convert();
-            // An agent device type with no matching name here becomes DeviceType.Undefined.
+            // An agent device type with no matching name here becomes DeviceType.NotAvailable.
             info.Type = ToDeviceType(systemInfo.deviceType);
             
             return info;
@@ -162,7 +162,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
         /// </summary>
         public static DeviceType ToDeviceType(AgentFramework.SystemInfo.DeviceType compType)
         {
-            DeviceType type = DeviceType.Undefined;
+            DeviceType type = DeviceType.NotAvailable;
             // The lock makes sure only one thread fills the cache. The check on Count stops the
             // fill from running again once entries exist.
             lock (deviceTypes)

@@ -215,8 +215,8 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                 ParentGuid = EntVO.Group.UNCLASSIFIED_GRP_GUID,
                 IpAddress = GetIpAddress(agentIpAddresses),
                 FriendlyName = agentName,
-                DeviceType = EntVO.DeviceType.Unknown,
-                AgentStatus = EntVO.AgentStatus.NotRunning,
+                DeviceType = EntVO.DeviceType.NotAvailable,
+                AgentStatus = EntVO.AgentStatus.Installed,
                 AgentId = agentId,
                 UtcDiscoveryTime = DateTime.UtcNow,
                 LastLogon = DateTime.UtcNow,
@@ -227,10 +227,10 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             // Each new device gets statuses for the same four services that
             // AddManuallyInstalledGroup configures. GetSubagentInstalledStatus looks these up by
             // service, so a missing one counts as disabled.
-            device.ServiceStatuses.Add(GetDeviceServiceStatus(EntVO.Service.Antivirus, tenantName));
-            device.ServiceStatuses.Add(GetDeviceServiceStatus(EntVO.Service.AVUpdated, tenantName));
+            device.ServiceStatuses.Add(GetDeviceServiceStatus(EntVO.Service.AntiVirus, tenantName));
+            device.ServiceStatuses.Add(GetDeviceServiceStatus(EntVO.Service.AssetTracking, tenantName));
             device.ServiceStatuses.Add(GetDeviceServiceStatus(EntVO.Service.PatchManagement, tenantName));
-            device.ServiceStatuses.Add(GetDeviceServiceStatus(EntVO.Service.EndpointSecurity, tenantName));
+            device.ServiceStatuses.Add(GetDeviceServiceStatus(EntVO.Service.EndPointControl, tenantName));
 
             Logger.Info("---GetDevice() creating new device. agentId: {0}, agentName: {1}",
                 CAT, agentId, agentName);
@@ -269,7 +269,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                 Service = service,
                 IsLicensed = false, // default value
                 TenantName = tenantName,
-                SubagentStatus = EntVO.AgentStatus.NotInstalled
+                SubagentStatus = EntVO.AgentStatus.NotYetInstalled
             };
             return serviceStatus;
         }
@@ -281,9 +281,9 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             // reads and writes the tenant policies separately, so a failure partway leaves the
             // earlier services set up.
             AddGroupAndSetPolicySettings(confService, GetNewGroupRelations(confService, EntVO.Service.PatchManagement, tenantName), tenantName);
-            AddGroupAndSetPolicySettings(confService, GetNewGroupRelations(confService, EntVO.Service.Antivirus, tenantName), tenantName);
-            AddGroupAndSetPolicySettings(confService, GetNewGroupRelations(confService, EntVO.Service.AVUpdated, tenantName), tenantName);
-            AddGroupAndSetPolicySettings(confService, GetNewGroupRelations(confService, EntVO.Service.EndpointSecurity, tenantName), tenantName);
+            AddGroupAndSetPolicySettings(confService, GetNewGroupRelations(confService, EntVO.Service.AntiVirus, tenantName), tenantName);
+            AddGroupAndSetPolicySettings(confService, GetNewGroupRelations(confService, EntVO.Service.AssetTracking, tenantName), tenantName);
+            AddGroupAndSetPolicySettings(confService, GetNewGroupRelations(confService, EntVO.Service.EndPointControl, tenantName), tenantName);
 
             Logger.Info("Manually Installed group was created", CAT);
             return true;
@@ -329,7 +329,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             {
                 // With no root relation, AVUpdated defaults to enabled and every other service
                 // defaults to disabled.
-                if (serviceType == EntVO.Service.AVUpdated) // Default to Enabled
+                if (serviceType == EntVO.Service.AssetTracking) // Default to Enabled
                 {
                     return true; ;
                 }
@@ -728,15 +728,15 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             Dictionary<AgentFramework.SubagentType, bool> retVal = new Dictionary<AgentFramework.SubagentType, bool>();
 
-            bool avGrpEnabled = ServiceEnabledForGroup(confService, EntVO.Service.Antivirus, device.ParentGuid, tenantName);
+            bool avGrpEnabled = ServiceEnabledForGroup(confService, EntVO.Service.AntiVirus, device.ParentGuid, tenantName);
             bool pmGrpEnabled = ServiceEnabledForGroup(confService, EntVO.Service.PatchManagement, device.ParentGuid, tenantName);
-            bool atGrpEnabled = ServiceEnabledForGroup(confService, EntVO.Service.AVUpdated, device.ParentGuid, tenantName);
-            bool ecGrpEnabled = ServiceEnabledForGroup(confService, EntVO.Service.EndpointSecurity, device.ParentGuid, tenantName);
+            bool atGrpEnabled = ServiceEnabledForGroup(confService, EntVO.Service.AssetTracking, device.ParentGuid, tenantName);
+            bool ecGrpEnabled = ServiceEnabledForGroup(confService, EntVO.Service.EndPointControl, device.ParentGuid, tenantName);
 
-            bool avDevEnabled = device.ServiceStatuses.Find(s => s.Service == EntVO.Service.Antivirus && s.Enabled) != null;
+            bool avDevEnabled = device.ServiceStatuses.Find(s => s.Service == EntVO.Service.AntiVirus && s.Enabled) != null;
             bool pmDevEnabled = device.ServiceStatuses.Find(s => s.Service == EntVO.Service.PatchManagement && s.Enabled) != null;
-            bool atDevEnabled = device.ServiceStatuses.Find(s => s.Service == EntVO.Service.AVUpdated && s.Enabled) != null;
-            bool ecDevEnabled = device.ServiceStatuses.Find(s => s.Service == EntVO.Service.EndpointSecurity && s.Enabled) != null;
+            bool atDevEnabled = device.ServiceStatuses.Find(s => s.Service == EntVO.Service.AssetTracking && s.Enabled) != null;
+            bool ecDevEnabled = device.ServiceStatuses.Find(s => s.Service == EntVO.Service.EndPointControl && s.Enabled) != null;
 
             bool avenabled = avGrpEnabled && avDevEnabled;
             bool lgenabled = pmGrpEnabled && pmDevEnabled;
@@ -764,15 +764,15 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                 {
                     if (avenabled)
                     {
-                        avLicenseValid = client.Client.IsServiceActiveForTenant(ProvisioningLicenseVO.AV, tenantName);
+                        avLicenseValid = client.Client.IsValidLicense(ProvisioningLicenseVO.Antivirus, tenantName);
                     }
                     if (lgenabled)
                     {
-                        pmLicenseValid = client.Client.IsServiceActiveForTenant(ProvisioningLicenseVO.LG, tenantName);
+                        pmLicenseValid = client.Client.IsValidLicense(ProvisioningLicenseVO.PatchManagement, tenantName);
                     }
                     if (sbcenabled)
                     {
-                        ecLicenseValid = client.Client.IsServiceActiveForTenant(ProvisioningLicenseVO.EPS, tenantName);
+                        ecLicenseValid = client.Client.IsValidLicense(ProvisioningLicenseVO.EndPointControl, tenantName);
                     }
                 }
             }
@@ -784,17 +784,17 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             // the device status are enabled, the tenant licence is active, and the device's own
             // status for that service has IsLicensed set. Devices created by GetDevice start with
             // IsLicensed false, so they report false here until something else sets it.
-            retVal[AgentFramework.SubagentType.AntivirusSubagent] = avenabled && avLicenseValid && device.ServiceStatuses.Find(s => s.Service == EntVO.Service.Antivirus && s.IsLicensed) != null;
+            retVal[AgentFramework.SubagentType.AntivirusSubagent] = avenabled && avLicenseValid && device.ServiceStatuses.Find(s => s.Service == EntVO.Service.AntiVirus && s.IsLicensed) != null;
             retVal[AgentFramework.SubagentType.LangaurdSubagent] = lgenabled && pmLicenseValid && device.ServiceStatuses.Find(s => s.Service == EntVO.Service.PatchManagement && s.IsLicensed) != null;
             // The LangaurdSubagent entry is ORed with the AVUpdated result. This has to come after
             // the assignment above, or the patch-management result would overwrite it. AVUpdated
             // needs no licence check, so an enabled AVUpdated turns this entry on even when patch
             // management is off or unlicensed.
             retVal[AgentFramework.SubagentType.LangaurdSubagent] |= epsenabled;
-            retVal[AgentFramework.SubagentType.EndpointSecuritySubagent] = sbcenabled && ecLicenseValid && device.ServiceStatuses.Find(s => s.Service == EntVO.Service.EndpointSecurity && s.IsLicensed) != null;
+            retVal[AgentFramework.SubagentType.EndpointSecuritySubagent] = sbcenabled && ecLicenseValid && device.ServiceStatuses.Find(s => s.Service == EntVO.Service.EndPointControl && s.IsLicensed) != null;
 
             device.ServiceStatuses.ForEach((ss) => Logger.Info("DeviceName: {0} service: {1} [e: {2}, l: {3}]", CAT,
-                 device.FriendlyName, ss.Service, ss.Enabled, ss.Service == EntVO.Service.AVUpdated ? "True" : ss.IsLicensed.ToString()));
+                 device.FriendlyName, ss.Service, ss.Enabled, ss.Service == EntVO.Service.AssetTracking ? "True" : ss.IsLicensed.ToString()));
 
             Logger.Info("--- GetSubagentInstalledStatus() avenabled: {0}, lgenabled: {1}, epsenabled: {2}", CAT,
                 retVal[AgentFramework.SubagentType.AntivirusSubagent], retVal[AgentFramework.SubagentType.LangaurdSubagent], retVal[AgentFramework.SubagentType.EndpointSecuritySubagent]);

@@ -71,7 +71,7 @@ namespace StandInAgent
                     ID = client.ControllerId.ToString(),
                     tenantID = "",
                     hostName = Environment.MachineName,
-                    address = "127.0.0.1"
+                    address = System.Net.IPAddress.Loopback
                 });
             }
             if (service == ControllerDebugService && method == 1)

@@ -168,5 +168,16 @@ namespace AgentFramework.Tests
                 Assert.Equal("agent-1|" + AgentHostFixture.AgentName + "|" + host.ControllerId + "|127.0.0.1", await awake.Task);
             }
         }
+
+        [Fact]
+        public async Task Connected_controller_reports_its_identity()
+        {
+            using (var controller = Service(s => new Controller(s)))
+            {
+                ControllerInfo info = await controller.GetInfo(Timeout);
+                Assert.Equal(host.ControllerId.ToString(), info.ID);
+                Assert.Equal(System.Net.IPAddress.Loopback, info.address);
+            }
+        }
 }
 }

@@ -15,7 +15,6 @@ namespace Reporting.Tests
     /// The reporting service as the report scheduler sees it: the saved schedules, and the schedules it
     /// writes back after a run.
     /// </summary>
-    [System.ServiceModel.ServiceBehavior(IncludeExceptionDetailInFaults = true, InstanceContextMode = System.ServiceModel.InstanceContextMode.Single)] //DEBUG
     public class SchedulerReportingService : SEPDuplexBase<IReportingCallback>, IReportingService
     {
         public static readonly List<ScheduledReportConfigData> Schedules = new List<ScheduledReportConfigData>();

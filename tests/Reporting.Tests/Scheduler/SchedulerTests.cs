@@ -44,12 +44,10 @@ namespace Reporting.Tests
 
             public void LogError(string message, int eventId)
             {
-                Trace.WriteLine("DEBUG host error " + message); //DEBUG
             }
 
             public void LogException(IServicePlugin plugin, Exception exception)
             {
-                Trace.WriteLine("DEBUG host exception " + exception); //DEBUG
             }
 
             public void LogException(string pluginName, Exception exception)
@@ -79,7 +77,6 @@ namespace Reporting.Tests
                 SchedulerReportingService.Schedules.Add(notDue);
             }
 
-            System.Diagnostics.Trace.Listeners.Add(new TextWriterTraceListener("/tmp/sched-debug.log")); Trace.AutoFlush = true; //DEBUG
             string folder = Path.Combine(Path.GetTempPath(), "reporting-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             var publisher = new WCFServicePublisher();
@@ -90,7 +87,6 @@ namespace Reporting.Tests
                 var host = new Host(folder);
                 Assert.True(publisher.Init(host) && publisher.Start());
 
-                try { ReportConfigData.GetDerivedTypes(); } catch (Exception e) { Trace.WriteLine("DEBUG GetDerivedTypes: " + e); var r = e as System.Reflection.ReflectionTypeLoadException; if (r != null) foreach (var le in r.LoaderExceptions.Take(3)) Trace.WriteLine("DEBUG loader: " + le.Message); } //DEBUG
                 Assert.True(scheduler.Init(host));
                 Assert.True(scheduler.Start());
                 var watch = Stopwatch.StartNew();
@@ -125,7 +121,12 @@ namespace Reporting.Tests
 
         private static void Publish(string folder, params Type[] services)
         {
-            var root = new XElement("WCFServices");
+            // The endpoints authenticate as the host publishes them, so the scheduler's system account is
+            // known to the reporting service.
+            var root = new XElement("WCFServices", new XElement("Authentication",
+                new XAttribute("ApplicationName", "ReportingTests"),
+                new XAttribute("Manager", "LANDETRO.SEP.WCF.SEPFormsAuthenticationManager, LANDETRO.SEP.WCF"),
+                new XAttribute("Authorization", "LANDETRO.SEP.WCF.SEPAuthorization, LANDETRO.SEP.WCF")));
             var clients = new XElement("WCFClientSettings");
             foreach (Type service in services)
             {
