@@ -1,6 +1,7 @@
 namespace LANDETRO.Common.WCF.Base
 {
     using System;
+    using System.Linq;
     using System.ServiceModel;
     using System.ServiceModel.Channels;
 
@@ -23,7 +24,12 @@ namespace LANDETRO.Common.WCF.Base
                 tcp.ReaderQuotas.MaxArrayLength = MaxMessageSize;
                 tcp.ReaderQuotas.MaxStringContentLength = MaxMessageSize;
                 tcp.ReaderQuotas.MaxDepth = 128;
-                return tcp;
+
+                // Mono's NetTcpBinding always adds a transaction-flow element whose channel factory
+                // and listener open a TransactionScope they never dispose: the thread that opens a
+                // client or a host keeps an ambient transaction, and the database work done on it
+                // later enlists there and is never committed. No service flows transactions.
+                return new CustomBinding(tcp.CreateBindingElements().Where(e => !(e is TransactionFlowBindingElement)).ToArray());
             }
 
             if (string.Equals(name, "BasicHttp", StringComparison.OrdinalIgnoreCase))

@@ -103,7 +103,9 @@ namespace LANDETRO.Common.WCF.Base
             this.numRetries = Math.Max(0, numRetries);
             this.retryTimeout = Math.Max(0, retryTimeout);
             inspectorMode = GetInspectorMode(authentication);
-            useFactoryCache = !DisallowChannelFactoryCache;
+            // Mono's client channel aborts the factory it was made by when it is aborted, so under
+            // Mono a shared factory would be lost to every other client of the type.
+            useFactoryCache = !DisallowChannelFactoryCache && !MonoRuntime.IsRunning;
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Security.Claims;
 
 using LANDETRO.SEP.Base;
-using LANDETRO.SEP.UI.Models.PermissionsHelperNS;
 
 namespace LANDETRO.SEP.UI.Helpers
 {

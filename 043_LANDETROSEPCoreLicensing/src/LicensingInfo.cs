@@ -401,7 +401,7 @@ namespace LANDETRO.SEP.Core.Licensing
                     {
                         // After a forced refresh the account may have been removed, for example
                         // when billing is disabled. It is read again, and a missing account is
-                        // reported as AccountInactive.
+                        // reported as AuthorizationFailed.
                         if (forceRefresh)
                         {
                             // update license information

@@ -8,6 +8,7 @@ namespace Host.Tests
     using System.Net.Sockets;
     using System.Text.RegularExpressions;
     using System.Threading.Tasks;
+    using System.Xml.Linq;
 
     using LANDETRO.Common.WCF.Base;
     using Xunit;
@@ -64,6 +65,15 @@ namespace Host.Tests
                 }));
             }
 
+            // The tenant that the provisioning test adds gets a configuration database, as
+            // post-install gives each tenant, so the configuration service can set it up.
+            string csConfig = Path.Combine(settings, "CsConfig.xml");
+            XDocument tenants = XDocument.Load(csConfig);
+            var tenant = new XElement(tenants.Root.Elements().First());
+            tenant.Element("TenantName").Value = ProvisionedTenant;
+            tenants.Root.Add(tenant);
+            tenants.Save(csConfig);
+
             var info = new ProcessStartInfo("mono", "ML.Svc.exe")
             {
                 WorkingDirectory = Folder,
@@ -89,6 +99,11 @@ namespace Host.Tests
             Assert.True(started.Wait(TimeSpan.FromSeconds(60)) && started.Result, "the host did not start");
             WCFEnvironment.ClientSettingsPath = settings;
         }
+
+        /// <summary>
+        /// A tenant that the host's configuration service knows and the directory does not hold.
+        /// </summary>
+        public const string ProvisionedTenant = "HostTests";
 
         /// <summary>
         /// The stores' database, as the host's Settings/CsConfig.xml names it.
@@ -123,6 +138,7 @@ namespace Host.Tests
                 host.Kill();
             }
 
+            foreach (var f in Directory.GetFiles(Folder, "*.log")) File.Copy(f, "/tmp/hostlogs/" + Path.GetFileName(f), true);
             Directory.Delete(Folder, true);
             if (ldapStarted)
             {

@@ -1,5 +1,9 @@
+using System;
+using System.IO;
 using System.Web;
+using System.Web.Mvc;
 using System.Web.Routing;
+using LANDETRO.SEP.UI.Helpers;
 using LANDETRO.SEP.UI.Models.Account;
 using Xunit;
 
@@ -18,27 +22,76 @@ namespace WebConsole.Tests
         }
 
         [Theory]
-        [InlineData("~/Acme/Devices/GetAll", "Acme", "Devices", "GetAll")]
-        [InlineData("~/Acme", "Acme", "Home", "Index")]
-        [InlineData("~/Account/Logon", "", "Account", "Logon")]
-        [InlineData("~/", "", "Home", "Index")]
-        public void RoutesGiveCompanyControllerAndAction(string url, string company, string controller, string action)
+        [InlineData("Acme", "Devices", "GetAll")]
+        [InlineData("", "Account", "Logon")]
+        public void LinksBuiltInsideAPageRouteBackToTheSameTenantControllerAndAction(string company, string controller, string action)
         {
-            var routes = new RouteCollection();
-            LANDETRO.SEP.UI.Web.Route.RegisterRoutes(routes);
+            var pageRoute = new RouteData();
+            pageRoute.Values["company"] = company;
+            var ajax = new AjaxHelper(new ViewContext { RouteData = pageRoute }, new ViewDataContainer());
 
-            RouteData data = routes.GetRouteData(new RequestContext(url));
+            string url = ajax.GetRelativePathToAction(controller, action);
+            RouteData data = Routes().GetRouteData(new Context(url));
 
-            Assert.NotNull(data);
             Assert.Equal(company, data.Values["company"].ToString());
             Assert.Equal(controller, data.Values["controller"]);
             Assert.Equal(action, data.Values["action"]);
         }
 
-        private class RequestContext : HttpContextBase
+        [Theory]
+        [InlineData("~/Acme", "Acme")]
+        [InlineData("~/", "")]
+        public void ATenantRootAndTheConsoleRootOpenTheHomePage(string url, string company)
+        {
+            RouteData data = Routes().GetRouteData(new Context(url));
+
+            Assert.Equal(company, data.Values["company"].ToString());
+            Assert.Equal("Home", data.Values["controller"]);
+            Assert.Equal("Index", data.Values["action"]);
+        }
+
+        [Fact]
+        public void SignInAttemptsAreRefusedPastTenForOneUser()
+        {
+            string user = "user-" + Guid.NewGuid();
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.False(LoginThresholdHelper.AddAndCheckInValidValidRequest(user, "ip-" + Guid.NewGuid()));
+            }
+
+            Assert.True(LoginThresholdHelper.AddAndCheckInValidValidRequest(user, "ip-" + Guid.NewGuid()));
+            Assert.False(LoginThresholdHelper.AddAndCheckInValidValidRequest("user-" + Guid.NewGuid(), "ip-" + Guid.NewGuid()));
+        }
+
+        [Fact]
+        public void TheShippedAgentsRepositorySettingsPointAtTheLocalHostAndTheSiteFolder()
+        {
+            var settings = new AgentsRepositorySettings();
+            string site = AppDomain.CurrentDomain.BaseDirectory;
+
+            settings.Load(Path.Combine(site, "Settings", "AgentsRepository.xml"), site);
+
+            Assert.StartsWith("http://127.0.0.1:", settings.ServerAddress);
+            Assert.EndsWith("/", settings.ServerAddress);
+            Assert.StartsWith(site, settings.LocalPath);
+        }
+
+        private static RouteCollection Routes()
+        {
+            var routes = new RouteCollection();
+            LANDETRO.SEP.UI.Web.Route.RegisterRoutes(routes);
+            return routes;
+        }
+
+        private class ViewDataContainer : IViewDataContainer
+        {
+            public ViewDataDictionary ViewData { get; set; } = new ViewDataDictionary();
+        }
+
+        private class Context : HttpContextBase
         {
             private readonly Request request;
-            public RequestContext(string url) { request = new Request(url); }
+            public Context(string url) { request = new Request(url); }
             public override HttpRequestBase Request { get { return request; } }
         }
 
