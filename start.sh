@@ -13,9 +13,16 @@ bash scripts/mariadb.sh
 bash scripts/ldap.sh
 python3 scripts/smtp_listener.py --host 127.0.0.1 --port "${SEP_SMTP_PORT:-2525}" --out bin/received-mail >/dev/null &
 SMTP_PID=$!
+# The stand-in agent (stubs/Agent) polls the controller endpoint that the controller manager opens
+# (Settings/PlatformSettings.xml, port 8095; its ServerUrl in StandInAgent.exe.config), retrying
+# until the host is up.
+dotnet build stubs/Agent/Agent.csproj -nologo -v q
+mono stubs/Agent/bin/Debug/StandInAgent.exe </dev/null >bin/standin-agent.log 2>&1 &
+AGENT_PID=$!
 ROOT="$(pwd)"
 stop_services() {
     kill "$SMTP_PID" 2>/dev/null || true
+    kill "$AGENT_PID" 2>/dev/null || true
     bash "$ROOT/scripts/ldap.sh" stop
 }
 trap stop_services EXIT

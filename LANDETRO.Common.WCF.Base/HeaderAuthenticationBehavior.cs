@@ -100,17 +100,11 @@ namespace LANDETRO.Common.WCF.Base
                 }
             }
 
-            return request.Headers.MessageId;
+            return null;
         }
 
         public void BeforeSendReply(ref Message reply, object correlationState)
         {
-            // Mono sends a fault reply without RelatesTo, and a duplex client matches its replies by
-            // RelatesTo only: without it the fault never reaches the caller, who times out.
-            if (reply != null && reply.Headers.RelatesTo == null && correlationState is System.Xml.UniqueId)
-            {
-                reply.Headers.RelatesTo = (System.Xml.UniqueId)correlationState;
-            }
         }
 
         /// <summary>

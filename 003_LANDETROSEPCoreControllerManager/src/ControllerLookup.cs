@@ -61,7 +61,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
         public static Guid GetController(string tenant, string device)
         {
             // default the error in case an exception is thrown
-            ControllerError ControllerError = ControllerError.GetControllerError;
+            ControllerError ControllerError = ControllerError.TenantNotFound;
             Device computer = null;
             CSSettings settings = null;
             try
@@ -69,9 +69,9 @@ namespace LANDETRO.SEP.Core.ControllerManager
                 CsClient tenantLookup = GetTenant(tenant);
                 // The error code is advanced before each step, so a fault raised in the catch
                 // block reports the last step that was started, not the exception's own type.
-                ControllerError = ControllerError.GetCSDevices; // recycle this error number
+                ControllerError = ControllerError.NoDevicesInTenant; // recycle this error number
                 CSDevices devices = tenantLookup.GetDevices(tenant);
-                ControllerError = ControllerError.FindDeviceByName;
+                ControllerError = ControllerError.DeviceNotFound;
                 computer = devices.FindDeviceByName(device);
                 settings = tenantLookup.GetSettings(tenant);
             }
@@ -79,7 +79,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
             {
                 Logger.Error("GetController - exception of type [{0}], info: {1}", CAT, ex.GetType().ToString(), ex.Message);
                 // The original exception is passed only as debug text, not as the inner exception.
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError, innerException: null, debugInfo: ex.Message));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError, inner: null, message: ex.Message));
             }
 
             // A missing settings object is reported the same way as a missing device, with the
@@ -92,7 +92,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
             }
             else
             {
-                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError, innerException: null, debugInfo: "FindDeviceByName() returned null."));
+                ExceptionHelper.ThrowAsFault(new WrapperControllerException(ControllerError, inner: null, message: "FindDeviceByName() returned null."));
                 // Reached only if ThrowAsFault returns; the compiler still needs a value on this
                 // path.
                 return Guid.Empty;

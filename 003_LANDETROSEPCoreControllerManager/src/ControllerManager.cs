@@ -615,7 +615,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
         {
             // An empty device name makes the collection target the controller itself rather than a
             // specific agent.
-            return await controllerWrapper.CollectDebugLogs(Component.Controller, controllerId, string.Empty);
+            return await controllerWrapper.CollectDebugLogs(Component.Concentrator, controllerId, string.Empty);
         }
 
         /// <summary>
@@ -718,7 +718,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
             var eventList = await controllerWrapper.DaldarioRescan(ControllerLookup.GetControllerAndCheckActive(this, tenant, deviceName, "DaldarioRescan"), deviceName, daldarioId, listType.ConvertListType());
             // Each item is converted with the requested device name. A null list from the wrapper
             // would throw here.
-            return eventList.Select(item => item.ConvertToAntivirusEvent(deviceName)).ToList();
+            return eventList.Select(item => item.ConvertToAntivirusEvent(deviceName, tenant)).ToList();
         }
 
         /// <summary>
@@ -734,7 +734,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
         public async Task<List<AntivirusEvent>> DaldarioDelete(string tenant, string deviceName, string daldarioId, AVListType listType)
         {
             var eventList = await controllerWrapper.DaldarioDelete(ControllerLookup.GetControllerAndCheckActive(this, tenant, deviceName, "DaldarioDelete"), deviceName, daldarioId, listType.ConvertListType());
-            return eventList.Select(item => item.ConvertToAntivirusEvent(deviceName)).ToList();
+            return eventList.Select(item => item.ConvertToAntivirusEvent(deviceName, tenant)).ToList();
         }
 
         /// <summary>
@@ -750,7 +750,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
         public async Task<List<AntivirusEvent>> DaldarioRestore(string tenant, string deviceName, string daldarioId, AVListType listType)
         {
             var eventList = await controllerWrapper.DaldarioRestore(ControllerLookup.GetControllerAndCheckActive(this, tenant, deviceName, "DaldarioRestore"), deviceName, daldarioId, listType.ConvertListType());
-            return eventList.Select(item => item.ConvertToAntivirusEvent(deviceName)).ToList();
+            return eventList.Select(item => item.ConvertToAntivirusEvent(deviceName, tenant)).ToList();
         }
 
         /// <summary>
@@ -766,7 +766,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
         public async Task<List<AntivirusEvent>> DaldarioGet(string tenant, string deviceName, string daldarioId, AVListType listType)
         {
             var eventList = await controllerWrapper.DaldarioGet(ControllerLookup.GetControllerAndCheckActive(this, tenant, deviceName, "DaldarioGet"), deviceName, daldarioId, listType.ConvertListType());
-            return eventList.Select(item => item.ConvertToAntivirusEvent(deviceName)).ToList();
+            return eventList.Select(item => item.ConvertToAntivirusEvent(deviceName, tenant)).ToList();
         }
 
         /// <summary>
@@ -816,9 +816,9 @@ namespace LANDETRO.SEP.Core.ControllerManager
 
             try
             {
-                using (var licensingInfoClient = new SEPClient<ILicensingInfo, SEPFormsInspector>(Authentication.Machine))
+                using (var licensingInfoClient = new SEPClient<ILicensingInfo, SEPFormsInspector>(LANDETRO.Common.WCF.Base.Authentication.Machine))
                 {
-                    valid = licensingInfoClient.Client.U3s(serviceCode, tenantName);
+                    valid = licensingInfoClient.Client.IsValidLicense(serviceCode, tenantName);
                     Logger.Info("IsLicensed: Has Valid Service License [{0}]", TraceCategory, valid);
                 }
             }
@@ -843,11 +843,11 @@ namespace LANDETRO.SEP.Core.ControllerManager
                     // other code gives false.
                     switch (serviceCode)
                     {
-                        case ServiceCode.Core:
-                            valid = null != device.ServiceStatuses.Find(s => s.Service == Service.Core && s.IsLicensed);
+                        case ServiceCode.PatchManagement:
+                            valid = null != device.ServiceStatuses.Find(s => s.Service == Service.PatchManagement && s.IsLicensed);
                             break;
-                        case ServiceCode.EndPointProtection:
-                            valid = null != device.ServiceStatuses.Find(s => s.Service == Service.OnAccess && s.IsLicensed);
+                        case ServiceCode.Antivirus:
+                            valid = null != device.ServiceStatuses.Find(s => s.Service == Service.AntiVirus && s.IsLicensed);
                             break;
                         default:
                             valid = false;
@@ -949,7 +949,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
                         // endpoint is enabled and requires them.
                         if (settings.ControllerEndpoint.Enabled)
                         {
-                            webSecure = endpoint.Protocol == ControllerEndpointProtocol.https;
+                            webSecure = endpoint.Protocol == ControllerEndpointProtocol.Https;
                             port = endpoint.Port.ToString();
                             if (endpoint.CredentialsRequired)
                             {
@@ -1041,11 +1041,10 @@ namespace LANDETRO.SEP.Core.ControllerManager
             Exception exception = null;
 
             DateTime timeout = DateTime.Now;
-            // The loop stops as soon as client is non-null. If the CsClient constructor succeeds
-            // but GetPlatformSettings throws, the catch sets exception and continues, and the
-            // condition then ends the loop with null settings. The 3-second sleep only runs
-            // between failed attempts.
-            while (((DateTime.Now - timeout).Minutes < minsTimeout) && (null == client))
+            // The loop stops as soon as the settings are obtained; while the configuration service
+            // is not reachable yet, each attempt fails and is retried until the timeout. The
+            // 3-second sleep only runs between failed attempts.
+            while (((DateTime.Now - timeout).Minutes < minsTimeout) && (null == platformSettings))
             {
                 try
                 {
@@ -1165,7 +1164,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
 
                             if (agentDevice != null)
                             {
-                                ServiceStatus ss = agentDevice.GetStatusForService(Service.OnAccess);
+                                ServiceStatus ss = agentDevice.GetStatusForService(Service.AntiVirus);
                                 if (ss != null)
                                 {
                                     // The device's OnAccess status overrides the real-time
@@ -1327,7 +1326,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
                 {
                     // The answer stays invalid when the controller belongs to no known tenant, or
                     // when the lookup throws.
-                    license.license.valid = IsLicensed(ServiceCode.EndPointProtection, agentKnownName, tenantName);
+                    license.license.valid = IsLicensed(ServiceCode.Antivirus, agentKnownName, tenantName);
                 }
             }
             catch (Exception ex)
@@ -1445,7 +1444,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
             else
             {
                 throw new FaultException<ManagerControllerException>
-                    (new ManagerControllerException(Base.ControllerManagerError.NotAuthorized),
+                    (new ManagerControllerException(Base.ControllerManagerError.Unauthorized),
                      "This duplex service can only be used in system mode");
             }
 
@@ -1461,7 +1460,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
             if (policy != null)
             {
 
-                using (var dirMng = new SEPClient<IDirectoryManagement, SEPFormsInspector>(Authentication.Machine))
+                using (var dirMng = new SEPClient<IDirectoryManagement, SEPFormsInspector>(LANDETRO.Common.WCF.Base.Authentication.Machine))
                 {
                     // order policy rules by rule priority in ascending order
                     List<EndPointControlPolicyRule> orderedPolicyRules =
@@ -1507,7 +1506,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
             {
                 Logger.Info("ApplyECPowerUsersFallback() empty PowerUsers list. Applying falback to Domain Admins", CAT);
 
-                using (var dirMng = new SEPClient<IDirectoryManagement, SEPFormsInspector>(Authentication.Machine))
+                using (var dirMng = new SEPClient<IDirectoryManagement, SEPFormsInspector>(LANDETRO.Common.WCF.Base.Authentication.Machine))
                 {
                     // Find Domain admins with Universal RID 512
                     string patternAdmins = @"^S-1-5-21.+512$";

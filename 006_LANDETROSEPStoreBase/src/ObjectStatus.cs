@@ -30,6 +30,22 @@ namespace LANDETRO.SEP.Store.Base
         [EnumMember()]
         Deleted = 9,
         [EnumMember()]
-        NeedSendToKL = 10
+        NeedSendToKL = 10,
+        [EnumMember()]
+        CleanFail = 11,
+        [EnumMember()]
+        DeleteFail = 12,
+        [EnumMember()]
+        ReplaceFail = 13,
+        [EnumMember()]
+        Quarantined = 14,
+        [EnumMember()]
+        IoError = 15,
+        [EnumMember()]
+        AccessError = 16,
+        [EnumMember()]
+        Replaced = 17,
+        [EnumMember()]
+        Excluded = 18
     }
 }

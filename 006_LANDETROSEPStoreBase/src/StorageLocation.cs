@@ -18,6 +18,16 @@ namespace LANDETRO.SEP.Store.Base
         [EnumMember()]
         Restored = 3,
         [EnumMember()]
-        Deleted = 4
+        Deleted = 4,
+        [EnumMember()]
+        Mail = 5,
+        [EnumMember()]
+        LocalFile = 6,
+        [EnumMember()]
+        LocalExchange = 7,
+        [EnumMember()]
+        LocalShare = 8,
+        [EnumMember()]
+        SharePoint = 9
     }
 }

@@ -42,7 +42,7 @@ namespace AgentFramework
     [Serializable]
     public class LoginCredentials
     {
-        [ProtoMember(1)] public string userName;
+        [ProtoMember(1)] public string user;
         [ProtoMember(2)] public string password;
     }
 

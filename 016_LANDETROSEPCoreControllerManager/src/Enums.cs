@@ -121,7 +121,8 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         NoDiscoveryService = 9117,
         TooManyRequests = 9119,
         MSINotAvailable = 9120,
-        ControllerNotAvailable = 9121
+        ControllerNotAvailable = 9121,
+        InvalidArgument = 9004
     }
 
     [Serializable]

@@ -15,14 +15,14 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         private static string CAT = "ControllerManager";
 
         /// <summary>
-        /// Logs the exception and returns the fault. It does not throw, so the caller must write
+        /// Logs the exception and throws it as a fault; the return type lets a caller also write
         /// "throw ex.ThrowAsFault()". DetailedMessage becomes the fault reason.
         /// </summary>
         public static FaultException<T> ThrowAsFault<T>(this T exe)
             where T : BaseControllerException
         {
             Logger.Error(string.Format("exception: code {0}({1}), message '{2}' type {3}", exe.GetMessageEventLogID(), exe.GetLocalizedMessage(), exe.DetailedMessage, exe.GetType()), CAT);
-            return new FaultException<T>(exe, exe.DetailedMessage);
+            throw new FaultException<T>(exe, exe.DetailedMessage);
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         {
 
             Logger.Error(string.Format("exception (in {4}) : code {0}({1}), message '{2}' type {3}", exe.GetMessageEventLogID(), exe.GetLocalizedMessage(), exe.DetailedMessage, exe.GetType(), method), CAT);
-            return new FaultException<T>(exe, exe.DetailedMessage);
+            throw new FaultException<T>(exe, exe.DetailedMessage);
         }
 
         /// <summary>

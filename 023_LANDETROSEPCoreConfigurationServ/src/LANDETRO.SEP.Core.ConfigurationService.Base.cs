@@ -439,7 +439,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
 		[EnumMember]
 		AssetTracking,
 		[EnumMember]
-		EndPointControl
+		EndPointControl,
+		[EnumMember]
+		MainAgent
 	}
 	/// <summary>
 	/// This enum is marked Serializable instead of DataContract, so it travels by its numeric value
@@ -558,7 +560,11 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		[EnumMember]
 		ManualInstall,
 		[EnumMember]
-		Ignore
+		Ignore,
+		[EnumMember]
+		ApproveOnAndTest,
+		[EnumMember]
+		NotificationOnly
 	}
 	[DataContract]
 	public enum BitLockerAccessLevel
@@ -659,6 +665,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		Weekly,
 		[EnumMember]
 		Monthly,
+		[EnumMember]
+		Off,
 	}
 	[DataContract]
 	public enum ExclusionListMode

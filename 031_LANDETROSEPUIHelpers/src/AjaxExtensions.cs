@@ -1,4 +1,3 @@
-using LANDETRO.SEP.Base.Logging;
 using LANDETRO.SEP.UI.Helpers.WebProfile;
 using System;
 using System.Web;

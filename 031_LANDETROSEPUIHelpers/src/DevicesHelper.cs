@@ -509,8 +509,8 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (svr)
             {
-                case Service.Antivirus:
-                    return ServiceTypeModel.Antivirus;
+                case Service.AntiVirus:
+                    return ServiceTypeModel.AntiVirus;
                 case Service.PatchManagement:
                     return ServiceTypeModel.PatchManagement;
                 case Service.PeerToPeer:
@@ -593,7 +593,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 {
                     switch (cs.Service)
                     {
-                        case Service.Antivirus:
+                        case Service.AntiVirus:
                         case Service.PatchManagement:
                         case Service.PeerToPeer:
                         case Service.RemoteControl:
@@ -1105,7 +1105,7 @@ namespace LANDETRO.SEP.UI.Helpers
 
         public static bool IsAVEnabledForDevice(string deviceName)
         {
-            var svrStatus = GetServiceStatusForDevice(deviceName, Service.Antivirus);
+            var svrStatus = GetServiceStatusForDevice(deviceName, Service.AntiVirus);
             return svrStatus != null && svrStatus.Enabled;
         }
 
@@ -1259,7 +1259,7 @@ namespace LANDETRO.SEP.UI.Helpers
             var exclusionList = new List<ExclusionListModel>();
             exclusionList = AVHelper.Convert(device.AvExclusionEntries);
 
-            var policy = Gateway.Communication.RemoteConfiguration.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).CSPolicies.FindGroupPolicyRelation(device.ParentGuid, Service.Antivirus).Policies.SingleOrDefault() as AntivirusPolicy;
+            var policy = Gateway.Communication.RemoteConfiguration.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).CSPolicies.FindGroupPolicyRelation(device.ParentGuid, Service.AntiVirus).Policies.SingleOrDefault() as AntivirusPolicy;
 
             if (policy != null)
             {

@@ -769,24 +769,24 @@ namespace LANDETRO.SEP.UI.Helpers
                 RuleDescription = "Default protection policy rule that applies to all users",
                 RulePriority = 1,
                 IsDefaultRule = true,
-                FloppyDisksAccess = AccessLevel.FullAccess,
-                CDDVDsAccess = AccessLevel.FullAccess,
-                StorageDevicesAccess = AccessLevel.FullAccess,
-                PrintersAccess = AccessLevel.FullAccess,
-                PDADevicesAccess = AccessLevel.FullAccess,
-                NetworkAdaptersAccess = AccessLevel.FullAccess,
-                ModemsAccess = AccessLevel.FullAccess,
-                ImagingDevicesAccess = AccessLevel.FullAccess,
-                HumanInterfaceDevicesAccess = AccessLevel.FullAccess,
-                OtherDevicesAccess = AccessLevel.FullAccess,
-                USBPortAccess = AccessLevel.FullAccess,
-                FirewirePortAccess = AccessLevel.FullAccess,
-                PCMCIAPortAccess = AccessLevel.FullAccess,
-                BluetoothPortAccess = AccessLevel.FullAccess,
-                SerialAndParallelPortAccess = AccessLevel.FullAccess,
-                InfraredPortAccess = AccessLevel.FullAccess,
-                SecureDigitalPortAccess = AccessLevel.FullAccess,
-                InternalPortAccess = AccessLevel.FullAccess,
+                FloppyDisksAccess = AccessLevel.Full,
+                CDDVDsAccess = AccessLevel.Full,
+                StorageDevicesAccess = AccessLevel.Full,
+                PrintersAccess = AccessLevel.Full,
+                PDADevicesAccess = AccessLevel.Full,
+                NetworkAdaptersAccess = AccessLevel.Full,
+                ModemsAccess = AccessLevel.Full,
+                ImagingDevicesAccess = AccessLevel.Full,
+                HumanInterfaceDevicesAccess = AccessLevel.Full,
+                OtherDevicesAccess = AccessLevel.Full,
+                USBPortAccess = AccessLevel.Full,
+                FirewirePortAccess = AccessLevel.Full,
+                PCMCIAPortAccess = AccessLevel.Full,
+                BluetoothPortAccess = AccessLevel.Full,
+                SerialAndParallelPortAccess = AccessLevel.Full,
+                InfraredPortAccess = AccessLevel.Full,
+                SecureDigitalPortAccess = AccessLevel.Full,
+                InternalPortAccess = AccessLevel.Full,
                 FileFilterRestrictionType = FileFilterRestrictionType.NoRestriction,
                 EnableContentAwareness = false,
                 MaxFileSize = 104857600,
@@ -799,7 +799,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 VolumeEncryptionOperation = VolumeEncryptionOperation.LogOnly,
                 VolumeEncryptionRecoveryKey = string.Empty,
                 VolumeEncryptionTravelerOperation = VolumeEncryptionOperation.LogOnly,
-                VolumeEncryptionAlgorithm = VolumeEncryptionAlgorithm.AES256,
+                VolumeEncryptionAlgorithm = VolumeEncryptionAlgorithm.Aes256,
                 VolumeEncryptionIsPasswordSecurityEnabled = true,
                 VolumeEncryptionMinimumPasswordLength = 6,
                 BlacklistedExceptionsMode = DeviceExceptionListMode.UseCustomExceptions,
@@ -866,7 +866,7 @@ namespace LANDETRO.SEP.UI.Helpers
         #region Conversion Methods
 
         /// <summary>
-        /// Unmapped categories fall back to OtherDevices instead of throwing, unlike the other enum
+        /// Unmapped categories fall back to Other instead of throwing, unlike the other enum
         /// converters here.
         /// </summary>
         public static DeviceCategoryModel ConvertCategories(DeviceCategory category)
@@ -875,29 +875,29 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 case DeviceCategory.CDDVD:
                     return DeviceCategoryModel.CDDVD;
-                case DeviceCategory.Floppy:
-                    return DeviceCategoryModel.Floppy;
-                case DeviceCategory.StorageDevice:
-                    return DeviceCategoryModel.StorageDevice;
-                case DeviceCategory.Printer:
-                    return DeviceCategoryModel.Printer;
-                case DeviceCategory.Pda:
-                    return DeviceCategoryModel.Pda;
-                case DeviceCategory.Network:
-                    return DeviceCategoryModel.Network;
-                case DeviceCategory.Modem:
-                    return DeviceCategoryModel.Modem;
-                case DeviceCategory.ImagingDevice:
-                    return DeviceCategoryModel.ImagingDevice;
+                case DeviceCategory.FloppyDisks:
+                    return DeviceCategoryModel.FloppyDisks;
+                case DeviceCategory.Storage:
+                    return DeviceCategoryModel.Storage;
+                case DeviceCategory.Printers:
+                    return DeviceCategoryModel.Printers;
+                case DeviceCategory.PDADevices:
+                    return DeviceCategoryModel.PDADevices;
+                case DeviceCategory.NetworkAdapters:
+                    return DeviceCategoryModel.NetworkAdapters;
+                case DeviceCategory.Modems:
+                    return DeviceCategoryModel.Modems;
+                case DeviceCategory.ImagingDevices:
+                    return DeviceCategoryModel.ImagingDevices;
                 case DeviceCategory.HumanInterfaceDevices:
                     return DeviceCategoryModel.HumanInterfaceDevices;
                 default:
-                    return DeviceCategoryModel.OtherDevices;
+                    return DeviceCategoryModel.Other;
             }
         }
 
         /// <summary>
-        /// Same fallback in the other direction: any model value not listed becomes OtherDevices.
+        /// Same fallback in the other direction: any model value not listed becomes Other.
         /// </summary>
         public static DeviceCategory ConvertDvcCategories(DeviceCategoryModel category)
         {
@@ -905,24 +905,24 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 case DeviceCategoryModel.CDDVD:
                     return DeviceCategory.CDDVD;
-                case DeviceCategoryModel.Floppy:
-                    return DeviceCategory.Floppy;
-                case DeviceCategoryModel.StorageDevice:
-                    return DeviceCategory.StorageDevice;
-                case DeviceCategoryModel.Printer:
-                    return DeviceCategory.Printer;
-                case DeviceCategoryModel.Pda:
-                    return DeviceCategory.Pda;
-                case DeviceCategoryModel.Network:
-                    return DeviceCategory.Network;
-                case DeviceCategoryModel.Modem:
-                    return DeviceCategory.Modem;
-                case DeviceCategoryModel.ImagingDevice:
-                    return DeviceCategory.ImagingDevice;
+                case DeviceCategoryModel.FloppyDisks:
+                    return DeviceCategory.FloppyDisks;
+                case DeviceCategoryModel.Storage:
+                    return DeviceCategory.Storage;
+                case DeviceCategoryModel.Printers:
+                    return DeviceCategory.Printers;
+                case DeviceCategoryModel.PDADevices:
+                    return DeviceCategory.PDADevices;
+                case DeviceCategoryModel.NetworkAdapters:
+                    return DeviceCategory.NetworkAdapters;
+                case DeviceCategoryModel.Modems:
+                    return DeviceCategory.Modems;
+                case DeviceCategoryModel.ImagingDevices:
+                    return DeviceCategory.ImagingDevices;
                 case DeviceCategoryModel.HumanInterfaceDevices:
                     return DeviceCategory.HumanInterfaceDevices;
                 default:
-                    return DeviceCategory.OtherDevices;
+                    return DeviceCategory.Other;
             }
         }
 
@@ -1078,10 +1078,10 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (algorithm)
             {
-                case VolumeEncryptionAlgorithm.AES128:
-                    return VolumeEncryptionAlgorithmModel.AES128;
-                case VolumeEncryptionAlgorithm.AES256:
-                    return VolumeEncryptionAlgorithmModel.AES256;
+                case VolumeEncryptionAlgorithm.Aes128:
+                    return VolumeEncryptionAlgorithmModel.Aes128;
+                case VolumeEncryptionAlgorithm.Aes256:
+                    return VolumeEncryptionAlgorithmModel.Aes256;
                 default:
                     throw new ArgumentOutOfRangeException("algorithm", algorithm,
                         "The VolumeEncryptionAlgorithm value is not one of the enum values.");
@@ -1092,10 +1092,10 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (algorithm)
             {
-                case VolumeEncryptionAlgorithmModel.AES128:
-                    return VolumeEncryptionAlgorithm.AES128;
-                case VolumeEncryptionAlgorithmModel.AES256:
-                    return VolumeEncryptionAlgorithm.AES256;
+                case VolumeEncryptionAlgorithmModel.Aes128:
+                    return VolumeEncryptionAlgorithm.Aes128;
+                case VolumeEncryptionAlgorithmModel.Aes256:
+                    return VolumeEncryptionAlgorithm.Aes256;
                 default:
                     throw new ArgumentOutOfRangeException("algorithm", algorithm,
                         "The VolumeEncryptionAlgorithmModel value is not one of the enum values.");
@@ -1319,14 +1319,14 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (accessLevel)
             {
-                case AccessLevel.NoAccess:
-                    return AccessLevelModel.NoAccess;
-                case AccessLevel.ReadOnly:
-                    return AccessLevelModel.ReadOnly;
-                case AccessLevel.ReadAndWrite:
-                    return AccessLevelModel.ReadAndWrite;
-                case AccessLevel.FullAccess:
-                    return AccessLevelModel.FullAccess;
+                case AccessLevel.Ignore:
+                    return AccessLevelModel.Ignore;
+                case AccessLevel.Read:
+                    return AccessLevelModel.Read;
+                case AccessLevel.Write:
+                    return AccessLevelModel.Write;
+                case AccessLevel.Full:
+                    return AccessLevelModel.Full;
                 default:
                     throw new ArgumentOutOfRangeException("accessLevel", accessLevel,
                         "The AccessLevel value is not one of the enum values.");
@@ -1337,14 +1337,14 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (accessLevel)
             {
-                case AccessLevelModel.NoAccess:
-                    return AccessLevel.NoAccess;
-                case AccessLevelModel.ReadOnly:
-                    return AccessLevel.ReadOnly;
-                case AccessLevelModel.ReadAndWrite:
-                    return AccessLevel.ReadAndWrite;
-                case AccessLevelModel.FullAccess:
-                    return AccessLevel.FullAccess;
+                case AccessLevelModel.Ignore:
+                    return AccessLevel.Ignore;
+                case AccessLevelModel.Read:
+                    return AccessLevel.Read;
+                case AccessLevelModel.Write:
+                    return AccessLevel.Write;
+                case AccessLevelModel.Full:
+                    return AccessLevel.Full;
                 default:
                     throw new ArgumentOutOfRangeException("accessLevel", accessLevel,
                         "The AccessLevelModel value is not one of the enum values.");
@@ -1357,10 +1357,10 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 case BitLockerAccessLevel.NoAccess:
                     return BitLockerAccessLevelModel.NoAccess;
-                case BitLockerAccessLevel.ReadOnly:
-                    return BitLockerAccessLevelModel.ReadOnly;
-                case BitLockerAccessLevel.ReadAndWrite:
-                    return BitLockerAccessLevelModel.ReadAndWrite;
+                case BitLockerAccessLevel.Read:
+                    return BitLockerAccessLevelModel.Read;
+                case BitLockerAccessLevel.Full:
+                    return BitLockerAccessLevelModel.Full;
                 default:
                     throw new ArgumentOutOfRangeException("accessLevel", accessLevel,
                         "The BitLockerAccessLevel value is not one of the enum values.");
@@ -1373,10 +1373,10 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 case BitLockerAccessLevelModel.NoAccess:
                     return BitLockerAccessLevel.NoAccess;
-                case BitLockerAccessLevelModel.ReadOnly:
-                    return BitLockerAccessLevel.ReadOnly;
-                case BitLockerAccessLevelModel.ReadAndWrite:
-                    return BitLockerAccessLevel.ReadAndWrite;
+                case BitLockerAccessLevelModel.Read:
+                    return BitLockerAccessLevel.Read;
+                case BitLockerAccessLevelModel.Full:
+                    return BitLockerAccessLevel.Full;
                 default:
                     throw new ArgumentOutOfRangeException("accessLevel", accessLevel,
                         "The BitLockerAccessLevelModel value is not one of the enum values.");

@@ -34,9 +34,9 @@ namespace LANDETRO.SEP.UI.Helpers
 
         public static int GetIntegerAuthResultLoginLimitExceeded()
         {
-            // The login limit case maps to the UserTemporarilyBanned member, so callers compare
+            // The login limit case maps to the LoginLimitExceeded member, so callers compare
             // against its integer value.
-            return (int)AuthResult.UserTemporarilyBanned;
+            return (int)AuthResult.LoginLimitExceeded;
         }
 
         public static int GetIntegerAuthResultInvalid()

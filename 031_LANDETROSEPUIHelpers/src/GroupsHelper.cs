@@ -311,7 +311,7 @@ namespace LANDETRO.SEP.UI.Helpers
                         // Four separate calls are made, one per service, because each relation is
                         // per group and service pair. Together they recreate the discovered group
                         // for every service.
-                        AddGroupAndSetPolicySettings(new GroupPolicyRelation[] { GroupsHelper.GetDefaultDiscoveredGrpPolicyRel(Service.Patch) }.ToList());
+                        AddGroupAndSetPolicySettings(new GroupPolicyRelation[] { GroupsHelper.GetDefaultDiscoveredGrpPolicyRel(Service.PatchManagement) }.ToList());
 
                         AddGroupAndSetPolicySettings(new GroupPolicyRelation[] { GroupsHelper.GetDefaultDiscoveredGrpPolicyRel(Service.AntiVirus) }.ToList());
 
@@ -1185,7 +1185,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 case ServiceTypeModel.AntiVirus:
                     return Service.AntiVirus;
                 case ServiceTypeModel.PatchManagement:
-                    return Service.Patch;
+                    return Service.PatchManagement;
                 case ServiceTypeModel.Security:
                     return Service.EndPointControl;
                 default:

@@ -110,7 +110,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 case ScanOccurrence.Weekly:
                     return ScanOccurrenceEnumModel.Weekly;
                 default:
-                    return ScanOccurrenceEnumModel.Off;
+                    return ScanOccurrenceEnumModel.Never;
             }
         }
 
@@ -125,7 +125,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 case ScanOccurrenceEnumModel.Weekly:
                     return ScanOccurrence.Weekly;
                 default:
-                    return ScanOccurrence.Off;
+                    return ScanOccurrence.Never;
             }
         }
 
@@ -137,10 +137,9 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (csEnum)
             {
-                case ApprovalAction.ApproveOn:
-                    // The service name ApproveOn corresponds to "without testing" on screen, so
-                    // the names differ across the boundary.
-                    return ApprovalActionEnumModel.ApproveWithoutTesting;
+                case ApprovalAction.Approve:
+                    // Approve is the approval "without testing" on screen.
+                    return ApprovalActionEnumModel.Approve;
                 case ApprovalAction.ApproveOnAndTest:
                     return ApprovalActionEnumModel.ApproveAndTest;
                 case ApprovalAction.NotificationOnly:
@@ -154,8 +153,8 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (modelEnum)
             {
-                case ApprovalActionEnumModel.ApproveWithoutTesting:
-                    return ApprovalAction.ApproveOn;
+                case ApprovalActionEnumModel.Approve:
+                    return ApprovalAction.Approve;
                 case ApprovalActionEnumModel.ApproveAndTest:
                     return ApprovalAction.ApproveOnAndTest;
                 case ApprovalActionEnumModel.NotificationOnly:

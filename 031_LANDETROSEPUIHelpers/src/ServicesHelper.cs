@@ -16,11 +16,7 @@ using Co = LANDETRO.SEP.Core.ConfigurationService;
 using Cpeu = LANDETRO.SEP.Core.PEU.Base;
 using Cus = LANDETRO.SEP.Core.UserSearcher.Base;
 using GroupModel = LANDETRO.SEP.UI.Models.Group.GroupModel;
-using GroupsUI = LANDETRO.SEP.UI.Gateway.Communication.RemoteGroupsSettings;
-using Logger = LANDETRO.SEP.Base.Logger;
 using Ltm = LANDETRO.SEP.Core.Licensing.Base;
-using NtfAn = LANDETRO.SEP.Core.NotificationServices.Base.AlertNotifications;
-using NtfSns = LANDETRO.SEP.Core.NotificationServices.Base.SNSNotifications;
 
 namespace LANDETRO.SEP.UI.Helpers
 {

@@ -172,19 +172,19 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 case SMTPSecurity.Tls:
                     {
-                        return SMTPSecurityModel.Tls;
+                        return SMTPSecurityModel.TLS;
                     }
                 case SMTPSecurity.None:
                     {
-                        return SMTPSecurityModel.None;
+                        return SMTPSecurityModel.NONE;
                     }
                 case SMTPSecurity.Ssl:
                     {
-                        return SMTPSecurityModel.Ssl;
+                        return SMTPSecurityModel.SSL;
                     }
                 default:
                     {
-                        return SMTPSecurityModel.None;
+                        return SMTPSecurityModel.NONE;
                     }
             }
         }
@@ -193,15 +193,15 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (modSec)
             {
-                case SMTPSecurityModel.Tls:
+                case SMTPSecurityModel.TLS:
                     {
                         return SMTPSecurity.Tls;
                     }
-                case SMTPSecurityModel.None:
+                case SMTPSecurityModel.NONE:
                     {
                         return SMTPSecurity.None;
                     }
-                case SMTPSecurityModel.Ssl:
+                case SMTPSecurityModel.SSL:
                     {
                         return SMTPSecurity.Ssl;
                     }
@@ -319,7 +319,7 @@ namespace LANDETRO.SEP.UI.Helpers
             //Map Security Param to Boolean
             bool useSSL = false;
 
-            if (smtpSettingsModel.SmtpSecurity == SMTPSecurityModel.Ssl || smtpSettingsModel.SmtpSecurity == SMTPSecurityModel.Tls)
+            if (smtpSettingsModel.SmtpSecurity == SMTPSecurityModel.SSL || smtpSettingsModel.SmtpSecurity == SMTPSecurityModel.TLS)
             {
                 useSSL = true;
             }
@@ -624,7 +624,7 @@ namespace LANDETRO.SEP.UI.Helpers
             var updatesListMessage = RemoteAutoUpdate.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).GetAvailableUpdates();
             if (updatesListMessage != null && updatesListMessage.Updates != null && updatesListMessage.Updates.Count > 0)
             {
-                model.Updates = updatesListMessage.Updates.Select(u => ToPlatformUpdatesUpdateModel(u, UpdateStatusModel.Available)).ToList();
+                model.Updates = updatesListMessage.Updates.Select(u => ToPlatformUpdatesUpdateModel(u, UpdateStatusModel.New)).ToList();
             }
 
             return model;
@@ -637,7 +637,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 Name = u.Name,
                 Number = u.Number,
                 ReleaseDate = u.ReleaseDate,
-                Classification = u.Classification,
+                Classification = (UpdateClasificationModel)u.Classification,
                 Status = status,
                 Description = u.Description,
                 Info = u.Info
@@ -696,10 +696,10 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 AutoInstall = settings.AutoInstallUpdates,
                 InstallMajorUpdates = settings.InstallMajorUpdates,
-                Occurrence = settings.Schedule.Occurrence,
-                DayOfMonth = settings.Schedule.DayOfMonth,
+                Occurrence = (UpdateCheckOccurrenceEnumModel)settings.Schedule.Occurrence,
+                DayOfMonth = (DayOfMonthEnumModel)settings.Schedule.DayOfMonth,
                 WeeklyDaysOfWeek = settings.Schedule.DaysOfWeek.Select(d => (DayOfWeekEnumModel)d).ToList(),
-                MonthlyDayOfWeek = settings.Schedule.MonthlyDayOfWeek,
+                MonthlyDayOfWeek = (DayOfWeekEnumModel)settings.Schedule.MonthlyDayOfWeek,
                 Time = settings.Schedule.Time.ToString(@"hh\:mm"),
                 NewUpdatesNotifications = settings.NotifyNewUpdatesAvailable,
                 UpdatesInstalledNotifications = settings.NotifyUpdatesInstalled,
@@ -725,10 +725,10 @@ namespace LANDETRO.SEP.UI.Helpers
                 if (model.AutoInstall)
                 {
                     csSettings.Settings.InstallMajorUpdates = model.InstallMajorUpdates;
-                    csSettings.Settings.Schedule.Occurrence = model.Occurrence;
-                    csSettings.Settings.Schedule.DayOfMonth = model.DayOfMonth;
+                    csSettings.Settings.Schedule.Occurrence = (ScanOccurrence)model.Occurrence;
+                    csSettings.Settings.Schedule.DayOfMonth = (DayOfMonth)model.DayOfMonth;
                     csSettings.Settings.Schedule.DaysOfWeek = model.WeeklyDaysOfWeek != null ? model.WeeklyDaysOfWeek.Select(d => (DayOfWeek)d).ToList() : new List<DayOfWeek>();
-                    csSettings.Settings.Schedule.MonthlyDayOfWeek = model.MonthlyDayOfWeek;
+                    csSettings.Settings.Schedule.MonthlyDayOfWeek = (DayOfWeek)model.MonthlyDayOfWeek;
                     DateTime scheduleTime;
                     if (DateTime.TryParseExact(model.Time, "HH:mm", new CultureInfo("en-US"), DateTimeStyles.None, out scheduleTime))
                     {

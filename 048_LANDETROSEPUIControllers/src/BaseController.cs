@@ -1,8 +1,5 @@
 using LANDETRO.SEP.UI.Helpers;
-using LANDETRO.SEP.UI.Helpers.DirectoryServices;
 using LANDETRO.SEP.UI.Helpers.Exceptions;
-using LANDETRO.SEP.UI.Filters;
-using LANDETRO.SEP.UI.Helpers.Diagnostics;
 using LANDETRO.SEP.UI.Helpers.WebProfile;
 using LANDETRO.SEP.UI.Localization;
 using LANDETRO.SEP.UI.Models;
@@ -126,7 +123,7 @@ namespace LANDETRO.SEP.UI.Controllers
             if (ex is UIInternalException)
             {
                 UIInternalException uiException = ex as UIInternalException;
-                if (uiException.ErrorID.SEPUIErrorIsUnauthorized())
+                if (EnumHelper.SEPUIErrorIsUnauthorized(uiException.ErrorID))
                 {
                     return Json(new
                     {

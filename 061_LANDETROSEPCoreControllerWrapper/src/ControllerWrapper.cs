@@ -155,7 +155,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             // Listens on the host name, the IPv4 and IPv6 loopback addresses, "localhost" and
             // every local address. Agents can then reach the server whichever of these names or
             // addresses they were given.
-            string serverUrl = BuildServerUrl(protocol, Dns.GetHostEntry("").HostName, port, integratorPath);
+            string serverUrl = BuildServerUrl(protocol, Dns.GetHostName(), port, integratorPath);
             serverAddresses.Add(serverUrl);
 
             serverUrl = BuildServerUrl(protocol, "127.0.0.1", port, integratorPath);

@@ -689,7 +689,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             using (var licClient = new SepLicensingClientChannel(LANDETRO.Common.WCF.Base.Authentication.WindowsAuthentication))
             {
-                var clientId = licClient.Client.GetLANDETROMaxClientID(tenantName);
+                var clientId = licClient.Client.UpdateLicensingInformationBasedOnEvaluationTenantName(tenantName);
                 Logger.Info("Unicorn client id: {0}", CAT, clientId);
 
                 return clientId;

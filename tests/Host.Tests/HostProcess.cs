@@ -97,6 +97,7 @@ namespace Host.Tests
                 return false;
             });
             Assert.True(started.Wait(TimeSpan.FromSeconds(60)) && started.Result, "the host did not start");
+            Task.Run(() => host.StandardOutput.ReadToEnd());
             WCFEnvironment.ClientSettingsPath = settings;
         }
 
@@ -138,7 +139,6 @@ namespace Host.Tests
                 host.Kill();
             }
 
-            foreach (var f in Directory.GetFiles(Folder, "*.log")) File.Copy(f, "/tmp/hostlogs/" + Path.GetFileName(f), true);
             Directory.Delete(Folder, true);
             if (ldapStarted)
             {

@@ -78,19 +78,20 @@ namespace Licensing.Tests
         }
 
         /// <summary>
-        /// Published as the host publishes it and called by the system account: a registration
-        /// for tenant Acme comes back refused as a failed authorization, and the licence query
-        /// finds no valid licence for the tenant.
+        /// Published as the host publishes it and called by the system account (through the
+        /// synchronous operations: the task-based ones do not return under Mono's WCF): a
+        /// registration comes back refused as a failed authorization, and the licence query finds
+        /// no valid licence for tenant Acme.
         /// </summary>
         [Fact]
-        public async Task PublishedServiceAnswersWithTheRefusal()
+        public void PublishedServiceAnswersWithTheRefusal()
         {
             using (var services = new Services())
             {
                 services.Start(Tuple.Create(typeof(LicensingInfo), typeof(ILicensingInfo)));
                 using (var client = new LANDETRO.SEP.WCF.Client.SEPClient<ILicensingInfo, LANDETRO.SEP.WCF.Client.SEPFormsInspector>(Authentication.System))
                 {
-                    ReturnResult registration = await client.Client.ValidateUserAsync("admin@acme.test", "secret", Tenant, null);
+                    ReturnResult registration = client.Client.ValidateUser("admin@acme.test", "secret", null);
                     Assert.Equal(ReturnCode.AuthorizationFailed, registration.Code);
                     Assert.Contains("refused", registration.ErrorMessage);
                     Assert.False(client.Client.IsValidLicense(ServiceCode.PatchManagement, Tenant));

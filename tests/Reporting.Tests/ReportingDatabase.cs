@@ -112,7 +112,7 @@ namespace Reporting.Tests
             }
         }
 
-        private static string Root()
+        internal static string Root()
         {
             var directory = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (directory != null && !File.Exists(Path.Combine(directory.FullName, "scripts", "mariadb.sh")))
@@ -122,7 +122,7 @@ namespace Reporting.Tests
             return directory.FullName;
         }
 
-        private static string Setting(string name, string fallback)
+        internal static string Setting(string name, string fallback)
         {
             return Environment.GetEnvironmentVariable(name) ?? fallback;
         }

@@ -10,17 +10,17 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
         {
             // Any code not matched below, including undefined enum values cast from integers,
             // falls back to the endpoint security service.
-            Service service = Service.EndpointSecurity;
+            Service service = Service.EndPointControl;
 
             switch (serviceCode)
             {
-                case ServiceCode.EndpointSecurity:
-                    service = Service.EndpointSecurity;
+                case ServiceCode.EndPointControl:
+                    service = Service.EndPointControl;
                     break;
                 // The virus scanning engine licence maps to the antivirus service, not a
                 // same-named one.
-                case ServiceCode.VirusScanningEngine:
-                    service = Service.Antivirus;
+                case ServiceCode.Antivirus:
+                    service = Service.AntiVirus;
                     break;
             }
 

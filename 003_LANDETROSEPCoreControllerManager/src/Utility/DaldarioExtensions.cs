@@ -69,18 +69,18 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
         {
             switch (type)
             {
-                case ThreatType.GeneralAdware: return AntivirusSettingsPolicy.DetectedObjects.AdwareAndAutodialers;
-                case ThreatType.GeneralDialer: return AntivirusSettingsPolicy.DetectedObjects.Dialers;
-                // PartWare and RiskWare both map to RiskTools; enabling either one turns it on.
-                case ThreatType.GeneralPartWare:
-                case ThreatType.GeneralRiskWare: return AntivirusSettingsPolicy.DetectedObjects.RiskTools;
-                case ThreatType.GeneralRemoteAdmin: return AntivirusSettingsPolicy.DetectedObjects.RemoteAdminTools;
-                case ThreatType.GeneralEmail: return AntivirusSettingsPolicy.DetectedObjects.Emailians;
-                case ThreatType.GeneralPornWare: return AntivirusSettingsPolicy.DetectedObjects.PornWare;
+                case ThreatType.Adware: return AntivirusSettingsPolicy.DetectedObjects.AdWare;
+                case ThreatType.Autodialers: return AntivirusSettingsPolicy.DetectedObjects.AutoDialers;
+                // MaliciousTools and FilesThatMayCauseHarm both map to MaliciousTools; enabling either one turns it on.
+                case ThreatType.MaliciousTools:
+                case ThreatType.FilesThatMayCauseHarm: return AntivirusSettingsPolicy.DetectedObjects.MaliciousTools;
+                case ThreatType.PackedFiles: return AntivirusSettingsPolicy.DetectedObjects.PackedFiles;
+                case ThreatType.MultipackedFiles: return AntivirusSettingsPolicy.DetectedObjects.MultiPackedFiles;
+                case ThreatType.Others: return AntivirusSettingsPolicy.DetectedObjects.Other;
                 // Trojan and Virus contribute None, so enabling them has no effect on the result,
                 // but they still avoid the throw below.
-                case ThreatType.GeneralTrojan: // The following items are not supported
-                case ThreatType.GeneralVirus: return AntivirusSettingsPolicy.DetectedObjects.None;
+                case ThreatType.TrojanPrograms: // The following items are not supported
+                case ThreatType.VirusesAndWorms: return AntivirusSettingsPolicy.DetectedObjects.None;
 
                 // Any threat type not listed here throws and aborts the whole policy conversion,
                 // not just this entry.
@@ -96,8 +96,8 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
 
             // bit flags
             if (policy.ScanArchives) result |= AntivirusSettingsPolicy.CompoundScanning.Archives;
-            if (policy.ScanInstallationsAndPackages) result |= AntivirusSettingsPolicy.CompoundScanning.InstallationPackages;
-            if (policy.ScanEmbeddedOleObjects) result |= AntivirusSettingsPolicy.CompoundScanning.EmbeddedOLE;
+            if (policy.ScanInstallationsAndPackages) result |= AntivirusSettingsPolicy.CompoundScanning.InstallPackages;
+            if (policy.ScanEmbeddedOleObjects) result |= AntivirusSettingsPolicy.CompoundScanning.Ole;
 
             return result;
         }
@@ -110,8 +110,8 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             if (policy is null) return result;
 
             // bit flag settins
-            if (policy.DisinfectDetectedThreats) result |= AntivirusSettingsPolicy.DetectionAction.Disinfect;
-            if (policy.DeleteAfterFailedDisinfection) result |= AntivirusSettingsPolicy.DetectionAction.DeleteAfterFailedDisinfect;
+            if (policy.DisinfectDetectedThreats) result |= AntivirusSettingsPolicy.DetectionAction.Sanitize;
+            if (policy.DeleteAfterFailedDisinfection) result |= AntivirusSettingsPolicy.DetectionAction.Delete;
             
             return result;
         }
@@ -120,9 +120,9 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
         {
             switch (fileType)
             {
-                case ScanFileType.Documents: return AntivirusSettingsPolicy.FileScanType.Documents;
-                case ScanFileType.SpecificFileExtensions: return AntivirusSettingsPolicy.FileScanType.SpecificFilesExtensions;
-                case ScanFileType.AllFiles: return AntivirusSettingsPolicy.FileScanType.AllFiles;
+                case ScanFileType.Format: return AntivirusSettingsPolicy.FileScanType.FilesScanedByFormat;
+                case ScanFileType.Extension: return AntivirusSettingsPolicy.FileScanType.FilesScanedByExtension;
+                case ScanFileType.All: return AntivirusSettingsPolicy.FileScanType.AllFiles;
 
                 default: throw new Exception(string.Format("Unhandled ScanFileType: {0}", fileType));
             }
@@ -134,8 +134,8 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             {
                 case HeuristicAnalysis.Off: return AntivirusSettingsPolicy.Heuristic.Off;
                 case HeuristicAnalysis.Medium: return AntivirusSettingsPolicy.Heuristic.Medium;
-                case HeuristicAnalysis.High: return AntivirusSettingsPolicy.Heuristic.High;
-                case HeuristicAnalysis.Low: return AntivirusSettingsPolicy.Heuristic.Low;
+                case HeuristicAnalysis.Deep: return AntivirusSettingsPolicy.Heuristic.Deep;
+                case HeuristicAnalysis.Light: return AntivirusSettingsPolicy.Heuristic.Light;
 
                 default: throw new Exception(string.Format("Unhandled HeuristicAnalysis: {0}", analysis));
             }
@@ -148,8 +148,8 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             if (policy is null) return result;
 
             // bit flag values 
-            if (policy.NotifyUnprocessedFile) result |= AntivirusSettingsPolicy.Notification.UnprocessedFile;
-            if (policy.NotifyQuarantineAdded) result |= AntivirusSettingsPolicy.Notification.QuarantineAdded;
+            if (policy.NotifyUnprocessedFile) result |= AntivirusSettingsPolicy.Notification.UnprocessedFiles;
+            if (policy.NotifyQuarantineAdded) result |= AntivirusSettingsPolicy.Notification.QuarantinedItems;
             if (policy.NotifyBlockedFile) result |= AntivirusSettingsPolicy.Notification.BlockedFile;
 
             return result;
@@ -162,7 +162,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             if (policy is null) return result;
 
             // bit flags - do all of them
-            if (policy.ProtectHardDrives) result |= AntivirusSettingsPolicy.ProtectionScope.FixedDrives;
+            if (policy.ProtectHardDrives) result |= AntivirusSettingsPolicy.ProtectionScope.HardDrives;
             if (policy.ProtectNetworkDrives) result |= AntivirusSettingsPolicy.ProtectionScope.NetworkDrives;
             if (policy.ProtectRemovableDrives) result |= AntivirusSettingsPolicy.ProtectionScope.RemovableDrives;
 
@@ -173,10 +173,10 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
         {
             switch (scanMode)
             {
-                case ActiveProtectionScanMode.ScanAll: return AntivirusSettingsPolicy.ScanMode.ScanAll;
-                case ActiveProtectionScanMode.ScanItemsFromOutsideNetwork: return AntivirusSettingsPolicy.ScanMode.OpenedFromRemote;
-                case ActiveProtectionScanMode.ScanItemsFromOutsideNetworkCreatedByOtherApps: return AntivirusSettingsPolicy.ScanMode.DownloadedFromRemote;
-                case ActiveProtectionScanMode.OffDangerous: return AntivirusSettingsPolicy.ScanMode.OffDangerous;
+                case ActiveProtectionScanMode.SmartMode: return AntivirusSettingsPolicy.ScanMode.SmartMode;
+                case ActiveProtectionScanMode.AccessAndModification: return AntivirusSettingsPolicy.ScanMode.OnAccessAndModification;
+                case ActiveProtectionScanMode.AccessOnly: return AntivirusSettingsPolicy.ScanMode.OnAccessOnly;
+                case ActiveProtectionScanMode.Execution: return AntivirusSettingsPolicy.ScanMode.OnExecution;
 
                 default: throw new Exception(string.Format("Unhandled ActiveProtectionScanMode: {0}", scanMode));
             }
@@ -189,7 +189,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
                 case SecurityLevel.High: return AntivirusSettingsPolicy.SecurityLevel.High;
                 case SecurityLevel.Low: return AntivirusSettingsPolicy.SecurityLevel.Low;
                 case SecurityLevel.Medium: return AntivirusSettingsPolicy.SecurityLevel.Medium;
-                case SecurityLevel.Recommended: return AntivirusSettingsPolicy.SecurityLevel.Recommended;
+                case SecurityLevel.Custom: return AntivirusSettingsPolicy.SecurityLevel.Custom;
 
                 default: throw new Exception(string.Format("Unhandled SecurityLevel: {0}", level));
             }
@@ -257,39 +257,39 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             // throwing.
             switch (item.status)
             {
-                case AntivirusAgent.ObjectStatus.PC_ERROR:
-                    newItem.Status = AVObjectStatus.PC_ERROR;
+                case AntivirusAgent.ObjectStatus.NotAvailable:
+                    newItem.Status = AVObjectStatus.NotAvailable;
                     break;
-                case AntivirusAgent.ObjectStatus.PC_INFECTED:
-                    newItem.Status = AVObjectStatus.PC_INFECTED;                    
+                case AntivirusAgent.ObjectStatus.Infected:
+                    newItem.Status = AVObjectStatus.Infected;                    
                     break;
 
-                case AntivirusAgent.ObjectStatus.OBJECT_NOT_FOUND:
-                    newItem.Status = AVObjectStatus.OBJECT_NOT_FOUND;
+                case AntivirusAgent.ObjectStatus.Warning:
+                    newItem.Status = AVObjectStatus.Warning;
                     break;
-                case AntivirusAgent.ObjectStatus.PC_INFECTED_MUST_RESTART:
-                    newItem.Status = AVObjectStatus.PC_INFECTED_MUST_RESTART;
+                case AntivirusAgent.ObjectStatus.Suspicious:
+                    newItem.Status = AVObjectStatus.Suspicious;
                     break;
-                case AntivirusAgent.ObjectStatus.RECYCLED_OBJECT_NOT_FOUND:
-                    newItem.Status = AVObjectStatus.RECYCLED_OBJECT_NOT_FOUND;
+                case AntivirusAgent.ObjectStatus.ByUser:
+                    newItem.Status = AVObjectStatus.ByUser;
                     break;
-                case AntivirusAgent.ObjectStatus.NOT_INPUT_OBJECT:
-                    newItem.Status = AVObjectStatus.NOT_INPUT_OBJECT;
+                case AntivirusAgent.ObjectStatus.FalseAlarm:
+                    newItem.Status = AVObjectStatus.FalseAlarm;
                     break;
-                case AntivirusAgent.ObjectStatus.NOT_AUTHORISED:
-                    newItem.Status = AVObjectStatus.NOT_AUTHORISED;
+                case AntivirusAgent.ObjectStatus.Cured:
+                    newItem.Status = AVObjectStatus.Cured;
                     break;
-                case AntivirusAgent.ObjectStatus.SKIPPED:
-                    newItem.Status = AVObjectStatus.SKIPPED;
+                case AntivirusAgent.ObjectStatus.Clean:
+                    newItem.Status = AVObjectStatus.Clean;
                     break;
-                case AntivirusAgent.ObjectStatus.ARCHIVED:
-                    newItem.Status = AVObjectStatus.ARCHIVED;
+                case AntivirusAgent.ObjectStatus.PasswordProtected:
+                    newItem.Status = AVObjectStatus.PasswordProtected;
                     break;
-                case AntivirusAgent.ObjectStatus.PACKED:
-                    newItem.Status = AVObjectStatus.PACKED;
+                case AntivirusAgent.ObjectStatus.Deleted:
+                    newItem.Status = AVObjectStatus.Deleted;
                     break;
-                case AntivirusAgent.ObjectStatus.PC_OK:
-                    newItem.Status = AVObjectStatus.PC_OK;
+                case AntivirusAgent.ObjectStatus.NeedSendToKL:
+                    newItem.Status = AVObjectStatus.NeedSendToKL;
                     break;
             }
 
@@ -304,14 +304,14 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             AVListType itemType = default(AVListType);
             switch (listType)
             {
-                case AntivirusAgent.ListType.LIST_INFECTED:
-                    itemType = AVListType.Infected;
+                case AntivirusAgent.ListType.UnprocessedFiles:
+                    itemType = AVListType.UnprocessedFiles;
                     break;
-                case AntivirusAgent.ListType.LIST_QUARANTINE:
+                case AntivirusAgent.ListType.Quarantine:
                     itemType = AVListType.Quarantine;
                     break;
-                case AntivirusAgent.ListType.LIST_RESTORED:
-                    itemType = AVListType.Restored;
+                case AntivirusAgent.ListType.Backup:
+                    itemType = AVListType.Backup;
                     break;
             }
 
@@ -323,17 +323,17 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
         /// </summary>
         public static AntivirusAgent.ListType ConvertListType(this AVListType listType)
         {
-            AntivirusAgent.ListType itemType = AntivirusAgent.ListType.LIST_INFECTED;
+            AntivirusAgent.ListType itemType = AntivirusAgent.ListType.UnprocessedFiles;
             switch (listType)
             {
-                case AVListType.Infected:
-                    itemType = AntivirusAgent.ListType.LIST_INFECTED;
+                case AVListType.UnprocessedFiles:
+                    itemType = AntivirusAgent.ListType.UnprocessedFiles;
                     break;
                 case AVListType.Quarantine:
-                    itemType = AntivirusAgent.ListType.LIST_QUARANTINE;
+                    itemType = AntivirusAgent.ListType.Quarantine;
                     break;
-                case AVListType.Restored:
-                    itemType = AntivirusAgent.ListType.LIST_RESTORED;
+                case AVListType.Backup:
+                    itemType = AntivirusAgent.ListType.Backup;
                     break;
             }
 

@@ -11,6 +11,7 @@ using System.ServiceModel.Configuration;
 using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.Common.Utilities;
 using System.IO.Compression;
+using DeviceCategory = LANDETRO.SEP.Core.ControllerManager.Base.DeviceCategory;
 
 namespace LANDETRO.SEP.Core.ControllerManager.Utility
 {    
@@ -89,8 +90,8 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             ecPolicy.SetSubNodeProperty("name", user.Name);
             ecPolicy.SetSubNodeProperty("sid", user.SID);
             ecPolicy.SetSubNodeProperty("isGroup", user.IsGroup ? "1" : "0");
-            ecPolicy.SetSubNodeProperty("readAccess", bitlockerAccessType == BitLockerAccessLevel.Read || bitlockerAccessType == BitLockerAccessLevel.ReadAndWrite ? "1" : "0");
-            ecPolicy.SetSubNodeProperty("writeAccess", bitlockerAccessType == BitLockerAccessLevel.Write || bitlockerAccessType == BitLockerAccessLevel.ReadAndWrite ? "1" : "0");
+            ecPolicy.SetSubNodeProperty("readAccess", bitlockerAccessType == BitLockerAccessLevel.Read || bitlockerAccessType == BitLockerAccessLevel.Full ? "1" : "0");
+            ecPolicy.SetSubNodeProperty("writeAccess", bitlockerAccessType == BitLockerAccessLevel.Write || bitlockerAccessType == BitLockerAccessLevel.Full ? "1" : "0");
             ecPolicy.SetSubNodeProperty("description", user.UserDescription);
         }
 
@@ -137,12 +138,12 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             ecPolicy.AddNewUserPort(((int)port).ToString());
             ecPolicy.SetUserPortProperty("priority", "1");
 
-            if (accessLevel == AccessLevel.ReadOnly || accessLevel == AccessLevel.Full || accessLevel == AccessLevel.Enhanced)
+            if (accessLevel == AccessLevel.Read || accessLevel == AccessLevel.Full || accessLevel == AccessLevel.Write)
                 ecPolicy.SetUserPortProperty("readAccess", "1");
             else
                 ecPolicy.SetUserPortProperty("readAccess", "0");
 
-            if (accessLevel == AccessLevel.Full || accessLevel == AccessLevel.Enhanced)
+            if (accessLevel == AccessLevel.Full || accessLevel == AccessLevel.Write)
                 ecPolicy.SetUserPortProperty("writeAccess", "1");
             else
                 ecPolicy.SetUserPortProperty("writeAccess", "0");
@@ -156,12 +157,12 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             ecPolicy.AddNewUserDeviceCategory(((int)deviceCategory).ToString());
             ecPolicy.SetUserPortProperty("priority", "1");
 
-            if (accessLevel == AccessLevel.ReadOnly || accessLevel == AccessLevel.Full || accessLevel == AccessLevel.Enhanced)
+            if (accessLevel == AccessLevel.Read || accessLevel == AccessLevel.Full || accessLevel == AccessLevel.Write)
                 ecPolicy.SetUserDeviceCategoryProperty("readAccess", "1");
             else
                 ecPolicy.SetUserDeviceCategoryProperty("readAccess", "0");
 
-            if (accessLevel == AccessLevel.Full || accessLevel == AccessLevel.Enhanced)
+            if (accessLevel == AccessLevel.Full || accessLevel == AccessLevel.Write)
                 ecPolicy.SetUserDeviceCategoryProperty("writeAccess", "1");
             else
                 ecPolicy.SetUserDeviceCategoryProperty("writeAccess", "0");
@@ -269,7 +270,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             ClearFileUsers(epsPolicy); // Clearing file users before adding new ones
 
             epsPolicy.SelectNode("FileFilter");
-            epsPolicy.SetNodeProperty("operation", filterRestrictionType == FileFilterRestrictionType.All ? "allowAll" : "denyAll");
+            epsPolicy.SetNodeProperty("operation", filterRestrictionType == FileFilterRestrictionType.Allow ? "allowAll" : "denyAll");
             if (fileTypes != null)
             {
                 foreach (ConfigurationService.Base.Policies.FileType type in fileTypes)
@@ -380,11 +381,11 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             if (RecreateNode(epsPolicy, "VolumeEncryption"))
             {
                 epsPolicy.SetNodeProperty("enabled", "True");
-                epsPolicy.SetNodeProperty("operation", operation == VolumeEncryptionOperation.AllUsersInList ? "AllInList" : "AllNotInList");
+                epsPolicy.SetNodeProperty("operation", operation == VolumeEncryptionOperation.AllInList ? "AllInList" : "AllNotInList");
                 epsPolicy.SetNodeProperty("securityEnabled", volumeEncryptionPasswordEnabled ? "True" : "False");
                 epsPolicy.SetNodeProperty("key", EncryptStr(ECSubagentKey, recoveryPasswd));
                 epsPolicy.SetNodeProperty("pwdMinLen", minimumPasswordLength.ToString());
-                epsPolicy.SetNodeProperty("encMethod", encAlgorithm == VolumeEncryptionAlgorithm.AES128 ? "Aes128" : "Aes256");
+                epsPolicy.SetNodeProperty("encMethod", encAlgorithm == VolumeEncryptionAlgorithm.Aes128 ? "Aes128" : "Aes256");
                 foreach (var user in users)
                     AddVolumeEncryptionUser(epsPolicy, user);
             }
@@ -396,7 +397,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             Logger.Info("+++SetTravelerOperation()", CAT);
             if (epsPolicy.SelectNode("VolumeEncryption"))
             {
-                epsPolicy.SetNodeProperty("travelerOperation", operation == VolumeEncryptionOperation.AllUsersInList ? "AllInList" : "AllNotInList");
+                epsPolicy.SetNodeProperty("travelerOperation", operation == VolumeEncryptionOperation.AllInList ? "AllInList" : "AllNotInList");
             }
             foreach (var user in users)
                 AddTravelerUser(epsPolicy, user);
@@ -437,14 +438,14 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             epsPolicy.SelectNode("EncryptionSupport");
             epsPolicy.AddSubNode("EncryptionSupport", "FileFilter");
 
-            if (mode == BitLockerFileFilterRestrictionMode.UseGlobalFileFilterSettings)
+            if (mode == BitLockerFileFilterRestrictionMode.GlobalFileFilter)
             {
                 epsPolicy.SetSubNodeProperty("operation", "");
                 epsPolicy.SetSubNodeProperty("inherit", "1");
             }
             else
             {
-                epsPolicy.SetSubNodeProperty("operation", fileFilterMode == FileFilterRestrictionType.All ? "allowAll" : "denyAll");
+                epsPolicy.SetSubNodeProperty("operation", fileFilterMode == FileFilterRestrictionType.Allow ? "allowAll" : "denyAll");
                 epsPolicy.SetSubNodeProperty("inherit", "0");
                 foreach (ConfigurationService.Base.Policies.FileType type in restrictedTypes)
                 {                    
@@ -558,24 +559,24 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
                     ecPolicy.SetUserProperty("description", user.UserDescription);
 
                     SetPortProperty(ecPolicy, DevicePort.Bluetooth, policyRule.BluetoothPortAccess, controlledPortMap);
-                    SetPortProperty(ecPolicy, DevicePort.Firewire, policyRule.FirewirePortAccess, controlledPortMap);
+                    SetPortProperty(ecPolicy, DevicePort.FireWire, policyRule.FirewirePortAccess, controlledPortMap);
                     SetPortProperty(ecPolicy, DevicePort.Infrared, policyRule.InfraredPortAccess, controlledPortMap);
                     SetPortProperty(ecPolicy, DevicePort.Internal, policyRule.InternalPortAccess, controlledPortMap);
                     SetPortProperty(ecPolicy, DevicePort.PCMCIA, policyRule.PCMCIAPortAccess, controlledPortMap);
-                    SetPortProperty(ecPolicy, DevicePort.SecureDigital, policyRule.SecureDigitalPortAccess, controlledPortMap);
-                    SetPortProperty(ecPolicy, DevicePort.Serial, policyRule.SerialAndParallelPortAccess, controlledPortMap);
+                    SetPortProperty(ecPolicy, DevicePort.SD, policyRule.SecureDigitalPortAccess, controlledPortMap);
+                    SetPortProperty(ecPolicy, DevicePort.SerialParallel, policyRule.SerialAndParallelPortAccess, controlledPortMap);
                     SetPortProperty(ecPolicy, DevicePort.USB, policyRule.USBPortAccess, controlledPortMap);
 
                     SetDeviceCategoryProperty(ecPolicy, DeviceCategory.CDDVD, policyRule.CDDVDsAccess, controlledCategoryMap);
                     SetDeviceCategoryProperty(ecPolicy, DeviceCategory.FloppyDisk, policyRule.FloppyDisksAccess, controlledCategoryMap);
-                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.HumanInterfaceDevice, policyRule.HumanInterfaceDevicesAccess, controlledCategoryMap);
-                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.ImagingDevice, policyRule.ImagingDevicesAccess, controlledCategoryMap);
-                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.Modem, policyRule.ModemsAccess, controlledCategoryMap);
-                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.NetworkAdapter, policyRule.NetworkAdaptersAccess, controlledCategoryMap);
-                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.OtherDevice, policyRule.OtherDevicesAccess, controlledCategoryMap);
-                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.PdaDevice, policyRule.PDADevicesAccess, controlledCategoryMap);
-                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.Printer, policyRule.PrintersAccess, controlledCategoryMap);
-                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.StorageDevice, policyRule.StorageDevicesAccess, controlledCategoryMap);
+                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.HID, policyRule.HumanInterfaceDevicesAccess, controlledCategoryMap);
+                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.ImagingDevices, policyRule.ImagingDevicesAccess, controlledCategoryMap);
+                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.Modems, policyRule.ModemsAccess, controlledCategoryMap);
+                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.NetworkAdapters, policyRule.NetworkAdaptersAccess, controlledCategoryMap);
+                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.Others, policyRule.OtherDevicesAccess, controlledCategoryMap);
+                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.PDA, policyRule.PDADevicesAccess, controlledCategoryMap);
+                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.Printers, policyRule.PrintersAccess, controlledCategoryMap);
+                    SetDeviceCategoryProperty(ecPolicy, DeviceCategory.StorageDevices, policyRule.StorageDevicesAccess, controlledCategoryMap);
                     
                 }
             }
@@ -786,16 +787,16 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             {
                 result = new EndPointSecurityEvent();
                 result.ApplicationName = item.applicationName;
-                result.CategoryName = item.categoryName;
+                result.CategoryName = (DeviceCategory)item.categoryName;
                 result.ComputerName = item.computerName;
-                result.ConnectivityPort = item.connectivityPort;
-                result.Destination = item.destination;
+                result.ConnectivityPort = (DevicePort)item.connectivityPort;
+                result.Destination = (Destination)item.destination;
                 result.DeviceClassDescription = item.deviceClassDescription;
                 result.DeviceClassName = item.deviceClassName;
                 result.DeviceDescription = item.deviceDescription;
                 result.DevicePath = item.devicePath;
                 result.MessageTimestamp = item.messageTimestamp;
-                result.MessageType = item.messageType;
+                result.MessageType = (MessageType)item.messageType;
                 result.PolicyGuid = item.policyGuid;
                 result.ProcessId = item.processId;
                 result.ProductId = item.productId;

@@ -67,12 +67,12 @@ namespace LANDETRO.SEP.UI.Helpers.EndPointControlInfrastructure
 
             switch (newTemplate.Type)
             {
-                case TemplateTypeModel.REGEX:
+                case TemplateTypeModel.RegularExpression:
                     {
                         newTemplate.Value = templateModel.RegularExpression;
                         break;
                     }
-                case TemplateTypeModel.DICTIONARY:
+                case TemplateTypeModel.Dictionary:
                     {
                         if (templateModel.DictionaryName == null)
                         {
@@ -112,12 +112,12 @@ namespace LANDETRO.SEP.UI.Helpers.EndPointControlInfrastructure
             bool validTemplate = false;
             switch (template.Type)
             {
-                case TemplateTypeModel.REGEX:
+                case TemplateTypeModel.RegularExpression:
                     {
                         validTemplate = ValidateTemplateRegex(template.Value);
                         break;
                     }
-                case TemplateTypeModel.DICTIONARY:
+                case TemplateTypeModel.Dictionary:
                     {
                         validTemplate = ValidateTemplateFileName(template.Value);
                         break;

@@ -100,6 +100,7 @@ namespace AgentFramework
             UnprocessedFiles = 0x0001,
             BackupItemsFound = 0x0002,
             QuarantinedItems = 0x0004,
+            BlockedFile = 0x0008,
         }
 
         public DetectedObjects detectedObjects;

@@ -9,6 +9,8 @@ namespace LANDETRO.SEP.Store.Base.Data.EndpointControl
         [EnumMember]
         Allow = 0,
         [EnumMember]
-        Block
+        Block,
+        [EnumMember]
+        Encrypted
     }
 }

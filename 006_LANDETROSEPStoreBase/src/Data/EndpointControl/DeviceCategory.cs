@@ -55,6 +55,18 @@ namespace LANDETRO.SEP.Store.Base.Data.EndpointControl
         /// Others
         /// </summary>
         [EnumMember]
-        Others
+        Others,
+        [EnumMember]
+        Card,
+        [EnumMember]
+        Fixed,
+        [EnumMember]
+        Tape,
+        [EnumMember]
+        Serial,
+        [EnumMember]
+        Bluetooth,
+        [EnumMember]
+        All
     }
 }

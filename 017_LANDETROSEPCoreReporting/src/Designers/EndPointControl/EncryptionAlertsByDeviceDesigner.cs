@@ -72,7 +72,7 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.EndPointControl
                                 UserName = CheckIfValueIsNull(row.UserName), 
                                 ComputerName = CheckIfValueIsNull(row.ComputerName), 
                                 DeviceCategory = CheckIfValueIsNull(row.Device.ToString()), 
-                                Encrypted = (row.Status == AccessStatus.Ok)
+                                Encrypted = (row.Status == AccessStatus.Allow)
                             };
 
                             // A name is added only with a new row, so the list lists each device

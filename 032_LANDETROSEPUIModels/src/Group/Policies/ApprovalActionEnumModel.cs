@@ -10,6 +10,8 @@ namespace LANDETRO.SEP.UI.Models.Group.Policies
         /// </summary>
         Approve = 0,
         ManualInstall = 1,
-        Ignore = 2
+        Ignore = 2,
+        ApproveAndTest = 3,
+        NotificationOnly = 4
     }
 }

@@ -10,6 +10,7 @@ namespace LANDETRO.SEP.UI.Models.Group.Policies
         /// </summary>
         Daily = 0,
         Weekly = 1,
-        Monthly = 2
+        Monthly = 2,
+        Off = 3
     }
 }

@@ -26,12 +26,12 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.Shared.Models
                     severity = Severity.Critical;
                     break;
                 case LANDETRO.SEP.Store.Base.ObjectStatus.IoError:
-                case LANDETRO.SEP.Store.Base.ObjectStatus.CleanOk:
+                case LANDETRO.SEP.Store.Base.ObjectStatus.Cured:
                     severity = Severity.Moderate;
                     break;
                 // These statuses fall back to Unknown, the same as the initial value, so they are
                 // listed only to keep them from reaching the throwing default.
-                case LANDETRO.SEP.Store.Base.ObjectStatus.None:
+                case LANDETRO.SEP.Store.Base.ObjectStatus.NotAvailable:
                 case LANDETRO.SEP.Store.Base.ObjectStatus.AccessError:
                 case LANDETRO.SEP.Store.Base.ObjectStatus.Deleted:
                 case LANDETRO.SEP.Store.Base.ObjectStatus.Replaced:
@@ -134,16 +134,16 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.Shared.Models
         }
 
         /// <summary>
-        /// Values map one to one by name; any other value, including new store members, becomes
-        /// Unknown.
+        /// Values map one to one (the store's CDDVD, StorageDevices and PDA to Cdrom, Usb and
+        /// Smartphone); any other value, including new store members, becomes Unknown.
         /// </summary>
         public static DeviceCategory ConvertToDeviceCategory(LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory deviceCategory)
         {
             switch (deviceCategory)
             {
-                case LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.Usb:
+                case LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.StorageDevices:
                     return DeviceCategory.Usb;
-                case LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.Cdrom:
+                case LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.CDDVD:
                     return DeviceCategory.Cdrom;
                 case LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.Card:
                     return DeviceCategory.Card;
@@ -155,7 +155,7 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.Shared.Models
                     return DeviceCategory.Serial;
                 case LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.Bluetooth:
                     return DeviceCategory.Bluetooth;
-                case LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.Smartphone:
+                case LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.PDA:
                     return DeviceCategory.Smartphone;
                 case LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.All:
                     return DeviceCategory.All;

@@ -1,0 +1,164 @@
+namespace Mail.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.Net;
+    using System.Net.Sockets;
+    using LANDETRO.SEP.Core.NotificationServices;
+    using LANDETRO.SEP.Core.NotificationServices.Base;
+    using LANDETRO.SEP.Store.Base;
+    using LANDETRO.SEP.Store.Core;
+    using Xunit;
+
+    [Collection("NotificationServices")]
+    public class NotificationServiceTests
+    {
+        private readonly NotificationServices services;
+
+        public NotificationServiceTests(NotificationServices services)
+        {
+            this.services = services;
+        }
+
+        /// <summary>
+        /// An antivirus notification on the manager's group is given to the manager, its text is made
+        /// from the event template, and it is stored, counted, marked read and deleted for that owner.
+        /// </summary>
+        [Fact]
+        public void NotificationIsCreatedListedMarkedReadAndDeleted()
+        {
+            string device = "pc-" + Guid.NewGuid().ToString("N");
+            string owner = services.AntivirusManager;
+            string tenant = NotificationServices.Tenant;
+
+            // The event templates are read from the working folder, where the host keeps them.
+            string folder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            try
+            {
+                CreateListMarkReadAndDelete(owner, tenant, device);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(folder);
+            }
+        }
+
+        private void CreateListMarkReadAndDelete(string owner, string tenant, string device)
+        {
+            var unread = new NotificationFilter { ReadStatusFilter = new ReadStatusFilter { Status = NotificationReadStatus.Unread } };
+            // The service is called in this process: its Init and UnInit start and stop the process's
+            // one e-mail creator, which the mail tests use too.
+            INotificationService service = new NotificationService();
+            {
+                int unreadBefore = service.GetNotificationCount(tenant, unread, owner);
+                service.CreateNotification(new NotificationData(NotificationCategory.Critical, NotificationSource.AntiVirus,
+                    new Dictionary<string, string>(), NotificationDetail.QuarantineItemFound, services.AntivirusGroup, device), tenant);
+
+                // The owner's list is read from the store service in this process: its answer does not
+                // cross WCF under Mono (see the report on the store's notification data contracts).
+                NotificationDetails created = Listed(owner, tenant).Single(n => n.Notification.DeviceName == device);
+                Assert.Equal("Quarantine Item Found.", created.Text.Trim());
+                Assert.Equal(unreadBefore + 1, service.GetNotificationCount(tenant, unread, owner));
+
+                service.SetReadStatus(created.Notification.Guid, true, owner, tenant);
+                Assert.Equal(unreadBefore, service.GetNotificationCount(tenant, unread, owner));
+
+                service.MarkAsDeleted(created.Notification.Guid, owner, tenant);
+                Assert.DoesNotContain(Listed(owner, tenant), n => n.Notification.Guid == created.Notification.Guid);
+            }
+        }
+
+        private static List<NotificationDetails> Listed(string owner, string tenant)
+        {
+            return new NotificationStore().GetNotifications(1, 50, NotificationSortStrategy.NewestFirst, new NotificationFilter(), owner, tenant);
+        }
+
+        /// <summary>
+        /// Owners are the users holding the permission the notification's reason asks for on its device
+        /// group: the antivirus manager for antivirus notifications on that group, nobody for another
+        /// group or for a reason that asks for no permission.
+        /// </summary>
+        [Fact]
+        public void OwnersAreTheHoldersOfThePermissionTheReasonAsksForOnTheGroup()
+        {
+            Assert.Equal(new[] { services.AntivirusManager }, Owners(NotificationSource.AntiVirus, NotificationDetail.BlockedObject, services.AntivirusGroup));
+            Assert.Equal(new[] { services.AntivirusManager }, Owners(NotificationSource.PatchManagement, NotificationDetail.OsPatch, services.AntivirusGroup));
+            Assert.Empty(Owners(NotificationSource.AntiVirus, NotificationDetail.BlockedObject, Guid.NewGuid().ToString()));
+            Assert.Empty(Owners(NotificationSource.Platform, NotificationDetail.DiscoverDevicesFailed, services.AntivirusGroup));
+        }
+
+        [Fact]
+        public void OwnerResolutionRefusesAMissingTenantAndReportsAnUnknownOne()
+        {
+            var notification = new Notification { Source = NotificationSource.AntiVirus, DeviceGroupGuid = services.AntivirusGroup };
+
+            var missing = Assert.Throws<SEPNotificationServiceException>(() => NotificationOwnerResolver.Instance.ResolveNotificationOwners(notification, ""));
+            Assert.Equal((int)NotificationServiceErrorType.MissingTenantId, missing.GetMessageEventLogID());
+
+            var unknown = Assert.Throws<SEPNotificationServiceException>(() => NotificationOwnerResolver.Instance.ResolveNotificationOwners(notification, "NoSuchTenant"));
+            Assert.Equal((int)NotificationServiceErrorType.InvalidNotificationOwner, unknown.GetMessageEventLogID());
+        }
+
+        /// <summary>
+        /// Every owner's language becomes Unknown, whatever it was, so the templates are read in English.
+        /// </summary>
+        [Fact]
+        public void EveryOwnerGetsTheUnknownLanguage()
+        {
+            var notification = new Notification();
+            notification.Owners.Add(new NotificationDetails { OwnerGuid = "a", Language = NotificationLanguage.German });
+            notification.Owners.Add(new NotificationDetails { OwnerGuid = "b", Language = NotificationLanguage.English });
+
+            NotificationLanguageResolver.Instance.ResolveOwnerLanguage(notification);
+
+            Assert.All(notification.Owners, owner => Assert.Equal(NotificationLanguage.Unknown, owner.Language));
+            var error = Assert.Throws<SEPNotificationServiceException>(() => NotificationLanguageResolver.Instance.ResolveOwnerLanguage(null));
+            Assert.Equal((int)NotificationServiceErrorType.InvalidNotification, error.GetMessageEventLogID());
+        }
+
+        [Theory]
+        [InlineData(NotificationSource.DataProcessing, NotificationCategory.Alert, NotificationDetail.OsUpdate, NotificationType.Email)]
+        [InlineData(NotificationSource.DataProcessing, NotificationCategory.Event, NotificationDetail.OsUpdate, NotificationType.EventLog)]
+        [InlineData(NotificationSource.Director, NotificationCategory.Alert, NotificationDetail.NotUpdatedForYear, NotificationType.Email)]
+        [InlineData(NotificationSource.Director, NotificationCategory.Event, NotificationDetail.NotUpdatedForOneMonth, NotificationType.EventLog)]
+        [InlineData(NotificationSource.Director, NotificationCategory.Event, NotificationDetail.NotUpdatedForOneWeek, NotificationType.Email)]
+        [InlineData(NotificationSource.Director, NotificationCategory.Catalog, NotificationDetail.ReportShared, NotificationType.Email)]
+        [InlineData(NotificationSource.Director, NotificationCategory.Warning, NotificationDetail.LicensingOverage, NotificationType.EventLog)]
+        [InlineData(NotificationSource.Agent, NotificationCategory.Information, NotificationDetail.AgentInstalled, NotificationType.Email)]
+        [InlineData(NotificationSource.AntiVirus, NotificationCategory.Information, NotificationDetail.EPMalwareDetected, NotificationType.Email)]
+        [InlineData(NotificationSource.AntiVirus, NotificationCategory.Critical, NotificationDetail.QuarantineItemFound, NotificationType.EventLog)]
+        [InlineData(NotificationSource.PatchManagement, NotificationCategory.Alert, NotificationDetail.OsUpdate, NotificationType.EventLog)]
+        public void TypeFollowsSourceCategoryAndReason(NotificationSource source, NotificationCategory category, NotificationDetail reason, NotificationType expected)
+        {
+            var notification = new Notification { Source = source, Category = category, Reason = reason };
+
+            NotificationTypeResolver.Instance.ResolveNotificationType(notification);
+
+            Assert.Equal(expected, notification.Type);
+        }
+
+        [Fact]
+        public void TestEmailReportsARefusedConnectionAsItsErrorResult()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            TestEmailResult result = new NotificationService().SubmitTestEmail("from@test.local", "to@test.local", "127.0.0.1", port, false, false, "", "");
+
+            Assert.Equal(EmailSubmissionResult.Fail, result.Result);
+            Assert.Equal((int)NotificationServiceErrorType.ConnectFailed, result.Error.GetMessageEventLogID());
+        }
+
+        private static string[] Owners(NotificationSource source, NotificationDetail reason, string group)
+        {
+            var notification = new Notification { Source = source, Reason = reason, DeviceGroupGuid = group };
+            NotificationOwnerResolver.Instance.ResolveNotificationOwners(notification, NotificationServices.Tenant);
+            return notification.Owners.Select(owner => owner.OwnerGuid).ToArray();
+        }
+    }
+}
