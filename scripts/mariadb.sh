@@ -49,3 +49,9 @@ SCHEMA_DIR="$(cd "$(dirname "$0")/.." && pwd)/013_LANDETROSEPStoreRepo/sql"
 if [ -z "$(sql -N -e "SHOW TABLES FROM \`$DB_NAME\` LIKE '__MigrationHistory';")" ]; then
     cat "$SCHEMA_DIR"/*.sql | sql "$DB_NAME"
 fi
+
+# The report store's schema (028), loaded once in the same way.
+REPORTING_SQL="$(cd "$(dirname "$0")/.." && pwd)/028_LANDETROSEPCoreReportingDal/sql/Reporting.sql"
+if [ -z "$(sql -N -e "SHOW TABLES FROM \`$DB_NAME\` LIKE 'ReportConfigurations';")" ]; then
+    sql "$DB_NAME" < "$REPORTING_SQL"
+fi

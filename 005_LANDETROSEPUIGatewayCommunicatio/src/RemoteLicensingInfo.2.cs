@@ -72,7 +72,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
             return SingletonManagement.RemoteFuncCall(() =>
             {
                 using (var client = new SEPClient<ILicensingInfo, SEPReauthFormsInspector>(Authentication.Windows))
-                    return client.Client.GetLicenseInfoAsync(forceRefresh).Result;
+                    return client.Client.GetAccountInfoAsync(forceRefresh).Result;
             }, AuthenticateCallback
             );
         }
@@ -94,7 +94,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
                     // AggregateException.
                     client
                         .Client
-                        .UpdateDeviceLicenseStatusAsync()
+                        .UpdateDeviceLicenseStatusForGroupAsync()
                         .GetAwaiter().GetResult()
                         ;
                     Trace.WriteLine("UpdateDeviceLicenseStatus, completed", _cat);
@@ -110,7 +110,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
             return SingletonManagement.RemoteFuncCall(() =>
             {
                 using (var client = new SEPClient<ILicensingInfo, SEPReauthFormsInspector>(Authentication.Windows))
-                    return client.Client.GetShoppingCartUrlAsync().Result;
+                    return client.Client.GetSubscriptionManagementCartUrlAsync().Result;
             }, AuthenticateCallback
             );
         }
@@ -122,7 +122,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
             return SingletonManagement.RemoteFuncCall(() =>
             {
                 using (var client = new SEPClient<ILicensingInfo, SEPReauthFormsInspector>(Authentication.Windows))
-                    return client.Client.HasValidLicense(serviceCode, tenantName);
+                    return client.Client.IsValidLicense(serviceCode, tenantName);
             }, AuthenticateCallback
             );
         }

@@ -8,6 +8,7 @@ namespace LANDETRO.SEP.Store.Base
         NotSet = 0,     // value: field has no value
         UpdateDefinition = 1,
         QuickScan = 2,
-        FullScan = 3
+        FullScan = 3,
+        DBUpdateTime = 4
     }
 }

@@ -46,6 +46,14 @@ namespace LANDETRO.SEP.Store.Base
         [EnumMember()]
         Replaced = 17,
         [EnumMember()]
-        Excluded = 18
+        Excluded = 18,
+        [EnumMember()]
+        Corrupted = 19,
+        [EnumMember()]
+        NotMoved = 20,
+        [EnumMember()]
+        Moved = 21,
+        [EnumMember()]
+        VirusCureFailed = 22
     }
 }

@@ -28,6 +28,10 @@ namespace LANDETRO.SEP.Store.Base
         [EnumMember()]
         LocalShare = 8,
         [EnumMember()]
-        SharePoint = 9
+        SharePoint = 9,
+        [EnumMember()]
+        Main = 10,
+        [EnumMember()]
+        Excluded = 11
     }
 }

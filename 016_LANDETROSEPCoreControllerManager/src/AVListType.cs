@@ -15,6 +15,10 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         [EnumMember]
         Backup,
         [EnumMember]
-        UnprocessedFiles
+        UnprocessedFiles,
+        [EnumMember]
+        Main = 4,
+        [EnumMember]
+        Excluded = 5
     }
 }

@@ -30,6 +30,20 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
                 [EnumMember]
         Deleted,
                 [EnumMember]
-        NeedSendToKL
+        NeedSendToKL,
+        [EnumMember]
+        Corrupted = 11,
+        [EnumMember]
+        Inaccessible = 12,
+        [EnumMember]
+        Moved = 13,
+        [EnumMember]
+        NotCured = 14,
+        [EnumMember]
+        NotDeleted = 15,
+        [EnumMember]
+        NotMoved = 16,
+        [EnumMember]
+        VirusCureFailed = 17
     }
 }

@@ -74,7 +74,11 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         [EnumMember]
         Server,
         [EnumMember]
-        Workstation
+        Workstation,
+        [EnumMember]
+        PHONE,
+        [EnumMember]
+        PRINTER
     }
 
     /// <summary>
@@ -122,7 +126,21 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         TooManyRequests = 9119,
         MSINotAvailable = 9120,
         ControllerNotAvailable = 9121,
-        InvalidArgument = 9004
+        InvalidArgument = 9004,
+        None = 0,
+        AgentAccessDenied = 9506,
+        ControllerAccessDenied = 9507,
+        ControllerBusyState = 9508,
+        ControllerDataMissing = 9509,
+        ControllerGenericException = 9510,
+        ControllerGenericFailure = 9511,
+        ControllerInvalidConfiguration = 9512,
+        ControllerInvalidState = 9513,
+        ControllerNotInstalled = 9514,
+        ControllerProfileNotExist = 9515,
+        ControllerUpdaterBusy = 9516,
+        InstallUpdatesFileNotFound = 9517,
+        InvalidArgumentCombination = 9518
     }
 
     [Serializable]
@@ -141,7 +159,21 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         FailedRestartRequired = 9202,
         SucceededRestartPending = 9203,
         NoInteractiveLogin = 9204,
-        DebugFailed = 9210
+        DebugFailed = 9210,
+        None = 0,
+        Agent64NotInstalledError = 9212,
+        AgentAccessDenied = 9213,
+        AgentBusyState = 9214,
+        AgentInternalException = 9215,
+        AgentInvalidState = 9216,
+        InvalidArgument = 9217,
+        PEUSubAgentNotInstalledOrInvaliddata = 9218,
+        PEUSubAgentServiceNotInstalledOrInvaliddata = 9219,
+        PEUSubAgentServiceUpdatingAgentDetected = 9220,
+        UnknownAgentError = 9221,
+        UpdaterInitializationFailed = 9222,
+        WinAgentNotInstalledError = 9223,
+        WinAgentRebootRequiredError = 9224
     }
 
     [Serializable]
@@ -156,7 +188,22 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         AlreadyExists = 9103,
         SubAgentNotInstalled = 9201,
         FailedRestartRequired = 9202,
-        DebugFailed = 9310
+        DebugFailed = 9310,
+        None = 0,
+        AgentBusyState = 9312,
+        AgentDetectedDuringEnablingAssetTracking = 9313,
+        AgentInvalidPolicy = 9314,
+        AgentInvalidState = 9315,
+        AgentNotFound = 9316,
+        ApplyingAgentPolicy = 9317,
+        ComputerScanInProgress = 9318,
+        InstallUpdatesFileNotFound = 9319,
+        NewScanRequestedBySNS = 9320,
+        NewScanRequestedBySNS2 = 9321,
+        PeuSubAgentNotInstalled = 9322,
+        PeuSubAgentReturnedEarlyForAutoRemediationJob = 9323,
+        UpdaterBusyState = 9324,
+        WaitingForManualScanRequest = 9325
     }
 
     [Serializable]
@@ -174,7 +221,15 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         SubagentNotInstalled = 9201,
         FailedRestartRequired = 9202,
         SucceededRestartPending = 9203,
-        DebugFailed = 9310
+        DebugFailed = 9310,
+        None = 0,
+        AgentAccessDenied = 9312,
+        AgentBusyInvalidState = 9313,
+        AgentInvalidState = 9314,
+        InstallUpdatesFileNotFound = 9315,
+        PEUSubAgentNotInstalledOrInvaliddata = 9316,
+        PEUSubAgentServiceNotInstalledOrInvaliddata = 9317,
+        UpdaterOperationFailed = 9318
     }
 
     [Serializable]
@@ -233,7 +288,9 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         LogicalDisk,
         UserProfile,
         All,
-        DeviceType
+        DeviceType,
+        Info,
+        Wrapper
     }
 
     [DataContract]

@@ -53,5 +53,41 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
 
 		[EnumMember]
 		EncryptedDeviceMounted = 4001,
+		[EnumMember]
+		DaldarioEndpointNotResponding = 4002,
+		[EnumMember]
+		DaldarioFullScan = 4003,
+		[EnumMember]
+		DaldarioPolicyError = 4004,
+		[EnumMember]
+		DaldarioQuickScan = 4005,
+		[EnumMember]
+		DaldarioThreatDeleteOrDie = 4006,
+		[EnumMember]
+		DaldarioThreatFound = 4007,
+		[EnumMember]
+		DaldarioUpdateDefinition = 4008,
+		[EnumMember]
+		DaldarioUpdateDefinitionFailed = 4009,
+		[EnumMember]
+		DeniedAlert = 4010,
+		[EnumMember]
+		INAlert = 4011,
+		[EnumMember]
+		TrustedAlert = 4012,
+		[EnumMember]
+		NewDeviceControl = 3002,
+		[EnumMember]
+		NewDeviceBlocked = 3003,
+		[EnumMember]
+		DeviceTransferred = 3004,
+		[EnumMember]
+		FileExecutionDenied = 2004,
+		[EnumMember]
+		FileInjectionAllowed = 2005,
+		[EnumMember]
+		FileInjectionDenied = 2006,
+		[EnumMember]
+		FileAccessDenied = 2007
 	};
 }

@@ -16,6 +16,8 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
 		Antivirus = 2,
 
 		[EnumMember]
-		EndPointControl =3
+		EndPointControl =3,
+		[EnumMember]
+		AssetTracking = 4
 				};
 }

@@ -19,6 +19,34 @@ namespace LANDETRO.SEP.Core.NotificationServices.Base
         [EnumMember]
         Event,
         [EnumMember]
-        Catalog
+        Catalog,
+        [EnumMember]
+        ActivityNotification,
+        [EnumMember]
+        Error,
+        [EnumMember]
+        Generic,
+        [EnumMember]
+        InformationalSummary,
+        [EnumMember]
+        NORMAL,
+        [EnumMember]
+        OperationalStatus,
+        [EnumMember]
+        PlatformUpdates,
+        [EnumMember]
+        Reminders,
+        [EnumMember]
+        Service,
+        [EnumMember]
+        SystemError,
+        [EnumMember]
+        eCategoryError,
+        [EnumMember]
+        eCategoryInfo,
+        [EnumMember]
+        eCategoryWarning,
+        [EnumMember]
+        DEVICE_MANAGEMENT
     }
 }

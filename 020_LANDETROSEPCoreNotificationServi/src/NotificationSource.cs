@@ -29,6 +29,16 @@ namespace LANDETRO.SEP.Core.NotificationServices.Base
         [EnumMember]
         Director,
         [EnumMember]
-        Agent
+        Agent,
+        [EnumMember]
+        PEU,
+        [EnumMember]
+        SecurityEndpoint,
+        [EnumMember]
+        Server,
+        [EnumMember]
+        System,
+        [EnumMember]
+        Tenant
     }
 }

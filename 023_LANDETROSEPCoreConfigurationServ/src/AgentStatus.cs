@@ -21,6 +21,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
         [EnumMember]
         Running,
         [EnumMember]
-        None
+        None,
+        [EnumMember]
+        InstallationFailed_OSNotSupported,
+        [EnumMember]
+        PendingDeployment
     }
 }

@@ -29,6 +29,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
 		Server,
 		[EnumMember]
 		Workstation,
+		[EnumMember]
+		PHONE,
+		[EnumMember]
+		PRINTER,
 	}
 	/// <summary>
 	/// Originator has no DataContract, so it cannot appear in any service or callback signature as
@@ -441,7 +445,27 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
 		[EnumMember]
 		EndPointControl,
 		[EnumMember]
-		MainAgent
+		MainAgent,
+		[EnumMember]
+		AccessorService,
+		[EnumMember]
+		Antimalware,
+		[EnumMember]
+		Antispam,
+		[EnumMember]
+		AssetManagement,
+		[EnumMember]
+		DataLeakPrevention,
+		[EnumMember]
+		LightAssetTracking,
+		[EnumMember]
+		SEP,
+		[EnumMember]
+		eAuditManager,
+		[EnumMember]
+		eFirewall,
+		[EnumMember]
+		SIGN_TEST
 	}
 	/// <summary>
 	/// This enum is marked Serializable instead of DataContract, so it travels by its numeric value
@@ -574,7 +598,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		[EnumMember]
 		Read,
 		[EnumMember]
-		Write
+		Write,
+		[EnumMember]
+		NoAccess
 	}
 	[DataContract]
 	public enum BitLockerFileFilterRestrictionMode
@@ -653,7 +679,15 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		[EnumMember]
 		GlobalBlacklistedExceptions,
 		[EnumMember]
-		CustomBlacklistedExceptions
+		CustomBlacklistedExceptions,
+		[EnumMember]
+		UseNoExceptions,
+		[EnumMember]
+		UseCustomExceptions,
+		[EnumMember]
+		UseGlobalExceptions,
+		[EnumMember]
+		UseGlobalAndCustomExceptions
 	}
 
 	[DataContract]
@@ -750,7 +784,11 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		[EnumMember]
 		RegularExpression,
 		[EnumMember]
-		Dictionary
+		Dictionary,
+		[EnumMember]
+		Builtin,
+		[EnumMember]
+		Custom
 	}
 	[DataContract]
 	public enum ThreatType
@@ -834,7 +872,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.RBAC
 		[EnumMember]
 		ManageJobs,
 		[EnumMember]
-		RefreshGroupEndpoint
+		RefreshGroupEndpoint,
+		[EnumMember]
+		JobDelete
 	}
 	[DataContract]
 	public enum PlatformPermissionType

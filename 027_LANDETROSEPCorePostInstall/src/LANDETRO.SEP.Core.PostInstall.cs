@@ -89,7 +89,7 @@ namespace LANDETRO.SEP.Core.PostInstall
             ConnectionStringResult result = new ConnectionStringResult();
             // The result starts as Success, and each later check may only downgrade it. The later
             // steps are gated on it still being Success.
-            result.ResultType = ConnectionStringResultType.Success;
+            result.ResultType = ConnectionStringResultType.Successful;
 
             try
             {
@@ -106,7 +106,7 @@ namespace LANDETRO.SEP.Core.PostInstall
                         for (int i = 0; i < otherConStrings.Length; i++)
                         {
                             // A malformed entry in otherConStrings throws here and is reported as
-                            // InvalidConnectionString for dbConStr, not for the other entry.
+                            // InvalidFormat for dbConStr, not for the other entry.
                             SqlConnectionStringBuilder othCon = new SqlConnectionStringBuilder(otherConStrings[i].ConnectionString);
                             string othInitialDB = string.IsNullOrWhiteSpace(othCon.InitialCatalog) ? othCon.AttachDBFilename : othCon.InitialCatalog;
 
@@ -115,7 +115,7 @@ namespace LANDETRO.SEP.Core.PostInstall
                             // first match wins, and only its Db is reported.
                             if ((SQLConnectionString.DataSource.Equals(othCon.DataSource, StringComparison.InvariantCultureIgnoreCase) && initialDB.Equals(othInitialDB, StringComparison.InvariantCultureIgnoreCase)))
                             {
-                                result.ResultType = ConnectionStringResultType.DuplicateDBInstances;
+                                result.ResultType = ConnectionStringResultType.DatabaseInUse;
                                 result.DuplicateAsDb = otherConStrings[i].Db;
                                 break;
                             }
@@ -124,16 +124,16 @@ namespace LANDETRO.SEP.Core.PostInstall
                 }
                 catch (Exception ex)
                 {
-                    result.ResultType = ConnectionStringResultType.InvalidConnectionString;
+                    result.ResultType = ConnectionStringResultType.InvalidFormat;
                     Logger.Error("ValidateDbConnectionString: Return: {0} <<  Error: {1}", TraceCategory, result.ResultType, ex.ToString());
                 }
 
                 // The live connection test runs only when parsing and the duplicate check both
                 // passed, so SQLConnectionString is never null past this point.
-                if (result.ResultType == ConnectionStringResultType.Success)
+                if (result.ResultType == ConnectionStringResultType.Successful)
                 {
                     //test it which also checks for permissions
-                    if (dbConStr.Db == DbType.ActivityDB)
+                    if (dbConStr.Db == DbType.ConfigurationServices)
                     {
                         //enable MARS so separate connections can be made in parallel against single db connection
                         SQLConnectionString.Add("MultipleActiveResultSets", "True");
@@ -151,7 +151,7 @@ namespace LANDETRO.SEP.Core.PostInstall
                                 {
                                     // The table is created and dropped to confirm DDL rights, not
                                     // just login rights. If CREATE succeeds but DROP fails, the
-                                    // result is still CreateTableNotAllowed and the table is left
+                                    // result is still AlterSchemaAccessDenied and the table is left
                                     // behind.
                                     command.CommandText = "CREATE TABLE AlraDexAlterSchemaTable (col1 int NULL);";
                                     command.ExecuteNonQuery();
@@ -161,7 +161,7 @@ namespace LANDETRO.SEP.Core.PostInstall
                             }
                             catch (Exception ex)
                             {
-                                result.ResultType = ConnectionStringResultType.CreateTableNotAllowed;
+                                result.ResultType = ConnectionStringResultType.AlterSchemaAccessDenied;
                                 Logger.Error("ValidateDbConnectionString: Return: {0} <<  Error: {1}", TraceCategory, result.ResultType, ex.ToString());
                             }
                         }
@@ -174,15 +174,15 @@ namespace LANDETRO.SEP.Core.PostInstall
                         switch (ex.Number)
                         {
                             case 53:
-                                result.ResultType = ConnectionStringResultType.ServerNotAvailable;
+                                result.ResultType = ConnectionStringResultType.ServerNotFound;
                                 break;
                             case 4060:
-                                result.ResultType = ConnectionStringResultType.DatabaseNotAvailable;
+                                result.ResultType = ConnectionStringResultType.DatabaseNotFound;
                                 break;
                             case 233:
                             case 18456:
                             case 18470:
-                                result.ResultType = ConnectionStringResultType.LoginDenied;
+                                result.ResultType = ConnectionStringResultType.InvalidCredentials;
                                 break;
                             default:
                                 result.ResultType = ConnectionStringResultType.Unknown;
@@ -191,7 +191,7 @@ namespace LANDETRO.SEP.Core.PostInstall
                         Logger.Error("ValidateDbConnectionString: Return: {0} <<  Error: {1}", TraceCategory, result.ResultType, ex.ToString());
                     }
                 }
-                if (result.ResultType == ConnectionStringResultType.Success)
+                if (result.ResultType == ConnectionStringResultType.Successful)
                 {
                     Logger.Info("ValidateDbConnectionString: Success <<", TraceCategory);
                     // The returned string includes any MARS option added above, so callers should

@@ -148,6 +148,20 @@ namespace LANDETRO.SEP.Core.Licensing.Base
         /// <param name="tenantName">Name of tenant (in the embedded scenario).</param>
         [OperationContract]
         string UpdateLicensingInformationBasedOnEvaluationTenantName(string tenantName);
+
+        /// <summary>
+        /// Registers the service for the current tenant (starts its evaluation).
+        /// </summary>
+        /// <param name="serviceCode">Service to register.</param>
+        /// <returns>Success, or the failure returned by the licensing server.</returns>
+        [OperationContract]
+        Task<ReturnResult> RegisterServiceAsync(ServiceCode serviceCode);
+
+        /// <summary>
+        /// Starts a recount of the devices used per service.
+        /// </summary>
+        [OperationContract]
+        void ScanUsage();
     }
 
     /// <summary>
@@ -187,6 +201,7 @@ namespace LANDETRO.SEP.Core.Licensing.Base
     {
         PatchManagement,
         Antivirus,
-        EndPointControl
+        EndPointControl,
+        eFirewall
     }
 }

@@ -106,7 +106,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 // case-sensitive comparison. No match gives an empty list.
                 cr.AccessAlerts = alerts?.Where(da => da.ComputerName == deviceName).ToList().ConvertAll(ConvertDeviceAlertToAccessModel);
                 cr.PolicyEnabled = DevicesHelper.IsECEnabledForDevice(deviceName);
-                cr.GroupPolicyEnabled = DevicesHelper.IsDeviceParentGroupEnabled(ServiceTypeModel.EndpointControl, deviceName);
+                cr.GroupPolicyEnabled = DevicesHelper.IsDeviceParentGroupEnabled(ServiceTypeModel.EndPointControl, deviceName);
                 return cr;
             }
             catch (Exception ex)
@@ -165,7 +165,7 @@ namespace LANDETRO.SEP.UI.Helpers
         public static bool IsECServiceEnabled()
         {
                 // True when at least one group has endpoint control enabled.
-                return GroupsHelper.GetGroupsWithServiceEnabled(ServiceTypeModel.EndpointControl).Count > 0;
+                return GroupsHelper.GetGroupsWithServiceEnabled(ServiceTypeModel.EndPointControl).Count > 0;
         }
 
         private static object ConvertToKeyStructure(TempAccessKeyStructure key)
@@ -225,14 +225,14 @@ namespace LANDETRO.SEP.UI.Helpers
                 case RequestKeyCode.AgentNotInstalled:
                     retval.Error = retval.GetAgentNotInstalledError();
                     break;
-                case RequestKeyCode.InvalidRequestKey:
+                case RequestKeyCode.InvalidRequesstKey:
                     retval.Error = retval.GetInvalidError();
                     break;
-                case RequestKeyCode.NoMatchingDevice:
+                case RequestKeyCode.NoDevice:
                     retval.Error = retval.GetNoDevicecError();
                     break;
                 // A valid key also fills Error, through the model's own message method.
-                case RequestKeyCode.ValidRequestKey:
+                case RequestKeyCode.ValidKey:
                     retval.Error = retval.GeRequestCodeError();
                     break;
 
@@ -256,12 +256,12 @@ namespace LANDETRO.SEP.UI.Helpers
             if(accessCount != null)
                 foreach (KeyValuePair<AccessStatus, int> pair in accessCount)
                 {
-                    if (pair.Key == AccessStatus.Allowed)
+                    if (pair.Key == AccessStatus.Allow)
                     {
                         retval.AllowedCount += pair.Value;
                         continue;
                     }
-                    if (pair.Key == AccessStatus.Blocked)
+                    if (pair.Key == AccessStatus.Block)
                     {
                         retval.BlockedCount += pair.Value;
                         continue;
@@ -283,13 +283,13 @@ namespace LANDETRO.SEP.UI.Helpers
                 {
                     switch (pair.Key)
                     {
-                        case DeviceCategory.CD_DVD:
+                        case DeviceCategory.CDDVD:
                             retval.CDDVDCount += pair.Value;
                             break;
                         case DeviceCategory.FloppyDisk:
                             retval.FloppyDiskCount += pair.Value;
                             break;
-                        case DeviceCategory.HIDDevices:
+                        case DeviceCategory.HID:
                             retval.HIDCount += pair.Value;
                             break;
                         case DeviceCategory.ImagingDevices:
@@ -301,13 +301,13 @@ namespace LANDETRO.SEP.UI.Helpers
                         case DeviceCategory.NetworkAdapters:
                             retval.NetworkAdaptersCount += pair.Value;
                             break;
-                        case DeviceCategory.PDAS:
+                        case DeviceCategory.PDA:
                             retval.PDACount += pair.Value;
                             break;
                         case DeviceCategory.Printers:
                             retval.PrintersCount += pair.Value;
                             break;
-                        case DeviceCategory.Storage:
+                        case DeviceCategory.StorageDevices:
                             retval.StorageDevicesCount += pair.Value;
                             break;
                         case DeviceCategory.Others:
@@ -342,12 +342,12 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (alertStatus)
             {
-                case AccessStatus.Allowed :
-                    return AccessStatusEnumModel.Allowed;
-                case AccessStatus.Blocked :
-                    return AccessStatusEnumModel.Blocked;
+                case AccessStatus.Allow :
+                    return AccessStatusEnumModel.Allow;
+                case AccessStatus.Block :
+                    return AccessStatusEnumModel.Block;
                 // Any status other than Blocked is shown as Allowed.
-                default: return AccessStatusEnumModel.Allowed;
+                default: return AccessStatusEnumModel.Allow;
             }
         }
 
@@ -355,19 +355,19 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (deviceCategory)
             {
-                case DeviceCategory.CD_DVD: return DeviceCategoryEnumModel.CD_DVD;
+                case DeviceCategory.CDDVD: return DeviceCategoryEnumModel.CDDVD;
                 case DeviceCategory.FloppyDisk: return DeviceCategoryEnumModel.FloppyDisk;
-                case DeviceCategory.HIDDevices: return DeviceCategoryEnumModel.HID;
-                case DeviceCategory.ImagingDevices: return DeviceCategoryEnumModel.Imaging;
+                case DeviceCategory.HID: return DeviceCategoryEnumModel.HID;
+                case DeviceCategory.ImagingDevices: return DeviceCategoryEnumModel.ImagingDevices;
                 case DeviceCategory.Modems: return DeviceCategoryEnumModel.Modems;
-                case DeviceCategory.NetworkAdapters: return DeviceCategoryEnumModel.Network;
+                case DeviceCategory.NetworkAdapters: return DeviceCategoryEnumModel.NetworkAdapters;
                 case DeviceCategory.Others: return DeviceCategoryEnumModel.Others;
-                case DeviceCategory.PDAS: return DeviceCategoryEnumModel.PDA;
+                case DeviceCategory.PDA: return DeviceCategoryEnumModel.PDA;
                 case DeviceCategory.Printers: return DeviceCategoryEnumModel.Printers;
-                case DeviceCategory.Storage: return DeviceCategoryEnumModel.Storage;
+                case DeviceCategory.StorageDevices: return DeviceCategoryEnumModel.StorageDevices;
                 // Unmapped categories are shown as CD_DVD.
                 default:
-                    return DeviceCategoryEnumModel.CD_DVD;
+                    return DeviceCategoryEnumModel.CDDVD;
             }
         }
     }

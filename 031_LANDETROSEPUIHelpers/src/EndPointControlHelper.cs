@@ -787,18 +787,18 @@ namespace LANDETRO.SEP.UI.Helpers
                 InfraredPortAccess = AccessLevel.Full,
                 SecureDigitalPortAccess = AccessLevel.Full,
                 InternalPortAccess = AccessLevel.Full,
-                FileFilterRestrictionType = FileFilterRestrictionType.NoRestriction,
+                FileFilterRestrictionType = FileFilterRestrictionType.Allow,
                 EnableContentAwareness = false,
                 MaxFileSize = 104857600,
                 MaxArchiveNestingLevel = 10,
-                FileOptionsOperation = FileOptionsOperation.LogOnly,
+                FileOptionsOperation = FileOptionsOperation.Ignore,
                 EnableBitLockerEncryptionSupport = false,
-                BitLockerFileRestrictionMode = BitLockerFileFilterRestrictionMode.NoRestriction,
-                BitLockerFileRestrictionType = FileFilterRestrictionType.NoRestriction,
+                BitLockerFileRestrictionMode = BitLockerFileFilterRestrictionMode.GlobalFileFilter,
+                BitLockerFileRestrictionType = FileFilterRestrictionType.Allow,
                 IsVolumeEncryptionEnabled = false,
-                VolumeEncryptionOperation = VolumeEncryptionOperation.LogOnly,
+                VolumeEncryptionOperation = VolumeEncryptionOperation.AllInList,
                 VolumeEncryptionRecoveryKey = string.Empty,
-                VolumeEncryptionTravelerOperation = VolumeEncryptionOperation.LogOnly,
+                VolumeEncryptionTravelerOperation = VolumeEncryptionOperation.AllInList,
                 VolumeEncryptionAlgorithm = VolumeEncryptionAlgorithm.Aes256,
                 VolumeEncryptionIsPasswordSecurityEnabled = true,
                 VolumeEncryptionMinimumPasswordLength = 6,
@@ -1107,10 +1107,10 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (operation)
             {
-                case VolumeEncryptionOperation.LogOnly:
-                    return VolumeEncryptionOperationModel.LogOnly;
-                case VolumeEncryptionOperation.LogAndBlock:
-                    return VolumeEncryptionOperationModel.LogAndBlock;
+                case VolumeEncryptionOperation.AllInList:
+                    return VolumeEncryptionOperationModel.AllInList;
+                case VolumeEncryptionOperation.AllNotInList:
+                    return VolumeEncryptionOperationModel.AllNotInList;
                 default:
                     throw new ArgumentOutOfRangeException("operation", operation,
                         "VolumeEncryptionOperation value is not one of the enum values.");
@@ -1122,10 +1122,10 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (operation)
             {
-                case VolumeEncryptionOperationModel.LogOnly:
-                    return VolumeEncryptionOperation.LogOnly;
-                case VolumeEncryptionOperationModel.LogAndBlock:
-                    return VolumeEncryptionOperation.LogAndBlock;
+                case VolumeEncryptionOperationModel.AllInList:
+                    return VolumeEncryptionOperation.AllInList;
+                case VolumeEncryptionOperationModel.AllNotInList:
+                    return VolumeEncryptionOperation.AllNotInList;
                 default:
                     throw new ArgumentOutOfRangeException("operation", operation,
                         "VolumeEncryptionOperationModel value is not one of the enum values.");
@@ -1136,11 +1136,11 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (restriction)
             {
-                case BitLockerFileFilterRestrictionMode.NoRestriction:
-                    return BitLockerFileRestrictionModeModel.NoRestriction;
+                case BitLockerFileFilterRestrictionMode.GlobalFileFilter:
+                    return BitLockerFileRestrictionModeModel.GlobalFileFilter;
 
-                case BitLockerFileFilterRestrictionMode.DefineRestrictions:
-                    return BitLockerFileRestrictionModeModel.DefineRestrictions;
+                case BitLockerFileFilterRestrictionMode.CustomFileFilter:
+                    return BitLockerFileRestrictionModeModel.CustomFileFilter;
                 default:
                     throw new ArgumentOutOfRangeException("restriction", restriction,
                         "The BitLockerFileFilterRestrictionMode is not one of the enum values");
@@ -1151,10 +1151,10 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (restriction)
             {
-                case BitLockerFileRestrictionModeModel.NoRestriction:
-                    return BitLockerFileFilterRestrictionMode.NoRestriction;
-                case BitLockerFileRestrictionModeModel.DefineRestrictions:
-                    return BitLockerFileFilterRestrictionMode.DefineRestrictions;
+                case BitLockerFileRestrictionModeModel.GlobalFileFilter:
+                    return BitLockerFileFilterRestrictionMode.GlobalFileFilter;
+                case BitLockerFileRestrictionModeModel.CustomFileFilter:
+                    return BitLockerFileFilterRestrictionMode.CustomFileFilter;
                 default:
                     throw new ArgumentOutOfRangeException("restriction", restriction,
                         "The BitLockerFileRestrictionModeModel is not one of the enum values");
@@ -1165,10 +1165,10 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (operation)
             {
-                case FileOptionsOperation.LogOnly:
-                    return FileOptionsOperationModel.LogOnly;
-                case FileOptionsOperation.LogAndBlock:
-                    return FileOptionsOperationModel.LogAndBlock;
+                case FileOptionsOperation.Ignore:
+                    return FileOptionsOperationModel.Ignore;
+                case FileOptionsOperation.Block:
+                    return FileOptionsOperationModel.Block;
                 default:
                     throw new ArgumentOutOfRangeException("operation", operation,
                         "FileOptionsOperation value is not one of the enum values");
@@ -1179,10 +1179,10 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (operation)
             {
-                case FileOptionsOperationModel.LogOnly:
-                    return FileOptionsOperation.LogOnly;
-                case FileOptionsOperationModel.LogAndBlock:
-                    return FileOptionsOperation.LogAndBlock;
+                case FileOptionsOperationModel.Ignore:
+                    return FileOptionsOperation.Ignore;
+                case FileOptionsOperationModel.Block:
+                    return FileOptionsOperation.Block;
                 default:
                     throw new ArgumentOutOfRangeException("operation", operation,
                         "FileOptionsOperationModel valueis not one of the enum values");
@@ -1290,10 +1290,10 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (fileFilterRestrictionType)
             {
-                case FileFilterRestrictionType.NoRestriction:
-                    return FileFilterRestrictionModel.NoRestriction;
-                case FileFilterRestrictionType.DefineRestrictions:
-                    return FileFilterRestrictionModel.DefineRestrictions;
+                case FileFilterRestrictionType.Allow:
+                    return FileFilterRestrictionModel.Allow;
+                case FileFilterRestrictionType.Block:
+                    return FileFilterRestrictionModel.Block;
                 default:
                     throw new ArgumentOutOfRangeException("fileFilterRestrictionType", fileFilterRestrictionType,
                         "The FileFilterRestrictionType value is not one of the enum values");
@@ -1305,10 +1305,10 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (fileFilterRestriction)
             {
-                case FileFilterRestrictionModel.NoRestriction:
-                    return FileFilterRestrictionType.NoRestriction;
-                case FileFilterRestrictionModel.DefineRestrictions:
-                    return FileFilterRestrictionType.DefineRestrictions;
+                case FileFilterRestrictionModel.Allow:
+                    return FileFilterRestrictionType.Allow;
+                case FileFilterRestrictionModel.Block:
+                    return FileFilterRestrictionType.Block;
                 default:
                     throw new ArgumentOutOfRangeException("fileFilterRestriction", fileFilterRestriction,
                         "The FileFilterRestrictionModel value is not one of the enum values");

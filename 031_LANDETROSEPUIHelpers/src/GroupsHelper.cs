@@ -891,7 +891,7 @@ namespace LANDETRO.SEP.UI.Helpers
             // it skips the check. An unknown group.Guid leaves csG null and throws here.
             if (null != csGrps.Groups.FirstOrDefault(g => g.Guid.Equals(csG.ParentGuid, StringComparison.InvariantCultureIgnoreCase)))
             {
-                List<Group> siblingGrps = csGrps.GetChildGroups(csG.ParentGuid);
+                List<Group> siblingGrps = csGrps.GetChildGroups(csG.ParentGuid).ToList();
                 if (null != siblingGrps.FirstOrDefault(g => !g.Guid.Equals(group.Guid, StringComparison.InvariantCultureIgnoreCase) &&
                                                                g.DisplayName.Trim().Equals(group.Name.Trim(),
                                                                                            StringComparison.

@@ -73,25 +73,25 @@ namespace LANDETRO.SEP.UI.Helpers
                     switch (remoteInfo.Code)
                     {
                         case ReturnCode.Success:
-                            licenseModel.AccountStatus = AccountStatusModel.Registered;
+                            licenseModel.AccountStatus = AccountStatusModel.Authenticated;
                             break;
-                        case ReturnCode.ServiceUnavailable:
-                            licenseModel.AccountStatus = AccountStatusModel.Unregistered;
+                        case ReturnCode.AuthorizationFailed:
+                            licenseModel.AccountStatus = AccountStatusModel.AuthenticationRequired;
                             break;
                         default:
-                            licenseModel.AccountStatus = AccountStatusModel.Error;
+                            licenseModel.AccountStatus = AccountStatusModel.LicenseInfoCollectionFailed;
                             break;
                     }
                 }
                 catch (Exception ex)
                 {
                     LogError(ex, _cat, "Licensing info failed");
-                    licenseModel.AccountStatus = AccountStatusModel.Error;
+                    licenseModel.AccountStatus = AccountStatusModel.LicenseInfoCollectionFailed;
                 }
 
                 // Plan and service data are filled in only for a registered account. In any other
                 // state the link is set to a no-op so the page shows nothing to follow.
-                if (licenseModel.AccountStatus == AccountStatusModel.Registered)
+                if (licenseModel.AccountStatus == AccountStatusModel.Authenticated)
                 {
                     licenseModel.LicensedUser = remoteInfo.UserName;
                     licenseModel.LANDETROAccountsUrl = "https://accounts.vendor.example";
@@ -102,7 +102,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     // Trial accounts read the licensing record without a tenant, and every other
                     // plan reads the active tenant's record; that record supplies the enabled
                     // device counts for each service.
-                    CSLicensing csLicensing = remoteInfo.Plan == AccountPlan.Trial
+                    CSLicensing csLicensing = remoteInfo.Plan == AccountPlan.Evaluation
                         ? RemoteConfiguration.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).GetLicensing()
                         : RemoteConfiguration.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).GetLicensingInfoForTenant(AuthenticationHelper.ActiveTenant);
 
@@ -119,7 +119,7 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 // Any failure while building the model still returns it, marked as an error rather
                 // than thrown, so callers always get a non-null model.
-                licenseModel.AccountStatus = AccountStatusModel.Error;
+                licenseModel.AccountStatus = AccountStatusModel.LicenseInfoCollectionFailed;
                 LogError(ex, _cat, "Failed while getting license info.");
             }
 
@@ -171,27 +171,27 @@ namespace LANDETRO.SEP.UI.Helpers
             // UNCONFIGURED.
             if (execForSvcType == LicensingHelper.ExecuteMethodForSvc.All || execForSvcType == LicensingHelper.ExecuteMethodForSvc.Antivirus)
             {
-                if (licenseModel.PlanInfo.ServiceStatuses.FirstOrDefault(service => service.ServiceType == ServiceTypeModel.Antivirus) == null)
+                if (licenseModel.PlanInfo.ServiceStatuses.FirstOrDefault(service => service.ServiceType == ServiceTypeModel.AntiVirus) == null)
                 {
-                    licenseModel.PlanInfo.ServiceStatuses.Add(GetDefaultLicSvcInfo(ServiceTypeModel.Antivirus));
+                    licenseModel.PlanInfo.ServiceStatuses.Add(GetDefaultLicSvcInfo(ServiceTypeModel.AntiVirus));
                 }
 
-                if (licenseModel.Services.FirstOrDefault(service => service.ServiceType == ServiceTypeModel.Antivirus) == null)
+                if (licenseModel.Services.FirstOrDefault(service => service.ServiceType == ServiceTypeModel.AntiVirus) == null)
                 {
-                    licenseModel.Services.Add(LicensingHelper.GetDefaultService(ServiceTypeModel.Antivirus));
+                    licenseModel.Services.Add(LicensingHelper.GetDefaultService(ServiceTypeModel.AntiVirus));
                 }
             }
 
             if (execForSvcType == LicensingHelper.ExecuteMethodForSvc.All || execForSvcType == LicensingHelper.ExecuteMethodForSvc.PatchManagement)
             {
-                if (licenseModel.PlanInfo.ServiceStatuses.FirstOrDefault(service => service.ServiceType == ServiceTypeModel.Patch) == null)
+                if (licenseModel.PlanInfo.ServiceStatuses.FirstOrDefault(service => service.ServiceType == ServiceTypeModel.PatchManagement) == null)
                 {
-                    licenseModel.PlanInfo.ServiceStatuses.Add(GetDefaultLicSvcInfo(ServiceTypeModel.Patch));
+                    licenseModel.PlanInfo.ServiceStatuses.Add(GetDefaultLicSvcInfo(ServiceTypeModel.PatchManagement));
                 }
 
-                if (licenseModel.Services.FirstOrDefault(service => service.ServiceType == ServiceTypeModel.Patch) == null)
+                if (licenseModel.Services.FirstOrDefault(service => service.ServiceType == ServiceTypeModel.PatchManagement) == null)
                 {
-                    licenseModel.Services.Add(LicensingHelper.GetDefaultService(ServiceTypeModel.Patch));
+                    licenseModel.Services.Add(LicensingHelper.GetDefaultService(ServiceTypeModel.PatchManagement));
                 }
             }
 
@@ -282,7 +282,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 DefaultEnabled = IsServiceEnabledByDefault(svcType),
                 GroupsActiveOn = GroupsHelper.GetGroupsWithServiceEnabled(svcType),
                 ServiceType = svcType,
-                Status = LicServiceStatusModel.UNCONFIGURED,
+                Status = LicServiceStatusModel.NotPurchased,
                 LicensedTotal = 0,
                 EnabledDevs = 0,
                 ExpiryDate = DateTime.MinValue
@@ -314,10 +314,10 @@ namespace LANDETRO.SEP.UI.Helpers
             bool status = false;
             switch (svcType)
             {
-                case ServiceTypeModel.Antivirus:
+                case ServiceTypeModel.AntiVirus:
                     status = IsServiceEnabled(svcType);
                     break;
-                case ServiceTypeModel.Patch:
+                case ServiceTypeModel.PatchManagement:
                     status = IsServiceEnabled(svcType);
                     break;
                 case ServiceTypeModel.EndPointControl:
@@ -420,7 +420,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 catch (Exception ex)
                 {
                     LogError(ex, _cat, "Licensing validate user failed");
-                    input.Code = ReturnCode.Error;
+                    input.Code = ReturnCode.GeneralFailure;
                 }
 
                 if (input.Code == ReturnCode.Success)
@@ -428,45 +428,45 @@ namespace LANDETRO.SEP.UI.Helpers
                     accountInfoModel = LicensingHelper.GetLicensingInfo(true);
                     bool serviceDefaultsUpdated = false;
 
-                    if (LicensingHelper.IsServiceEnabled(ServiceTypeModel.Antivirus))
+                    if (LicensingHelper.IsServiceEnabled(ServiceTypeModel.AntiVirus))
                     {
                         // An enabled service with no licence yet gets registered. An enabled
                         // service whose licence is invalid or expired is switched off on every
                         // group instead.
-                        if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.Antivirus && l.Status == LicServiceStatusModel.UNCONFIGURED))
+                        if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.AntiVirus && l.Status == LicServiceStatusModel.NotPurchased))
                         {
                             RemoteLicensingInfo.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).RegisterService(ServiceCode.PatchManagement);
                             serviceDefaultsUpdated = true;
                         }
-                        else if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.Antivirus && (l.Status == LicServiceStatusModel.INVALID || l.Status == LicServiceStatusModel.EXPIRED)))
+                        else if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.AntiVirus && (l.Status == LicServiceStatusModel.Invalid || l.Status == LicServiceStatusModel.Expired)))
                         {
-                            GroupsHelper.DisableAllGroupsService(ServiceTypeModel.Antivirus);
+                            GroupsHelper.DisableAllGroupsService(ServiceTypeModel.AntiVirus);
                             serviceDefaultsUpdated = true;
                         }
                     }
 
-                    if (LicensingHelper.IsServiceEnabled(ServiceTypeModel.Patch))
+                    if (LicensingHelper.IsServiceEnabled(ServiceTypeModel.PatchManagement))
                     {
-                        if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.Patch && l.Status == LicServiceStatusModel.UNCONFIGURED))
+                        if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.PatchManagement && l.Status == LicServiceStatusModel.NotPurchased))
                         {
                             RemoteLicensingInfo.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).RegisterService(ServiceCode.ThirdPartySoftwarePatchManagement);
                             serviceDefaultsUpdated = true;
                         }
-                        else if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.Patch && (l.Status == LicServiceStatusModel.INVALID || l.Status == LicServiceStatusModel.EXPIRED)))
+                        else if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.PatchManagement && (l.Status == LicServiceStatusModel.Invalid || l.Status == LicServiceStatusModel.Expired)))
                         {
-                            GroupsHelper.DisableAllGroupsService(ServiceTypeModel.Patch);
+                            GroupsHelper.DisableAllGroupsService(ServiceTypeModel.PatchManagement);
                             serviceDefaultsUpdated = true;
                         }
                     }
 
                     if (LicensingHelper.IsServiceEnabled(ServiceTypeModel.EndPointControl))
                     {
-                        if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.EndPointControl && l.Status == LicServiceStatusModel.UNCONFIGURED))
+                        if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.EndPointControl && l.Status == LicServiceStatusModel.NotPurchased))
                         {
                             RemoteLicensingInfo.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).RegisterService(ServiceCode.EndPointControl);
                             serviceDefaultsUpdated = true;
                         }
-                        else if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.EndPointControl && (l.Status == LicServiceStatusModel.INVALID || l.Status == LicServiceStatusModel.EXPIRED)))
+                        else if (accountInfoModel.Services.Any(l => l.ServiceType == ServiceTypeModel.EndPointControl && (l.Status == LicServiceStatusModel.Invalid || l.Status == LicServiceStatusModel.Expired)))
                         {
                             GroupsHelper.DisableAllGroupsService(ServiceTypeModel.EndPointControl);
                             serviceDefaultsUpdated = true;
@@ -484,29 +484,29 @@ namespace LANDETRO.SEP.UI.Helpers
                 // A ServiceUnavailable result with a non-blank username is reported as a wrong
                 // user rather than as unregistered. A blank username still maps to Unregistered in
                 // the switch below.
-                if (input.Code == ReturnCode.ServiceUnavailable && !String.IsNullOrWhiteSpace(username))
+                if (input.Code == ReturnCode.AuthorizationFailed && !String.IsNullOrWhiteSpace(username))
                 {
-                    accountInfoModel.AccountStatus = AccountStatusModel.WrongUsr;
+                    accountInfoModel.AccountStatus = AccountStatusModel.AuthenticationFailed;
                 }
                 else
                 {
                     switch (input.Code)
                     {
                         case ReturnCode.Success:
-                            accountInfoModel.AccountStatus = AccountStatusModel.Registered;
+                            accountInfoModel.AccountStatus = AccountStatusModel.Authenticated;
                             break;
-                        case ReturnCode.ServiceUnavailable:
-                            accountInfoModel.AccountStatus = AccountStatusModel.Unregistered;
+                        case ReturnCode.AuthorizationFailed:
+                            accountInfoModel.AccountStatus = AccountStatusModel.AuthenticationRequired;
                             break;
                         default:
-                            accountInfoModel.AccountStatus = AccountStatusModel.Error;
+                            accountInfoModel.AccountStatus = AccountStatusModel.LicenseInfoCollectionFailed;
                             break;
                     }
                 }
             }
             catch (Exception ex)
             {
-                accountInfoModel.AccountStatus = AccountStatusModel.Error;
+                accountInfoModel.AccountStatus = AccountStatusModel.LicenseInfoCollectionFailed;
                 LogError(ex, _cat, "Failed while registering account and getting license info.");
             }
             finally
@@ -573,8 +573,8 @@ namespace LANDETRO.SEP.UI.Helpers
                     // ACTIVE or TRIAL. GRACE_PERIOD, EXPIRED and UNCONFIGURED entries do not count
                     // toward the average.
                     if (licensingServiceInfo.ServiceType != ServiceTypeModel.OperatingSystemAndSoftware &&
-                        (licensingServiceInfo.Status == LicServiceStatusModel.ACTIVE ||
-                         licensingServiceInfo.Status == LicServiceStatusModel.TRIAL))
+                        (licensingServiceInfo.Status == LicServiceStatusModel.Valid ||
+                         licensingServiceInfo.Status == LicServiceStatusModel.Trial))
                     {
                         sumLicensedPercentage += licensingServiceInfo.LicensedPercentage;
                         licServCnt++;
@@ -602,17 +602,17 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             // The checks run in priority order: invalid beats expired, expired beats trial, and
             // trial beats grace period. For example, a licence that is both expired and trial
-            // reports EXPIRED.
+            // reports Expired.
             if (!licInfo.IsValid)
-                return LicServiceStatusModel.INVALID;
+                return LicServiceStatusModel.Invalid;
             if (licInfo.IsExpired)
-                return LicServiceStatusModel.EXPIRED;
+                return LicServiceStatusModel.Expired;
             if (licInfo.IsTrial)
-                return LicServiceStatusModel.TRIAL;
+                return LicServiceStatusModel.Trial;
             if (licInfo.InGracePeriod)
-                return LicServiceStatusModel.GRACE_PERIOD;
+                return LicServiceStatusModel.GracePeriod;
 
-            return LicServiceStatusModel.ACTIVE;
+            return LicServiceStatusModel.Valid;
         }
 
         /// <summary>
@@ -628,8 +628,8 @@ namespace LANDETRO.SEP.UI.Helpers
                     return PlanTypeModel.Individual;
                 case AccountPlan.SMB:
                     return PlanTypeModel.SMB;
-                case AccountPlan.Trial:
-                    return PlanTypeModel.Trial;
+                case AccountPlan.Evaluation:
+                    return PlanTypeModel.Evaluation;
                 case AccountPlan.Shared:
                     return PlanTypeModel.Shared;
                 default:
@@ -649,9 +649,9 @@ namespace LANDETRO.SEP.UI.Helpers
             switch (svcCode)
             {
                 case ServiceCode.PatchManagement:
-                    return ServiceTypeModel.Antivirus;
+                    return ServiceTypeModel.AntiVirus;
                 case ServiceCode.ThirdPartySoftwarePatchManagement:
-                    return ServiceTypeModel.Patch;
+                    return ServiceTypeModel.PatchManagement;
                 case ServiceCode.EndPointControl:
                     // ServiceCode.PatchManagement maps to the Antivirus model type and
                     // ThirdPartySoftwarePatchManagement to Patch; ConvertLicSvcModel,
@@ -677,9 +677,9 @@ namespace LANDETRO.SEP.UI.Helpers
                 // This is the inverse of ConvertLicSvc for the three licensed services. Any other
                 // type, including OperatingSystemAndSoftware and Unknown, throws, so callers may
                 // pass only the three licensed services.
-                case ServiceTypeModel.Antivirus:
+                case ServiceTypeModel.AntiVirus:
                     return ServiceCode.PatchManagement;
-                case ServiceTypeModel.Patch:
+                case ServiceTypeModel.PatchManagement:
                     return ServiceCode.ThirdPartySoftwarePatchManagement;
                 case ServiceTypeModel.EndPointControl:
                     return ServiceCode.EndPointControl;
@@ -702,9 +702,9 @@ namespace LANDETRO.SEP.UI.Helpers
             switch (svcCode)
             {
                 case ServiceCode.PatchManagement:
-                    return LANDETRO.SEP.Core.ConfigurationService.Base.Service.Antivirus;
+                    return LANDETRO.SEP.Core.ConfigurationService.Base.Service.AntiVirus;
                 case ServiceCode.ThirdPartySoftwarePatchManagement:
-                    return LANDETRO.SEP.Core.ConfigurationService.Base.Service.Patch;
+                    return LANDETRO.SEP.Core.ConfigurationService.Base.Service.PatchManagement;
                 case ServiceCode.EndPointControl:
                     return LANDETRO.SEP.Core.ConfigurationService.Base.Service.EndPointControl;
                 default:

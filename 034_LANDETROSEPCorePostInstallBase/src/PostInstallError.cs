@@ -12,6 +12,7 @@ namespace LANDETRO.SEP.Core.PostInstall.Base
     public enum PostInstallError
     {
         Unknown = 4000,
+        CheckInternetConnectionFail = 4001,
     }
 
     /// <summary>

@@ -78,5 +78,15 @@ namespace LANDETRO.SEP.Core.Licensing
         {
             return J7t(tenantName);
         }
+
+        Task<ReturnResult> ILicensingInfo.RegisterServiceAsync(ServiceCode serviceCode)
+        {
+            return Njf(serviceCode);
+        }
+
+        void ILicensingInfo.ScanUsage()
+        {
+            Z1s();
+        }
     }
 }

@@ -434,7 +434,7 @@ namespace LANDETRO.SEP.Core.PEU
                     {
                         // Only devices with antivirus enabled are scanned. The tenant is taken
                         // from the device, not from the policy.
-                        if (device.ServiceStatuses.Find(item => item.Service == Service.Antivirus).Enabled)
+                        if (device.ServiceStatuses.Find(item => item.Service == Service.AntiVirus).Enabled)
                         {
                             var scheduleGuid = policyRelation.ScheduleGuid;
                             // This picks the schedule that fired so its scan mode decides whether

@@ -193,7 +193,7 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
                                 SendNotification(
                                     NotificationCategory.DEVICE_MANAGEMENT,
                                     null,
-                                    NotificationDetail.DISCOVERY_NO_DEVICES_FOUND_2GET_STARTED,
+                                    NotificationDetail.DiscoveryFailedNoController,
                                     tenantKey
                                     );
                             }
@@ -319,7 +319,7 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
                     SendNotification(
                         default(NotificationCategory),
                         templateData,
-                        NotificationDetail.DISCOVERY_DEVICE_ADDED,
+                        NotificationDetail.DiscoveredDevices,
                         provisionedTenant.TenantName
                         );
                 }
@@ -346,7 +346,7 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
                 controllerInfo.Hostname);
 
             var results = (List<DiscoveredDevice>)null;
-            var discoveryResultDetail = DiscoveryResultDetail.SUCCESS;
+            var discoveryResultDetail = DiscoveryResultDetail.None;
 
             try
             {
@@ -486,7 +486,7 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
             {
                 // After the browser-started notification the results are still processed, even if
                 // the list is empty, because this branch skips the empty-list return.
-                if (discoveryResultDetail == DiscoveryResultDetail.STARTED_BROWSER_SERVICE)
+                if (discoveryResultDetail == DiscoveryResultDetail.BrowserServiceStarted)
                 {
                     Logger.Info("Run: BrowserServiceStarted -> sending notification.", CAT);
 
@@ -499,7 +499,7 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
                     SendNotification(
                            default(NotificationCategory),
                            templateData,
-                           NotificationDetail.DISCOVERY_BROWSER_SERVICE_STARTED,
+                           NotificationDetail.DiscoverDevicesBrowserServiceStarted,
                            provisionedTenant.TenantName
                            );
                 }
@@ -542,13 +542,13 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
                                 // by default, all discovered computers are direct descendants of the controlled unclassified group
                                 ParentGuid = Group.UNCLASSIFIED_GRP_GUID,
                                 FriendlyName = discoveredDevice.Name,
-                                AgentStatus = AgentStatus.DISCOVERED,
+                                AgentStatus = AgentStatus.NotYetInstalled,
                                 ServiceStatuses = new List<ServiceStatus>()
                                 {
-                                    new ServiceStatus(Service.AGENT, true, AgentStatus.NOT_INSTALLED),
-                                    new ServiceStatus(Service.ANTIVIRUS, true, AgentStatus.NOT_INSTALLED),
-                                    new ServiceStatus(Service.PATCH, true, AgentStatus.NOT_INSTALLED),
-                                    new ServiceStatus(Service.SIGN_TEST, true, AgentStatus.NOT_INSTALLED)
+                                    new ServiceStatus(Service.MainAgent, true, AgentStatus.NotYetInstalled),
+                                    new ServiceStatus(Service.AntiVirus, true, AgentStatus.NotYetInstalled),
+                                    new ServiceStatus(Service.PatchManagement, true, AgentStatus.NotYetInstalled),
+                                    new ServiceStatus(Service.SIGN_TEST, true, AgentStatus.NotYetInstalled)
                                 }
                             };
                             devicesToAdd.Add(device);
@@ -619,7 +619,7 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
                             SendNotification(
                                 NotificationCategory.DEVICE_MANAGEMENT,
                                 templateData,
-                                NotificationDetail.DISCOVERY_ERROR_AD_BAD_CREDENTIALS,
+                                NotificationDetail.DiscoveryFailedInvalidCredentials,
                                 provisionedTenant.TenantName);
 
                             // We don't wish to throw a bunch of notifications with respect to the various exceptions, just indicate this conveys
@@ -640,7 +640,7 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
                             SendNotification(
                                 NotificationCategory.DEVICE_MANAGEMENT,
                                 templateData,
-                                NotificationDetail.DISCOVERY_ERROR_BROWSER_SERVICE_NOT_RUNNING,
+                                NotificationDetail.DiscoverDevicesBrowserServiceStartFailed,
                                 provisionedTenant.TenantName);
 
                             notificationRequired = false; // This is a worthy exception to notify!                          
@@ -663,7 +663,7 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
                     SendNotification(
                        NotificationCategory.DEVICE_MANAGEMENT,
                        templateData,
-                       NotificationDetail.DISCOVERY_ERROR_GENERAL,
+                       NotificationDetail.DiscoverDevicesFailed,
                        provisionedTenant.TenantName);
                 }
             }
@@ -697,7 +697,7 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
                 {
                     sepClient.Client.CreateNotification(new NotificationData(
                                                               cat,
-                                                              NotificationSource.INTERNAL,
+                                                              NotificationSource.System,
                                                               templateData,
                                                               template),
                                                               tenantName
@@ -830,16 +830,16 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
         }
 
         /// <summary>
-        /// Any controller device type not listed here maps to OTHER.
+        /// Any controller device type not listed here maps to NotAvailable.
         /// </summary>
         private DeviceType Convert(ControllerManager.Base.DeviceType type)
         {
-            DeviceType result = DeviceType.OTHER;
+            DeviceType result = DeviceType.NotAvailable;
             switch (type)
             {
-                case ControllerManager.Base.DeviceType.COMPUTER:
+                case ControllerManager.Base.DeviceType.Workstation:
                 {
-                    result = DeviceType.COMPUTER;
+                    result = DeviceType.Workstation;
                     break;
                 }
                 case ControllerManager.Base.DeviceType.PHONE:

@@ -87,6 +87,19 @@ namespace Reporting.Tests
                 finally
                 {
                     configuration.UnInit();
+                }
+
+                // A new device is migrated (and saved again) on the next read after a start; done here, where no
+                // subscriber is told of it, as the host's read would.
+                configuration = new ConfigurationManager();
+                configuration.Init(settings);
+                try
+                {
+                    configuration.GetDevicesForTenant(Tenant);
+                }
+                finally
+                {
+                    configuration.UnInit();
                     Thread.CurrentPrincipal = principal;
                 }
 

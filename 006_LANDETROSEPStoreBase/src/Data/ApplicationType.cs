@@ -16,6 +16,10 @@ namespace LANDETRO.SEP.Store.Base.Data
         [EnumMember()]
         NA = 0,
         [EnumMember()]
-        OperatingSystem = 1
+        OperatingSystem = 1,
+        [EnumMember()]
+        Generic = 2,
+        [EnumMember()]
+        Security = 3
     }
 }

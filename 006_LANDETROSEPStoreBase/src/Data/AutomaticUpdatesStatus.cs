@@ -20,6 +20,8 @@ namespace LANDETRO.SEP.Store.Base.Data
         [EnumMember()]
         NotifyBeforeInstall = 3,
         [EnumMember()]
-        AutoUpdate = 4
+        AutoUpdate = 4,
+        [EnumMember()]
+        NotConfigured = 5
     }
 }

@@ -17,6 +17,10 @@ namespace LANDETRO.SEP.Store.Base.Data
         [EnumMember()]
         MobilePhone = 1,
         [EnumMember()]
-        TabletPc = 2
+        TabletPc = 2,
+        [EnumMember()]
+        Server = 3,
+        [EnumMember()]
+        Laptop = 4
     }
 }

@@ -31,6 +31,14 @@ namespace LANDETRO.SEP.Store.Base.Data
         // Summary:
         //     Unlicensed anti-virus.
         [EnumMember()]
-        Unlicensed = 5
+        Unlicensed = 5,
+        [EnumMember()]
+        Full = 6,
+        [EnumMember()]
+        Bundle = 7,
+        [EnumMember()]
+        Beta = 8,
+        [EnumMember()]
+        AdditionalLicense = 9
     }
 }

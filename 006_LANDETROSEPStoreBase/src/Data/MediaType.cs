@@ -19,6 +19,8 @@ namespace LANDETRO.SEP.Store.Base.Data
         [EnumMember()]
         Optical = 4,
         [EnumMember()]
-        Floppy = 5
+        Floppy = 5,
+        [EnumMember()]
+        SoftwareDisk = 6
     }
 }

@@ -22,6 +22,14 @@ namespace LANDETRO.SEP.Store.Base.Data
         // Summary:
         //     Application control.
         [EnumMember()]
-        ApplicationFirewall = 3
+        ApplicationFirewall = 3,
+        [EnumMember()]
+        Office = 4,
+        [EnumMember()]
+        InfrastructureServer = 5,
+        [EnumMember()]
+        DynamicsAX = 6,
+        [EnumMember()]
+        Unknown = 7
     }
 }

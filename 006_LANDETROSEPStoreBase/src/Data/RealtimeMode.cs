@@ -18,6 +18,10 @@ namespace LANDETRO.SEP.Store.Base.Data
         [EnumMember()]
         Enabled = 2,
         [EnumMember()]
-        Disabled = 3
+        Disabled = 3,
+        [EnumMember()]
+        NoRealtime = 4,
+        [EnumMember()]
+        Calculating = 5
     }
 }

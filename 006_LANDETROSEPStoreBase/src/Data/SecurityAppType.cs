@@ -13,6 +13,8 @@ namespace LANDETRO.SEP.Store.Base.Data
         [EnumMember()]
         Antivirus = 1,
         [EnumMember()]
-        Antispyware = 2
+        Antispyware = 2,
+        [EnumMember()]
+        Unknown = 3
     }
 }

@@ -15,6 +15,12 @@ namespace LANDETRO.SEP.Store.Base.Data
         [EnumMember()]
         AvailableAndApproved = 2,
         [EnumMember()]
-        AvailableAndUnapproved = 3
+        AvailableAndUnapproved = 3,
+        [EnumMember()]
+        Supported = 4,
+        [EnumMember()]
+        Unsupported = 5,
+        [EnumMember()]
+        Restricted = 6
     }
 }

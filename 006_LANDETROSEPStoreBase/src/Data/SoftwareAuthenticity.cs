@@ -22,6 +22,12 @@ namespace LANDETRO.SEP.Store.Base.Data
         [EnumMember()]
         AccessDenied = 5,
         [EnumMember()]
-        Unknown = 6
+        Unknown = 6,
+        [EnumMember()]
+        InvalidCertificateChain = 7,
+        [EnumMember()]
+        CertificateTrustListError = 8,
+        [EnumMember()]
+        Other = 9
     }
 }

@@ -18,6 +18,12 @@ namespace LANDETRO.SEP.Store.Base.Data
         [EnumMember()]
         WindowsUpdate = 3,
         [EnumMember()]
-        ServerOffline = 4
+        ServerOffline = 4,
+        [EnumMember()]
+        Wsus = 5,
+        [EnumMember()]
+        Sccm = 6,
+        [EnumMember()]
+        Ws4b = 7
     }
 }

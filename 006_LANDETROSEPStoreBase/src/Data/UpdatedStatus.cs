@@ -18,6 +18,8 @@ namespace LANDETRO.SEP.Store.Base.Data
         [EnumMember()]
         NotUpToDate = 2,
         [EnumMember()]
-        NotSupported = 3
+        NotSupported = 3,
+        [EnumMember()]
+        Calculating = 4
     }
 }

@@ -18,6 +18,12 @@ namespace LANDETRO.SEP.Store.Base.Data
         [EnumMember()]
         SSL = 2,
         [EnumMember()]
-        MobileVPN = 3
+        MobileVPN = 3,
+        [EnumMember()]
+        Pptp = 4,
+        [EnumMember()]
+        Sstp = 5,
+        [EnumMember()]
+        Ras = 6
     }
 }

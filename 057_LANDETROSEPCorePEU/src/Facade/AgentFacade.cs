@@ -271,7 +271,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                                                             job.JobArguments.DeviceName,
                                                                             true,
                                                                             null,
-                                                                            AgentStatus.InstallationSuccessful);
+                                                                            AgentStatus.Installed);
                                 }
                                 else 
                                 {
@@ -283,7 +283,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                                                job.JobArguments.DeviceName, 
                                                                true, 
                                                                null, 
-                                                               AgentStatus.InstallationSuccessful);
+                                                               AgentStatus.Installed);
                             }
                             else
                             {
@@ -316,14 +316,14 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                                                jobFailure,
                                                                ((jobFailure.JobFailureType == SEPJobFailureType.OSNotSupported)?
                                                                     AgentStatus.InstallationFailed_OSNotSupported : 
-                                                                    AgentStatus.InstallationFailed));
+                                                                    AgentStatus.InstallFailed));
                                 this.SendNotificationOnAgentInstallation(job.JobArguments.TenantName,
                                                                         job.JobArguments.DeviceName,
                                                                         true,
                                                                         jobFailure,
                                                                         ((jobFailure.JobFailureType == SEPJobFailureType.OSNotSupported) ? 
                                                                             AgentStatus.InstallationFailed_OSNotSupported : 
-                                                                            AgentStatus.InstallationFailed));
+                                                                            AgentStatus.InstallFailed));
                                 // give a chance to the caller to go first
                                 installTask.GetAwaiter().GetResult();
                             }});
@@ -366,19 +366,19 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                     // null-conditional call.
                     foreach (SEPPEUServiceType serviceType in Enum.GetValues(typeof(SEPPEUServiceType)))
                     {
-                        this.UpdateCSDeviceServiceStatus(tenantName, machineName, false, serviceType, AgentStatus.NotInstalled);
+                        this.UpdateCSDeviceServiceStatus(tenantName, machineName, false, serviceType, AgentStatus.NotYetInstalled);
                         this.GetSubagentFacade(serviceType)?.OnServiceUninstalled(machineName, tenantName);
                     }
                     this.UpdateCSDeviceAgentStatus(job.JobArguments.TenantName,
                                                    job.JobArguments.DeviceName,
                                                    false, 
                                                    null,
-                                                   AgentStatus.NotInstalled);
+                                                   AgentStatus.NotYetInstalled);
                     this.SendNotificationOnAgentInstallation(job.JobArguments.TenantName,
                                                              job.JobArguments.DeviceName,
                                                              false, 
                                                              null, 
-                                                             AgentStatus.NotInstalled);
+                                                             AgentStatus.NotYetInstalled);
                 }
                 else
                 {
@@ -390,13 +390,13 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                                         job.JobArguments.DeviceName,
                                                         false,
                                                         null,
-                                                        AgentStatus.InstallationFailed);
+                                                        AgentStatus.InstallFailed);
 
                         this.SendNotificationOnAgentInstallation(job.JobArguments.TenantName,
                                                                 job.JobArguments.DeviceName,
                                                                 false,
                                                                 null,
-                                                                AgentStatus.InstallationFailed);
+                                                                AgentStatus.InstallFailed);
                     }
                     else
                     {
@@ -405,14 +405,14 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                                         false,
                                                         job.JobFailure,
                                                         ((job.JobFailure.JobFailureType == SEPJobFailureType.OSNotSupported)
-                                                            ? AgentStatus.InstallationFailed_OSNotSupported : AgentStatus.InstallationFailed));
+                                                            ? AgentStatus.InstallationFailed_OSNotSupported : AgentStatus.InstallFailed));
 
                         this.SendNotificationOnAgentInstallation(job.JobArguments.TenantName,
                                                                 job.JobArguments.DeviceName,
                                                                 false,
                                                                 job.JobFailure,
                                                                 ((job.JobFailure.JobFailureType == SEPJobFailureType.OSNotSupported)
-                                                                    ? AgentStatus.InstallationFailed_OSNotSupported : AgentStatus.InstallationFailed));
+                                                                    ? AgentStatus.InstallationFailed_OSNotSupported : AgentStatus.InstallFailed));
                     }
                     // give a chance to the caller to go first
                     task.GetAwaiter().GetResult();
@@ -496,13 +496,13 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                             if (!task.IsFaulted)
                             {
                                 Logger.Info("UninstallServiceAsync: Successfully uninstalled subagent [{0}]. Updating CS agent status and sending notification", this.Category, args.ServicesTypes[0].ToString());
-                                this.UpdateCSDeviceServiceStatusForAllServices(args, AgentStatus.NotInstalled);
+                                this.UpdateCSDeviceServiceStatusForAllServices(args, AgentStatus.NotYetInstalled);
                             }
                             else
                             {
                                 Logger.Info("UninstallServiceAsync: Failed to uninstall subagent [{0}]. Updating CS agent status and sending notification", this.Category, args.ServicesTypes[0].ToString());
-                                this.UpdateCSDeviceServiceStatus(tenantName, deviceName, false, args.ServicesTypes[0], AgentStatus.InstallationFailed);
-                                this.SendNotificationOnSubagentInstallation(tenantName, deviceName, false, AgentStatus.InstallationFailed, args.ServicesTypes[0]);
+                                this.UpdateCSDeviceServiceStatus(tenantName, deviceName, false, args.ServicesTypes[0], AgentStatus.InstallFailed);
+                                this.SendNotificationOnSubagentInstallation(tenantName, deviceName, false, AgentStatus.InstallFailed, args.ServicesTypes[0]);
                                 // give a chance to the caller to go first
                                 task.GetAwaiter().GetResult();
                             }
@@ -514,7 +514,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                     Logger.Info("UninstallServiceAsync: Uninstallation of subagent skipped", Category);
                     // When the shared subagent is left in place, the services are still recorded
                     // as NotInstalled and the uninstalled notifications are sent.
-                    this.UpdateCSDeviceServiceStatusForAllServices(args, AgentStatus.NotInstalled);
+                    this.UpdateCSDeviceServiceStatusForAllServices(args, AgentStatus.NotYetInstalled);
                 }
 
                 // This runs after both branches, even when uninstalling the subagent failed and
@@ -618,12 +618,12 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                                                      job.JobArguments.DeviceName,
                                                                      true,
                                                                      serviceType,
-                                                                     AgentStatus.InstallationSuccessful);
+                                                                     AgentStatus.Installed);
 
                                     this.SendNotificationOnSubagentInstallation(job.JobArguments.TenantName,
                                                                                 job.JobArguments.DeviceName,
                                                                                 true,
-                                                                                AgentStatus.InstallationSuccessful,
+                                                                                AgentStatus.Installed,
                                                                                 serviceType);
                                     Logger.Info("InstallServicesAsync(). END installing service: {0}", this.Category, serviceType);
                                 }
@@ -655,12 +655,12 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                                         job.JobArguments.DeviceName,
                                                         true,
                                                         serviceType,
-                                                        AgentStatus.InstallationFailed);
+                                                        AgentStatus.InstallFailed);
 
                         this.SendNotificationOnSubagentInstallation(job.JobArguments.TenantName,
                                                                         job.JobArguments.DeviceName,
                                                                         true,
-                                                                        AgentStatus.InstallationFailed,
+                                                                        AgentStatus.InstallFailed,
                                                                         serviceType);
                         // Once a reboot has been requested, the first failure stops the loop and
                         // is rethrown at once. Services after it are not attempted.
@@ -795,7 +795,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
 
                 switch (agentStatus)
                 {
-                    case AgentStatus.InstallationFailed:
+                    case AgentStatus.InstallFailed:
                     case AgentStatus.InstallationFailed_OSNotSupported:
                         if (jobFailure != null)
                         {
@@ -822,7 +822,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                         }
 
                         break;
-                    case AgentStatus.InstallationSuccessful: // or installed
+                    case AgentStatus.Installed: // or installed
                         // Use NotificationDetail Detail =  END POINT PROTECT	 Agent Install.  A Controller was installed on [COMPUTER].     
                         NotificationServiceHelper.CreateNotification(new NotificationData(NotificationCategory.OperationalStatus, 
                                                                                                  NotificationSource.System, 
@@ -831,7 +831,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                                                                                  { DeviceGroupGuid = device.ParentGuid, DeviceName = deviceName }, 
                                                                                                  tenantName);
                         break;
-                    case AgentStatus.NotInstalled:
+                    case AgentStatus.NotYetInstalled:
                         // Use NotificationDetail Detail = END POINT PROTECT	 Agent Uninstalled. The Controller [COMPUTER] was uninstalled.    
                         NotificationServiceHelper.CreateNotification(new NotificationData(NotificationCategory.InformationalSummary, 
                                                                                             NotificationSource.System, 
@@ -847,7 +847,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                         bool anyStatusChanged = false;
                         foreach (var serviceStatus in device.ServiceStatuses)
                         {
-                            serviceStatus.SubagentStatus = AgentStatus.NotInstalled;
+                            serviceStatus.SubagentStatus = AgentStatus.NotYetInstalled;
                             anyStatusChanged = true;
                         }
                         if (anyStatusChanged)
@@ -904,8 +904,8 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                 var device = PolicyCache.GetDevices(tenantName).FindDeviceByName(deviceName);
                 var csService = this.PEUService2CSService(otherSubAgent);
                 var serviceStatus = device.ServiceStatuses.Find(item => item.Service == csService);
-                return serviceStatus.SubagentStatus == AgentStatus.NotInstalled ||
-                            serviceStatus.SubagentStatus == AgentStatus.InstallationFailed;
+                return serviceStatus.SubagentStatus == AgentStatus.NotYetInstalled ||
+                            serviceStatus.SubagentStatus == AgentStatus.InstallFailed;
             }
             return result;
         }
@@ -926,7 +926,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
 
                 switch (agentStatus)
                 {
-                    case AgentStatus.InstallationFailed:
+                    case AgentStatus.InstallFailed:
                     case AgentStatus.InstallationFailed_OSNotSupported:
                         // Use NotificationDetail Detail =  End Point	Protect	agent subagent install fail
                         if (install)
@@ -948,7 +948,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                 tenantName);
                         }
                         break;
-                    case AgentStatus.InstallationSuccessful: // or installed
+                    case AgentStatus.Installed: // or installed
                         // Use NotificationDetail	Detail =  End Point	Protect	Agent subagent install	Subagent [SERVICENAME] was installed on Controller [COMPUTER]
                         NotificationServiceHelper.CreateNotification(new NotificationData(NotificationCategory.OperationalStatus,
                                                                                             NotificationSource.System,
@@ -957,7 +957,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                             { DeviceGroupGuid = device.ParentGuid, DeviceName = deviceName },
                             tenantName);
                         break;
-                    case AgentStatus.NotInstalled:
+                    case AgentStatus.NotYetInstalled:
                         // LightAssetTracking uninstalls are recorded but send no notification.
                         if (service != ConfigurationService.Base.Service.LightAssetTracking)
                         {
@@ -994,7 +994,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                     result = Service.PatchManagement;
                     break;
                 case SEPPEUServiceType.EndpointControl:
-                    result = Service.EndpointControl;
+                    result = Service.EndPointControl;
                     break;
             }
             return result;
@@ -1006,16 +1006,16 @@ namespace LANDETRO.SEP.Core.PEU.Facade
             switch (service)
             {
                 case SEPPEUServiceType.Antivirus:
-                    result = Subagents.AntivirusAgent;
+                    result = Subagents.Antivirus;
                     break;
                 case SEPPEUServiceType.AssetTracking:
-                    result = Subagents.PatchManagementAgent;
+                    result = Subagents.Languard;
                     break;
                 case SEPPEUServiceType.PatchManagement:
-                    result = Subagents.PatchManagementAgent;
+                    result = Subagents.Languard;
                     break;
                 case SEPPEUServiceType.EndpointControl:
-                    result = Subagents.EndPointControlAgent;
+                    result = Subagents.EndPointControl;
                     break;
                 default:
                     throw new Exception("Cannot find subagent for service: " + service);
@@ -1197,7 +1197,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                 case Service.LightAssetTracking:
                     serviceType = SEPPEUServiceType.AssetTracking;
                     break;
-                case Service.EndpointControl:
+                case Service.EndPointControl:
                     serviceType = SEPPEUServiceType.EndpointControl;
                     break;
             }
@@ -1234,7 +1234,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                     // count as valid.
                     result = new LightLicensingFacade(SEPPEUSubAgentType.LightAgent).CheckJobValidity(newJob);
                     break;
-                case Service.EndpointControl:
+                case Service.EndPointControl:
                 {
                     EndPointControlFacade epFacade = this.GetSubagentFacade(SEPPEUServiceType.EndpointControl) as EndPointControlFacade;
                     if (epFacade != null)
@@ -1321,7 +1321,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                 // This reconciles the CS record with the observed version. A valid version marks a
                 // non-successful service as installed, and an invalid version marks an installed
                 // service as NotInstalled.
-                if (service.SubagentStatus != AgentStatus.InstallationSuccessful)
+                if (service.SubagentStatus != AgentStatus.Installed)
                 {
                     if (this.HasValidVersion(version))
                     {
@@ -1330,7 +1330,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                                                 job.JobArguments.DeviceName,
                                                                 true,
                                                                 jobArgs.ServicesTypes[0],
-                                                                AgentStatus.InstallationSuccessful);
+                                                                AgentStatus.Installed);
                     }
                 }
                 else
@@ -1342,7 +1342,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                                                 job.JobArguments.DeviceName,
                                                                 true,
                                                                 jobArgs.ServicesTypes[0],
-                                                                AgentStatus.NotInstalled);
+                                                                AgentStatus.NotYetInstalled);
                     }
                 }
             }
@@ -1359,17 +1359,17 @@ namespace LANDETRO.SEP.Core.PEU.Facade
             Tuple<Version, Exception> result = new Tuple<Version, Exception>(new Version(0,0), null);
             
             // check subagent version
-            var subagent = Subagents.PatchManagementAgent;
+            var subagent = Subagents.Languard;
             switch (service)
             {
                 case Service.Antimalware:
-                    subagent = Subagents.AntivirusAgent;
+                    subagent = Subagents.Antivirus;
                     break;
                 case Service.PatchManagement:
-                    subagent = Subagents.PatchManagementAgent;
+                    subagent = Subagents.Languard;
                     break;
-                case Service.EndpointControl:
-                    subagent = Subagents.EndPointControlAgent;
+                case Service.EndPointControl:
+                    subagent = Subagents.EndPointControl;
                     break;
                 case Service.LightAssetTracking:
                     return result;

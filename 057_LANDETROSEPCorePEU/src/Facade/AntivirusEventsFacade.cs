@@ -97,9 +97,9 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                     {
                         // Only devices that report an antivirus status are told about a policy.
                         // Others are skipped silently.
-                        if (device.GetStatusForService(Service.Antivirus) != null)
+                        if (device.GetStatusForService(Service.AntiVirus) != null)
                         {
-                            var policy = PolicyCache.GetPolicyForGroup(device.ParentGuid, Service.Antivirus, device.TenantName);
+                            var policy = PolicyCache.GetPolicyForGroup(device.ParentGuid, Service.AntiVirus, device.TenantName);
                             // This takes the first policy of the group's antivirus set. An empty
                             // Policies list throws and, through the catch below, ends notification
                             // for the remaining modified devices as well.
@@ -148,7 +148,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                     {
                         string policyGroup = policyChange.Key;
 
-                        var antivirusPolicies = policyChange.Value.Where(a => a.ServiceType == Service.Antivirus);
+                        var antivirusPolicies = policyChange.Value.Where(a => a.ServiceType == Service.AntiVirus);
 
                         foreach (var antivirusPolicy in antivirusPolicies)
                         {
@@ -179,7 +179,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                     {
                         string policyGroup = policyChange.Key;
 
-                        var antivirusPolicies = policyChange.Value.Where(a => a.ServiceType == Service.Antivirus);
+                        var antivirusPolicies = policyChange.Value.Where(a => a.ServiceType == Service.AntiVirus);
 
                         foreach (var antivirusPolicy in antivirusPolicies)
                         {
@@ -393,7 +393,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
 
             var notificationParams = new Dictionary<string, string>();
             notificationParams.Add("[DEVICENAME]", deviceName);
-            NotificationData data = new NotificationData(NotificationCategory.Info, NotificationSource.Server, notificationParams, NotificationDetail.UserBasedScanningSystemRestarted);
+            NotificationData data = new NotificationData(NotificationCategory.Information, NotificationSource.Server, notificationParams, NotificationDetail.UserBasedScanningSystemRestarted);
             data.DeviceGroupGuid = device.ParentGuid;
             data.DeviceName = deviceName;
             NotificationServiceHelper.CreateNotification(data, tenantName);

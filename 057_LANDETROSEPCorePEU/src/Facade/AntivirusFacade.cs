@@ -129,7 +129,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                             // The timestamp is written only after the scan and the success
                             // notification, so a scan that throws never updates the last quick
                             // scan time.
-                            StoreHelper.TimestampUpdate(AntivirusDateType.QUICK, DateTime.Now, avArgs.DeviceName, avArgs.TenantName);
+                            StoreHelper.TimestampUpdate(AntivirusDateType.QuickScan, DateTime.Now, avArgs.DeviceName, avArgs.TenantName);
                             Logger.Info("RunPolicyQuickScan: Finished Daldario quick scan for tenant {0} and Device {1}.", Category, avArgs.TenantName, avArgs.DeviceName);
                         }
                         catch (Exception)
@@ -191,7 +191,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                     LANDETRO.Common.Utilities.Logger.Info(
                                         "QuickScan: Updating time for quick scan in Store.",
                                         Category);
-                                    StoreHelper.TimestampUpdate(AntivirusDateType.QUICK, DateTime.Now, avArgs.DeviceName,
+                                    StoreHelper.TimestampUpdate(AntivirusDateType.QuickScan, DateTime.Now, avArgs.DeviceName,
                                         avArgs.TenantName);
                                     LANDETRO.Common.Utilities.Logger.Info(
                                         "QuickScan: Finished Daldario quick scan for tenant {0} and Device {1}.",
@@ -233,7 +233,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                             Logger.Info("RunPolicyFullScan: Updating time for full scan in Store.", Category);
                             // The full scan time is stored only on success. The catch block below
                             // sends the failure notice and rethrows without touching the store.
-                            StoreHelper.TimestampUpdate(AntivirusDateType.FULL, DateTime.Now, avArgs.DeviceName, avArgs.TenantName);
+                            StoreHelper.TimestampUpdate(AntivirusDateType.FullScan, DateTime.Now, avArgs.DeviceName, avArgs.TenantName);
                             Logger.Info("RunPolicyFullScan: Finished Daldario full scan for tenant {0} and Device {1}.", Category, avArgs.TenantName, avArgs.DeviceName);
                         }
                         catch (Exception)
@@ -286,7 +286,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                     LANDETRO.Common.Utilities.Logger.Info(
                                         "FullScan: Updating time for full scan in Store.",
                                         Category);
-                                    StoreHelper.TimestampUpdate(AntivirusDateType.FULL, DateTime.Now, avArgs.DeviceName,
+                                    StoreHelper.TimestampUpdate(AntivirusDateType.FullScan, DateTime.Now, avArgs.DeviceName,
                                         avArgs.TenantName);
                                     LANDETRO.Common.Utilities.Logger.Info(
                                         "FullScan: Finished Daldario full scan for tenant {0} and Device {1}.", Category,
@@ -336,7 +336,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                     LANDETRO.Common.Utilities.Logger.Info(
                                         "UpdateDefinitions: Updating time for definition update in Store.",
                                         Category);
-                                    StoreHelper.TimestampUpdate(AntivirusDateType.UPDATE, DateTime.Now, avArgs.DeviceName,
+                                    StoreHelper.TimestampUpdate(AntivirusDateType.UpdateDefinition, DateTime.Now, avArgs.DeviceName,
                                         avArgs.TenantName);
                                     LANDETRO.Common.Utilities.Logger.Info(
                                         "UpdateDefinitions: Finished Daldario definitions update for tenant {0} and Device {1}.",
@@ -421,7 +421,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                 // stored location as it was.
                                 result = task.Result;
                                 Logger.Info("Restore: Updating threat location in store.", Category);
-                                StoreHelper.StoreLocationUpdate(avArgs.DaldarioId, avArgs.TenantName, StorageLocation.QUARANTINE_RESTORED);
+                                StoreHelper.StoreLocationUpdate(avArgs.DaldarioId, avArgs.TenantName, StorageLocation.Restored);
                                 Logger.Info(
                                     "Restore: Finished restoring item with Guid {0} running on device {1} belonging to tenant {2}.",
                                     Category, avArgs.DaldarioId, avArgs.DeviceName, avArgs.TenantName);
@@ -460,7 +460,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                 // location is set to DELETED.
                                 result = task.Result;
                                 Logger.Info("Delete: Updating threat location in store.", Category);
-                                StoreHelper.StoreLocationUpdate(avArgs.DaldarioId, avArgs.TenantName, StorageLocation.DELETED);
+                                StoreHelper.StoreLocationUpdate(avArgs.DaldarioId, avArgs.TenantName, StorageLocation.Deleted);
                                 Logger.Info(
                                     "Delete: Finished restoring item with Guid {0} running on device {1} belonging to tenant {2}.",
                                     Category, avArgs.DaldarioId, avArgs.DeviceName, avArgs.TenantName);
@@ -508,7 +508,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                     // A failed scan is raised as ALERT, while a failed definitions update below is
                     // only a WARNING.
                     nd = new NotificationData(
-                        isSuccess ? NotificationCategory.NORMAL : NotificationCategory.ALERT,
+                        isSuccess ? NotificationCategory.NORMAL : NotificationCategory.Alert,
                         NotificationSource.PEU,
                         values,
                         isSuccess ? NotificationDetail.ANTIVIRUS_SCAN_PERFORMED : NotificationDetail.ANTIVIRUS_SCAN_FAILED);
@@ -518,7 +518,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                     values.Add("[SCANTYPE]", "Quick Scan");
                     values.Add("[DATE]", DateTime.Now.ToString());
 
-                    nd = new NotificationData(isSuccess ? NotificationCategory.NORMAL : NotificationCategory.ALERT,
+                    nd = new NotificationData(isSuccess ? NotificationCategory.NORMAL : NotificationCategory.Alert,
                         NotificationSource.PEU,
                         values,
                         isSuccess ? NotificationDetail.ANTIVIRUS_SCAN_PERFORMED : NotificationDetail.ANTIVIRUS_SCAN_FAILED);
@@ -555,7 +555,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                 
                 // A failed definitions update uses WARNING rather than the ALERT used for failed
                 // scans.
-                NotificationData nd = new NotificationData(isSuccess ? NotificationCategory.NORMAL : NotificationCategory.WARNING,
+                NotificationData nd = new NotificationData(isSuccess ? NotificationCategory.NORMAL : NotificationCategory.Warning,
                     NotificationSource.PEU,
                     values,
                     isSuccess ? NotificationDetail.ANTIVIRUS_DEFINITIONS_UPDATED : NotificationDetail.ANTIVIRUS_DEFINITIONS_UPDATE_FAILED);

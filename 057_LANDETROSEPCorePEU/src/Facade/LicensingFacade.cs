@@ -132,7 +132,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
             {
                 using (SEPClient<ILicensingInfo, SEPFormsInspector> proxy = new SEPClient<ILicensingInfo, SEPFormsInspector>(LANDETRO.Common.WCF.Base.Authentication.admin))
                 {
-                    result = proxy.Client.IsServiceLicensed(ConvertLicensingServiceType(GetSubagentType()), tenantName);
+                    result = proxy.Client.IsValidLicense(ConvertLicensingServiceType(GetSubagentType()), tenantName);
                     Logger.Info("IsLicensed: Has Valid Service License [{0}]", Category, result);
                 }
             }
@@ -149,7 +149,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                     Logger.Info("UpdateDeviceLicenseStatus, ...", Category);
                     // Passing null appears to refresh every device of the tenant. This call
                     // blocks, and an exception here is not caught.
-                    proxy.Client.UpdateDevicesLicenseStatus(null, tenantName).GetAwaiter().GetResult(); ;
+                    proxy.Client.UpdateDeviceLicenseStatusForGroupAsync(null, tenantName).GetAwaiter().GetResult(); ;
                     Logger.Info("UpdateDeviceLicenseStatus, completed", Category);
                 }
 
@@ -160,14 +160,14 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                 {
                     switch (ConvertLicensingServiceType(GetSubagentType()))
                     {
-                        case ServiceCode.eAntivirus:
-                            result = device.ServiceStatuses.Find(s => s.Service == Service.eAntiVirus && s.IsLicensed) != null;
+                        case ServiceCode.Antivirus:
+                            result = device.ServiceStatuses.Find(s => s.Service == Service.AntiVirus && s.IsLicensed) != null;
                             break;
                         case ServiceCode.eFirewall:
                             result = device.ServiceStatuses.Find(s => s.Service == Service.eFirewall && s.IsLicensed) != null;
                             break;
-                        case ServiceCode.eEndpointControl:
-                            result = device.ServiceStatuses.Find(s => s.Service == Service.eEndpointControl && s.IsLicensed) != null;
+                        case ServiceCode.EndPointControl:
+                            result = device.ServiceStatuses.Find(s => s.Service == Service.EndPointControl && s.IsLicensed) != null;
                             break;
                         // Cannot be hit through ConvertLicensingServiceType, which maps unknown
                         // types to eFirewall.
@@ -220,13 +220,13 @@ namespace LANDETRO.SEP.Core.PEU.Facade
             switch (subAgentType)
             {
                 case SEPPEUSubAgentType.AntiVirus:
-                    licensingServiceType = ServiceCode.eAntivirus;
+                    licensingServiceType = ServiceCode.Antivirus;
                     break;
                 case SEPPEUSubAgentType.Firewall:
                     licensingServiceType = ServiceCode.eFirewall;
                     break;
                 case SEPPEUSubAgentType.EndPointControl:
-                    licensingServiceType = ServiceCode.eEndpointControl;
+                    licensingServiceType = ServiceCode.EndPointControl;
                     break;
             }
 
@@ -239,13 +239,13 @@ namespace LANDETRO.SEP.Core.PEU.Facade
             switch (subAgentType)
             {
                 case SEPPEUSubAgentType.AntiVirus:
-                    csService = Service.eAntiVirus;
+                    csService = Service.AntiVirus;
                     break;
                 case SEPPEUSubAgentType.Firewall:
                     csService = Service.eFirewall;
                     break;
                 case SEPPEUSubAgentType.EndPointControl:
-                    csService = Service.eEndpointControl;
+                    csService = Service.EndPointControl;
                     break;
             }
 

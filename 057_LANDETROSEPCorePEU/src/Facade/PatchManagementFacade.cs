@@ -387,7 +387,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
         {
             switch (item.UpdateType)
             {
-                case PatchUpdateType.NonSecurity:
+                case PatchUpdateType.NonSecurityUpdate:
                     if (application.NonSecurityUpdatesAction == ApprovalAction.Approve)
                     {
                         Logger.Info("RemediateMissingPatches: Application found with non-security update approval, adding to file digest list with digest [{0}]", Category, item.PatchDigest);
@@ -395,7 +395,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                     }
                     break;
 
-                case PatchUpdateType.Security:
+                case PatchUpdateType.SecurityUpdate:
                     if (application.SecurityUpdatesAction == ApprovalAction.Approve)
                     {
                         Logger.Info("RemediateMissingPatches: Application found with security update approval, adding to file digest list with digest [{0}]", Category, item.PatchDigest);
@@ -413,7 +413,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
 
                 // Unknown types are never auto-approved. Any type not listed in this switch is
                 // also skipped, silently.
-                case PatchUpdateType.Unknown:
+                case PatchUpdateType.NotSet:
                     Logger.Warn("RemediateMissingPatches: Application found but patch type not set", Category);
                     break;
             }
@@ -777,7 +777,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
             if (CheckJobValidity(job))
             {
                 Logger.Info("InstallSubAgentAsync: For [{0}] >>", Category, job.JobArguments.DeviceName);
-                await AgentHelper.InstallSubAgent(job.JobArguments.TenantName, job.JobArguments.DeviceName, Subagents.PatchAgent);
+                await AgentHelper.InstallSubAgent(job.JobArguments.TenantName, job.JobArguments.DeviceName, Subagents.Languard);
                 Logger.Info("InstallSubAgentAsync: Completed For [{0}] <<", Category, job.JobArguments.DeviceName);
             }
             else
@@ -794,7 +794,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
             // Not gated by CheckJobValidity, so removing the agent works even when the service is
             // not licensed.
             Logger.Info("UnInstallSubAgentAsync: For [{0}] >>", Category, job.JobArguments.DeviceName);
-            await AgentHelper.UninstallSubAgent(job.JobArguments.TenantName, job.JobArguments.DeviceName, Subagents.PatchAgent);
+            await AgentHelper.UninstallSubAgent(job.JobArguments.TenantName, job.JobArguments.DeviceName, Subagents.Languard);
             Logger.Info("UnInstallSubAgentAsync: Completed For [{0}] <<", Category, job.JobArguments.DeviceName);
         }
 

@@ -66,13 +66,13 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                     newStatus = ObjectStatus.Deleted;
                     break;
                 case AVObjectStatus.Inaccessible:
-                    newStatus = ObjectStatus.Inaccessible;
+                    newStatus = ObjectStatus.AccessError;
                     break;
                 case AVObjectStatus.NotDeleted:
-                    newStatus = ObjectStatus.NotDeleted;
+                    newStatus = ObjectStatus.DeleteFail;
                     break;
                 case AVObjectStatus.NotCured:
-                    newStatus = ObjectStatus.NotCured;
+                    newStatus = ObjectStatus.CleanFail;
                     break;
                 case AVObjectStatus.NotMoved:
                     newStatus = ObjectStatus.NotMoved;
@@ -80,8 +80,8 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 case AVObjectStatus.Moved:
                     newStatus = ObjectStatus.Moved;
                     break;
-                case AVObjectStatus.Unknown:
-                    newStatus = ObjectStatus.Unknown;
+                case AVObjectStatus.NotAvailable:
+                    newStatus = ObjectStatus.NotAvailable;
                     break;
                 case AVObjectStatus.Suspicious:
                     newStatus = ObjectStatus.Suspicious;

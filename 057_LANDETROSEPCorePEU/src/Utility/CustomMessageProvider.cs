@@ -329,20 +329,20 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         private static CustomMessage ConstructMessage(XElement element, DateTime startingDate, DateTime endingDate, string guid, string version)
         {
             // Unknown or missing language tags fall back to English.
-            var language = NotificationLanguage.En;
+            var language = NotificationLanguage.English;
             switch (element.Name.ToString().ToLower())
             {
                 case "de":
-                    language = NotificationLanguage.De;
+                    language = NotificationLanguage.German;
                     break;
                 case "it":
-                    language = NotificationLanguage.It;
+                    language = NotificationLanguage.Italian;
                     break;
                 case "es":
-                    language = NotificationLanguage.Es;
+                    language = NotificationLanguage.Spanish;
                     break;
                 case "fr":
-                    language = NotificationLanguage.Fr;
+                    language = NotificationLanguage.French;
                     break;
             }
             return new CustomMessage(guid,

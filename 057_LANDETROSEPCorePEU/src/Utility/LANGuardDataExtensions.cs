@@ -121,7 +121,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         /// <returns></returns>
         public static LANDETRO.SEP.Store.Base.PatchInfo ConvertToPatchInfo(this PatchesMissing patch, string hostname, string ipAddress, string version, string os, DateTime scanDate)
         {
-            PatchImpact impact = PatchImpact.Unknown;
+            PatchImpact impact = PatchImpact.Undefined;
             Enum.TryParse<PatchImpact>(patch.severity, out impact);
 
             List<PatchDescription> localizedDescriptions = new List<PatchDescription>();
@@ -175,7 +175,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         /// <returns></returns>
         public static LANDETRO.SEP.Store.Base.PatchInfo ConvertToPatchInfo(this PatchesInstalled patch, string hostname, string ipAddress, string version, string os, DateTime scanDate)
         {
-            PatchImpact impact = PatchImpact.Unknown;
+            PatchImpact impact = PatchImpact.Undefined;
             Enum.TryParse<PatchImpact>(patch.severity, out impact);
 
             List<PatchDescription> localizedDescriptions = new List<PatchDescription>();
@@ -225,7 +225,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         /// <returns>An update type based of the LANGuard type and the Patch's security update flag</returns>
         public static PatchUpdateType GetPatchUpdateType(this PatchesMissing patch)
         {
-            PatchUpdateType type = PatchUpdateType.Unknown;
+            PatchUpdateType type = PatchUpdateType.NotSet;
             // A non-numeric or empty updatetype leaves the type Unknown without calling the
             // mapping.
             if (int.TryParse(patch.updatetype, out int rawType))
@@ -242,7 +242,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         /// <returns>An update type based of the LANGuard type and the Patch's security update flag</returns>
         public static PatchUpdateType GetPatchUpdateType(this PatchesInstalled patch)
         {
-            PatchUpdateType type = PatchUpdateType.Unknown;
+            PatchUpdateType type = PatchUpdateType.NotSet;
             if (int.TryParse(patch.updatetype, out int rawType))
             {
                 type = ConvertToPatchUpdate(rawType, patch.IsSecurityUpdate == 1);
@@ -258,7 +258,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         /// <returns></returns>
         public static PatchUpdateType ConvertToPatchUpdate(int updateType, bool isSecurityUpdate)
         {
-            PatchUpdateType type = PatchUpdateType.Unknown;
+            PatchUpdateType type = PatchUpdateType.NotSet;
             // Types 6 and 7 are always classified: SecurityUpdate when flagged, otherwise Update.
             // Type 5 counts only when flagged as security, and otherwise stays Unknown. Types 8 to
             // 10 are ServicePack whatever the flag. Any other number stays Unknown.
@@ -278,7 +278,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                     }
                     else
                     {
-                        type = PatchUpdateType.Update;
+                        type = PatchUpdateType.NonSecurityUpdate;
                     }
                     break;
                 case 8:
@@ -305,7 +305,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             }
             foreach (ProductsMissing prod in missingProducts)
             {
-                PatchUpdateType type = PatchUpdateType.Unknown;
+                PatchUpdateType type = PatchUpdateType.NotSet;
                 // Select is lazy and runs inside AddRange. The captured type variable is
                 // overwritten for each hotfix before it is used, so no value carries across
                 // hotfixes.
@@ -874,11 +874,11 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             int.TryParse(value, out val);
             switch (val)
             {
-                case 0: return SoftwareAuthenticity.Success;
+                case 0: return SoftwareAuthenticity.SignedAndTrusted;
                 case 1: return SoftwareAuthenticity.InvalidCertificateChain;
                 case 2: return SoftwareAuthenticity.CertificateTrustListError;
-                case 3: return SoftwareAuthenticity.NoSignature;
-                case 4: return SoftwareAuthenticity.BadSignatureFormat;
+                case 3: return SoftwareAuthenticity.NotSigned;
+                case 4: return SoftwareAuthenticity.InvalidSig;
                 case 5: return SoftwareAuthenticity.Other;
                 default:
                     return SoftwareAuthenticity.Unknown;
@@ -898,7 +898,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 case 4: return LicenseType.Beta;
                 case 5: return LicenseType.AdditionalLicense;
                 default:
-                    return LicenseType.Unknown;
+                    return LicenseType.NA;
             }
         }
 
@@ -926,11 +926,11 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             switch (val)
             {
                 case 0: return AutomaticUpdatesStatus.NotConfigured;
-                case 1: return AutomaticUpdatesStatus.Disabled;
+                case 1: return AutomaticUpdatesStatus.AgentDisabled;
                 case 2: return AutomaticUpdatesStatus.NotifyBeforeDownload;
-                case 3: return AutomaticUpdatesStatus.NotifyBeforeInstallation;
+                case 3: return AutomaticUpdatesStatus.NotifyBeforeInstall;
                 default:
-                    return AutomaticUpdatesStatus.Unknown;
+                    return AutomaticUpdatesStatus.NA;
             }
         }
 
@@ -942,7 +942,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             int.TryParse(value, out val);
             switch (val)
             {
-                case 0: return UpdateServerType.Unknown;
+                case 0: return UpdateServerType.NA;
                 case 1: return UpdateServerType.Wsus;
                 case 2: return UpdateServerType.Sccm;
                 case 3: return UpdateServerType.Ws4b;
@@ -959,7 +959,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             int.TryParse(value, out val);
             switch (val)
             {
-                case 0: return HypervisorType.Native;
+                case 0: return HypervisorType.BareMetal;
                 case 1: return HypervisorType.Hosted;
                 case 2: return HypervisorType.Unknown;
                 default:
@@ -978,7 +978,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 case 2: return VpnType.Sstp;
                 case 4: return VpnType.Ras;
                 default:
-                    return VpnType.Unknown;
+                    return VpnType.NA;
             }
         }
 
@@ -990,11 +990,11 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             switch (val)
             {
                 case 1: return ProxyMode.AutoDetect;
-                case 2: return ProxyMode.Named;
-                case 3: return ProxyMode.Script;
-                case 4: return ProxyMode.Unknown;
+                case 2: return ProxyMode.Manual;
+                case 3: return ProxyMode.Automatic;
+                case 4: return ProxyMode.NA;
                 default:
-                    return ProxyMode.NoProxy;
+                    return ProxyMode.None;
             }
         }
 
@@ -1009,7 +1009,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 case 0: return AssetTrackingBool.False;
                 case 1: return AssetTrackingBool.True;
                 default:
-                    return AssetTrackingBool.Unknown;
+                    return AssetTrackingBool.NA;
             }
         }
 
@@ -1045,7 +1045,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             switch (value)
             {
                 case 0: return RealtimeMode.NoRealtime;
-                case 1: return RealtimeMode.Realtime;
+                case 1: return RealtimeMode.Enabled;
                 case 2: return RealtimeMode.Disabled;
                 case 3: return RealtimeMode.Calculating;
                 default:
@@ -1057,12 +1057,12 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         {
             switch (value)
             {
-                case 0: return UpdatedStatus.Unknown;
+                case 0: return UpdatedStatus.NotDetected;
                 case 1: return UpdatedStatus.NotUpToDate;
                 case 2: return UpdatedStatus.UpToDate;
                 case 3: return UpdatedStatus.Calculating;
                 default:
-                    return UpdatedStatus.Unknown;
+                    return UpdatedStatus.NotDetected;
             }
         }
 
@@ -1082,22 +1082,22 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         {
             switch (value)
             {
-                case 0: return FormFactor.Unknown;
+                case 0: return FormFactor.NA;
                 case 1: return FormFactor.Server;
                 case 2: return FormFactor.Laptop;
                 default:
-                    return FormFactor.Unknown;
+                    return FormFactor.NA;
             }
         }
         private static WhiteStatus ConvertWhiteStatus(int value)
         {
             switch (value)
             {
-                case 0: return WhiteStatus.Unknown;
-                case 1: return WhiteStatus.White;
-                case 2: return WhiteStatus.Black;
+                case 0: return WhiteStatus.None;
+                case 1: return WhiteStatus.Whitelist;
+                case 2: return WhiteStatus.Blacklist;
                 default:
-                    return WhiteStatus.Unknown;
+                    return WhiteStatus.None;
             }
         }
 
@@ -1105,14 +1105,14 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         {
             switch (value)
             {
-                case 0: return MediaType.Unknown;
+                case 0: return MediaType.NA;
                 case 1: return MediaType.SoftwareDisk;
                 case 2: return MediaType.Floppy;
-                case 3: return MediaType.RemovableDisk;
-                case 4: return MediaType.HardDisk;
-                case 5: return MediaType.CdDvd;
+                case 3: return MediaType.Removable;
+                case 4: return MediaType.Fixed;
+                case 5: return MediaType.Optical;
                 default:
-                    return MediaType.Unknown;
+                    return MediaType.NA;
             }
         }
 

@@ -43,7 +43,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 {
                     // The continuation fills the list and Wait blocks until it ends, so the count
                     // and sort below always see every message that was added.
-                    client.Client.GetAccounts(false).ContinueWith(previousTask =>
+                    client.Client.GetAccountInfoAsync(false).ContinueWith(previousTask =>
                         {
                             // IsCompleted is also true for a faulted task, so reading Result can
                             // throw here; Wait then rethrows and the outer catch turns it into a
@@ -54,7 +54,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
 
                                 // An authentication failure yields a single NotValid alert that
                                 // carries the error text, and no licence is examined.
-                                if (accountInfo.Code == ReturnCode.AuthenticationInvalid)
+                                if (accountInfo.Code == ReturnCode.AuthorizationFailed)
                                 {
                                     Logger.Warn("Authorization failed!", LoggingCategory);
                                     messages.Add(new LicensingMessage(language, LicenseMessageType.NotValid, new Dictionary<string, string>() { { "[ERROR]", "Authorization Failed" } }, tenantName));
@@ -74,17 +74,17 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                                             // Overage is added once per licence and not merged, so
                                             // several licences in overage give several entries of
                                             // that type.
-                                            messages.Add(new LicensingMessage(language, LicenseMessageType.InOveragePeriod, tenantName));
+                                            messages.Add(new LicensingMessage(language, LicenseMessageType.Overage, tenantName));
                                         }
                                         else if (licenseInfo.InGracePeriod)
                                         {
                                             Logger.Info("Adding In Grace Period Message", LoggingCategory);
-                                            CreateOrUpdate(messages, LicenseMessageType.InGracePeriod, licenseInfo.Service.ToString(), tenantName, language, licenseInfo.LicenseEndDate);
+                                            CreateOrUpdate(messages, LicenseMessageType.GracePeriod, licenseInfo.Service.ToString(), tenantName, language, licenseInfo.LicenseEndDate);
                                         }
                                         else if (licenseInfo.IsTrial)
                                         {
                                             Logger.Info("Adding Is Trial Message", LoggingCategory);
-                                            CreateOrUpdate(messages, LicenseMessageType.IsTrial, licenseInfo.Service.ToString(), tenantName, language, licenseInfo.LicenseEndDate);
+                                            CreateOrUpdate(messages, LicenseMessageType.Evaluation, licenseInfo.Service.ToString(), tenantName, language, licenseInfo.LicenseEndDate);
                                         }
                                         else if (licenseInfo.IsYearly)//not in overage, not in grace period, but is yearly service
                                         {
@@ -94,7 +94,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                                             if (DateTime.UtcNow.AddDays(30) > licenseInfo.LicenseEndDate)
                                             {
                                                 Logger.Info("Adding Is Yearly and Less than 30 days left for expiry.", LoggingCategory);
-                                                CreateOrUpdate(messages, LicenseMessageType.YearlyLicenseExpiry, licenseInfo.Service.ToString(), tenantName, language, licenseInfo.LicenseEndDate);
+                                                CreateOrUpdate(messages, LicenseMessageType.ExpiresSoon, licenseInfo.Service.ToString(), tenantName, language, licenseInfo.LicenseEndDate);
                                             }
                                         }
                                     }
@@ -106,7 +106,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                                     else if (licenseInfo.IsExpired && licenseInfo.IsTrial)
                                     {
                                         Logger.Info("Adding Is Expired and Is Trial Message", LoggingCategory);
-                                        CreateOrUpdate(messages, LicenseMessageType.IsTrialExpired, licenseInfo.Service.ToString(), tenantName, language, licenseInfo.LicenseEndDate);
+                                        CreateOrUpdate(messages, LicenseMessageType.EvaluationExpired, licenseInfo.Service.ToString(), tenantName, language, licenseInfo.LicenseEndDate);
                                     }
                                     else if (!licenseInfo.IsValid)
                                     {

@@ -9,6 +9,8 @@ namespace LANDETRO.SEP.Store.Base.Data.EndpointControl
         [EnumMember]
         Read = 0,
         [EnumMember]
-        Full
+        Full,
+        [EnumMember]
+        Write = 2
     }
 }

@@ -23,6 +23,22 @@ namespace LANDETRO.SEP.Store.Base.Data.EndpointControl
         [EnumMember]
         InvalidPassword,
         [EnumMember]
-        EncryptedDeviceMounted
+        EncryptedDeviceMounted,
+        [EnumMember]
+        DaldarioEndpointNotResponding,
+        [EnumMember]
+        DaldarioFullScan,
+        [EnumMember]
+        DaldarioPolicyError,
+        [EnumMember]
+        DaldarioQuickScan,
+        [EnumMember]
+        DaldarioThreatDeleteOrDie,
+        [EnumMember]
+        DaldarioThreatFound,
+        [EnumMember]
+        DaldarioUpdateDefinition,
+        [EnumMember]
+        DaldarioUpdateDefinitionFailed
     }
 }

@@ -10,6 +10,7 @@ namespace LANDETRO.SEP.UI.Models.Group.Policies
         /// </summary>
         Full = 0,
         Read = 1,
-        Write = 2
+        Write = 2,
+        NoAccess = 3
     }
 }

@@ -11,6 +11,10 @@ namespace LANDETRO.SEP.UI.Models.Group.Policies
         GlobalWhitelistedExceptions = 0,
         CustomWhitelistedExceptions = 1,
         GlobalBlacklistedExceptions = 2,
-        CustomBlacklistedExceptions = 3
+        CustomBlacklistedExceptions = 3,
+        UseNoExceptions = 4,
+        UseCustomExceptions = 5,
+        UseGlobalExceptions = 6,
+        UseGlobalAndCustomExceptions = 7
     }
 }

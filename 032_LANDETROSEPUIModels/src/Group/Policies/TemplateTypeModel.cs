@@ -9,6 +9,8 @@ namespace LANDETRO.SEP.UI.Models.Group.Policies
         /// Explicit values 0 and 1.
         /// </summary>
         RegularExpression = 0,
-        Dictionary = 1
+        Dictionary = 1,
+        Builtin = 2,
+        Custom = 3
     }
 }

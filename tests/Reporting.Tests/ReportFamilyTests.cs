@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using LANDETRO.Common.WCF.Base;
+using LANDETRO.SEP.Core.Reporting;
+using LANDETRO.SEP.Core.Reporting.Base;
+using LANDETRO.SEP.Core.Reporting.Base.WCF.ReportFilters.Antivirus;
+using LANDETRO.SEP.Core.Reporting.Base.WCF.ReportFilters.EndPointControl;
+using LANDETRO.SEP.Store.API;
+using LANDETRO.SEP.Store.Base;
+using LANDETRO.SEP.Store.Base.Data.EndpointControl;
+using LANDETRO.SEP.WCF.Client;
+using Xunit;
+
+namespace Reporting.Tests
+{
+    /// <summary>
+    /// A report of each family built by 017's designers and generators (through ReportTypeResolver, as
+    /// ReportingService.GenerateReport runs it) from data stored through the host's store services, exported to a
+    /// file, registered in the reporting store and fetched back.
+    /// </summary>
+    public class ReportFamilyTests : IClassFixture<ReportingHost>
+    {
+        private readonly ReportingHost host;
+
+        public ReportFamilyTests(ReportingHost host)
+        {
+            this.host = host;
+        }
+
+        private ReportConfigData Config(ReportType type, ReportFilters filter, ReportDocumentType documentType = ReportDocumentType.Pdf)
+        {
+            filter.ReportType = type;
+            filter.FromDate = DateTime.UtcNow.AddDays(-1);
+            filter.ToDate = DateTime.UtcNow.AddDays(1);
+            filter.ReportOriginatorGuid = host.Originator;
+            return new ReportConfigData(type + " test", "d", host.Originator, (int)type, documentType,
+                ReportAccessType.Private, new[] { host.Originator }, new string[0], filter, false, false, false)
+            {
+                TenantName = ReportingHost.Tenant
+            };
+        }
+
+        /// <summary>
+        /// Generates the report, checks that its file is written, listed and fetched, and gives the file's text.
+        /// </summary>
+        private string Generate(ReportConfigData config)
+        {
+            DateTime before = DateTime.Now.AddMinutes(-1);
+            GenerateReportResult result = new ReportTypeResolver().Resolve(config);
+
+            Report listed = ReportConfigurationProvider.Instance.GetReports(before, DateTime.Now.AddMinutes(1), ReportingHost.Tenant)
+                .SingleOrDefault(report => report.Guid == result.Guid);
+            Assert.NotNull(listed);
+            Assert.True(File.Exists(listed.FilePath), listed.FilePath);
+            Assert.StartsWith(Path.Combine(host.Folder, "Reports", ReportingHost.Tenant), listed.FilePath);
+
+            ReportInfo fetched = ReportFileProvider.GetReport(result.Guid, ReportingHost.Tenant);
+            Assert.Equal(config.ReportDocumentType, fetched.ReportDocumentType);
+            Assert.Equal(File.ReadAllBytes(listed.FilePath), fetched.Report);
+            return Text(fetched.Report);
+        }
+
+        /// <summary>
+        /// The text of a PDF, or of every part of an XLSX package.
+        /// </summary>
+        private static string Text(byte[] file)
+        {
+            if (file.Length < 2 || file[0] != 'P' || file[1] != 'K')
+            {
+                return Encoding.UTF8.GetString(file);
+            }
+
+            using (var archive = new ZipArchive(new MemoryStream(file)))
+            {
+                return "PK" + string.Concat(archive.Entries.Select(entry =>
+                {
+                    using (var reader = new StreamReader(entry.Open()))
+                    {
+                        return reader.ReadToEnd();
+                    }
+                }));
+            }
+        }
+
+        [Fact]
+        public void Antivirus_malware_report_lists_a_stored_detection_of_the_groups_device()
+        {
+            string virus = "Win.Trojan.T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var store = new SEPClient<IAntivirusStore, SEPFormsInspector>(Authentication.System))
+            {
+                store.Client.AddEntry(new AntivirusEntry
+                {
+                    HostName = host.DeviceName, DaldarioId = Guid.NewGuid().ToString("N"), VirusName = virus, FileName = "c:\\x.exe",
+                    DateFound = DateTime.UtcNow, LastCheckDatabase = DateTime.UtcNow,
+                    StorageLocation = StorageLocation.Quarantine, ObjectStatus = ObjectStatus.Infected
+                }, ReportingHost.Tenant);
+            }
+
+            string text = Generate(Config(ReportType.Malware, new MalwareFilter { Groups = new List<string> { host.GroupGuid }, Location = Location.All }));
+
+            Assert.StartsWith("%PDF", text);
+            Assert.Contains(virus, text);
+            Assert.Contains(host.DeviceName, text);
+        }
+
+        [Fact]
+        public void Endpoint_control_usage_summary_counts_a_stored_blocked_device_alert_for_its_user()
+        {
+            string user = "user-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var store = new SEPClient<IEndpointControlStore, SEPFormsInspector>(Authentication.System))
+            {
+                store.Client.AddDeviceAccessAlert(new DeviceAccessAlert
+                {
+                    ComputerName = host.DeviceName, UserName = user, Date = DateTime.UtcNow, Status = AccessStatus.Block,
+                    Device = LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.CDDVD, Description = "DVD drive"
+                }, ReportingHost.Tenant);
+            }
+
+            string text = Generate(Config(ReportType.HardwareDeviceUsageSummary, new HardwareDeviceUsageSummaryFilter { Groups = new List<string> { host.GroupGuid } }, ReportDocumentType.Excel));
+
+            Assert.StartsWith("PK", text);
+            Assert.Contains("Denied to user", text);
+            Assert.Contains(user, text);
+            Assert.Contains("CDDVD", text);
+        }
+    }
+}
