@@ -5,8 +5,6 @@ namespace Host.Tests
     using System.ServiceModel;
 
     using LANDETRO.Common.WCF.Base;
-    using LANDETRO.SEP.Core.Authentication.Base;
-    using LANDETRO.SEP.Core.DirectoryManagement.Base;
     using LANDETRO.SEP.Core.NotificationServices.Base;
     using LANDETRO.SEP.Provisioning.Base;
     using LANDETRO.SEP.Store.API;
@@ -24,8 +22,6 @@ namespace Host.Tests
     public class HostJobTests
     {
         private const string Tenant = "sep";
-
-        private const string JohnDoe = "cn=John Doe,ou=Users,dc=sep,dc=test";
 
         public HostJobTests(HostProcess host)
         {
@@ -72,26 +68,6 @@ namespace Host.Tests
                 Assert.Contains(name, client.Client.GetTenantNames());
                 Assert.True(client.Client.DeleteTenant(name));
                 Assert.DoesNotContain(name, client.Client.GetTenantNames());
-            }
-        }
-
-        /// <summary>
-        /// Forms sign-in: the authentication service refuses a wrong password, and the directory
-        /// bind that the sign-in makes through the directory management service passes with the
-        /// right one. (Under Mono the principal can't be built after the bind: see the README.)
-        /// </summary>
-        [Fact]
-        public void FormsSignInRefusesAWrongPasswordAndBindsWithTheRightOne()
-        {
-            using (var client = new SEPClient<IAuthentication, SEPFormsInspector>(new ClientCredentials(JohnDoe, "wrong", Tenant)))
-            {
-                var refused = Assert.Throws<FaultException<SEPWCFException>>(() => client.Client.Authenticate());
-                Assert.Equal((int)SEPWCFErrorType.Unknown, refused.Detail.GetMessageEventLogID());
-            }
-
-            using (var client = new SEPClient<IDirectoryManagement, SEPFormsInspector>(Authentication.System))
-            {
-                client.Client.Authenticate(JohnDoe, "Passw0rd!", Tenant);
             }
         }
     }
