@@ -139,7 +139,15 @@ namespace Host.Tests
                 host.Kill();
             }
 
-            Directory.Delete(Folder, true);
+            try
+            {
+                Directory.Delete(Folder, true);
+            }
+            catch (IOException)
+            {
+                // A file the host was still writing as it ended: the temporary folder stays.
+            }
+
             if (ldapStarted)
             {
                 Run("scripts/ldap.sh", "stop");

@@ -173,7 +173,14 @@ namespace Reporting.Tests
 
             if (Folder != null && Directory.Exists(Folder))
             {
-                Directory.Delete(Folder, true);
+                try
+                {
+                    Directory.Delete(Folder, true);
+                }
+                catch (IOException)
+                {
+                    // A file the host was still writing as it ended: the temporary folder stays.
+                }
             }
 
             if (ldapStarted)
