@@ -9,6 +9,7 @@ dotnet build 058_MLSvc/ML.Svc.csproj -nologo -v q
 # ---- Services the plug-ins need (MariaDB, the LDAP directory, the SMTP listener, the stand-in
 # ---- agent), all on 127.0.0.1: start each one here, before the host, and stop it in
 # ---- stop_services, which runs when the host has exited.
+mkdir -p bin
 bash scripts/mariadb.sh
 bash scripts/ldap.sh
 python3 scripts/smtp_listener.py --host 127.0.0.1 --port "${SEP_SMTP_PORT:-2525}" --out bin/received-mail >/dev/null &
