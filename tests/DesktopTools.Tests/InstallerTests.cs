@@ -7,6 +7,9 @@ using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using WixWPF;
 using Xunit;
 
+// The debug-logs and installer tests both use Mono's registry, which is not safe for parallel use.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DesktopTools.Tests
 {
     /// <summary>
