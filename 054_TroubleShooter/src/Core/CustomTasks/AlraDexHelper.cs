@@ -182,7 +182,7 @@ namespace TroubleShooter.Core.CustomTasks
             Parallel.ForEach(this.Data.Devices, device =>
             {
                 string deviceName = string.Empty;
-                Component component = Component.Agent;
+                Component component = Component.VizualAgent;
                 try
                 {
                     if (device.IsSelected)
@@ -195,7 +195,7 @@ namespace TroubleShooter.Core.CustomTasks
                         {
                             Log.Info(String.Format("CollectAgentDebugLogs >> device={0}, Service={1} - SubagentStatus={2}",
                                 device.DeviceText, device.ServiceStatuses[i].Service, device.ServiceStatuses[i].SubagentStatus));
-                            if (device.ServiceStatuses[i].SubagentStatus == AgentStatus.ENABLED)
+                            if (device.ServiceStatuses[i].SubagentStatus == AgentStatus.Installed)
                             {
                                 component = ServiceToComponent(device.ServiceStatuses[i].Service);
                                 CollectAgentDebugLogs(device, component, targetPath);
@@ -220,17 +220,17 @@ namespace TroubleShooter.Core.CustomTasks
 
         private Component ServiceToComponent(Service service)
         {
-            Component component = Component.Scanner;
+            Component component = Component.LanguardSubagent;
             switch (service)
             {
                 case global::LANDETRO.SEP.Core.ConfigurationService.Base.Service.Antimalware:
-                    component = Component.AntimalwareEngine;
+                    component = Component.AntivirusSubagent;
                     break;
                 case global::LANDETRO.SEP.Core.ConfigurationService.Base.Service.Antispam:
-                    component = Component.Scanner;
+                    component = Component.LanguardSubagent;
                     break;
                 default:
-                    component = Component.Scanner;
+                    component = Component.LanguardSubagent;
                     break;
 
             }
@@ -438,7 +438,7 @@ namespace TroubleShooter.Core.CustomTasks
         #region Data
         private string device = string.Empty;
         private bool isSelected;
-        private AgentStatus status = AgentStatus.DISABLED;
+        private AgentStatus status = AgentStatus.None;
         private List<ServiceStatus> serviceStatuses;
         #endregion Data
                         
