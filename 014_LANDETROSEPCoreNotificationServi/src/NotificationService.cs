@@ -1562,7 +1562,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
         public static NotificationLanguage GetPlatformLanguage()
         {
             const string LanguageKey = "Language";
-            string policiesRegKeyPath = Path.Combine("HKEY_Local_Machine", "Software", "LANDETRO", "AlraDex");
+            string policiesRegKeyPath = string.Join(@"\", "HKEY_LOCAL_MACHINE", "Software", "LANDETRO", "AlraDex");
 
             string platformLanguage = Registry.GetValue(policiesRegKeyPath, LanguageKey, "en") as string;
             if (string.IsNullOrEmpty(platformLanguage))

@@ -25,7 +25,7 @@ namespace LANDETRO.Common.EmailCreator
         /// <summary>
         /// Maps instance ids to messages and attachments, which share one id space.
         /// </summary>
-        private Hashtable messageInstances = new Hashtable();
+        protected Hashtable messageInstances = new Hashtable();
 
         protected int messageInstanceId;
 

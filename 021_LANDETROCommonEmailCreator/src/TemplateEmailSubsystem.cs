@@ -1,34 +1,19 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Threading;
 using System.Xml;
 
 namespace LANDETRO.Common.EmailCreator
 {
     /// <summary>
     /// Provides the API calls for template e-mails: a <see cref="TemplateEmailObject"/> and its
-    /// attachments hold only instance ids into this subsystem, messages and attachments sharing one
-    /// id space, as in <see cref="EmailMessagingSubsystem"/>.
+    /// attachments hold only instance ids into this subsystem. Templates, messages and attachments
+    /// share the table and the id space of <see cref="EmailMessagingSubsystem"/>, whose attachment
+    /// commands serve the template attachments as they are.
     /// </summary>
-    public class TemplateEmailSubsystem : MarshalByRefObject, IAttManage
+    public class TemplateEmailSubsystem : EmailMessagingSubsystem, IAttManage
     {
-        #region Fields
-        protected EmailCreatorService notificationServiceHost;
-
-        private Hashtable messageInstances = new Hashtable();
-
-        protected int messageInstanceId;
-
-        /// <summary>
-        /// The writer lock guards changes to the table; calls on an existing instance take a reader lock.
-        /// </summary>
-        protected ReaderWriterLock _lock = new ReaderWriterLock();
-        #endregion
-
-        internal TemplateEmailSubsystem(EmailCreatorService host)
+        internal TemplateEmailSubsystem(EmailCreatorService host) : base(host)
         {
-            notificationServiceHost = host;
         }
 
         #region Notification commands
@@ -38,11 +23,7 @@ namespace LANDETRO.Common.EmailCreator
             try
             {
                 _lock.AcquireWriterLock(-1);
-                if (messageInstanceId >= Int32.MaxValue)
-                {
-                    messageInstanceId = 0;
-                }
-                currentId = ++messageInstanceId;
+                currentId = NextInstanceId();
                 TemplateEmailMessage aMessage = new TemplateEmailMessage(templateUrl, notificationServiceHost, tenantName);
                 messageInstances[currentId] = aMessage;
             }
@@ -53,22 +34,20 @@ namespace LANDETRO.Common.EmailCreator
             return currentId;
         }
 
-        public string GetHeader(int instanceId, string header)
+        public new string GetHeader(int instanceId, string header)
         {
-            string result = string.Empty;
             try
             {
                 _lock.AcquireReaderLock(-1);
-                result = ((TemplateEmailMessage)messageInstances[instanceId])[header];
+                return ((TemplateEmailMessage)messageInstances[instanceId])[header];
             }
             finally
             {
                 _lock.ReleaseReaderLock();
             }
-            return result;
         }
 
-        public void SetHeader(int instanceId, string header, string value)
+        public new void SetHeader(int instanceId, string header, string value)
         {
             try
             {
@@ -121,33 +100,20 @@ namespace LANDETRO.Common.EmailCreator
                 _lock.ReleaseReaderLock();
             }
         }
-
-        public void FreeInstance(int instanceId)
-        {
-            try
-            {
-                _lock.AcquireWriterLock(-1);
-                messageInstances.Remove(instanceId);
-            }
-            finally
-            {
-                _lock.ReleaseWriterLock();
-            }
-        }
         #endregion Notification commands
 
         #region Attachment commands
-        public int AddAttachment(int instanceId, string contentType, string fileName, bool compressed)
+        /// <summary>
+        /// Adds the attachment to the template's message; the other attachment commands are the
+        /// messaging subsystem's.
+        /// </summary>
+        public new int AddAttachment(int instanceId, string contentType, string fileName, bool compressed)
         {
             int currentId = 0;
             try
             {
                 _lock.AcquireWriterLock(-1);
-                if (messageInstanceId >= Int32.MaxValue)
-                {
-                    messageInstanceId = 0;
-                }
-                currentId = ++messageInstanceId;
+                currentId = NextInstanceId();
                 Attachment anAttachment = new Attachment(((TemplateEmailMessage)messageInstances[instanceId]).msg, contentType, fileName, compressed);
                 messageInstances[currentId] = anAttachment;
             }
@@ -157,78 +123,19 @@ namespace LANDETRO.Common.EmailCreator
             }
             return currentId;
         }
-
-        public string GetAttHeader(int instanceId, string sHeader)
-        {
-            string result = string.Empty;
-            try
-            {
-                _lock.AcquireReaderLock(-1);
-                result = ((Attachment)messageInstances[instanceId])[sHeader];
-            }
-            finally
-            {
-                _lock.ReleaseReaderLock();
-            }
-            return result;
-        }
-
-        public void SetAttHeader(int instanceId, string header, string value)
-        {
-            try
-            {
-                _lock.AcquireReaderLock(-1);
-                ((Attachment)messageInstances[instanceId])[header] = value;
-            }
-            finally
-            {
-                _lock.ReleaseReaderLock();
-            }
-        }
-
-        public void Flush(int instanceId)
-        {
-            try
-            {
-                _lock.AcquireReaderLock(-1);
-                ((Attachment)messageInstances[instanceId]).Flush();
-            }
-            finally
-            {
-                _lock.ReleaseReaderLock();
-            }
-        }
-
-        public void Write(int instanceId, string data)
-        {
-            Write(instanceId, data, true);
-        }
-
-        public void Write(int instanceId, string data, bool writeLine)
-        {
-            try
-            {
-                _lock.AcquireReaderLock(-1);
-                ((Attachment)messageInstances[instanceId]).Write(data, writeLine);
-            }
-            finally
-            {
-                _lock.ReleaseReaderLock();
-            }
-        }
-
-        public void Write(int instanceId, byte[] data)
-        {
-            try
-            {
-                _lock.AcquireReaderLock(-1);
-                ((Attachment)messageInstances[instanceId]).Write(data);
-            }
-            finally
-            {
-                _lock.ReleaseReaderLock();
-            }
-        }
         #endregion Attachment commands
+
+        /// <summary>
+        /// The next id, wrapping before it would overflow, as the messaging subsystem counts; call
+        /// it under the writer lock.
+        /// </summary>
+        private int NextInstanceId()
+        {
+            if (messageInstanceId >= Int32.MaxValue)
+            {
+                messageInstanceId = 0;
+            }
+            return ++messageInstanceId;
+        }
     }
 }

@@ -20,7 +20,10 @@ namespace Mail.Tests
     /// </summary>
     internal static class MailFolder
     {
-        internal const string UrlPrefix = "http://templates.test/product/";
+        /// <summary>
+        /// The prefix of the notification service's template URLs, as the host's settings give it.
+        /// </summary>
+        internal const string UrlPrefix = "http://templates.landetro.com/alradex/";
 
         private static readonly Lazy<string> root = new Lazy<string>(() =>
         {

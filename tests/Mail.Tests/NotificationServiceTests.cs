@@ -4,12 +4,11 @@ namespace Mail.Tests
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
-    using System.Net;
-    using System.Net.Sockets;
     using LANDETRO.SEP.Core.NotificationServices;
     using LANDETRO.SEP.Core.NotificationServices.Base;
     using LANDETRO.SEP.Store.Base;
     using LANDETRO.SEP.Store.Core;
+    using MimeKit;
     using Xunit;
 
     [Collection("NotificationServices")]
@@ -68,6 +67,93 @@ namespace Mail.Tests
 
                 service.MarkAsDeleted(created.Notification.Guid, owner, tenant);
                 Assert.DoesNotContain(Listed(owner, tenant), n => n.Notification.Guid == created.Notification.Guid);
+            }
+        }
+
+        /// <summary>
+        /// A malware notification on a group whose saved antivirus policy sends alerts to its own
+        /// recipients is mailed to them, built from the reason's e-mail template with the
+        /// notification's attachment, through the SMTP server the tenant's settings name.
+        /// </summary>
+        [Fact]
+        public void MalwareNotificationIsMailedToThePolicyRecipientsWithItsAttachment()
+        {
+            string device = "pc-" + Guid.NewGuid().ToString("N");
+            string log = Path.Combine(MailFolder.Root, "scan.log");
+            File.WriteAllText(log, "Trojan found in C:\\temp\\a.exe\r\n");
+            int before = services.MailServer.WaitForMessages(0, TimeSpan.Zero).Count;
+
+            List<string> received = InMailFolder(NotificationDetail.EPMalwareDetected, () =>
+            {
+                new NotificationService().CreateNotification(new NotificationData(NotificationCategory.Critical, NotificationSource.AntiVirus,
+                    new Dictionary<string, string>(), NotificationDetail.EPMalwareDetected, services.MailGroup, device,
+                    new[] { new AttachmentInfo("text/plain", log, false) }), NotificationServices.Tenant);
+                return services.MailServer.WaitForMessages(before + 1, TimeSpan.FromSeconds(30));
+            });
+
+            MimeMessage message = MailFolder.Parse(Assert.Single(received.Skip(before)));
+            Assert.Equal("Notification: EP Malware Detected", message.Subject);
+            Assert.Equal("security@test.local", ((MailboxAddress)message.To.Single()).Address);
+            Assert.Contains("EP Malware Detected.", message.TextBody);
+            MimePart attachment = message.Attachments.OfType<MimePart>().Single();
+            Assert.Equal("scan.log", attachment.FileName);
+            using (var content = new MemoryStream())
+            {
+                attachment.Content.DecodeTo(content);
+                Assert.Equal(File.ReadAllText(log), System.Text.Encoding.UTF8.GetString(content.ToArray()));
+            }
+
+            Assert.Contains(Listed(services.MailManager, NotificationServices.Tenant), n => n.Notification.DeviceName == device);
+        }
+
+        /// <summary>
+        /// The group's antivirus policy decides whether its owners want mail: with its alerts off,
+        /// the notification is stored for them and nothing is sent.
+        /// </summary>
+        [Fact]
+        public void NotificationOnAGroupWithAlertsOffIsStoredButNotMailed()
+        {
+            string device = "pc-" + Guid.NewGuid().ToString("N");
+            int before = services.MailServer.WaitForMessages(0, TimeSpan.Zero).Count;
+
+            List<string> received = InMailFolder(NotificationDetail.EPMalwareDetected, () =>
+            {
+                new NotificationService().CreateNotification(new NotificationData(NotificationCategory.Critical, NotificationSource.AntiVirus,
+                    new Dictionary<string, string>(), NotificationDetail.EPMalwareDetected, services.SilentGroup, device), NotificationServices.Tenant);
+                return services.MailServer.WaitForMessages(before + 1, TimeSpan.FromSeconds(3));
+            });
+
+            Assert.Equal(before, received.Count);
+            Assert.Contains(Listed(services.MailManager, NotificationServices.Tenant), n => n.Notification.DeviceName == device);
+        }
+
+        /// <summary>
+        /// Runs the call in the folder where the host keeps the templates, and where the e-mail
+        /// creator and the queue sender keep their pickup folders, with the reason's templates there.
+        /// </summary>
+        private static T InMailFolder<T>(NotificationDetail reason, Func<T> call)
+        {
+            string root = MailFolder.Root;
+            foreach (string templates in new[] { "email", "events" })
+            {
+                string from = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, templates, "en", reason.ToString().ToLower());
+                string to = Path.Combine(root, templates, "en", reason.ToString().ToLower());
+                Directory.CreateDirectory(to);
+                foreach (string file in Directory.GetFiles(from))
+                {
+                    File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
+                }
+            }
+
+            string folder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(root);
+            try
+            {
+                return call();
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(folder);
             }
         }
 
@@ -141,14 +227,25 @@ namespace Mail.Tests
         }
 
         [Fact]
+        public void TestEmailIsSentToTheGivenServer()
+        {
+            using (SmtpListener listener = new SmtpListener())
+            {
+                TestEmailResult result = new NotificationService().SubmitTestEmail("from@test.local", "to@test.local", "127.0.0.1", listener.Port, false, false, "", "");
+
+                Assert.Equal(EmailSubmissionResult.Success, result.Result);
+                Assert.Null(result.Error);
+                MimeMessage message = MailFolder.Parse(Assert.Single(listener.WaitForMessages(1, TimeSpan.FromSeconds(5))));
+                Assert.Equal("Test", message.Subject);
+                Assert.Equal("to@test.local", ((MailboxAddress)message.To.Single()).Address);
+                Assert.Contains("your SMTP configuration is correct", message.TextBody);
+            }
+        }
+
+        [Fact]
         public void TestEmailReportsARefusedConnectionAsItsErrorResult()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
-            TestEmailResult result = new NotificationService().SubmitTestEmail("from@test.local", "to@test.local", "127.0.0.1", port, false, false, "", "");
+            TestEmailResult result = new NotificationService().SubmitTestEmail("from@test.local", "to@test.local", "127.0.0.1", SmtpListener.UnusedPort(), false, false, "", "");
 
             Assert.Equal(EmailSubmissionResult.Fail, result.Result);
             Assert.Equal((int)NotificationServiceErrorType.ConnectFailed, result.Error.GetMessageEventLogID());

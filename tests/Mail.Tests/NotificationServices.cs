@@ -5,8 +5,6 @@ namespace Mail.Tests
     using System.Diagnostics;
     using System.IO;
     using System.Linq;
-    using System.Net;
-    using System.Net.Sockets;
     using System.Security.Principal;
     using System.Threading;
     using System.Xml.Linq;
@@ -19,6 +17,7 @@ namespace Mail.Tests
     using LANDETRO.SEP.Core.ConfigurationService.Base.RBAC;
     using LANDETRO.SEP.Core.ConfigurationService.Base.Store;
     using LANDETRO.SEP.Core.ConfigurationService.Base;
+    using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
     using LANDETRO.SEP.Core.NotificationServices.Base;
     using LANDETRO.SEP.Store.API;
     using LANDETRO.SEP.Provisioning;
@@ -89,10 +88,53 @@ namespace Mail.Tests
                     new SqlConfig(DatabaseType.Notifications, store, false),
                 },
             });
+
+            // The mail groups are device groups of the tenant, managed by one user, whose antivirus
+            // policies send alerts (for the mail group; not for the silent group) to their own
+            // recipient through the SMTP server of the tenant's settings. They are set up here,
+            // before the service is published: under Mono a change saved through the published
+            // service fails in its callback to the subscribed clients.
+            Group[] mailGroups =
+            {
+                new Group("Mail", string.Empty, string.Empty, MailGroup, Group.ROOT_GRP_GUID, 0) { EntityChanged = true },
+                new Group("Silent", string.Empty, string.Empty, SilentGroup, Group.ROOT_GRP_GUID, 1) { EntityChanged = true },
+            };
+            CSGroups groups = setup.GetGroupsForTenant(Tenant);
+            Array.ForEach(mailGroups, groups.AddGroup);
+            setup.SetGroupsForTenant(Tenant, groups);
+
             var rbac = setup.GetRoleBasedAccessForTenant(Tenant);
             Role operations = rbac.Roles.First(role => role.RoleType == RoleType.Operations);
             rbac.AddRoleAssignment(AntivirusManager, ADObjectType.User, operations.Guid, AntivirusGroup);
+            rbac.AddRoleAssignment(MailManager, ADObjectType.User, operations.Guid, MailGroup, SilentGroup);
+
+            // A new group takes the role assignments of its parent: the administrators' directory
+            // group is taken off the mail groups, so their owners don't need the directory, which
+            // Mono can't ask for a group's members.
+            foreach (RoleAssignment assignment in rbac.RoleAssignments.Where(ra => ra.AdObjectType == ADObjectType.Group))
+            {
+                assignment.GroupRoleRelations.RemoveAll(relation => mailGroups.Any(group => group.Guid == relation.Group.GroupGuid));
+            }
+
             setup.SetRoleBasedAccessForTenant(Tenant, rbac);
+
+            CSPolicies policies = setup.GetPoliciesForTenant(Tenant);
+            foreach (Group group in mailGroups)
+            {
+                var policy = new AntivirusPolicy { Name = group.DisplayName, Guid = Guid.NewGuid().ToString(), EnableAlerts = group.Guid == MailGroup, NotifyUsersWithAccess = false };
+                policy.AlertRecipients.Add(new Recipient("security@test.local"));
+                policies.SetupPoliciesForGroup(group, false, true, Service.AntiVirus);
+                policies.AddPolicy(policy, group.Guid, Service.AntiVirus);
+            }
+
+            setup.SetPoliciesForTenant(Tenant, policies);
+
+            MailServer = new SmtpListener();
+            CSSettings settings = setup.GetSettingsForTenant(Tenant);
+            settings.Settings.SmtpServerAddress = "127.0.0.1";
+            settings.Settings.SmtpServerPort = MailServer.Port;
+            settings.Settings.SmtpEmailAddress = "notifications@test.local";
+            setup.SetSettingsForTenant(Tenant, settings);
             setup.UnInit();
 
             var services = new XElement("WCFServices", new XElement("Authentication", new XAttribute("ApplicationName", "NotificationTests"),
@@ -152,11 +194,20 @@ namespace Mail.Tests
 
         public string AntivirusManager { get; } = Guid.NewGuid().ToString();
 
+        public string MailGroup { get; } = Guid.NewGuid().ToString();
+
+        public string SilentGroup { get; } = Guid.NewGuid().ToString();
+
+        public string MailManager { get; } = Guid.NewGuid().ToString();
+
+        internal SmtpListener MailServer { get; }
+
         public string Folder { get; }
 
         public void Dispose()
         {
             publisher.Stop();
+            MailServer.Dispose();
             Directory.Delete(Folder, true);
             File.Delete(TenantsFile);
         }
@@ -188,11 +239,7 @@ namespace Mail.Tests
 
         private static string Address(string name)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return string.Format("net.tcp://127.0.0.1:{0}/{1}", port, name);
+            return string.Format("net.tcp://127.0.0.1:{0}/{1}", SmtpListener.UnusedPort(), name);
         }
 
         /// <summary>

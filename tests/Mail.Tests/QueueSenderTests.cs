@@ -2,9 +2,7 @@ namespace Mail.Tests
 {
     using System;
     using System.IO;
-    using System.Net;
     using System.Net.Mail;
-    using System.Net.Sockets;
     using LANDETRO.Common.SMTP;
     using Xunit;
 
@@ -53,15 +51,10 @@ namespace Mail.Tests
         [Fact]
         public void TestEmailReportsARefusedConnection()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
             SMTPTestResult? result = null;
             SMTPException error = null;
             new SMTPTest().SendTestEmail(new MailMessage("notify@test.local", "admin@test.local", "Test", "Test body"),
-                (r, e) => { result = r; error = e; }, "127.0.0.1", port, false, false, null, null);
+                (r, e) => { result = r; error = e; }, "127.0.0.1", SmtpListener.UnusedPort(), false, false, null, null);
 
             Assert.Equal(SMTPTestResult.Fail, result);
             Assert.Equal((int)SmtpError.ConnectFailed, error.GetMessageEventLogID());

@@ -33,6 +33,18 @@ namespace Mail.Tests
         internal int Attempts { get; private set; }
 
         /// <summary>
+        /// A port on 127.0.0.1 that nothing listens on at the time of the call.
+        /// </summary>
+        internal static int UnusedPort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        /// <summary>
         /// Waits for the given number of accepted messages and returns them.
         /// </summary>
         internal List<string> WaitForMessages(int count, TimeSpan timeout)
