@@ -561,7 +561,7 @@ namespace LANDETRO.SEP.Core.PEU.JobQueue
                 Logger.Info("DeleteJob: >>", Category);
                 // Picked jobs, and any status not listed here, are never deleted. Only a warning
                 // is logged.
-                if (ticket.JobStatus == SEPJobStatus.Complete || ticket.JobStatus == SEPJobStatus.Failed || ticket.JobStatus == SEPJobStatus.New || ticket.JobStatus == SEPJobStatus.PartialComplete)
+                if (ticket.JobStatus == SEPJobStatus.Complete || ticket.JobStatus == SEPJobStatus.Failed || ticket.JobStatus == SEPJobStatus.New || ticket.JobStatus == SEPJobStatus.PartialComplete || ticket.JobStatus == SEPJobStatus.Completed_Failed)
                 {
                     if (File.Exists(filePath))
                     {

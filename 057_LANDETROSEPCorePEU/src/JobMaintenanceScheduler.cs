@@ -85,7 +85,7 @@ namespace LANDETRO.SEP.Core.PEU {
 
             // This client is shared by the completed and failed timer callbacks. The idle and
             // restart passes create their own clients.
-            this.jobManager = new SEPClient<IJob, SEPFormsInspector>(Authentication.Forms);
+            this.jobManager = new SEPClient<IJob, SEPFormsInspector>(Authentication.System);
 
             // A missing, unparsable or zero setting leaves 0, and the default below replaces it.
             // All intervals and periods are in milliseconds, and no explicit zero can be
@@ -363,7 +363,7 @@ namespace LANDETRO.SEP.Core.PEU {
                 // A separate client is created and disposed for each pass instead of sharing the
                 // jobManager field, so this callback and the others never use one client at the
                 // same time.
-                using (var jobManager = new SEPClient<IJob, SEPFormsInspector>(Authentication.Forms)) {
+                using (var jobManager = new SEPClient<IJob, SEPFormsInspector>(Authentication.System)) {
 
                     // Unlike the startup resubmission, this filter keeps Completed_Failed jobs.
                     // Those can be reset to New here if they were picked longer ago than
@@ -471,7 +471,7 @@ namespace LANDETRO.SEP.Core.PEU {
             DL.Info("ResubmitJob: >>", Category);
             try
             {
-                using (var jobManager = new SEPClient<IJob, SEPFormsInspector>(Authentication.Forms))
+                using (var jobManager = new SEPClient<IJob, SEPFormsInspector>(Authentication.System))
                 {
                     // Every job that is not New, Failed, Completed or Completed_Failed is reset to
                     // New unconditionally. This runs at startup, where any in-flight state is

@@ -1,0 +1,266 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Serialization.Json;
+using System.Threading;
+using System.Xml.Linq;
+using LANDETRO.Common.WCF.Base;
+using LANDETRO.SEP.Core.PEU;
+using LANDETRO.SEP.Core.PEU.API;
+using LANDETRO.SEP.Core.PEU.Base;
+using ML.Svc;
+using Xunit;
+
+namespace PEU.Tests
+{
+    /// <summary>
+    /// The Job service published as the host's publisher does (net.tcp on 127.0.0.1, with the
+    /// host's authentication manager), over the configured jobs folder, for the maintenance
+    /// scheduler of this process to call.
+    /// </summary>
+    public sealed class JobService : IDisposable, IServiceHost
+    {
+        private readonly WCFServicePublisher publisher = new WCFServicePublisher();
+
+        public JobService()
+        {
+            // The scheduler's timer callbacks wait on the service's replies, which need pool
+            // threads of this same process: enough are made ready at once.
+            ThreadPool.SetMinThreads(64, 64);
+            Folder = Path.Combine(Path.GetTempPath(), "peu-job-service-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Folder);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string address = string.Format("net.tcp://127.0.0.1:{0}/Job", ((IPEndPoint)listener.LocalEndpoint).Port);
+            listener.Stop();
+
+            new XDocument(new XElement("WCFServices",
+                new XElement("Authentication", new XAttribute("ApplicationName", "PEUTests"),
+                    new XAttribute("Manager", "LANDETRO.SEP.WCF.SEPFormsAuthenticationManager, LANDETRO.SEP.WCF"),
+                    new XAttribute("Authorization", "LANDETRO.SEP.WCF.SEPAuthorization, LANDETRO.SEP.WCF")),
+                new XElement("Service", new XAttribute("Assembly", typeof(Job).Assembly.Location), new XAttribute("Type", typeof(Job).FullName),
+                    new XAttribute("Contract", typeof(IJob).FullName), new XAttribute("Address", address), new XAttribute("Binding", "NetTcp"))))
+                .Save(Path.Combine(Folder, WCFServicePublisher.SettingsFileName));
+            new XDocument(new XElement("WCFClientSettings",
+                new XElement("Endpoint", new XAttribute("Contract", typeof(IJob).FullName), new XAttribute("Address", address), new XAttribute("Binding", "NetTcp"))))
+                .Save(Path.Combine(Folder, WCFEnvironment.ClientSettingsFileName));
+            if (!publisher.Init(this) || !publisher.Start())
+            {
+                throw new InvalidOperationException("the Job service was not published");
+            }
+        }
+
+        public string Folder { get; }
+
+        public void Dispose()
+        {
+            publisher.Stop();
+            Directory.Delete(Folder, true);
+        }
+
+        public void LogEvent(string message, int eventId)
+        {
+        }
+
+        public void LogWarning(string message, int eventId)
+        {
+        }
+
+        public void LogError(string message, int eventId)
+        {
+        }
+
+        public void LogException(IServicePlugin plugin, Exception exception)
+        {
+        }
+
+        public void LogException(string pluginName, Exception exception)
+        {
+        }
+
+        public string GetConfigDir()
+        {
+            return Folder;
+        }
+    }
+
+    [CollectionDefinition("JobService")]
+    public class JobServiceCollection : ICollectionFixture<JobService>
+    {
+    }
+
+    /// <summary>
+    /// The maintenance scheduler's passes over the queue, with the intervals, retention periods and
+    /// retry limit of App.config: jobs left in progress by a restart go back to New; failed jobs
+    /// go back to New or are dropped by their retry counts; finished jobs are purged after the
+    /// retention period; stalled jobs are restarted after the idle period.
+    /// </summary>
+    [Collection("JobService")]
+    public class JobMaintenanceTests : IDisposable
+    {
+        private const string Tenant = "tenantA";
+
+        private readonly JobsFolder folder = new JobsFolder();
+
+        private readonly JobMaintenanceScheduler scheduler = new JobMaintenanceScheduler(null);
+
+        private readonly JobService service;
+
+        public JobMaintenanceTests(JobService service)
+        {
+            this.service = service;
+            WCFEnvironment.ClientSettingsPath = service.Folder;
+        }
+
+        public void Dispose()
+        {
+            scheduler.Stop();
+            scheduler.Dispose();
+            folder.Dispose();
+        }
+
+        private static SEPJob Message(string device, int maxRetries, int retries, DateTime picked)
+        {
+            return new SEPJob(SEPJobType.SendMessage, maxRetries, new SEPJobMessageArgs(device, "hello", Tenant))
+            {
+                Retries = retries,
+                DatePicked = picked,
+                JobFailure = retries == 0 ? null : new SEPJobFailure(SEPJobFailureType.GeneralFailure, SEPJobFailureSource.Agent, "agent not connected"),
+            };
+        }
+
+        /// <summary>
+        /// Writes the job into the queue as the job manager keeps it: type_id_status.json under the
+        /// tenant's folder.
+        /// </summary>
+        private string Put(SEPJob job, SEPJobStatus status)
+        {
+            string dir = Path.Combine(folder.Root, Tenant);
+            Directory.CreateDirectory(dir);
+            string path = Path.Combine(dir, string.Format("{0}_{1}_{2}.json", (int)job.JobType, job.GetJobTicket(0).Id, (int)status));
+            using (FileStream file = File.Create(path))
+            {
+                new DataContractJsonSerializer(typeof(SEPJob)).WriteObject(file, job);
+            }
+
+            return job.JobArguments.DeviceName;
+        }
+
+        /// <summary>
+        /// The status each device's job has in the queue, or null once it is gone.
+        /// </summary>
+        private SEPJobStatus? StatusOf(string device)
+        {
+            string dir = Path.Combine(folder.Root, Tenant);
+            foreach (string file in Directory.GetFiles(dir, "*.json"))
+            {
+                SEPJob job;
+                try
+                {
+                    using (FileStream stream = File.OpenRead(file))
+                    {
+                        job = (SEPJob)new DataContractJsonSerializer(typeof(SEPJob)).ReadObject(stream);
+                    }
+                }
+                catch (Exception)
+                {
+                    // Being rewritten by the scheduler's call: read again on the next look.
+                    continue;
+                }
+
+                if (job.JobArguments.DeviceName == device)
+                {
+                    string name = Path.GetFileNameWithoutExtension(file);
+                    return (SEPJobStatus)int.Parse(name.Substring(name.LastIndexOf('_') + 1));
+                }
+            }
+
+            return null;
+        }
+
+        private void WaitUntil(Func<bool> done, string what)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), what);
+                Thread.Sleep(100);
+            }
+        }
+
+        private void Start()
+        {
+            Assert.True(scheduler.Init(service));
+            Assert.True(scheduler.Start());
+        }
+
+        [Fact]
+        public void JobsLeftInProgressByARestartGoBackToNew()
+        {
+            string picked = Put(Message("picked", 2, 0, DateTime.Now), SEPJobStatus.Picked);
+            string sending = Put(Message("sending", 2, 0, DateTime.Now), SEPJobStatus.QueuedForMessageToDevice);
+            string failed = Put(Message("failed", 0, 0, DateTime.Now), SEPJobStatus.Error);
+
+            Assert.True(scheduler.Init(service));
+            WaitUntil(() => StatusOf(picked) == SEPJobStatus.New && StatusOf(sending) == SEPJobStatus.New, "in-progress jobs not resubmitted");
+            Assert.Equal(SEPJobStatus.Completed_Failed, StatusOf(failed));
+        }
+
+        [Fact]
+        public void FailedJobsAreRetriedOrDroppedByTheirRetryCounts()
+        {
+            DateTime longAgo = DateTime.Now.AddHours(-1);
+            string noRetries = Put(Message("no-retries", 0, 0, longAgo), SEPJobStatus.Failed);
+            string firstFailure = Put(Message("first-failure", 2, 0, DateTime.Now), SEPJobStatus.Failed);
+            string spent = Put(Message("spent", 2, 2, longAgo), SEPJobStatus.Failed);
+            string due = Put(Message("due", 5, 1, longAgo), SEPJobStatus.Failed);
+            // The second try waits 4 * e seconds from the time the job was picked.
+            string waiting = Put(Message("waiting", 5, 1, DateTime.Now), SEPJobStatus.Failed);
+
+            Start();
+            WaitUntil(() => StatusOf(noRetries) == null && StatusOf(spent) == null, "jobs without retries left not dropped");
+            WaitUntil(() => StatusOf(firstFailure) == SEPJobStatus.New && StatusOf(due) == SEPJobStatus.New, "jobs with retries left not resubmitted");
+            Assert.Equal(SEPJobStatus.Failed, StatusOf(waiting));
+        }
+
+        [Fact]
+        public void FinishedJobsArePurgedAfterTheRetentionPeriod()
+        {
+            long retention = long.Parse(System.Configuration.ConfigurationManager.AppSettings["CompletedRetentionPeriod"]);
+            DateTime elapsed = DateTime.Now.AddMilliseconds(-2 * retention);
+            SEPJob old = Message("old", 2, 0, elapsed);
+            old.DateCompleted = elapsed;
+            SEPJob oldFailed = Message("old-failed", 2, 0, elapsed);
+            oldFailed.DateCompleted = elapsed;
+            SEPJob recent = Message("recent", 2, 0, DateTime.Now);
+            recent.DateCompleted = DateTime.Now;
+            string oldDevice = Put(old, SEPJobStatus.Completed);
+            string oldFailedDevice = Put(oldFailed, SEPJobStatus.Completed_Failed);
+            string recentDevice = Put(recent, SEPJobStatus.Completed);
+
+            Start();
+            WaitUntil(() => StatusOf(oldDevice) == null && StatusOf(oldFailedDevice) == null, "finished jobs not purged");
+            Assert.Equal(SEPJobStatus.Completed, StatusOf(recentDevice));
+        }
+
+        [Fact]
+        public void StalledJobsAreRestartedAfterTheIdlePeriod()
+        {
+            // The restart pass of Init resets every job in progress, so the stalled ones are put
+            // in once it has run.
+            string marker = Put(Message("marker", 2, 0, DateTime.Now), SEPJobStatus.Picked);
+            Assert.True(scheduler.Init(service));
+            WaitUntil(() => StatusOf(marker) == SEPJobStatus.New, "restart pass did not run");
+
+            long idle = long.Parse(System.Configuration.ConfigurationManager.AppSettings["IdleRetentionPeriod"]);
+            string stalled = Put(Message("stalled", 2, 0, DateTime.Now.AddMilliseconds(-2 * idle)), SEPJobStatus.Scanning);
+            string busy = Put(Message("busy", 2, 0, DateTime.Now), SEPJobStatus.Scanning);
+            Assert.True(scheduler.Start());
+            WaitUntil(() => StatusOf(stalled) == SEPJobStatus.New, "stalled job not restarted");
+            Assert.Equal(SEPJobStatus.Scanning, StatusOf(busy));
+        }
+    }
+}
