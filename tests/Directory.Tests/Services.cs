@@ -20,14 +20,43 @@ namespace Directory.Tests
         private readonly WCFServicePublisher publisher = new WCFServicePublisher();
 
         public Services(params Type[] services)
+            : this(false, services)
+        {
+        }
+
+        /// <summary>
+        /// With headerAuthentication the services are published as the host publishes them, behind
+        /// the forms authentication manager and the authorization policy that read each request's
+        /// identity headers.
+        /// </summary>
+        public Services(bool headerAuthentication, params Type[] services)
+            : this(headerAuthentication, null, services)
+        {
+        }
+
+        /// <summary>
+        /// prepare writes what the services read from their settings folder at start.
+        /// </summary>
+        public Services(bool headerAuthentication, Action<string> prepare, params Type[] services)
         {
             Folder = Path.Combine(Path.GetTempPath(), "directory-tests-" + Guid.NewGuid().ToString("N"));
             System.IO.Directory.CreateDirectory(Folder);
             var root = new XElement("WCFServices");
+            if (headerAuthentication)
+            {
+                root.Add(new XElement(
+                    "Authentication",
+                    new XAttribute("ApplicationName", "SEP"),
+                    new XAttribute("Manager", "LANDETRO.SEP.WCF.SEPFormsAuthenticationManager, LANDETRO.SEP.WCF"),
+                    new XAttribute("Authorization", "LANDETRO.SEP.WCF.SEPAuthorization, LANDETRO.SEP.WCF")));
+            }
+
             var clients = new XElement("WCFClientSettings");
             foreach (Type service in services)
             {
-                Type contract = service.GetInterfaces().First(i => i.IsDefined(typeof(ServiceContractAttribute), false));
+                // The service's own contract ("I" and its name) where it has several.
+                Type[] contracts = service.GetInterfaces().Where(i => i.IsDefined(typeof(ServiceContractAttribute), false)).ToArray();
+                Type contract = contracts.FirstOrDefault(i => i.Name == "I" + service.Name) ?? contracts.First();
                 string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", FreePort(), service.Name);
                 root.Add(new XElement(
                     "Service",
@@ -41,6 +70,7 @@ namespace Directory.Tests
             new XDocument(root).Save(Path.Combine(Folder, WCFServicePublisher.SettingsFileName));
             new XDocument(clients).Save(Path.Combine(Folder, WCFEnvironment.ClientSettingsFileName));
             WCFEnvironment.ClientSettingsPath = Folder;
+            prepare?.Invoke(Folder);
             if (!publisher.Init(this) || !publisher.Start())
             {
                 throw new InvalidOperationException("The services were not published");
