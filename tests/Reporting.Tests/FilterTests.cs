@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using LANDETRO.SEP.Core.Reporting;
 using LANDETRO.SEP.Core.Reporting.Base;
 using LANDETRO.SEP.Core.Reporting.Base.WCF.ReportFilters;
 using LANDETRO.SEP.Core.Reporting.Base.WCF.ReportFilters.Antivirus;
@@ -99,6 +100,31 @@ namespace Reporting.Tests
             Assert.Equal("Found date to: ", deviceLines[2]);
             Assert.Contains("Scan Type: Full Scan", scanText);
             Assert.Contains("AlraDex group(s): All", scanText);
+        }
+
+        [Fact]
+        public void A_generator_refuses_an_open_or_reversed_date_range_and_a_filter_of_another_report()
+        {
+            ReportConfigData Config(ReportFilters filter)
+            {
+                return new ReportConfigData("r", "d", "user", (int)filter.ReportType, ReportDocumentType.Pdf,
+                    ReportAccessType.Private, new[] { "user" }, new string[0], filter, false, false, false);
+            }
+
+            var open = new MissingUpdatesByDeviceFilter(From, To, "user", new[] { "pc1" }) { ToDate = null };
+            var reversed = new MissingUpdatesByDeviceFilter(To, From, "user", new[] { "pc1" });
+            var other = new LastScanDateFilter { ReportType = ReportType.MissingUpdatesByDevice, FromDate = From, ToDate = To, ReportOriginatorGuid = "user" };
+
+            var openError = Assert.Throws<SEPReportingServiceException>(() => new PatchesByDeviceReportGenerator(Config(open)));
+            var reversedError = Assert.Throws<SEPReportingServiceException>(() => new PatchesByDeviceReportGenerator(Config(reversed)));
+            var otherError = Assert.Throws<SEPReportingServiceException>(() => new PatchesByDeviceReportGenerator(Config(other)));
+
+            Assert.Equal((int)ReportingServiceErrorType.InvalidTimeSpan, openError.GetMessageEventLogID());
+            Assert.Equal((int)ReportingServiceErrorType.InvalidTimeSpan, reversedError.GetMessageEventLogID());
+            Assert.Equal((int)ReportingServiceErrorType.InvalidFilterType, otherError.GetMessageEventLogID());
+
+            // Equal dates make a one-moment range, which is allowed.
+            new PatchesByDeviceReportGenerator(Config(new MissingUpdatesByDeviceFilter(From, From, "user", new[] { "pc1" })));
         }
     }
 }

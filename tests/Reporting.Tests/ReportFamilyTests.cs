@@ -22,7 +22,8 @@ namespace Reporting.Tests
     /// ReportingService.GenerateReport runs it) from data stored through the host's store services, exported to a
     /// file, registered in the reporting store and fetched back.
     /// </summary>
-    public class ReportFamilyTests : IClassFixture<ReportingHost>
+    [Collection(ReportingHost.Collection)]
+    public class ReportFamilyTests
     {
         private readonly ReportingHost host;
 

@@ -37,11 +37,19 @@ namespace Reporting.Tests
                 LoadScript(Path.Combine(Root(), "028_LANDETROSEPCoreReportingDal", "sql", "Reporting.sql"));
             }
 
+            Cache(Tenant);
+        }
+
+        /// <summary>
+        /// Makes the tenant's reporting store this database, as the configuration service's answer would.
+        /// </summary>
+        public void Cache(string tenant)
+        {
             var cache = (Dictionary<string, string>)typeof(RepoFactory)
                 .GetField("connectionStringCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             lock (cache)
             {
-                cache[Tenant] = ConnectionString;
+                cache[tenant] = ConnectionString;
             }
         }
 

@@ -12,9 +12,11 @@ using System.Threading.Tasks;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
+using LANDETRO.SEP.Core.ConfigurationService.Base.RBAC;
 using Group = LANDETRO.SEP.Core.ConfigurationService.Base.Group;
 using LANDETRO.SEP.Core.ConfigurationService;
 using LANDETRO.SEP.Core.Reporting.Base;
+using Xunit;
 
 namespace Reporting.Tests
 {
@@ -29,6 +31,11 @@ namespace Reporting.Tests
     {
         public const string Tenant = "sep";
 
+        /// <summary>
+        /// The test classes that share the one host.
+        /// </summary>
+        public const string Collection = "Reporting host";
+
         private readonly string root;
 
         private readonly bool ldapStarted;
@@ -39,7 +46,7 @@ namespace Reporting.Tests
         {
             try
             {
-                new ReportingDatabase();
+                var database = new ReportingDatabase();
                 root = ReportingDatabase.Root();
                 ldapStarted = !Answers(ReportingDatabase.Setting("SEP_LDAP_PORT", "3890"));
                 if (ldapStarted)
@@ -69,6 +76,7 @@ namespace Reporting.Tests
                 // The group and its device go into the configuration database before the host loads it, through a
                 // configuration service of this process on the host's settings.
                 string suffix = Guid.NewGuid().ToString("N").Substring(0, 8);
+                Originator = Guid.NewGuid().ToString();
                 DeviceName = "ws-" + suffix;
                 GroupGuid = Guid.NewGuid().ToString();
                 IPrincipal principal = Thread.CurrentPrincipal;
@@ -83,6 +91,15 @@ namespace Reporting.Tests
                     CSDevices devices = configuration.GetDevicesForTenant(Tenant);
                     devices.AddDevice(new Device { FriendlyName = DeviceName, Guid = Guid.NewGuid().ToString(), ParentGuid = GroupGuid, DeviceType = DeviceType.Workstation, EntityChanged = true });
                     configuration.SetDevicesForTenant(Tenant, devices);
+
+                    // The originator holds the platform permission to generate reports as a user of its own, which
+                    // the reporting service and the stores check without the directory.
+                    CSRoleBasedAccess rbac = configuration.GetRoleBasedAccessForTenant(Tenant);
+                    var role = new Role("Reports " + suffix, string.Empty, Guid.NewGuid().ToString(), RoleType.Platform,
+                        new List<Permission> { new PlatformPermission { Guid = Guid.NewGuid().ToString(), PermissionType = PlatformPermissionType.GenerateReports } });
+                    rbac.AddRole(role);
+                    rbac.AddRoleAssignment(Originator, ADObjectType.User, role.Guid, CSRoleBasedAccess.PLATFORM_ROLE_DUMMY_GROUP_GUID);
+                    configuration.SetRoleBasedAccessForTenant(Tenant, rbac);
                 }
                 finally
                 {
@@ -102,6 +119,9 @@ namespace Reporting.Tests
                     configuration.UnInit();
                     Thread.CurrentPrincipal = principal;
                 }
+
+                // The tests read the tenant's reporting store on the same database as the host.
+                database.Cache(Tenant);
 
                 var info = new ProcessStartInfo("mono", "ML.Svc.exe")
                 {
@@ -133,8 +153,6 @@ namespace Reporting.Tests
                 Task.Run(() => host.StandardOutput.ReadToEnd());
                 WCFEnvironment.ClientSettingsPath = settings;
                 ReportingSettings.ReportBaseRepositoryUri = Path.Combine(Folder, "Reports");
-
-                Originator = Guid.NewGuid().ToString();
             }
             catch
             {
@@ -238,5 +256,10 @@ namespace Reporting.Tests
                 }
             }
         }
+    }
+
+    [CollectionDefinition(ReportingHost.Collection)]
+    public class ReportingHostCollection : ICollectionFixture<ReportingHost>
+    {
     }
 }
