@@ -109,7 +109,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
                 using (var client = new SEPClient<ILicensingInfo, SEPReauthFormsInspector>(Authentication.WindowsWithImpersonation))
                 {
                     // Only a Success code counts as connected; any other code gives false.
-                    return client.Client.Ping(username, security, ConvertProxySettings(proxySettings)).Code == ReturnCode.Success;
+                    return client.Client.ValidateUser(username, security, ConvertProxySettings(proxySettings)).Code == ReturnCode.Success;
                 }
             }, AuthenticateCallback, 1);
         }
@@ -121,7 +121,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
                 using (var client = new SEPClient<ILicensingInfo, SEPReauthFormsInspector>(Authentication.WindowsWithImpersonation))
                 {
                     // Registration counts as done only when the join result's code is Success.
-                    return client.Client.JoinSEPSubscription(username, security, tenantName, ConvertProxySettings(proxySettings)).Result.Code == ReturnCode.Success;
+                    return client.Client.ValidateUserAsync(username, security, tenantName, ConvertProxySettings(proxySettings)).Result.Code == ReturnCode.Success;
                 }
             }, AuthenticateCallback, 1);
         }

@@ -16,6 +16,12 @@ namespace LANDETRO.SEP.Store.Base
         [EnumMember()]
         NonSecurityUpdate = 2,
         [EnumMember()]
-        ServicePack = 3
+        ServicePack = 3,
+        [EnumMember()]
+        Critical = 4,
+        [EnumMember()]
+        FeaturePack = 5,
+        [EnumMember()]
+        Functional = 6
     }
 }

@@ -32,6 +32,8 @@ namespace LANDETRO.SEP.Store.Base
         [EnumMember()]
         Main = 10,
         [EnumMember()]
-        Excluded = 11
+        Excluded = 11,
+        [EnumMember()]
+        Blocked = 12
     }
 }

@@ -25,6 +25,14 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
         [EnumMember]
         InstallationFailed_OSNotSupported,
         [EnumMember]
-        PendingDeployment
+        PendingDeployment,
+        [EnumMember]
+        Healthy,
+        [EnumMember]
+        Disconnected,
+        [EnumMember]
+        MissingServices,
+        [EnumMember]
+        CommunicationError
     }
 }

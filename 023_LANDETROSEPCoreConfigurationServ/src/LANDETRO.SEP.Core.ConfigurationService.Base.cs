@@ -33,6 +33,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
 		PHONE,
 		[EnumMember]
 		PRINTER,
+		[EnumMember]
+		NotServerOS
 	}
 	/// <summary>
 	/// Originator has no DataContract, so it cannot appear in any service or callback signature as
@@ -465,7 +467,11 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
 		[EnumMember]
 		eFirewall,
 		[EnumMember]
-		SIGN_TEST
+		SIGN_TEST,
+		[EnumMember]
+		PeerToPeer,
+		[EnumMember]
+		RemoteControl
 	}
 	/// <summary>
 	/// This enum is marked Serializable instead of DataContract, so it travels by its numeric value
@@ -566,7 +572,15 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		[EnumMember]
 		AccessOnly,
 		[EnumMember]
-		Execution
+		Execution,
+		[EnumMember]
+		Disinfect,
+		[EnumMember]
+		Quarantine,
+		[EnumMember]
+		None,
+		[EnumMember]
+		AskUser
 	}
 	[DataContract]
 	public enum AntivirusScanMode
@@ -761,7 +775,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		[EnumMember]
 		Monthly,
 		[EnumMember]
-		Never
+		Never,
+		[EnumMember]
+		WeekDays
 	}
 	/// <summary>
 	/// Custom stands for user-chosen options rather than a preset level.
@@ -776,7 +792,15 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		[EnumMember]
 		Low,
 		[EnumMember]
-		Custom
+		Custom,
+		[EnumMember]
+		Normal,
+		[EnumMember]
+		UnwantedFiles,
+		[EnumMember]
+		SecurityRisks,
+		[EnumMember]
+		Paranoid
 	}
 	[DataContract]
 	public enum TemplateType

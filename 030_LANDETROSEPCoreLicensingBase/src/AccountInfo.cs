@@ -26,7 +26,10 @@ namespace LANDETRO.SEP.Core.Licensing.Base
         //
         // Summary:
         //     Yearly billing (managed provider).
-        Yearly
+        Yearly,
+        Individual,
+        SMB,
+        Shared
     }
 
     /// <summary>

@@ -202,6 +202,7 @@ namespace LANDETRO.SEP.Core.Licensing.Base
         PatchManagement,
         Antivirus,
         EndPointControl,
-        eFirewall
+        eFirewall,
+        ThirdPartySoftwarePatchManagement
     }
 }

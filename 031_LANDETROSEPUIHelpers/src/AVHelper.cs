@@ -19,7 +19,7 @@ namespace LANDETRO.SEP.UI.Helpers
     using System.Web;
     using LANDETRO.SEP.Store.Base;
     using LANDETRO.SEP.UI.Models.Device;
-    using LANDETRO.SEP.UI.Models.Reporting;
+    using LANDETRO.SEP.UI.Models.Reports;
     using ServiceStatus = LANDETRO.SEP.Core.ConfigurationService.Base.ServiceStatus;
 
     /// <summary>
@@ -48,7 +48,7 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 switch (track.Key)
                 {
-                    case StorageLocation.Quarantined:
+                    case StorageLocation.Quarantine:
                         avTileModel.StatusDonut.TotalQuarantined += track.Value;
                         break;
 
@@ -56,7 +56,7 @@ namespace LANDETRO.SEP.UI.Helpers
                         avTileModel.StatusDonut.TotalBlocked += track.Value;
                         break;
 
-                    case StorageLocation.Unprocessed:
+                    case StorageLocation.UnprocessedFiles:
                         avTileModel.StatusDonut.TotalUnprocessed += track.Value;
                         break;
                 }
@@ -116,7 +116,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 DisinfectDetectedThreats = true,
                 EnableAdvancedDisinfection = true,
                 EnableSelfDefense = true,
-                ExclusionListMode = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ExclusionListMode.UseGlobalListOnly,
+                ExclusionListMode = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ExclusionListMode.Global,
                 NotifyBlockedFile = true,
                 NotifyQuarantineAdded = true,
                 NotifyUnprocessedFile = true,
@@ -141,32 +141,32 @@ namespace LANDETRO.SEP.UI.Helpers
                 EnableAlerts = true
             };
 
-            avPolicy.ThreatDetectionSettings.Add( new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Virus, Detect = true } );
-            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Trojan, Detect = true });
-            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Tools, Detect = true });
+            avPolicy.ThreatDetectionSettings.Add( new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.VirusesAndWorms, Detect = true } );
+            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.TrojanPrograms, Detect = true });
+            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.MaliciousTools, Detect = true });
             avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Adware, Detect = true });
-            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Autodialer, Detect = true });
-            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Other, Detect = false });
-            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Multipacked, Detect = true });
-            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Files, Detect = true });
+            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Autodialers, Detect = true });
+            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Others, Detect = false });
+            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.MultipackedFiles, Detect = true });
+            avPolicy.ThreatDetectionSettings.Add(new ThreatDetection { ThreatType = LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.FilesThatMayCauseHarm, Detect = true });
 
             avPolicy.Schedules.Add(new AntivirusSchedule
             {
-                ScanMode = AntivirusScanMode.FullSystemScan,
+                ScanMode = AntivirusScanMode.Full,
                 Schedule = new LANDETRO.SEP.Core.ConfigurationService.Base.Policies.Schedule()
                 {
                     Occurrence = ScanOccurrence.Weekly,
-                    DayOfMonth = DayOfMonth.Day_1,
+                    DayOfMonth = DayOfMonth.First,
                     DaysOfWeek = new List<DayOfWeek> { DayOfWeek.Tuesday },
                     Time = new TimeSpan(19, 0, 0),
                 }
             } );
             avPolicy.Schedules.Add( new AntivirusSchedule
             {
-                ScanMode = AntivirusScanMode.QuickScan,
+                ScanMode = AntivirusScanMode.Quick,
                 Schedule = new LANDETRO.SEP.Core.ConfigurationService.Base.Policies.Schedule()
                 {
-                    Occurrence = ScanOccurrence.Monday_to_Friday,
+                    Occurrence = ScanOccurrence.WeekDays,
                     Time = new TimeSpan(18, 0, 0)
                 }
             } );
@@ -232,15 +232,15 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 switch (threatDetSett.ThreatType)
                 {
-                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Virus:
+                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.VirusesAndWorms:
                         policyModel.ScanViruses = threatDetSett.Detect;
                         break;
 
-                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Trojan:
+                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.TrojanPrograms:
                         policyModel.ScanTrojans = threatDetSett.Detect;
                         break;
 
-                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Tools:
+                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.MaliciousTools:
                         policyModel.ScanTools = threatDetSett.Detect;
                         break;
 
@@ -248,19 +248,19 @@ namespace LANDETRO.SEP.UI.Helpers
                         policyModel.ScanAdware = threatDetSett.Detect;
                         break;
 
-                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Autodialer:
+                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Autodialers:
                         policyModel.ScanAutodialers = threatDetSett.Detect;
                         break;
 
-                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Other:
+                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Others:
                         policyModel.ScanOthers = threatDetSett.Detect;
                         break;
 
-                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Multipacked:
+                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.MultipackedFiles:
                         policyModel.ScanMultipacked = threatDetSett.Detect;
                         break;
 
-                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Files:
+                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.FilesThatMayCauseHarm:
                         policyModel.ScanFiles = threatDetSett.Detect;
                         break;
                 }
@@ -270,11 +270,11 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 switch (schedule.ScanMode)
                 {
-                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.AntivirusScanMode.QuickScan:
+                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.AntivirusScanMode.Quick:
                         policyModel.ScanProfileQuickScan = AVHelper.Convert( schedule.Schedule );
                         break;
 
-                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.AntivirusScanMode.FullSystemScan:
+                    case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.AntivirusScanMode.Full:
                         policyModel.ScanProfileFullScan = AVHelper.Convert( schedule.Schedule );
                         break;
                 }
@@ -425,7 +425,7 @@ namespace LANDETRO.SEP.UI.Helpers
 
             if( policyModel != null )
             {
-                policyModel.ServiceEnabled = GroupsHelper.GetGroupsWithServiceEnabled( ServiceTypeModel.Antivirus ).Count > 0;
+                policyModel.ServiceEnabled = GroupsHelper.GetGroupsWithServiceEnabled( ServiceTypeModel.AntiVirus ).Count > 0;
                 policyModel.ChildGroupGuids = GroupsHelper.GetGroupChildrenGuids( null, null, grpGuid );
                 policyModel.ServiceLicenseStatus = ServicesHelper.ExtractServiceInfoFromLicense( LicensingHelper.GetLicensingInfo( false, LicensingHelper.ExecuteMethodForSvc.Antivirus ) ).ServiceLicenseStatus;
                 policyModel.UserAllowedToModify = PermissionsHelper.IsUserAllowedToModifyPolicySettings(grpGuid);
@@ -523,7 +523,7 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 if( updatedPolicyModel.RegisterTrial )
                 {
-                    RemoteLicensingInfo.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).RegisterService(ServiceCode.AntiVirus);
+                    RemoteLicensingInfo.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).RegisterService(ServiceCode.Antivirus);
                 }
                 grp = csGrps.Groups.Where(g => g.Guid.Equals(grpGuid, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
                 GroupPolicyRelation avRel = csPolicies.GetAntivirusRelationForGroup(grp.Guid);
@@ -641,22 +641,22 @@ namespace LANDETRO.SEP.UI.Helpers
             updatedAVPolicy.AlertRecipients = AVHelper.Convert( updatedModel.AlertRecipients );
 
             AVHelper.UpdateThreatDetectionFor( ref updatedAVPolicy, LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Adware, updatedModel.ScanAdware );
-            AVHelper.UpdateThreatDetectionFor( ref updatedAVPolicy, LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Autodialer, updatedModel.ScanAutodialers );
-            AVHelper.UpdateThreatDetectionFor( ref updatedAVPolicy, LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Files, updatedModel.ScanFiles );
-            AVHelper.UpdateThreatDetectionFor( ref updatedAVPolicy, LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Tools, updatedModel.ScanTools );
-            AVHelper.UpdateThreatDetectionFor( ref updatedAVPolicy, LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Multipacked, updatedModel.ScanMultipacked );
-            AVHelper.UpdateThreatDetectionFor( ref updatedAVPolicy, LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Other, updatedModel.ScanOthers );
+            AVHelper.UpdateThreatDetectionFor( ref updatedAVPolicy, LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Autodialers, updatedModel.ScanAutodialers );
+            AVHelper.UpdateThreatDetectionFor( ref updatedAVPolicy, LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.FilesThatMayCauseHarm, updatedModel.ScanFiles );
+            AVHelper.UpdateThreatDetectionFor( ref updatedAVPolicy, LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.MaliciousTools, updatedModel.ScanTools );
+            AVHelper.UpdateThreatDetectionFor( ref updatedAVPolicy, LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.MultipackedFiles, updatedModel.ScanMultipacked );
+            AVHelper.UpdateThreatDetectionFor( ref updatedAVPolicy, LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Others, updatedModel.ScanOthers );
 
             if( updatedModel.ScanProfileFullScan != null )
             {
                 AVHelper.UpdateAntivirusScheduleFor( ref updatedAVPolicy, 
-                                                     LANDETRO.SEP.Core.ConfigurationService.Base.Policies.AntivirusScanMode.FullSystemScan,
+                                                     LANDETRO.SEP.Core.ConfigurationService.Base.Policies.AntivirusScanMode.Full,
                                                      AVHelper.Convert( updatedModel.ScanProfileFullScan ) );
             }
             if( updatedModel.ScanProfileQuickScan != null )
             {
                 AVHelper.UpdateAntivirusScheduleFor( ref updatedAVPolicy,
-                                                     LANDETRO.SEP.Core.ConfigurationService.Base.Policies.AntivirusScanMode.QuickScan,
+                                                     LANDETRO.SEP.Core.ConfigurationService.Base.Policies.AntivirusScanMode.Quick,
                                                      AVHelper.Convert( updatedModel.ScanProfileQuickScan ) );
             }
 
@@ -875,13 +875,13 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch( mode )
             {
-                case ExclusionListMode.UseGlobalListOnly:
-                    return ExclusionListToUseEnumModel.UseGlobalListOnly;
+                case ExclusionListMode.Global:
+                    return ExclusionListToUseEnumModel.GlobalList;
 
-                case ExclusionListMode.UseGlobalListAndPolicyList:
-                    return ExclusionListToUseEnumModel.UseGlobalAndGroupList;
+                case ExclusionListMode.Custom:
+                    return ExclusionListToUseEnumModel.CustomList;
             }
-            return ExclusionListToUseEnumModel.UseGlobalListOnly;
+            return ExclusionListToUseEnumModel.GlobalList;
         }
 
         /// <summary>
@@ -893,13 +893,13 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (mode)
             {
-                case ExclusionListToUseEnumModel.UseGlobalListOnly:
-                    return ExclusionListMode.UseGlobalListOnly;
+                case ExclusionListToUseEnumModel.GlobalList:
+                    return ExclusionListMode.Global;
 
-                case ExclusionListToUseEnumModel.UseGlobalAndGroupList:
-                    return ExclusionListMode.UseGlobalListAndPolicyList;
+                case ExclusionListToUseEnumModel.CustomList:
+                    return ExclusionListMode.Custom;
             }
-            return ExclusionListMode.UseGlobalListOnly;
+            return ExclusionListMode.Global;
         }
 
         /// <summary>
@@ -911,14 +911,14 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (scanFileType)
             {
-                case ScanFileType.AllFiles:
-                    return ScanFileTypeEnumModel.AllFiles;
-                case ScanFileType.SelectFileTypes:
-                    return ScanFileTypeEnumModel.SelectFileTypes;
-                case ScanFileType.Smart:
-                    return ScanFileTypeEnumModel.Smart;
+                case ScanFileType.All:
+                    return ScanFileTypeEnumModel.All;
+                case ScanFileType.Extension:
+                    return ScanFileTypeEnumModel.Extension;
+                case ScanFileType.Format:
+                    return ScanFileTypeEnumModel.Format;
                 default:
-                    return ScanFileTypeEnumModel.AllFiles;
+                    return ScanFileTypeEnumModel.All;
             }
         }
 
@@ -931,14 +931,14 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (scanFileType)
             {
-                case ScanFileTypeEnumModel.AllFiles:
-                    return ScanFileType.AllFiles;
-                case ScanFileTypeEnumModel.SelectFileTypes:
-                    return ScanFileType.SelectFileTypes;
-                case ScanFileTypeEnumModel.Smart:
-                    return ScanFileType.Smart;
+                case ScanFileTypeEnumModel.All:
+                    return ScanFileType.All;
+                case ScanFileTypeEnumModel.Extension:
+                    return ScanFileType.Extension;
+                case ScanFileTypeEnumModel.Format:
+                    return ScanFileType.Format;
                 default:
-                    return ScanFileType.AllFiles;
+                    return ScanFileType.All;
             }
         }
 
@@ -951,12 +951,12 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (heuristicAnalysis)
             {
-                case HeuristicAnalysis.HighLevel:
-                    return HeuristicAnalysisEnumModel.HighLevel;
-                case HeuristicAnalysis.LowLevel:
-                    return HeuristicAnalysisEnumModel.LowLevel;
-                case HeuristicAnalysis.MediumLevel:
-                    return HeuristicAnalysisEnumModel.MediumLevel;
+                case HeuristicAnalysis.Deep:
+                    return HeuristicAnalysisEnumModel.Deep;
+                case HeuristicAnalysis.Light:
+                    return HeuristicAnalysisEnumModel.Light;
+                case HeuristicAnalysis.Medium:
+                    return HeuristicAnalysisEnumModel.Medium;
                 default:
                     return HeuristicAnalysisEnumModel.Off;
             }
@@ -971,12 +971,12 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (heuristicAnalysis)
             {
-                case HeuristicAnalysisEnumModel.HighLevel:
-                    return HeuristicAnalysis.HighLevel;
-                case HeuristicAnalysisEnumModel.LowLevel:
-                    return HeuristicAnalysis.LowLevel;
-                case HeuristicAnalysisEnumModel.MediumLevel:
-                    return HeuristicAnalysis.MediumLevel;
+                case HeuristicAnalysisEnumModel.Deep:
+                    return HeuristicAnalysis.Deep;
+                case HeuristicAnalysisEnumModel.Light:
+                    return HeuristicAnalysis.Light;
+                case HeuristicAnalysisEnumModel.Medium:
+                    return HeuristicAnalysis.Medium;
                 default:
                     return HeuristicAnalysis.Off;
             }
@@ -1063,7 +1063,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 Date = DateTime.Now,
                 Time = "17:00",
                 Occurrence = ScanOccurrenceEnumModel.Weekly,
-                DayOfMonth = DayOfMonthEnumModel.Day_1,
+                DayOfMonth = DayOfMonthEnumModel.First,
                 DayOfWeek = DayOfWeekEnumModel.Monday,
                 DaysOfWeek = new List<DayOfWeekEnumModel>(),
                 MonthlyDayOfWeek = DayOfWeekEnumModel.Monday,
@@ -1209,20 +1209,20 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (threatType)
             {
-                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Autodialer:
-                    return ThreatTypeEnumModel.Autodialer;
-                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Files:
-                    return ThreatTypeEnumModel.Files;
-                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Tools:
-                    return ThreatTypeEnumModel.Tools;
-                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Multipacked:
-                    return ThreatTypeEnumModel.Multipacked;
-                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Other:
-                    return ThreatTypeEnumModel.Other;
-                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Trojan:
-                    return ThreatTypeEnumModel.Trojan;
-                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Virus:
-                    return ThreatTypeEnumModel.Virus;
+                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Autodialers:
+                    return ThreatTypeEnumModel.Autodialers;
+                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.FilesThatMayCauseHarm:
+                    return ThreatTypeEnumModel.FilesThatMayCauseHarm;
+                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.MaliciousTools:
+                    return ThreatTypeEnumModel.MaliciousTools;
+                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.MultipackedFiles:
+                    return ThreatTypeEnumModel.MultipackedFiles;
+                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Others:
+                    return ThreatTypeEnumModel.Others;
+                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.TrojanPrograms:
+                    return ThreatTypeEnumModel.TrojanPrograms;
+                case LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.VirusesAndWorms:
+                    return ThreatTypeEnumModel.VirusesAndWorms;
 
                 default:
                     return ThreatTypeEnumModel.Adware;
@@ -1238,20 +1238,20 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (threatType)
             {
-                case ThreatTypeEnumModel.Autodialer:
-                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Autodialer;
-                case ThreatTypeEnumModel.Files:
-                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Files;
-                case ThreatTypeEnumModel.Tools:
-                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Tools;
-                case ThreatTypeEnumModel.Multipacked:
-                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Multipacked;
-                case ThreatTypeEnumModel.Other:
-                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Other;
-                case ThreatTypeEnumModel.Trojan:
-                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Trojan;
-                case ThreatTypeEnumModel.Virus:
-                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Virus;
+                case ThreatTypeEnumModel.Autodialers:
+                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Autodialers;
+                case ThreatTypeEnumModel.FilesThatMayCauseHarm:
+                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.FilesThatMayCauseHarm;
+                case ThreatTypeEnumModel.MaliciousTools:
+                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.MaliciousTools;
+                case ThreatTypeEnumModel.MultipackedFiles:
+                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.MultipackedFiles;
+                case ThreatTypeEnumModel.Others:
+                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Others;
+                case ThreatTypeEnumModel.TrojanPrograms:
+                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.TrojanPrograms;
+                case ThreatTypeEnumModel.VirusesAndWorms:
+                    return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.VirusesAndWorms;
                 default:
                     return LANDETRO.SEP.Core.ConfigurationService.Base.Policies.ThreatType.Adware;
             }

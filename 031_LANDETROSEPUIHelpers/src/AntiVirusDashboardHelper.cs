@@ -4,7 +4,6 @@ using System.Linq;
 using LANDETRO.SEP.UI.Models.Dashboard.AntiVirus;
 using LANDETRO.SEP.UI.Models.Device;
 using LANDETRO.SEP.Store.Base.Data.Antivirus.Filters;
-using LANDETRO.SEP.UI.Models.Other;
 using LANDETRO.SEP.Store.Base.Data;
 using LANDETRO.SEP.UI.Models.Group;
 using System;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Logging;
+using SoftwareCategory = LANDETRO.SEP.UI.Models.Device.SoftwareCategory;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Store.Base.Data;
 using LANDETRO.SEP.UI.Gateway;
@@ -464,7 +464,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     {
                         toReturnList.Add(new DeviceCardSoftwareModel
                         {
-                            Category = SoftwareCategory.Others,
+                            Category = SoftwareCategory.Other,
                             Name = software.Name,
                             Vendor = software.Publisher,
                             Version = software.Version
@@ -477,11 +477,11 @@ namespace LANDETRO.SEP.UI.Helpers
                 if (softwaresSpecificSoftware != null)
                 {
                     //AntiPhishingSoftware
-                    toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.AntiPhishingSoftware, SoftwareCategory.AntiPhising));
+                    toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.AntiPhishingSoftware, SoftwareCategory.AntiPhishing));
                     //AntivirusSoftware
                     toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.AntivirusSoftware, SoftwareCategory.AntiVirus));
                     //BackupClientSoftware
-                    toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.BackupClientSoftware, SoftwareCategory.Backup));
+                    toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.BackupClientSoftware, SoftwareCategory.BackupClient));
                     //DataLossPreventionSoftware
                     toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.DataLossPreventionSoftware, SoftwareCategory.DataLossPrevention));
                     //DeviceAccessControlSoftware
@@ -493,7 +493,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     //HealthAgentSoftware
                     toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.HealthAgentSoftware, SoftwareCategory.HealthAgent));
                     //InstantMessengerSoftware
-                    toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.InstantMessengerSoftware, SoftwareCategory.InstantMessenger));
+                    toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.InstantMessengerSoftware, SoftwareCategory.InstantMessanger));
                     //P2pSoftware
                     toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.P2pSoftware, SoftwareCategory.P2P));
                     //PatchManagementSoftware
@@ -505,7 +505,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     //VpnClientSoftware
                     toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.VpnClientSoftware, SoftwareCategory.VpnClient));
                     //WebBrowserSoftware
-                    toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.WebBrowserSoftware, SoftwareCategory.Browser));
+                    toReturnList.AddRange(GetSoftwareModels(softwaresSpecificSoftware.WebBrowserSoftware, SoftwareCategory.WebBrowser));
                 }
             }
 
@@ -753,7 +753,7 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             return new DeviceCardUsbModel()
             {
-                DeviceHardwareType = HardwareType.Usb,
+                DeviceHardwareType = HardwareType.USB,
                 Manufacturer = usb.Manufacturer,
                 Name = usb.Name,
                 Detail = usb.Description,
@@ -789,7 +789,7 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             return new DeviceCardDisplayModel()
             {
-                DeviceHardwareType = HardwareType.Graphics,
+                DeviceHardwareType = HardwareType.Display,
                 Manufacturer = display.Manufacturer,
                 Name = display.Name,
                 Detail = display.Description,
@@ -801,7 +801,7 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             return new DeviceCardMotherboardModel()
             {
-                DeviceHardwareType = HardwareType.Motherboard,
+                DeviceHardwareType = HardwareType.Motherboards,
                 Manufacturer = hardwareMotherboard.BoardManufacturer,
                 Name = hardwareMotherboard.BoardProductName,
                 Detail = hardwareMotherboard.Description,
@@ -818,7 +818,7 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             return new DeviceCardProcessorModel()
             {
-                DeviceHardwareType = HardwareType.Processor,
+                DeviceHardwareType = HardwareType.Processors,
                 Manufacturer = processor.Vendor,
                 Vendor = processor.Vendor,
                 Speed = (long)processor.Speed,
@@ -846,7 +846,7 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             return new DeviceCardDriveModel()
             {
-                DeviceHardwareType = HardwareType.Storage,
+                DeviceHardwareType = HardwareType.Drives,
                 Manufacturer = string.Empty,
                 Name = drive.Name,
                 Detail = drive.FileSystem,
@@ -868,7 +868,7 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             return new DeviceCardStorageDevicesModel()
             {
-                DeviceHardwareType = HardwareType.Hardware,
+                DeviceHardwareType = HardwareType.StorageDevices,
                 Manufacturer = storageDevice.Manufacturer,
                 Type = storageDevice.MediaType.ToString(),
                 Interface = storageDevice.InterfaceType,

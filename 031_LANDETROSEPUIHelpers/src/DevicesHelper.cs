@@ -5,6 +5,7 @@ namespace LANDETRO.SEP.UI.Helpers
     using LANDETRO.SEP.Core.ConfigurationService.Base;
     using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
     using LANDETRO.SEP.Core.ConfigurationService.Base.Patch_Management;
+    using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
     using AgentCommunicationSettings = LANDETRO.SEP.Core.ControllerManager.Base.AgentCommunicationSettings;
     using DeviceType = LANDETRO.SEP.Core.ConfigurationService.Base.DeviceType;
     using LANDETRO.SEP.Store.Base.Data;

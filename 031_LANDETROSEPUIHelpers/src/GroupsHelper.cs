@@ -465,7 +465,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     return AssetTrackingHelper.IsPolicyEnabled(groupGuid);                    
                 case ServiceTypeModel.PatchManagement:
                     return PatchMgmtHelper.IsPolicyEnabled(groupGuid);
-                case ServiceTypeModel.Security:
+                case ServiceTypeModel.EndPointControl:
                     return EndPointControlHelper.IsPolicyEnabled(groupGuid);                        
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -492,7 +492,7 @@ namespace LANDETRO.SEP.UI.Helpers
                         new GroupServiceModel{Type = ServiceTypeModel.AntiVirus, Enabled = GroupsHelper.IsServiceEnabled(x.Guid, ServiceTypeModel.AntiVirus)},
                         new GroupServiceModel{Type = ServiceTypeModel.PatchManagement, Enabled = GroupsHelper.IsServiceEnabled(x.Guid, ServiceTypeModel.PatchManagement)},
                         new GroupServiceModel{Type = ServiceTypeModel.AssetTracking, Enabled = GroupsHelper.IsServiceEnabled(x.Guid, ServiceTypeModel.AssetTracking)},
-                        new GroupServiceModel{Type = ServiceTypeModel.Security, Enabled = GroupsHelper.IsServiceEnabled(x.Guid, ServiceTypeModel.Security)},
+                        new GroupServiceModel{Type = ServiceTypeModel.EndPointControl, Enabled = GroupsHelper.IsServiceEnabled(x.Guid, ServiceTypeModel.EndPointControl)},
                     }
                 }).ToList();
             return model;
@@ -643,7 +643,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     // Each service is saved in its own call, and each call round-trips the
                     // configuration twice. A failure partway through leaves only some services
                     // related to the new group.
-                    foreach (ServiceTypeModel svc in new ServiceTypeModel[] { ServiceTypeModel.AntiVirus, ServiceTypeModel.AssetTracking, ServiceTypeModel.Security, ServiceTypeModel.PatchManagement })
+                    foreach (ServiceTypeModel svc in new ServiceTypeModel[] { ServiceTypeModel.AntiVirus, ServiceTypeModel.AssetTracking, ServiceTypeModel.EndPointControl, ServiceTypeModel.PatchManagement })
                     {
                         List<GroupPolicyRelation> groupPolicyRelList = new List<GroupPolicyRelation>();
                         groupPolicyRelList.Add(new GroupPolicyRelation
@@ -1186,7 +1186,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     return Service.AntiVirus;
                 case ServiceTypeModel.PatchManagement:
                     return Service.PatchManagement;
-                case ServiceTypeModel.Security:
+                case ServiceTypeModel.EndPointControl:
                     return Service.EndPointControl;
                 default:
                     return Service.AssetTracking;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using FEWISConstants = LANDETRO.SEP.Base.Constants.Constants;
 
 using LANDETRO.SEP.UI.Models.Notifications;
 using NotCS = LANDETRO.SEP.Core.NotificationServices.Base;

@@ -589,7 +589,7 @@ namespace LANDETRO.SEP.UI.Helpers
             // * If it is a major upgrade, flag it as so
             if(pi.IsMajorVersionUpgrade)
             {
-                return PatchUpdateTypeModel.MajorVersionUpgrade;
+                return PatchUpdateTypeModel.IsMajorVer;
             }
 
             switch (pi.UpdateType)

@@ -230,7 +230,7 @@ namespace LANDETRO.SEP.UI.Helpers
             catch (Exception ex)
             {
                 HelperBase.LogError(ex, Category, "ValidateDbConnectionString() Failed.");
-                return new PostInstallDbConStringResult { ResultType = PostInstallDbConStringResultType.Other };
+                return new PostInstallDbConStringResult { ResultType = PostInstallDbConStringResultType.Unknown };
             }
         }
 

@@ -1,5 +1,4 @@
 using LANDETRO.SEP.Core.ConfigurationService.Base;
-using LANDETRO.SEP.Core.ConfigurationService.Base.MOAs;
 using LANDETRO.SEP.Core.UserSearcher.Base;
 using LANDETRO.SEP.UI.Models.Group.Policies;
 using LANDETRO.SEP.UI.Models.Services;

@@ -36,7 +36,7 @@ namespace LANDETRO.SEP.UI.Helpers
 
             foreach (ServiceTypeModel serviceType in Enum.GetValues(typeof(ServiceTypeModel)).Cast<ServiceTypeModel>())
             {
-                if (serviceType == ServiceTypeModel.CommonStuffStatus)
+                if (serviceType == ServiceTypeModel.Unknown)
                     continue; // Skip since it is not used for licensing.
                 if (LicensingHelper.IsServiceEnabled(serviceType))
                     cnt++;
@@ -81,17 +81,17 @@ namespace LANDETRO.SEP.UI.Helpers
                     {
                         case LicServiceStatusModel.Overused:
                         case LicServiceStatusModel.Expired:
-                            svcStatus.ServiceLicenseStatus = ServiceLicenseStatusEnumModel.Disabled;
+                            svcStatus.ServiceLicenseStatus = ServiceLicenseStatusEnumModel.Expired;
                             break;
 
-                        case LicServiceStatusModel.NotFound:
+                        case LicServiceStatusModel.NotPurchased:
                         case LicServiceStatusModel.ServiceDisabled:
                         case LicServiceStatusModel.RecoverExpired:
-                            svcStatus.ServiceLicenseStatus = ServiceLicenseStatusEnumModel.Eval;
+                            svcStatus.ServiceLicenseStatus = ServiceLicenseStatusEnumModel.TrialPossible;
                             break;
 
-                        case LicServiceStatusModel.Active:
-                            svcStatus.ServiceLicenseStatus = ServiceLicenseStatusEnumModel.AccountRegistered;
+                        case LicServiceStatusModel.Valid:
+                            svcStatus.ServiceLicenseStatus = ServiceLicenseStatusEnumModel.Licensed;
                             break;
 
                         default: break;
@@ -127,7 +127,7 @@ namespace LANDETRO.SEP.UI.Helpers
             if (enable)
             {
                 GroupsHelper.SetGroupsServiceEnabledAndRestDisabledValue(new string[] { "*" }, serviceType);
-                if ((serviceType == ServiceTypeModel.ATTBaseStatus) || (serviceType == ServiceTypeModel.AntivirusStatus) || (serviceType == ServiceTypeModel.EndpointStatus)) // Configured services
+                if ((serviceType == ServiceTypeModel.PatchManagement) || (serviceType == ServiceTypeModel.AntiVirus) || (serviceType == ServiceTypeModel.EndPointControl)) // Configured services
                     LANDETRO.SEP.UI.Gateway.Communication.RemoteLicensingInfo.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).RegisterService(LicensingHelper.ConvertLicSvcModel(serviceType));
             }
             else
@@ -140,11 +140,11 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             LogInfo("SaveServiceInfo ...", _cat);
 
-            ServiceTypeModel serviceType = ServiceTypeModel.CommonStuffStatus;
+            ServiceTypeModel serviceType = ServiceTypeModel.Unknown;
 
             if (svcStatus is AVServiceStatusModel)
             {
-                serviceType = ServiceTypeModel.AntivirusStatus;
+                serviceType = ServiceTypeModel.AntiVirus;
 
                 try
                 {
@@ -182,7 +182,7 @@ namespace LANDETRO.SEP.UI.Helpers
             }
             else if (svcStatus is ECServiceStatusModel)
             {
-                serviceType = ServiceTypeModel.EndpointStatus;
+                serviceType = ServiceTypeModel.EndPointControl;
 
                 try
                 {
@@ -241,11 +241,11 @@ namespace LANDETRO.SEP.UI.Helpers
             else if (svcStatus is ATServiceStatusModel)
             {
                 LogInfo("SaveServiceInfo ATServiceStatusModel ...", _cat);
-                serviceType = ServiceTypeModel.ATContentStatus;
+                serviceType = ServiceTypeModel.AssetTracking;
             }
             else if (svcStatus != null)
             {
-                serviceType = ServiceTypeModel.ATTBaseStatus;
+                serviceType = ServiceTypeModel.PatchManagement;
             }
             else
                 throw new Exception("Unknown service type while saving service info");
@@ -255,7 +255,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 try
                 {
                     GroupsHelper.SetGroupsServiceEnabledAndRestDisabledValue(svcStatus.GrpGuidsWithSvcEnabled, serviceType);
-                    if (serviceType != ServiceTypeModel.ATContentStatus)
+                    if (serviceType != ServiceTypeModel.AssetTracking)
                         LANDETRO.SEP.UI.Gateway.Communication.RemoteLicensingInfo.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).RegisterService(LicensingHelper.ConvertLicSvcModel(serviceType));
                 }
                 catch (Exception ex)

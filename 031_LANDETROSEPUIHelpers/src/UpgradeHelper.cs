@@ -1,7 +1,7 @@
 using System.Linq;
 using LANDETRO.SEP.UI.Gateway.Communication;
 using LANDETRO.SEP.UI.Models.PostInstall;
-using LANDETRO.SEP.UI.Models.PostInstall.PostInstallSettings.DatabaseSettings;
+using static LANDETRO.SEP.UI.Models.PostInstall.PostInstallSettings.DatabaseSettings;
 using LANDETRO.SEP.UI.Models.Upgrade;
 
 namespace LANDETRO.SEP.UI.Helpers

@@ -43,7 +43,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
 
-        [ALRADEXAuthorize(UIPermissionType.EditGroup)]
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult SaveGrpPolicySettings(string grpGuid, AVPolicySettingsModel avPolicyModel)
         {
             return CallHandlingJsonException(() =>
@@ -66,7 +66,7 @@ namespace LANDETRO.SEP.UI.Controllers
                 // so it always needs view permission.
                 if (!PermissionsHelper.IsUserAllowedToViewGroups(grpGuid))
                 {
-                    throw new UIInternalException(INVALID_OPERATION);
+                    throw new UIInternalException("AccessDenied");
                 }
                 string modifyOn = string.Empty;
                 // The modification value returned from the helper becomes the file name prefix,
@@ -81,7 +81,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         [AuthorizeAttribute]
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.EditGroup)]
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult ImportGrpPolicySettings(HttpPostedFileBase userImportFile, string grpGuid)
         {
             return CallHandlingJsonException(() =>
@@ -115,7 +115,7 @@ namespace LANDETRO.SEP.UI.Controllers
             {
                 if (!PermissionsHelper.IsUserAllowedToViewGroups(grpGuid))
                 {
-                    throw new UIInternalException(INVALID_OPERATION);
+                    throw new UIInternalException("AccessDenied");
                 }
                 string modifyOn = string.Empty;
                 // Exports only the exclusion list of the policy; the file name ends in
@@ -138,7 +138,7 @@ namespace LANDETRO.SEP.UI.Controllers
 
         [AuthorizeAttribute]
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.EditGroup)]
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult ImportGrpPolicyExclusionListSettings(HttpPostedFileBase userImportFile, string grpGuid)
         {
             return CallHandlingJsonException(() =>
@@ -209,7 +209,7 @@ namespace LANDETRO.SEP.UI.Controllers
             return CallHandlingJsonException(() =>
             {
                 // The limit is checked against the AV service type for the given groups.
-                return Json(new { Result = JSON_OK, ExceedLimit = LicensingHelper.ExceedLicenseLimit(ServiceTypeModel.AV, groupGuids) }, JsonRequestBehavior.AllowGet);
+                return Json(new { Result = JSON_OK, ExceedLimit = LicensingHelper.ExceedLicenseLimit(ServiceTypeModel.AntiVirus, groupGuids) }, JsonRequestBehavior.AllowGet);
             });
         }
     }

@@ -48,7 +48,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
 
-        [ALRADEXAuthorize(UIPermissionType.EditGroup)]
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult SaveGrpPolicySettings(string groupGuid, AssetTrackingModel AssetTrackingModel)
         {
             return CallHandlingJsonException(() =>

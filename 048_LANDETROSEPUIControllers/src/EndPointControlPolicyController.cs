@@ -54,7 +54,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="grpGuid">the group guid</param>
         /// <param name="ecPolicyModel">the policy model settings</param>
         /// <returns></returns>
-        [ALRADEXAuthorize(UIPermissionType.ModifyGroup)]
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult SaveGroupPolicySettings(string grpGuid, ECPolicySettingsModel ecPolicyModel)
         {
             return CallHandlingJsonException(() =>
@@ -109,7 +109,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns></returns>
         [Authorize]
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.ModifyGroup)]
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult ImportGroupPolicySettings(HttpPostedFileBase userImportFile, string groupGuid)
         {
             return CallHandlingJsonException(() =>
@@ -178,7 +178,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns></returns>
         [Authorize]
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.ModifyGroup)]
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult ImportPolicyRuleCustomExceptions(HttpPostedFileBase userImportFile, string groupGuid, string policyGuid, bool importBlacklist)
         {
             return CallHandlingJsonException(() =>
@@ -217,9 +217,9 @@ namespace LANDETRO.SEP.UI.Controllers
         {
             return CallHandlingJsonException(() =>
             {
-                string parsedDeviceIdentity, deviceClassType;
+                string parsedDeviceIdentity = null, deviceClassType = null;
 
-                if (EndPointControlHelper.ParseHardwareId(hardwareID, out parsedDeviceIdentity, out deviceClassType))
+                if (EndPointControlHelper.ParseHardwareId(hardwareID, ref parsedDeviceIdentity, ref deviceClassType))
                 {
                     return Json(new
                     {
@@ -382,7 +382,7 @@ namespace LANDETRO.SEP.UI.Controllers
         {
             return CallHandlingJsonException(() =>
             {
-                string retVal = LANDETRO.SEP.UI.Helpers.EndPointControlInfrastructure.ContentAwarenessTemplateCreation.EditDictionaryFile(dictionaryName);
+                LANDETRO.SEP.UI.Helpers.EndPointControlInfrastructure.ContentAwarenessTemplateCreation.EditDictionaryFile(dictionaryName);
                 return Json(new
                 {
                     Result = JSON_OK

@@ -48,7 +48,7 @@ namespace LANDETRO.SEP.UI.Controllers
             });
         }
 
-        [ALRADEXAuthorize(UIPermissionType.ModifyGroupPolicies)]
+        [ALRADEXAuthorize(UIPermissionType.ModifyPolicySettings)]
         public ActionResult SaveGrpPolicySettings(string grpGuid, PatchMgmtModel patchMgmtModel)
         {
             return CallHandlingJsonException(() =>
@@ -82,7 +82,7 @@ namespace LANDETRO.SEP.UI.Controllers
             });
         }
 
-        [AuthorizeAttribute, HttpPost, ALRADEXAuthorize(UIPermissionType.ModifyGroupPolicies)]
+        [AuthorizeAttribute, HttpPost, ALRADEXAuthorize(UIPermissionType.ModifyPolicySettings)]
         public ActionResult ImportGrpPolicySettings(HttpPostedFileBase userImportFile, string grpGuid)
         {
             return CallHandlingJsonException(() =>
@@ -152,7 +152,7 @@ namespace LANDETRO.SEP.UI.Controllers
         {
             return CallHandlingJsonException(() =>
             {
-                return Json(new { status = JSON_OK, exceedLicense = LicensingHelper.ExceedLicenseLimit(ServiceTypeModel.PMAgent, groupGuids) }, JsonRequestBehavior.AllowGet);
+                return Json(new { status = JSON_OK, exceedLicense = LicensingHelper.ExceedLicenseLimit(ServiceTypeModel.PatchManagement, groupGuids) }, JsonRequestBehavior.AllowGet);
             });
         }
     }

@@ -29,7 +29,7 @@ namespace LANDETRO.SEP.UI.Controllers
         #region Views
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.RolesPermissionManagement)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         [OutputCache(NoStore = true, Duration = 0)]
         public ActionResult RolesPermissions(bool partial = false)
         {
@@ -48,7 +48,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(NoStore = true, Duration = 0)]
         public ActionResult LicensingSettings(bool partial = false)
         {
@@ -81,7 +81,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetProxySettings()
         {
@@ -90,7 +90,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult SaveProxySettings(ProxySettingsModel model)
         {
             return CallHandlingJsonException(() =>
@@ -101,7 +101,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult TestProxySettings(ProxySettingsModel model)
         {
             return CallHandlingJsonException(() =>
@@ -112,7 +112,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(NoStore = true, Duration = 0)]
         public ActionResult EmailSettings(bool partial = false)
         {
@@ -129,7 +129,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetSMTPSettings()
         {
@@ -138,7 +138,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult SaveSMTPSettings(SMTPSettingsModel model)
         {
             return CallHandlingJsonException(() =>
@@ -149,7 +149,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult TestSMTPSettings(SMTPSettingsModel model)
         {
             return CallHandlingJsonException(() =>
@@ -160,7 +160,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(NoStore = true, Duration = 0)]
         public ActionResult Notifications(bool partial = false)
         {
@@ -177,7 +177,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetNotificationAdmins()
         {
@@ -186,7 +186,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult SaveNotificationAdmins(List<AdminNotEmailModel> adminList)
         {
             return CallHandlingJsonException(() =>
@@ -197,7 +197,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult DeleteNotificationAdmins(string ctrlGuid)
         {
             return CallHandlingJsonException(() =>
@@ -208,7 +208,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult ClearNotificationAdmins()
         {
             return CallHandlingJsonException(() =>
@@ -219,7 +219,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(NoStore = true, Duration = 0)]
         public ActionResult NetworkControl(bool partial = false)
         {
@@ -236,7 +236,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetNetworkControlSettings()
         {
@@ -252,7 +252,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult SaveNetworkControlSettings(NetworkControlModel model)
         {
             return CallHandlingJsonException(() =>
@@ -263,7 +263,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult DeleteController(string ctrlGuid)
         {
             return CallHandlingJsonException(() =>
@@ -274,7 +274,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(NoStore = true, Duration = 0)]
         public ActionResult PlatformUpdates(bool partial = false)
         {
@@ -294,7 +294,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetInstalledUpdates()
         {
@@ -303,7 +303,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetAvailableUpdates()
         {
@@ -312,7 +312,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetManualMajorUpgrade()
         {
@@ -321,7 +321,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult InstallAvailableUpdates()
         {
             return CallHandlingJsonException(() =>
@@ -358,7 +358,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetPlatformUpdatesSettings()
         {
@@ -367,7 +367,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.Settings)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult SavePlatformUpdatesSettings(PlatformUpdatesSettingsModel model)
         {
             return CallHandlingJsonException(() =>

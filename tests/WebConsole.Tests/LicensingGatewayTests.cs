@@ -42,6 +42,19 @@ namespace WebConsole.Tests
             gateway.ScanUsage();
         }
 
+        /// <summary>
+        /// First-time setup's sign-in to the vendor's cloud goes to the licensing service's user
+        /// check: the licence server stand-in refuses, so the connection does not count.
+        /// </summary>
+        [Fact]
+        public void PostInstallCloudSignInIsRefusedByTheLicensingService()
+        {
+            Publish(typeof(LicensingInfo), typeof(ILicensingInfo));
+            var gateway = RemotePostInstall.Singleton(() => false);
+
+            Assert.False(gateway.ConnectToUnicorn("admin@acme.test", "Passw0rd!", null));
+        }
+
         private void Publish(Type service, Type contract)
         {
             string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", FreePort(), service.Name);

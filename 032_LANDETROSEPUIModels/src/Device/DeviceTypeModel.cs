@@ -10,6 +10,7 @@ namespace LANDETRO.SEP.UI.Models.Device
         /// </summary>
         DC,
         Server,
-        Workstation
+        Workstation,
+        NotServerOS
     }
 }

@@ -6,12 +6,16 @@ namespace LANDETRO.SEP.UI.Models.Device
     public enum ServiceTypeModel
     {
         /// <summary>
-        /// Implicit numbering; Unknown is last at 4.
+        /// Implicit numbering; Unknown is 4.
         /// </summary>
         AntiVirus,
         PatchManagement,
         AssetTracking,
         EndPointControl,
-        Unknown
+        Unknown,
+        OperatingSystemAndSoftware,
+        Monitoring,
+        PeerToPeer,
+        RemoteControl
     }
 }

@@ -12,6 +12,12 @@ namespace LANDETRO.SEP.UI.Models.Device
         Installing,
         Failed,
         LoginFailed,
-        Installed
+        Installed,
+        Healthy,
+        Offline,
+        MissingServices,
+        Unreachable,
+        Unknown,
+        UnManaged
     }
 }

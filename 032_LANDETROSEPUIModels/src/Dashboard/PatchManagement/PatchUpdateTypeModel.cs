@@ -12,6 +12,9 @@ namespace LANDETRO.SEP.UI.Models.Dashboard.PatchManagement
         SecurityUpdate = 1,
         NonSecurityUpdate = 2,
         ServicePack = 3,
-        IsMajorVer=4
+        IsMajorVer=4,
+        Critical = 5,
+        FeaturePack = 6,
+        Functional = 7
     }
 }

@@ -11,6 +11,10 @@ namespace LANDETRO.SEP.UI.Models.Group.Policies
         SmartMode,
         AccessAndModification,
         AccessOnly,
-        Execution
+        Execution,
+        Disinfect,
+        Quarantine,
+        None,
+        AskUser
     }
 }

@@ -11,6 +11,10 @@ namespace LANDETRO.SEP.UI.Models.Group.Policies
         High = 0,
         Medium = 1,
         Low = 2,
-        Custom = 3
+        Custom = 3,
+        Normal = 4,
+        UnwantedFiles = 5,
+        SecurityRisks = 6,
+        Paranoid = 7
     }
 }

@@ -10,6 +10,9 @@ namespace LANDETRO.SEP.UI.Models.Settings.Licensing
         Trial,
         Invalid,
         GracePeriod,
-        NotPurchased
+        NotPurchased,
+        Overused,
+        RecoverExpired,
+        ServiceDisabled
     }
 }

@@ -10,5 +10,9 @@ namespace LANDETRO.SEP.UI.Models.Settings.Licensing
         Monthly,
         Yearly,
         Unknown,
+        Individual,
+        SMB,
+        Shared,
+        Enterprise
     }
 }

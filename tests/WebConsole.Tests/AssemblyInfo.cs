@@ -1,0 +1,2 @@
+// The tests share the tenants file and the client settings path of the gateway.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
