@@ -4,6 +4,8 @@ namespace LANDETRO.Common.WCF.Base
     using System.Collections.Generic;
     using System.Linq;
     using System.Reflection;
+    using System.Runtime.Remoting.Messaging;
+    using System.Runtime.Remoting.Proxies;
     using System.ServiceModel;
     using System.Threading;
 
@@ -38,7 +40,7 @@ namespace LANDETRO.Common.WCF.Base
             {
                 lock (subscribersLock)
                 {
-                    return subscribers.Select(s => s.Callback).ToList();
+                    return subscribers.Select(s => s.Handed).ToList();
                 }
             }
         }
@@ -68,6 +70,8 @@ namespace LANDETRO.Common.WCF.Base
             {
                 subscriber.Tenant = GetSubscriberTenant(callback);
             }
+
+            subscriber.Handed = MonoRuntime.IsRunning && InheritsTenantName ? (T)new KnownTenantCallback(callback, subscriber.Tenant).GetTransparentProxy() : callback;
 
             lock (subscribersLock)
             {
@@ -106,7 +110,7 @@ namespace LANDETRO.Common.WCF.Base
             {
                 return subscribers
                     .Where(s => s.AllTenants || string.Equals(s.Tenant, tenantName, StringComparison.InvariantCultureIgnoreCase))
-                    .Select(s => s.Callback)
+                    .Select(s => s.Handed)
                     .ToList();
             }
         }
@@ -136,11 +140,63 @@ namespace LANDETRO.Common.WCF.Base
             return tenantName == null ? null : (string)tenantName.Invoke(callback, null);
         }
 
+        /// <summary>
+        /// Whether T takes its TenantName operation from a base interface. Mono builds a service's
+        /// callback channel from the operations T declares itself, so a TenantName call through the
+        /// base interface fails there ("Object does not match target type"); and a Mono service
+        /// waits for a callback's reply on the same channel its dispatcher reads, which can take the
+        /// reply first and leave the call hanging.
+        /// </summary>
+        private static readonly bool InheritsTenantName = typeof(T).GetMethod("TenantName", Type.EmptyTypes) == null
+            && typeof(T).GetInterfaces().Any(i => i.GetMethod("TenantName", Type.EmptyTypes) != null);
+
+        /// <summary>
+        /// Under Mono, what the service gets for such a subscriber: TenantName answers the tenant
+        /// known at registration (none for a subscriber of all tenants), every other call goes to
+        /// the callback channel.
+        /// </summary>
+        private class KnownTenantCallback : RealProxy
+        {
+            private readonly T callback;
+
+            private readonly string tenant;
+
+            public KnownTenantCallback(T callback, string tenant)
+                : base(typeof(T))
+            {
+                this.callback = callback;
+                this.tenant = tenant;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                if (call.MethodName == "TenantName" && call.ArgCount == 0)
+                {
+                    return new ReturnMessage(tenant, null, 0, call.LogicalCallContext, call);
+                }
+
+                try
+                {
+                    return new ReturnMessage(call.MethodBase.Invoke(callback, call.Args), null, 0, call.LogicalCallContext, call);
+                }
+                catch (TargetInvocationException ex)
+                {
+                    return new ReturnMessage(ex.InnerException, call);
+                }
+            }
+        }
+
         private class Subscriber
         {
             public string ClientIdentifier;
 
             public T Callback;
+
+            /// <summary>
+            /// The callback as ActiveSubscribers and GetAuthorizedSubscribersForTenant hand it out.
+            /// </summary>
+            public T Handed;
 
             public bool AllTenants;
 

@@ -15,14 +15,14 @@ namespace ConfigurationService.Tests
     {
         public const string Name = "sepcs_tests";
 
-        public ConfigurationDatabase()
+        public ConfigurationDatabase(string name = Name)
         {
             string host = Setting("SEP_DB_HOST", "127.0.0.1");
             string port = Setting("SEP_DB_PORT", "3306");
             string user = Setting("SEP_DB_USER", "sep");
             string password = Setting("SEP_DB_PASSWORD", "sep");
             string server = string.Format("server={0};port={1};uid={2};pwd={3}", host, port, user, password);
-            ConnectionString = server + ";database=" + Name;
+            ConnectionString = server + ";database=" + name;
 
             try
             {
@@ -30,7 +30,7 @@ namespace ConfigurationService.Tests
                 using (var command = connection.CreateCommand())
                 {
                     connection.Open();
-                    command.CommandText = "DROP DATABASE IF EXISTS `" + Name + "`";
+                    command.CommandText = "DROP DATABASE IF EXISTS `" + name + "`";
                     command.ExecuteNonQuery();
                 }
             }
@@ -44,7 +44,7 @@ namespace ConfigurationService.Tests
                 UseShellExecute = false,
                 RedirectStandardError = true,
             };
-            start.EnvironmentVariables["SEP_DB_NAME"] = Name;
+            start.EnvironmentVariables["SEP_DB_NAME"] = name;
             using (var script = Process.Start(start))
             {
                 string errors = script.StandardError.ReadToEnd();

@@ -27,13 +27,18 @@ namespace ConfigurationService.Tests
     /// post-install does it (SetPostInstall). Start() gives a new service on the same configuration
     /// folder, as after a restart.
     /// </summary>
-    public sealed class ConfigurationServiceFixture : IDisposable
+    public class ConfigurationServiceFixture : IDisposable
     {
         public const string Tenant = "Acme";
 
         public ConfigurationServiceFixture()
+            : this(ConfigurationDatabase.Name, Tenant)
         {
-            Database = new ConfigurationDatabase();
+        }
+
+        internal ConfigurationServiceFixture(string database, string tenant)
+        {
+            Database = new ConfigurationDatabase(database);
             ConfigDir = Path.Combine(Path.GetTempPath(), "cs-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(ConfigDir);
 
@@ -48,7 +53,7 @@ namespace ConfigurationService.Tests
             AsSystem();
             Service.SetPostInstall(new PostInstallSettings
             {
-                CompanyName = Tenant,
+                CompanyName = tenant,
                 AdminGroupName = "Security Admins",
                 AdminGroupGuid = Guid.NewGuid().ToString(),
                 IsEmbedded = false,
