@@ -54,6 +54,28 @@ namespace LANDETRO.SEP.Store.Base
         [EnumMember()]
         Moved = 21,
         [EnumMember()]
-        VirusCureFailed = 22
+        VirusCureFailed = 22,
+        [EnumMember()]
+        Medium = 23,
+        [EnumMember()]
+        Severe = 24,
+        [EnumMember()]
+        CoreTrojan = 25,
+        [EnumMember()]
+        Security = 26,
+        [EnumMember()]
+        Backdoor = 27,
+        [EnumMember()]
+        Critical = 28,
+        [EnumMember()]
+        Malicious = 29,
+        [EnumMember()]
+        LowThreat = 30,
+        [EnumMember()]
+        Generic = 31,
+        [EnumMember()]
+        Network = 32,
+        [EnumMember()]
+        Virus = 33
     }
 }

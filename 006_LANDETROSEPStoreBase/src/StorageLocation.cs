@@ -34,6 +34,8 @@ namespace LANDETRO.SEP.Store.Base
         [EnumMember()]
         Excluded = 11,
         [EnumMember()]
-        Blocked = 12
+        Blocked = 12,
+        [EnumMember()]
+        None = 13
     }
 }

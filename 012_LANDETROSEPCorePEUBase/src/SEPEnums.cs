@@ -17,7 +17,11 @@ namespace LANDETRO.SEP.Core.PEU.Base
         InvalidLicense,
         AccountsLandetroNonAccessible,
         // The name the licensing messages give InvalidLicense.
-        NotValid = InvalidLicense
+        NotValid = InvalidLicense,
+        ProxyEnabled = 8,
+        _30dTrialAboutToExpire = 9,
+        _10dTrialAboutToExpire = 10,
+        _5dTrialAboutToExpire = 11
     }
 
     /// <summary>

@@ -319,6 +319,78 @@ namespace LANDETRO.SEP.Core.PEU.Base
         [EnumMember]
         EnableAssetTrackingFailed = 47,
         [EnumMember]
-        EnableEndPointControlFailed = 48
+        EnableEndPointControlFailed = 48,
+        [EnumMember]
+        ProcessingAV = 49,
+        [EnumMember]
+        ProcessingPM = 50,
+        [EnumMember]
+        ProcessingPMPres = 51,
+        [EnumMember]
+        ProcessingPresStart = 52,
+        [EnumMember]
+        ProcessingAVFix = 53,
+        [EnumMember]
+        ProcessingAVFixFull = 54,
+        [EnumMember]
+        ProcessingAVFixRetry = 55,
+        [EnumMember]
+        ProcessingAVFixRetryFull = 56,
+        [EnumMember]
+        ProcessingAVPres = 57,
+        [EnumMember]
+        ProcessingAVPresFix = 58,
+        [EnumMember]
+        ProcessingAVPresFixFull = 59,
+        [EnumMember]
+        ProcessingAVPresFixUpdate = 60,
+        [EnumMember]
+        ProcessingAVPresStart = 61,
+        [EnumMember]
+        ProcessingAVPresUpdate = 62,
+        [EnumMember]
+        ProcessingFailed = 63,
+        [EnumMember]
+        ProcessingPMCheck = 64,
+        [EnumMember]
+        ProcessingPMFailed = 65,
+        [EnumMember]
+        ProcessingInstallServer = 66,
+        [EnumMember]
+        ProcessingPMInstallClient = 67,
+        [EnumMember]
+        ProcessingPMInstallServer = 68,
+        [EnumMember]
+        ProcessingPMPatchCopy = 69,
+        [EnumMember]
+        ProcessingPMPatchInstall = 70,
+        [EnumMember]
+        ProcessingPMPatchUninstall = 71,
+        [EnumMember]
+        ProcessingPMRescan = 72,
+        [EnumMember]
+        ProcessingPMReboot1 = 73,
+        [EnumMember]
+        ProcessingPMReboot2 = 74,
+        [EnumMember]
+        ProcessingPMUpdate = 75,
+        [EnumMember]
+        RetryAfterFailure = 76,
+        [EnumMember]
+        WaitForFileCopyComplete = 77,
+        [EnumMember]
+        WaitForInstallToComplete = 78,
+        [EnumMember]
+        WaitingForPMInstall1 = 79,
+        [EnumMember]
+        WaitingForPMInstall2 = 80,
+        [EnumMember]
+        WaitingForPMInstallComplete = 81,
+        [EnumMember]
+        WaitingForPMInstallAfterFailedPush = 82,
+        [EnumMember]
+        WaitingForPMPatchCopyComplete = 83,
+        [EnumMember]
+        WaitingForPMPatchInstallComplete = 84
     }
 }

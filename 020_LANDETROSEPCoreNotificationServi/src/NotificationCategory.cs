@@ -47,6 +47,12 @@ namespace LANDETRO.SEP.Core.NotificationServices.Base
         [EnumMember]
         eCategoryWarning,
         [EnumMember]
-        DEVICE_MANAGEMENT
+        DEVICE_MANAGEMENT,
+        [EnumMember]
+        Device,
+        [EnumMember]
+        Connection,
+        [EnumMember]
+        Internal
     }
 }

@@ -39,6 +39,12 @@ namespace LANDETRO.SEP.Core.NotificationServices.Base
         [EnumMember]
         System,
         [EnumMember]
-        Tenant
+        Tenant,
+        [EnumMember]
+        Endpoint,
+        [EnumMember]
+        Application,
+        [EnumMember]
+        Task
     }
 }

@@ -898,7 +898,33 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.RBAC
 		[EnumMember]
 		RefreshGroupEndpoint,
 		[EnumMember]
-		JobDelete
+		JobDelete,
+		[EnumMember]
+		View,
+		[EnumMember]
+		Add,
+		[EnumMember]
+		Modify,
+		[EnumMember]
+		Delete,
+		[EnumMember]
+		Acknowledge,
+		[EnumMember]
+		ViewQuarantine,
+		[EnumMember]
+		ReviewQuarantine,
+		[EnumMember]
+		Archive,
+		[EnumMember]
+		MessageCenterRestore,
+		[EnumMember]
+		ViewAndDesign,
+		[EnumMember]
+		Repair,
+		[EnumMember]
+		RetryExport,
+		[EnumMember]
+		RequestEntityContent
 	}
 	[DataContract]
 	public enum PlatformPermissionType
@@ -916,7 +942,17 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.RBAC
 		[EnumMember]
 		ConfigureSettings,
 		[EnumMember]
-		ViewActivityMonitor
+		ViewActivityMonitor,
+		[EnumMember]
+		LogConfiguration,
+		[EnumMember]
+		LogInformation,
+		[EnumMember]
+		ManageRetentionPolicy,
+		[EnumMember]
+		ChangeCSAddress,
+		[EnumMember]
+		Language
 	}
 
 	[DataContract]

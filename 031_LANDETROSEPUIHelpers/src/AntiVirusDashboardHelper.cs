@@ -48,7 +48,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 // These lookups run against the hostname again; a device missing from
                 // GetDeviceInfo makes the Guid access throw and the whole call fails.
                 avDashboardModel.PolicyEnabled = DevicesHelper.IsAVEnabledForDevice(hostname);
-                avDashboardModel.GroupPolicyEnabled = DevicesHelper.IsDeviceParentGroupEnabled(ServiceTypeModel.Antivirus, hostname);
+                avDashboardModel.GroupPolicyEnabled = DevicesHelper.IsDeviceParentGroupEnabled(ServiceTypeModel.AntiVirus, hostname);
                 avDashboardModel.ExclustionList = DevicesHelper.GetDeviceExclusionList(DevicesHelper.GetDeviceInfo(hostname).Guid);
 
                 //Fill the returning model with the viruses list.
@@ -127,7 +127,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 // other location is excluded from the table.
                 AntivirusFilter filter = new AntivirusFilter();
                 StorageLocationFilter locationFilter = new StorageLocationFilter();
-                locationFilter.Add(Store.Base.StorageLocation.Quarantined);
+                locationFilter.Add(Store.Base.StorageLocation.Quarantine);
                 locationFilter.Add(Store.Base.StorageLocation.None);
                 locationFilter.Add(Store.Base.StorageLocation.Blocked);
                 filter.Add(locationFilter);
@@ -135,7 +135,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 //Get the Antivirus entries for the viruses list.
                 List<Store.Base.AntivirusEntry> virusesList = RemoteAvReporting.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).GetAntivirusEntries( filter, Store.Base.Data.Antivirus.Filters.AntivirusEntryType.VirusDetection, true, 1, Int32.MaxValue);
                 // The service counts as enabled when at least one group has antivirus turned on.
-                avDashboardModel.ServiceEnabled = GroupsHelper.GetGroupsWithServiceEnabled(ServiceTypeModel.Antivirus).Count > 0;
+                avDashboardModel.ServiceEnabled = GroupsHelper.GetGroupsWithServiceEnabled(ServiceTypeModel.AntiVirus).Count > 0;
 
                 //Fill the returning model with the viruses list.
                 virusesList.ForEach
@@ -274,7 +274,7 @@ namespace LANDETRO.SEP.UI.Helpers
                         case Store.Base.StorageLocation.Blocked:
                             modelToReturn.StatusDonut.TotalBlocked += status.Value;
                             break;
-                        case Store.Base.StorageLocation.Quarantined:
+                        case Store.Base.StorageLocation.Quarantine:
                             modelToReturn.StatusDonut.TotalQuarantined += status.Value;
                             break;
                         case Store.Base.StorageLocation.None:
@@ -389,7 +389,7 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 case Store.Base.StorageLocation.Blocked:
                     return ThreatStatusEnumModel.Blocked;
-                case Store.Base.StorageLocation.Quarantined:
+                case Store.Base.StorageLocation.Quarantine:
                     return ThreatStatusEnumModel.Quarantined;
                 case Store.Base.StorageLocation.None:
                     return ThreatStatusEnumModel.Unprocessed;

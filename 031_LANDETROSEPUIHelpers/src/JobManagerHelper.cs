@@ -44,17 +44,17 @@ namespace LANDETRO.SEP.UI.Helpers
             {SEPJobFailureType.AlreadyStarted,              "SEPJobFailureAlreadyStarted_Tooltip"},
             {SEPJobFailureType.CheckFailed,                 "SEPJobFailureCheckFailed_Tooltip"},
             {SEPJobFailureType.ComputerNotFound,            "SEPJobFailureComputerNotFound_Tooltip"},
-            {SEPJobFailureType.ConnectionFailed,            "SEPJobFailureConnectFailed_Tooltip"},
+            {SEPJobFailureType.ConnectFailed,            "SEPJobFailureConnectFailed_Tooltip"},
             {SEPJobFailureType.CopyFilesFailed,             "SEPJobFailureCopyFilesFailed_Tooltip"},
             {SEPJobFailureType.DatabaseFailure,             "SEPJobFailureDatabaseFailure_Tooltip"},
             {SEPJobFailureType.DebugFailed,                 "SEPJobFailureDebugFailed_Tooltip"},
             {SEPJobFailureType.DeploymentError,             "SEPJobFailureDeploymentError_Tooltip"},
             {SEPJobFailureType.DeviceNotFound,              "SEPJobFailureDeviceNotFound_Tooltip"},
-            {SEPJobFailureType.DEVICE_NOT_MANAGED,          "SEPJobFailureDeviceNotManaged_Tooltip"},
+            {SEPJobFailureType.DeviceNotManaged,          "SEPJobFailureDeviceNotManaged_Tooltip"},
             {SEPJobFailureType.FileDigestNotFound,          "SEPJobFailureFileDigestNotFound_Tooltip"},
             {SEPJobFailureType.InstallFailed,               "SEPJobFailureInstallFailed_Tooltip"},
             {SEPJobFailureType.InstallServiceFailed,        "SEPJobFailureInstallServiceFailed_Tooltip"},
-            {SEPJobFailureType.InstallationTimeout,         "SEPJobFailureInstallTimeout_Tooltip"},
+            {SEPJobFailureType.InstallTimeout,         "SEPJobFailureInstallTimeout_Tooltip"},
             {SEPJobFailureType.ProxyServerFailed,           "SEPJobFailureProxyServerFailed_Tooltip"},
             {SEPJobFailureType.ScanFailed,                  "SEPJobFailureScanFailed_Tooltip"},
             {SEPJobFailureType.ServiceNotEnabledForDevice,  "SEPJobFailureServiceNotEnabledForDevice_Tooltip"},
@@ -113,13 +113,13 @@ namespace LANDETRO.SEP.UI.Helpers
                     return Activity.ActivityJobStatusModel.Completed;
                 case SEPJobStatus.Failed:
                     return Activity.ActivityJobStatusModel.Failed;
-                case SEPJobStatus.Pending:
+                case SEPJobStatus.Submitted:
                     return Activity.ActivityJobStatusModel.Pending;
                 case SEPJobStatus.ProcessingPMPres:
                     return Activity.ActivityJobStatusModel.ProcessingPMPres;
                 case SEPJobStatus.ProcessingPresStart:
                     return Activity.ActivityJobStatusModel.ProcessingPresStart;
-                case SEPJobStatus.ProcessingStart:
+                case SEPJobStatus.Dequeued:
                     return Activity.ActivityJobStatusModel.ProcessingStart;
                 case SEPJobStatus.ProcessingAVFix:
                     return Activity.ActivityJobStatusModel.ProcessingAVFix;
@@ -186,7 +186,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 case SEPJobStatus.WaitingForPMPatchInstallComplete:
                     return Activity.ActivityJobStatusModel.WaitingForPMPatchInstallComplete;
                 default:
-                    return Activity.ActivityJobStatusModel.Undefined;
+                    return Activity.ActivityJobStatusModel.None;
             }
         }
 
@@ -337,13 +337,13 @@ namespace LANDETRO.SEP.UI.Helpers
                 case Activity.ActivityJobStatusModel.Failed:
                     return SEPJobStatus.Failed;
                 case Activity.ActivityJobStatusModel.Pending:
-                    return SEPJobStatus.Pending;
+                    return SEPJobStatus.Submitted;
                 case Activity.ActivityJobStatusModel.ProcessingPMPres:
                     return SEPJobStatus.ProcessingPMPres;
                 case Activity.ActivityJobStatusModel.ProcessingPresStart:
                     return SEPJobStatus.ProcessingPresStart;
                 case Activity.ActivityJobStatusModel.ProcessingStart:
-                    return SEPJobStatus.ProcessingStart;
+                    return SEPJobStatus.Dequeued;
                 case Activity.ActivityJobStatusModel.ProcessingAVFix:
                     return SEPJobStatus.ProcessingAVFix;
                 case Activity.ActivityJobStatusModel.ProcessingAVFixFull:
@@ -382,7 +382,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     return SEPJobStatus.ProcessingPMPatchInstall;
                 case Activity.ActivityJobStatusModel.ProcessingPMPatchUninstall:
                     return SEPJobStatus.ProcessingPMPatchUninstall;
-                case Activity.ActivityJobStatusModel.Undefined:
+                case Activity.ActivityJobStatusModel.None:
                     return SEPJobStatus.Completed;
                 case Activity.ActivityJobStatusModel.ProcessingPMRescan:
                     return SEPJobStatus.ProcessingPMRescan;
@@ -432,8 +432,8 @@ namespace LANDETRO.SEP.UI.Helpers
                     return SEPJobFailureTypeModel.CheckFailed;
                 case SEPJobFailureType.ComputerNotFound:
                     return SEPJobFailureTypeModel.ComputerNotFound;
-                case SEPJobFailureType.ConnectionFailed:
-                    return SEPJobFailureTypeModel.ConnectionFailed;
+                case SEPJobFailureType.ConnectFailed:
+                    return SEPJobFailureTypeModel.ConnectFailed;
                 case SEPJobFailureType.CopyFilesFailed:
                     return SEPJobFailureTypeModel.CopyFilesFailed;
                 case SEPJobFailureType.DatabaseFailure:
@@ -450,8 +450,8 @@ namespace LANDETRO.SEP.UI.Helpers
                     return SEPJobFailureTypeModel.InstallFailed;
                 case SEPJobFailureType.InstallServiceFailed:
                     return SEPJobFailureTypeModel.InstallServiceFailed;
-                case SEPJobFailureType.InstallationTimeout:
-                    return SEPJobFailureTypeModel.InstallationTimeout;
+                case SEPJobFailureType.InstallTimeout:
+                    return SEPJobFailureTypeModel.InstallTimeout;
                 case SEPJobFailureType.ProxyServerFailed:
                     return SEPJobFailureTypeModel.ProxyServerFailed;
                 case SEPJobFailureType.ScanFailed:
@@ -470,11 +470,11 @@ namespace LANDETRO.SEP.UI.Helpers
                     return SEPJobFailureTypeModel.SuccessRequireReboot;
                 case SEPJobFailureType.UninstallablePatch:
                     return SEPJobFailureTypeModel.UninstallablePatch;
-                case SEPJobFailureType.Unknown:
-                    return SEPJobFailureTypeModel.Unknown;
+                case SEPJobFailureType.UnknownError:
+                    return SEPJobFailureTypeModel.UnknownError;
                 case SEPJobFailureType.UpdateFailed:
                     return SEPJobFailureTypeModel.UpdateFailed;
-                case SEPJobFailureType.DEVICE_NOT_MANAGED:
+                case SEPJobFailureType.DeviceNotManaged:
                     return Activity.SEPJobFailureTypeModel.DeviceNotManaged;
                 case SEPJobFailureType.NoInteractiveLogin:
                     return Activity.SEPJobFailureTypeModel.NoInteractiveLogin;
@@ -487,7 +487,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 case SEPJobFailureType.ControllerNotAvailable:
                     return Activity.SEPJobFailureTypeModel.ControllerNotAvailable;
                 default:
-                    return SEPJobFailureTypeModel.Unknown;
+                    return SEPJobFailureTypeModel.UnknownError;
             }
         }
         public static AVType Convert(Dashboard.AntiVirus.ThreatStatusEnumModel model)
@@ -912,10 +912,10 @@ namespace LANDETRO.SEP.UI.Helpers
                 {
                     switch (rowModel.JobStatus)
                     {
-                        case SEPJobStatus.Pending:
+                        case SEPJobStatus.Submitted:
                         case SEPJobStatus.ProcessingAV:
                         case SEPJobStatus.ProcessingPM:
-                        case SEPJobStatus.ProcessingStart:
+                        case SEPJobStatus.Dequeued:
                         case SEPJobStatus.ProcessingAVFix:
                         case SEPJobStatus.ProcessingAVFixFull:
                         case SEPJobStatus.ProcessingAVFixRetry:
@@ -1001,22 +1001,22 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 if (jobDetail.JobFailure != null)
                 {
-                    rowModel.JobResultStat = Activity.ActivityJobResultTypeModel.Failed;
+                    rowModel.JobResultStat = Activity.ActivityJobResultTypeModel.Error;
                     rowModel.JobResultType = JobManagerHelper.Convert(jobDetail.JobFailure.JobFailureType);
                     rowModel.JobFailureTooltip = ToLocalizedString(jobDetail.JobFailure);
                     rowModel.RetryCount = jobDetail.Retries;
                 }
                 else
                 {
-                    rowModel.JobResultStat = Activity.ActivityJobResultTypeModel.Failed;
-                    rowModel.JobResultType = Activity.SEPJobFailureTypeModel.Unknown;
+                    rowModel.JobResultStat = Activity.ActivityJobResultTypeModel.Error;
+                    rowModel.JobResultType = Activity.SEPJobFailureTypeModel.UnknownError;
                     rowModel.RetryCount = 0;
                 }
 
             }
             else {
-                rowModel.JobResultType = SEPJobFailureTypeModel.Passed;
-                rowModel.JobResultStat = ActivityJobResultTypeModel.Passed;
+                rowModel.JobResultType = SEPJobFailureTypeModel.Success;
+                rowModel.JobResultStat = ActivityJobResultTypeModel.Success;
             }
             
         }
@@ -1053,7 +1053,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 case Activity.ActivityJobStatusModel.Completed:
                     {
                         activityMonitorInfoModel.TotalComplete++;
-                        include = category == ActivityCategoryModel.Completed;
+                        include = category == ActivityCategoryModel.Complete;
                         rowModel.Completed = true;
                         break;
                     }
@@ -1098,7 +1098,7 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 if (!include)
                 {
-                    include = category == ActivityCategoryModel.RecentlyAdded;
+                    include = category == ActivityCategoryModel.Added;
                 }
                 activityMonitorInfoModel.TotalAdded++;
                 rowModel.RecentlyAdded = true;

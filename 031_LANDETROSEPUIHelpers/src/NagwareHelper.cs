@@ -121,20 +121,20 @@ namespace LANDETRO.SEP.UI.Helpers
             // Message types not listed here get an empty button.
             switch (nagwareMessage.MessageType)
             {
-                case LicenseMessageType.TrialLicenseExpired:
-                case LicenseMessageType.LicenseExpired:
+                case LicenseMessageType.EvaluationExpired:
+                case LicenseMessageType.IsExpired:
                     nagwareButton = LinkHelper.GetNagwareButtonLink(AuthenticationHelper.ActiveTenant, "Settings", "LicensingSettings", GetString("Nagware_action_License"));
                     break;
                 case LicenseMessageType.ProxyEnabled:
                     nagwareButton = LinkHelper.GetNagwareButtonLink(AuthenticationHelper.ActiveTenant, "Settings", "ProxySettings", GetString("Nagware_action_Proxy"));
                     break;
-                case LicenseMessageType.ActiveTrial:
+                case LicenseMessageType.Evaluation:
                 case LicenseMessageType._30dTrialAboutToExpire:
                 case LicenseMessageType._10dTrialAboutToExpire:
                 case LicenseMessageType._5dTrialAboutToExpire:
                     nagwareButton = LinkHelper.GetNagwareButtonLink(null, GetString("Nagware_action_BuyNow"));
                     break;
-                case LicenseMessageType.MonthlyLicenseAboutToExpire:
+                case LicenseMessageType.ExpiresSoon:
                     nagwareButton = LinkHelper.GetNagwareButtonLink(null, GetString("Nagware_action_RenewNow"));
                     break;
             }
@@ -156,7 +156,7 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             // Matching is case-insensitive; an unknown name throws, which GetMessages catches and
             // logs.
-            return (LanguageCulture)Enum.Parse(typeof(LanguageCulture), language, true);
+            return (NotificationLanguage)(LanguageCulture)Enum.Parse(typeof(LanguageCulture), language, true);
         }
     }
 }

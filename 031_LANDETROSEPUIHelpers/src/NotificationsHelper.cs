@@ -57,7 +57,7 @@ namespace LANDETRO.SEP.UI.Helpers
 
                 //retrieve notifications from BE with the above setup
                 var notsCS = RemoteNotificationService.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen())
-                    .GetNotifications(1, int.MaxValue, NotCS.NotificationSortStrategy.byDate, filter, AuthenticationHelper.LoggedInGuid, AuthenticationHelper.ActiveTenant);
+                    .GetNotifications(1, int.MaxValue, NotCS.NotificationSortStrategy.NewestFirst, filter, AuthenticationHelper.LoggedInGuid, AuthenticationHelper.ActiveTenant);
 
                 //convert to UI models
                 if (notsCS == null)
@@ -149,7 +149,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     filter.CategoryFilter.Add(ConvertNotificationTypeModel(notType));
 
                 var notsCSResult = RemoteNotificationService.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen())
-                    .GetNotifications(1, _notificationsLimit, NotCS.NotificationSortStrategy.byDate, filter, AuthenticationHelper.LoggedInGuid, AuthenticationHelper.ActiveTenant);
+                    .GetNotifications(1, _notificationsLimit, NotCS.NotificationSortStrategy.NewestFirst, filter, AuthenticationHelper.LoggedInGuid, AuthenticationHelper.ActiveTenant);
                 // The result is materialized once so that Count and the loop below do not
                 // enumerate the service result twice.
                 var notsCS = notsCSResult == null ? null : notsCSResult.ToList();
@@ -286,7 +286,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     filter.CategoryFilter.Add(ConvertNotificationTypeModel(notType));
 
                 var notsCS = RemoteNotificationService.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen())
-                    .GetNotifications(1, int.MaxValue, NotCS.NotificationSortStrategy.byDate, filter, AuthenticationHelper.LoggedInGuid, AuthenticationHelper.ActiveTenant);
+                    .GetNotifications(1, int.MaxValue, NotCS.NotificationSortStrategy.NewestFirst, filter, AuthenticationHelper.LoggedInGuid, AuthenticationHelper.ActiveTenant);
                 
                 if (notsCS == null)
                 {
@@ -335,7 +335,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 filter.CategoryFilter.Add(NotCS.NotificationCategory.Internal);
 
                 var notsCS = RemoteNotificationService.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen())
-                    .GetNotifications(1, int.MaxValue, NotCS.NotificationSortStrategy.byDate, filter, AuthenticationHelper.LoggedInGuid, AuthenticationHelper.ActiveTenant);
+                    .GetNotifications(1, int.MaxValue, NotCS.NotificationSortStrategy.NewestFirst, filter, AuthenticationHelper.LoggedInGuid, AuthenticationHelper.ActiveTenant);
 
                 if (notsCS == null)
                 {
@@ -586,7 +586,7 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             var notificationFilter = CreateNotificationFilter(filter);
             return RemoteNotificationService.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen())
-                .GetNotifications(1, int.MaxValue, NotCS.NotificationSortStrategy.byDate, notificationFilter, AuthenticationHelper.LoggedInGuid, AuthenticationHelper.ActiveTenant);
+                .GetNotifications(1, int.MaxValue, NotCS.NotificationSortStrategy.NewestFirst, notificationFilter, AuthenticationHelper.LoggedInGuid, AuthenticationHelper.ActiveTenant);
         }
 
         private static NotCS.NotificationFilter CreateNotificationFilter(FilterNotificationModel filter)

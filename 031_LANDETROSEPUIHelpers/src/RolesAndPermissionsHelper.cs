@@ -632,7 +632,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 // local copy. That copy is not saved, because the throw skips the write-back.
                 query.ToList().ForEach(gRel =>
                     {
-                        if (gRel.Role.RoleType == cs_rbac_model.RoleType.PlatformRole)
+                        if (gRel.Role.RoleType == cs_rbac_model.RoleType.Platform)
                         {
                             throw new UIInternalException("CannotDissAssPlatformRole");
                         }
@@ -650,7 +650,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 Guid = csRole.Guid,
                 Name =csRole.Name,
                 Description = csRole.Description,
-                RoleType = csRole.RoleType == cs_rbac_model.RoleType.OperationsRole ? RoleTypeModel.OperationsRole : RoleTypeModel.PlatformRole,
+                RoleType = csRole.RoleType == cs_rbac_model.RoleType.Operations ? RoleTypeModel.OperationsRole : RoleTypeModel.PlatformRole,
                 Permissions = new List<PermissionModel>(),
                 GroupsAssociatedTo = new List<GroupModel>()
             };
@@ -697,7 +697,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 Guid = roleModel.Guid,
                 Name = roleModel.Name.Trim(),
                 Description = roleModel.Description.Trim(),
-                RoleType = roleModel.RoleType == RoleTypeModel.OperationsRole ? cs_rbac_model.RoleType.OperationsRole : cs_rbac_model.RoleType.PlatformRole,
+                RoleType = roleModel.RoleType == RoleTypeModel.OperationsRole ? cs_rbac_model.RoleType.Operations : cs_rbac_model.RoleType.Platform,
                 Permissions = new List<cs_rbac_model.Permission>()
 
             };
@@ -805,7 +805,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     // The user and group guids are compared case-sensitively. A role appears once
                     // for each relation that matches.
                     if (ra.ObjectGuid.Equals(userGuid) &&
-                        grpRole.Role.RoleType == cs_rbac_model.RoleType.OperationsRole &&
+                        grpRole.Role.RoleType == cs_rbac_model.RoleType.Operations &&
                         grpRole.Group.GroupGuid.Equals(grpGuid))
                     {
                         newRoles.Add(GetModel(grpRole.Role));
@@ -889,7 +889,7 @@ namespace LANDETRO.SEP.UI.Helpers
             csRole.Description = newCsRole.Description;
                
             //RoleType cannot be changed
-            if (csRole.RoleType == cs_rbac_model.RoleType.OperationsRole)
+            if (csRole.RoleType == cs_rbac_model.RoleType.Operations)
             {
                 //copy the permissions as is on the role
                 List<cs_rbac_model.OperationsPermissionType> oldPermissionTypes =
@@ -1028,7 +1028,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     case cs_rbac_model.PlatformPermissionType.ManageRetentionPolicy:
                         model.PermissionType = PermissionTypeModel.ManageRetentionPolicyPermission;
                         break;
-                    case cs_rbac_model.PlatformPermissionType.SettingsManager:
+                    case cs_rbac_model.PlatformPermissionType.ConfigureSettings:
                         model.PermissionType = PermissionTypeModel.SettingsManagerPermission;
                         break;
                     case cs_rbac_model.PlatformPermissionType.ChangeCSAddress:
@@ -1037,7 +1037,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     case cs_rbac_model.PlatformPermissionType.Language:
                         model.PermissionType = PermissionTypeModel.LanguagePermission;
                         break;
-                    case cs_rbac_model.PlatformPermissionType.Rbac:
+                    case cs_rbac_model.PlatformPermissionType.ConfigureRolesAndPermissions:
                         model.PermissionType = PermissionTypeModel.RbacPermission;
                         break;
                 }
@@ -1190,7 +1190,7 @@ namespace LANDETRO.SEP.UI.Helpers
                                 permission.PermissionType = cs_rbac_model.PlatformPermissionType.ManageRetentionPolicy;
                                 break;
                             case PermissionTypeModel.SettingsManagerPermission:
-                                permission.PermissionType = cs_rbac_model.PlatformPermissionType.SettingsManager;
+                                permission.PermissionType = cs_rbac_model.PlatformPermissionType.ConfigureSettings;
                                 break;
                             case PermissionTypeModel.CsaPermission:
                                 permission.PermissionType = cs_rbac_model.PlatformPermissionType.ChangeCSAddress;
@@ -1199,7 +1199,7 @@ namespace LANDETRO.SEP.UI.Helpers
                                 permission.PermissionType = cs_rbac_model.PlatformPermissionType.Language;
                                 break;
                             case PermissionTypeModel.RbacPermission:
-                                permission.PermissionType = cs_rbac_model.PlatformPermissionType.Rbac;
+                                permission.PermissionType = cs_rbac_model.PlatformPermissionType.ConfigureRolesAndPermissions;
                                 break;
                         }
                         return permission;

@@ -1,7 +1,6 @@
 using LANDETRO.SEP.UI.Helpers;
 using LANDETRO.SEP.UI.Models;
 using LANDETRO.SEP.UI.Models.AutoUpdate;
-using LANDETRO.SEP.UI.Models.Ninja;
 using System;
 using System.Web;
 using System.Web.Mvc;

@@ -1,17 +1,11 @@
-using LANDETRO.SEP.UI.Authentication;
-using LANDETRO.SEP.UI.Filters;
 using LANDETRO.SEP.UI.Helpers;
-using LANDETRO.SEP.UI.Helpers.EnvironmentVariables;
-using LANDETRO.SEP.UI.Helpers.ErrorHandling;
 using LANDETRO.SEP.UI.Helpers.Exceptions;
-using LANDETRO.SEP.UI.Helpers.ModelLoaders;
 using LANDETRO.SEP.UI.Helpers.WebProfile;
 using LANDETRO.SEP.UI.Localization;
 using LANDETRO.SEP.UI.Models;
 using LANDETRO.SEP.UI.Models.Dashboard;
 using LANDETRO.SEP.UI.Models.Dashboard.AntiVirus.Page;
 using LANDETRO.SEP.UI.Models.Dashboard.PatchManagement.Page;
-using LANDETRO.SEP.UI.Models.Widget;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;

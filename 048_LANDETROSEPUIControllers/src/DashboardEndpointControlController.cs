@@ -1,15 +1,9 @@
-using LANDETRO.SEP.UI.Authentication;
-using LANDETRO.SEP.UI.Filters;
 using LANDETRO.SEP.UI.Helpers;
-using LANDETRO.SEP.UI.Helpers.EnvironmentVariables;
-using LANDETRO.SEP.UI.Helpers.ErrorHandling;
-using LANDETRO.SEP.UI.Helpers.Icons;
 using LANDETRO.SEP.UI.Helpers.WebProfile;
 using LANDETRO.SEP.UI.Helpers.Exceptions;
 using LANDETRO.SEP.UI.Models.Dashboard;
 using LANDETRO.SEP.UI.Models.Dashboard.EndpointControl;
 using LANDETRO.SEP.UI.Models.TempAccess;
-using LANDETRO.SEP.UI.Models.Widget;
 using System;
 using System.Collections.Generic;
 using System.Web;

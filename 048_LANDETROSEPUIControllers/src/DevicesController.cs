@@ -334,7 +334,7 @@ namespace LANDETRO.SEP.UI.Controllers
         {
             return CallHandlingJsonException(() =>
             {
-                DevicesHelper.ToggleServiceStatusForDevice(deviceName, ServiceTypeModel.AVManagement, status);                
+                DevicesHelper.ToggleServiceStatusForDevice(deviceName, ServiceTypeModel.AntiVirus, status);                
                 return Json(new { JSON_OK }, JsonRequestBehavior.AllowGet);
             });
         }
@@ -348,7 +348,7 @@ namespace LANDETRO.SEP.UI.Controllers
         {
             return CallHandlingJsonException(() =>
             {
-                DevicesHelper.ToggleServiceStatusForDevice(deviceName, ServiceTypeModel.EndpointControl, status);                
+                DevicesHelper.ToggleServiceStatusForDevice(deviceName, ServiceTypeModel.EndPointControl, status);                
                 return Json(new { JSON_OK }, JsonRequestBehavior.AllowGet);
             });
         }
@@ -418,7 +418,7 @@ namespace LANDETRO.SEP.UI.Controllers
                 //NOTE! Small gotcha, if user has an old url with a session open someone can call Run or other actions on it if it is present in the url
                 ValidateToken();
 
-                DiscoverAllDevices(ref groupGuid, ref deviceName, (group) => GroupsHelper.IsServiceEnabled(group, ServiceTypeModel.AVManagement));
+                DiscoverAllDevices(ref groupGuid, ref deviceName, (group) => GroupsHelper.IsServiceEnabled(group, ServiceTypeModel.AntiVirus));
                 JobManagerHelper.RunAVQuickScan(deviceName);                
                 return Json(new { JSON_OK }, JsonRequestBehavior.AllowGet);
             });
@@ -436,7 +436,7 @@ namespace LANDETRO.SEP.UI.Controllers
                 //NOTE! Small gotcha, if user has an old url with a session open someone can call Run or other actions on it if it is present in the url
                 ValidateToken();
 
-                DiscoverAllDevices(ref groupGuid, ref deviceName, (group) => GroupsHelper.IsServiceEnabled(group, ServiceTypeModel.AVManagement));
+                DiscoverAllDevices(ref groupGuid, ref deviceName, (group) => GroupsHelper.IsServiceEnabled(group, ServiceTypeModel.AntiVirus));
                 JobManagerHelper.RunAVFullScan(deviceName);                
                 return Json(new { JSON_OK }, JsonRequestBehavior.AllowGet);
             });
@@ -454,7 +454,7 @@ namespace LANDETRO.SEP.UI.Controllers
                 //NOTE! Small gotcha, if user has an old url with a session open someone can call Run or other actions on it if it is present in the url
                 ValidateToken();
 
-                DiscoverAllDevices(ref groupGuid, ref deviceName, (group) => GroupsHelper.IsServiceEnabled(group, ServiceTypeModel.AVManagement));
+                DiscoverAllDevices(ref groupGuid, ref deviceName, (group) => GroupsHelper.IsServiceEnabled(group, ServiceTypeModel.AntiVirus));
                 JobManagerHelper.UpdateAVDefinitions(deviceName);
                 return Json(new { JSON_OK }, JsonRequestBehavior.AllowGet);
             });

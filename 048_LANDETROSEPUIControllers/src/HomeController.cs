@@ -77,7 +77,7 @@ namespace LANDETRO.SEP.UI.Controllers
                 // reply carrying JSON_FAILED and JSON_ACCESS_DENIED instead of an error page.
                 if (PermissionsHelper.IsUserAllowedToViewActivityMonitor())
                 {
-                    var info = JobManagerHelper.GetActivityInfo(ActivityCategoryModel.Activity);
+                    var info = JobManagerHelper.GetActivityInfo(ActivityCategoryModel.All);
                     return Json(new
                     {
                         result = JSON_OK,
@@ -156,10 +156,10 @@ namespace LANDETRO.SEP.UI.Controllers
         {
             return CallHandlingJsonException(() =>
             {
-                var licenseinfo = LicensingHelper.GetLicensingInfo();
+                var licenseinfo = LicensingHelper.GetLicensingInfo(false);
 
-                // Services count as trial when their status is InTrial or NeverActivatedTrial.
-                List<LicensingServiceInfoModel> lstServices = licenseinfo.Services.FindAll(s => s.Status == LicServiceStatusModel.InTrial || s.Status == LicServiceStatusModel.NeverActivatedTrial);
+                // Services count as trial when their status is Trial or NeverActivatedTrial.
+                List<LicensingServiceInfoModel> lstServices = licenseinfo.Services.FindAll(s => s.Status == LicServiceStatusModel.Trial || s.Status == LicServiceStatusModel.NeverActivatedTrial);
 
                 // The product is reported as on trial only when every service is in trial; with an
                 // empty service list both counts are zero, so the result is true.
@@ -183,7 +183,7 @@ namespace LANDETRO.SEP.UI.Controllers
                     pmService = PatchMgmtHelper.GetServiceSettings(),
                     ecService = EndPointControlHelper.GetServiceSettings(),
                     anyPolicieslocation = GroupsHelper.GetGroupsWithServiceEnabled(ServiceTypeModel.AssetTracking).Count > 0,
-                    productIsOnTrial = LicensingHelper.GetLicensingInfo().AccountStatus == AccountStatusModel.Registered,
+                    productIsOnTrial = LicensingHelper.GetLicensingInfo(false).AccountStatus == AccountStatusModel.Authenticated,
                 }, JsonRequestBehavior.AllowGet);
             });
         }
@@ -204,7 +204,7 @@ namespace LANDETRO.SEP.UI.Controllers
                 switch (service)
                 {
                     case "av":
-                        ServicesHelper.EnableService(ServiceTypeModel.Antivirus, enable);
+                        ServicesHelper.EnableService(ServiceTypeModel.AntiVirus, enable);
                         break;
                     case "pm":
                         ServicesHelper.EnableService(ServiceTypeModel.PatchManagement, enable);
@@ -213,7 +213,7 @@ namespace LANDETRO.SEP.UI.Controllers
                         ServicesHelper.EnableService(ServiceTypeModel.AssetTracking, enable);
                         break;
                     case "ec":
-                        ServicesHelper.EnableService(ServiceTypeModel.EndpointControl, enable);
+                        ServicesHelper.EnableService(ServiceTypeModel.EndPointControl, enable);
                         break;
                 }
 
@@ -403,14 +403,14 @@ namespace LANDETRO.SEP.UI.Controllers
             return CallHandlingJsonException(() =>
             {
                 GettingStartedSettingsModel settings = ProfileBagHelper.GetGettingStartedSettings();
-                LicensingAccountInfoModel licInfo = LicensingHelper.GetLicensingInfo();
+                LicensingAccountInfoModel licInfo = LicensingHelper.GetLicensingInfo(false);
                 NetworkControlModel networkControl = SettingsHelper.GetNetworkControlSettings();
                 AVServiceStatusModel avStatus = AVHelper.GetServiceSettings();
                 ServiceStatusModel pmStatus = PatchMgmtHelper.GetServiceSettings();
 
                 // These three flags are worked out fresh on every call and overwrite whatever the
                 // profile bag stored for them.
-                settings.SignedToLANDETRO = licInfo.AccountStatus == AccountStatusModel.Registered;
+                settings.SignedToLANDETRO = licInfo.AccountStatus == AccountStatusModel.Authenticated;
                 settings.EnteredDomainCredentials = !string.IsNullOrWhiteSpace(networkControl.Username) && !string.IsNullOrWhiteSpace(networkControl.Password);
                 settings.ServiceSelected = avStatus.GrpGuidsWithSvcEnabled.Count > 0 || pmStatus.GrpGuidsWithSvcEnabled.Count > 0;
 
@@ -420,13 +420,13 @@ namespace LANDETRO.SEP.UI.Controllers
                 {
                     if (settings.SignedToLANDETRO)
                     {
-                        // A selected service with NoLicense status on patch management or
+                        // A selected service with NotPurchased status on patch management or
                         // antivirus suppresses the card, even when the other service is in trial.
-                        var toDeployMessage = settings.ServiceSelected && (pmStatus.ServiceInfoModel.Status == LicServiceStatusModel.NoLicense
-                                              || avStatus.ServiceInfoModel.Status == LicServiceStatusModel.NoLicense);
+                        var toDeployMessage = settings.ServiceSelected && (pmStatus.ServiceInfoModel.Status == LicServiceStatusModel.NotPurchased
+                                              || avStatus.ServiceInfoModel.Status == LicServiceStatusModel.NotPurchased);
 
-                        if (settings.ServiceSelected && (pmStatus.ServiceInfoModel.Status == LicServiceStatusModel.InTrial
-                                                     || avStatus.ServiceInfoModel.Status == LicServiceStatusModel.InTrial) && !toDeployMessage)
+                        if (settings.ServiceSelected && (pmStatus.ServiceInfoModel.Status == LicServiceStatusModel.Trial
+                                                     || avStatus.ServiceInfoModel.Status == LicServiceStatusModel.Trial) && !toDeployMessage)
                         {
                             settings.ShowCard = true;
                         }

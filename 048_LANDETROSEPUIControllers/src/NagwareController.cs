@@ -7,21 +7,14 @@ using LANDETRO.SEP.UI.Models.Group.Policies;
 using LANDETRO.SEP.UI.Localization;
 using LANDETRO.SEP.UI.Helpers.Exceptions;
 using LANDETRO.SEP.UI.Models;
-using LANDETRO.SEP.UI.Models.Users.RolesPermissions;
-using LANDETRO.SEP.UI.Models.GenericJsonObjects;
 using LANDETRO.SEP.UI.Models.PostInstall;
 using LANDETRO.SEP.UI.Models.Notifications;
-using LANDETRO.SEP.UI.Models.Users;
 using LANDETRO.SEP.UI.Models.Nagware;
 using LANDETRO.SEP.UI.Models.Notifications.Page;
 
 using LANDETRO.SEP.UI.Models.Device;
-using LANDETRO.SEP.UI.CommandServices.ApplicationsDeployment;
-using LANDETRO.SEP.UI.CommandServices.RemoteApplication;
-using LANDETRO.SEP.UI.Helpers.RemoteApplication;
 using LANDETRO.SEP.UI.Models.Services;
 using LANDETRO.SEP.UI.Models.Settings;
-using LANDETRO.SEP.UI.Models.Device.CommandsStatus;
 
 namespace LANDETRO.SEP.UI.Controllers
 {

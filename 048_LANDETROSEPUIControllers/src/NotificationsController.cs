@@ -9,8 +9,6 @@ using LANDETRO.SEP.UI.Localization;
 using LANDETRO.SEP.UI.Models;
 using LANDETRO.SEP.UI.Models.Notifications;
 using LANDETRO.SEP.UI.Models.Notifications.Page;
-using LANDETRO.SEP.UI.Models.Users;
-using LANDETRO.SEP.UI.Models.Users.RolesPermissions;
 using System.Security;
 
 namespace LANDETRO.SEP.UI.Controllers

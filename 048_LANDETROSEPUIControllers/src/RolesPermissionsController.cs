@@ -1,13 +1,11 @@
 using LANDETRO.SEP.UI.Helpers;
 using LANDETRO.SEP.UI.Helpers.Exceptions;
-using LANDETRO.SEP.UI.Localization.Languages;
 using LANDETRO.SEP.UI.Models.Settings.RolesPermissions;
 using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
 using System.Threading;
-using LANDETRO.SEP.UI.Exceptions.Authorization;
 
 namespace LANDETRO.SEP.UI.Controllers
 {

@@ -1,6 +1,5 @@
 using LANDETRO.SEP.UI.Helpers;
 using LANDETRO.SEP.UI.Helpers.Exceptions;
-using LANDETRO.SEP.UI.Localization.Languages;
 using LANDETRO.SEP.UI.Models;
 using LANDETRO.SEP.UI.Models.Group.Policies;
 using System;

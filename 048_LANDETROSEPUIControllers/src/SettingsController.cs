@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using LANDETRO.SEP.UI.Helpers;
-using LANDETRO.SEP.UI.Helpers.SingleRequestPerSession;
 using LANDETRO.SEP.UI.Models;
-using LANDETRO.SEP.UI.Models.Devices.Update;
 using LANDETRO.SEP.UI.Models.Settings;
 using LANDETRO.SEP.UI.Models.Settings.Page;
 using LANDETRO.SEP.UI.Models.Settings.Email;

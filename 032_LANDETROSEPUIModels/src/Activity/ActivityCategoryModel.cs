@@ -16,6 +16,7 @@ namespace LANDETRO.SEP.UI.Models.Activity
         Dequeued,
         Failed,
         Added,
-        Older
+        Older,
+        PendingDelayed
     }
 }

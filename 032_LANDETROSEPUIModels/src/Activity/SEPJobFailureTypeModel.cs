@@ -42,6 +42,7 @@ namespace LANDETRO.SEP.UI.Models.Activity
         ServiceLicenseNotValid,
         FailedRequireReboot,
         ControllerNotAvailable,
-        DeviceNotManaged
+        DeviceNotManaged,
+        RestartRequired
     }
 }

@@ -12,6 +12,10 @@ namespace LANDETRO.SEP.UI.Models.Notifications
         Platform = 1,
         PatchManagement = 2,
         AntiVirus = 3,
-        AssetTracking = 4
+        AssetTracking = 4,
+        Endpoint = 5,
+        Server = 6,
+        System = 7,
+        Task = 8
     }
 }

@@ -11,6 +11,11 @@ namespace LANDETRO.SEP.UI.Models.Notifications
         Information,
         Warning,
         Critical,
-        All
+        All,
+        Device,
+        Connection,
+        Internal,
+        ChangeManagement,
+        AGENT_related
     }
 }

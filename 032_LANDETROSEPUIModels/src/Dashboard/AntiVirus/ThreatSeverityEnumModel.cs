@@ -11,6 +11,7 @@ namespace LANDETRO.SEP.UI.Models.Dashboard.AntiVirus
         High = 0,
         Critical = 1,
         Low = 2,
-        Medium = 3
+        Medium = 3,
+        Unknown = 4
     }
 }

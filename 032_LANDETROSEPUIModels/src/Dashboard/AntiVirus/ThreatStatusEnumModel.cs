@@ -11,6 +11,12 @@ namespace LANDETRO.SEP.UI.Models.Dashboard.AntiVirus
         Quarantined = 0,
         Unprocessed = 1,
         Blocked = 2,
-        NotAvailable = 3
+        NotAvailable = 3,
+        Undetected = 4,
+        Deleted = 5,
+        Idle = 6,
+        InUserTrustedList = 7,
+        IsInDeleted = 8,
+        HaveBeenFixed = 9
     }
 }

@@ -24,6 +24,26 @@ namespace LANDETRO.SEP.UI.Models.Settings.RolesPermissions
         ConfigureRolesAndPermissions,
         ConfigureAuditing,
         GenerateAuditingReports,
-        ManageJobs
+        ManageJobs,
+        LogConfigurationPermission,
+        LogInformationPermission,
+        ManageRetentionPolicyPermission,
+        SettingsManagerPermission,
+        CsaPermission,
+        LanguagePermission,
+        RbacPermission,
+        ViewPermission,
+        AddPermission,
+        ModifyPermission,
+        DeletePermission,
+        AcknowledgePermission,
+        ViewQuarantinePermission,
+        ReviewQuarantinePermission,
+        ArchivePermission,
+        MessageCenterRestore,
+        ViewAndDesignPermission,
+        RepairPermission,
+        RetryExportPermission,
+        RequestEntityContentPermission
     }
 }

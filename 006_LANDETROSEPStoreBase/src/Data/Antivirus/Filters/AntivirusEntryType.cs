@@ -30,6 +30,10 @@ namespace LANDETRO.SEP.Store.Base.Data.Antivirus.Filters
         [EnumMember]
         UserName,
         [EnumMember]
-        VirusName
+        VirusName,
+        [EnumMember]
+        VirusDetection,
+        [EnumMember]
+        All
     }
 }
