@@ -17,13 +17,18 @@ namespace StandInAgent
         private int lastRequestId;
 
         public Guid ControllerId { get; private set; }
+        /// <summary>
+        /// The tenant's handshake key the controller was installed with (empty: not installed for a tenant)
+        /// </summary>
+        public string TenantKey { get; private set; }
         public AgentOperations Operations { get; private set; }
         public Action<string> Log { get; set; }
 
-        public AgentClient(string serverUrl, Guid controllerId, string agentName, string agentId, string user, string password)
+        public AgentClient(string serverUrl, Guid controllerId, string agentName, string agentId, string user, string password, string tenantKey = null)
         {
             this.serverUrl = serverUrl.EndsWith("/") ? serverUrl : serverUrl + "/";
             ControllerId = controllerId;
+            TenantKey = tenantKey ?? "";
             Operations = new AgentOperations(this, agentName, agentId);
             if (!string.IsNullOrEmpty(user))
             {
@@ -38,19 +43,12 @@ namespace StandInAgent
         /// </summary>
         public async Task RunAsync(CancellationToken ct)
         {
-            bool announced = false;
+            _ = AnnounceWhenEnrolledAsync(ct);
             while (!ct.IsCancellationRequested)
             {
                 try
                 {
-                    Task<HttpComm.Message> poll = Task.Run(() => Post("ServerRequest", NewMessage(0, 0, 0, null)), ct);
-                    if (!announced)
-                    {
-                        // the poll has registered this controller: the agent announces itself
-                        await Task.Delay(200, ct);
-                        announced = await Task.Run(() => Operations.Announce(), ct);
-                    }
-                    HttpComm.Message request = await poll;
+                    HttpComm.Message request = await Task.Run(() => Post("ServerRequest", NewMessage(0, 0, 0, null)), ct);
                     if (request == null || MessageHelper.IsInvalidMessage(request))
                     {
                         continue;
@@ -73,13 +71,43 @@ namespace StandInAgent
         }
 
         /// <summary>
+        /// Once the server holds this controller in a tenant (it hands out the controller's settings),
+        /// the agent announces itself, as an agent does when its concentrator is enrolled.
+        /// </summary>
+        private async Task AnnounceWhenEnrolledAsync(CancellationToken ct)
+        {
+            while (!ct.IsCancellationRequested)
+            {
+                try
+                {
+                    await Task.Delay(2000, ct);
+                    if (await Task.Run(() => Operations.ControllerIsEnrolled() && Operations.Announce(), ct))
+                    {
+                        return;
+                    }
+                }
+                catch (OperationCanceledException)
+                {
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
         /// Sends an agent's own request to a server service and returns the server's answer.
         /// </summary>
         public HttpComm.Message SendAgentRequest(byte communicationId, ushort serviceId, ushort methodId, string agentId, string agentName, byte[] data)
         {
             var agentRequest = new HttpComm.AgentRequest() { agentId = agentId, agentName = agentName, data = data };
-            byte[] wrapped = ProtoBufDataSerializer.Serialize(agentRequest);
-            HttpComm.Message request = NewMessage(Interlocked.Increment(ref lastRequestId), RequestType.MakeType(serviceId, methodId), communicationId, wrapped);
+            return SendRequest(communicationId, serviceId, methodId, ProtoBufDataSerializer.Serialize(agentRequest));
+        }
+
+        /// <summary>
+        /// Sends the controller's own request to a server service and returns the server's answer.
+        /// </summary>
+        public HttpComm.Message SendRequest(byte communicationId, ushort serviceId, ushort methodId, byte[] data)
+        {
+            HttpComm.Message request = NewMessage(Interlocked.Increment(ref lastRequestId), RequestType.MakeType(serviceId, methodId), communicationId, data);
             return Post("ServerResponse", request);
         }
 

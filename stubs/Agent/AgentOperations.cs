@@ -69,7 +69,7 @@ namespace StandInAgent
                 return ServiceResponse.Create(request, new ControllerInfo()
                 {
                     ID = client.ControllerId.ToString(),
-                    tenantID = "",
+                    tenantID = client.TenantKey,
                     hostName = Environment.MachineName,
                     address = System.Net.IPAddress.Loopback
                 });
@@ -202,6 +202,24 @@ namespace StandInAgent
             catch (Exception ex)
             {
                 client.WriteLog("announce failed: " + ex.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Asks the server for this controller's settings (Controller service, GetSettings): the
+        /// server has settings only for a controller it holds in a tenant.
+        /// </summary>
+        public bool ControllerIsEnrolled()
+        {
+            try
+            {
+                HttpComm.Message answer = client.SendRequest(0, ControllerService, 1, ProtoBufDataSerializer.Serialize(new GetSettingsParameters()));
+                return answer != null && answer.flags != (int)MessageFlags.ExceptionMessageFlag
+                    && ProtoBufDataSerializer.Deserialize<GetSettingsResult>(answer.data ?? new byte[0]).settings != null;
+            }
+            catch (Exception)
+            {
                 return false;
             }
         }

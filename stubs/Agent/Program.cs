@@ -14,7 +14,7 @@ namespace StandInAgent
             string agentName = string.IsNullOrEmpty(settings["AgentName"]) ? Environment.MachineName : settings["AgentName"];
 
             var agent = new AgentClient(url, new Guid(settings["ControllerId"]), agentName, settings["AgentId"],
-                                        settings["User"], settings["Password"]);
+                                        settings["User"], settings["Password"], settings["TenantKey"]);
             agent.Log = Console.WriteLine;
 
             using (var cts = new CancellationTokenSource())

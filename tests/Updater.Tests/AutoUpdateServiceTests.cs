@@ -102,7 +102,7 @@ namespace Updater.Tests
         /// and the typed fault that follows never reaches the client, which times out and retries,
         /// so the check that saves its times does not end and Stop waits for it.
         /// </summary>
-        [Fact(Skip = "Under Mono the configuration service's SetSettingsForTenant faults while a subscriber is registered (TenantName callback), and the check waits for it")]
+        [Fact]
         public void SchedulerCheck_FindsTheUpdateTellsTheTenantAndSavesTheNextCheck()
         {
             using (UpdatesFolder folder = new UpdatesFolder())

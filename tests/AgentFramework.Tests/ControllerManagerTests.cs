@@ -1,0 +1,135 @@
+using System;
+using System.Linq;
+using System.ServiceModel;
+using System.Threading.Tasks;
+using LANDETRO.SEP.Core.ConfigurationService.Base;
+using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
+using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
+using LANDETRO.SEP.Core.ConfigurationService.Client;
+using LANDETRO.SEP.Core.ControllerManager.Base;
+using Xunit;
+
+namespace AgentFramework.Tests
+{
+    /// <summary>
+    /// The jobs of the controller manager through IControllerManager, against the host's services,
+    /// with the stand-in agent installed for the host's tenant.
+    /// </summary>
+    public class ControllerManagerTests : IClassFixture<ControllerManagerHost>
+    {
+        private const string Tenant = ControllerManagerHost.Tenant;
+        private const string AgentName = ControllerManagerHost.AgentName;
+        private readonly ControllerManagerHost fx;
+
+        public ControllerManagerTests(ControllerManagerHost fx)
+        {
+            this.fx = fx;
+            Assert.True(fx.Enrolled(Enrolled), "the stand-in agent did not enroll");
+        }
+
+        private bool Enrolled()
+        {
+            return fx.Manager.ConnectedConcentrators.TryGetValue(fx.TenantKey, out var controllers)
+                && controllers.Any(c => c.Guid == fx.ControllerId.ToString())
+                && AgentDevice() != null;
+        }
+
+        private Device AgentDevice()
+        {
+            using (var cs = new CsClient(Tenant, true))
+            {
+                Device device = cs.GetDevices(Tenant).FindDeviceByName(AgentName);
+                return device != null && device.ControllerGuid == fx.ControllerId.ToString() ? device : null;
+            }
+        }
+
+        [Fact]
+        public void Installed_agent_enrolls_for_its_tenant_and_shows_as_connected()
+        {
+            var controller = fx.Manager.ConnectedConcentrators[fx.TenantKey].Single(c => c.Guid == fx.ControllerId.ToString());
+            Assert.Equal("127.0.0.1", controller.IpAddress);
+            Assert.Equal("agent-test-1", AgentDevice().AgentId);
+        }
+
+        [Fact]
+        public async Task System_info_comes_back_from_the_agent()
+        {
+            AgentSystemInfo info = await fx.Manager.GetAgentSystemInfo(Tenant, AgentName, AgentSystemInfoType.All);
+            Assert.Equal(AgentName, info.OperatingSystem.CSName);
+        }
+
+        [Fact]
+        public async Task Message_reaches_the_agent()
+        {
+            await fx.Manager.SendMessage(Tenant, AgentName, "from the console");
+            lock (fx.Agent.Operations.ShownMessages)
+            {
+                Assert.Contains("from the console", fx.Agent.Operations.ShownMessages);
+            }
+        }
+
+        [Fact]
+        public async Task Patch_scan_result_is_read_back()
+        {
+            var result = await fx.Manager.LanguardScan("Full Scan", Tenant, AgentName);
+            Assert.Contains("profile=\"Full Scan\"", Assert.Single(result));
+        }
+
+        [Fact]
+        public async Task Antivirus_policy_change_makes_the_agent_fetch_the_policy()
+        {
+            string policyGuid;
+            using (var cs = new CsClient((string)null, true))
+            using (cs.WriteLock("AgentFramework.Tests"))
+            {
+                // the antivirus policy of the agent's group; a group without one gets the default
+                string group = AgentDevice().ParentGuid;
+                CSPolicies policies = cs.Policies[Tenant];
+                AntivirusPolicy policy = policies.Relations.Where(r => r.Group.Guid == group).SelectMany(r => r.Policies).OfType<AntivirusPolicy>().FirstOrDefault();
+                if (policy == null)
+                {
+                    policy = DefaultPolicyGenerator.DefaultAntivirusPolicy;
+                    policies.AddManyPolicies(new[] { policy }, group, Service.AntiVirus);
+                    cs.SetPolicies(Tenant, policies);
+                }
+                policyGuid = policy.Guid;
+            }
+
+            Assert.Contains(policyGuid, await fx.Manager.DaldarioNotifyPolicyChange(Tenant, AgentName, policyGuid));
+            Assert.True(ControllerManagerHost.Eventually(() =>
+            {
+                lock (fx.Agent.Operations.FetchedSettings)
+                {
+                    return fx.Agent.Operations.FetchedSettings.TryGetValue(StandInAgent.AgentOperations.AntivirusService, out var fetched)
+                        && fetched.settings != null && fetched.settings.Length > 0;
+                }
+            }, 20), "the agent did not get the policy's settings");
+        }
+
+        /// <summary>
+        /// A device of the tenant whose agent is not behind the connected controller.
+        /// </summary>
+        [Fact]
+        public async Task Operation_on_an_agent_that_is_not_connected_faults_with_AgentNotFound()
+        {
+            const string offline = "OFFLINETESTPC";
+            using (var cs = new CsClient(Tenant, true))
+            using (cs.WriteLock("AgentFramework.Tests"))
+            {
+                CSDevices devices = cs.GetDevices(Tenant);
+                Device device = devices.FindDeviceByName(offline);
+                if (device == null)
+                {
+                    device = new Device { Guid = Guid.NewGuid().ToString(), FriendlyName = offline, ParentGuid = Group.UNCLASSIFIED_GRP_GUID, TenantName = Tenant };
+                    devices.AddDevice(device);
+                }
+                device.ControllerGuid = fx.ControllerId.ToString();
+                device.EntityChanged = true;
+                cs.SetDevices(Tenant, devices);
+            }
+
+            var ex = await Assert.ThrowsAsync<FaultException<WrapperAgentException>>(() => fx.Manager.SendMessage(Tenant, offline, "nobody"));
+            Assert.Equal((int)AgentError.AgentNotFound, ex.Detail.GetMessageEventLogID());
+        }
+    }
+}
