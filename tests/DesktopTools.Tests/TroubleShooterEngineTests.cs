@@ -4,12 +4,12 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using TroubleShooter.Core;
 using TroubleShooter.Core.CustomTasks;
 using TroubleShooter.UI;
 using Xunit;
+using static Tests.Shared.TestEnvironment;
 
 namespace DesktopTools.Tests
 {
@@ -48,15 +48,6 @@ namespace DesktopTools.Tests
                 Directory.CreateDirectory(path);
                 File.WriteAllText(Path.Combine(path, "devices.txt"), "collected");
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         private void WriteProductConfig(string uploadUrl, string fileSource)

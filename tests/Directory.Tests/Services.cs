@@ -1,24 +1,17 @@
 namespace Directory.Tests
 {
     using System;
-    using System.IO;
-    using System.Net;
-    using System.Net.Sockets;
     using System.ServiceModel;
     using System.Linq;
-    using System.Xml.Linq;
 
-    using LANDETRO.Common.WCF.Base;
-    using ML.Svc;
+    using global::Tests.Shared;
 
     /// <summary>
     /// The services published as the host publishes them: a settings folder with the services and
     /// the client settings files, each service on a free port of 127.0.0.1.
     /// </summary>
-    internal sealed class Services : IDisposable, IServiceHost
+    internal sealed class Services : InProcessServices
     {
-        private readonly WCFServicePublisher publisher = new WCFServicePublisher();
-
         public Services(params Type[] services)
             : this(false, services)
         {
@@ -38,85 +31,15 @@ namespace Directory.Tests
         /// prepare writes what the services read from their settings folder at start.
         /// </summary>
         public Services(bool headerAuthentication, Action<string> prepare, params Type[] services)
+            : base("directory-tests-")
         {
-            Folder = Path.Combine(Path.GetTempPath(), "directory-tests-" + Guid.NewGuid().ToString("N"));
-            System.IO.Directory.CreateDirectory(Folder);
-            var root = new XElement("WCFServices");
-            if (headerAuthentication)
-            {
-                root.Add(new XElement(
-                    "Authentication",
-                    new XAttribute("ApplicationName", "SEP"),
-                    new XAttribute("Manager", "LANDETRO.SEP.WCF.SEPFormsAuthenticationManager, LANDETRO.SEP.WCF"),
-                    new XAttribute("Authorization", "LANDETRO.SEP.WCF.SEPAuthorization, LANDETRO.SEP.WCF")));
-            }
-
-            var clients = new XElement("WCFClientSettings");
-            foreach (Type service in services)
+            prepare?.Invoke(Folder);
+            Publish(headerAuthentication ? ServiceSettings.Authentication("SEP") : null, services.Select(service =>
             {
                 // The service's own contract ("I" and its name) where it has several.
                 Type[] contracts = service.GetInterfaces().Where(i => i.IsDefined(typeof(ServiceContractAttribute), false)).ToArray();
-                Type contract = contracts.FirstOrDefault(i => i.Name == "I" + service.Name) ?? contracts.First();
-                string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", FreePort(), service.Name);
-                root.Add(new XElement(
-                    "Service",
-                    new XAttribute("Assembly", service.Assembly.Location),
-                    new XAttribute("Type", service.FullName),
-                    new XAttribute("Contract", contract.FullName),
-                    new XAttribute("Address", address)));
-                clients.Add(new XElement("Endpoint", new XAttribute("Contract", contract.FullName), new XAttribute("Address", address)));
-            }
-
-            new XDocument(root).Save(Path.Combine(Folder, WCFServicePublisher.SettingsFileName));
-            new XDocument(clients).Save(Path.Combine(Folder, WCFEnvironment.ClientSettingsFileName));
-            WCFEnvironment.ClientSettingsPath = Folder;
-            prepare?.Invoke(Folder);
-            if (!publisher.Init(this) || !publisher.Start())
-            {
-                throw new InvalidOperationException("The services were not published");
-            }
-        }
-
-        public string Folder { get; }
-
-        public void Dispose()
-        {
-            publisher.Stop();
-            System.IO.Directory.Delete(Folder, true);
-        }
-
-        public void LogEvent(string message, int eventId)
-        {
-        }
-
-        public void LogWarning(string message, int eventId)
-        {
-        }
-
-        public void LogError(string message, int eventId)
-        {
-        }
-
-        public void LogException(IServicePlugin plugin, Exception exception)
-        {
-        }
-
-        public void LogException(string pluginName, Exception exception)
-        {
-        }
-
-        public string GetConfigDir()
-        {
-            return Folder;
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+                return Tuple.Create(service, contracts.FirstOrDefault(i => i.Name == "I" + service.Name) ?? contracts.First());
+            }));
         }
     }
 }

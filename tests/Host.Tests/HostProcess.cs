@@ -1,17 +1,15 @@
 namespace Host.Tests
 {
     using System;
-    using System.Diagnostics;
     using System.IO;
     using System.Linq;
-    using System.Net;
-    using System.Net.Sockets;
-    using System.Text.RegularExpressions;
-    using System.Threading.Tasks;
     using System.Xml.Linq;
 
     using LANDETRO.Common.WCF.Base;
+    using global::Tests.Shared;
     using Xunit;
+
+    using static global::Tests.Shared.TestEnvironment;
 
     /// <summary>
     /// The built plug-in host (058_MLSvc/bin/Debug) as the README starts it, with the services it
@@ -21,49 +19,19 @@ namespace Host.Tests
     /// </summary>
     public sealed class HostProcess : IDisposable
     {
-        private readonly string root;
-
         private readonly bool ldapStarted;
 
-        private readonly Process host;
+        private readonly System.Diagnostics.Process host;
 
         public HostProcess()
         {
-            root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "start.sh")))
-            {
-                root = Path.GetDirectoryName(root.TrimEnd('/'));
-            }
 
-            if (!Answers(Setting("SEP_DB_PORT", "3306")))
-            {
-                Run("scripts/mariadb.sh");
-            }
+            StartIfSilent("SEP_DB_PORT", "3306", "scripts/mariadb.sh");
 
-            ldapStarted = !Answers(Setting("SEP_LDAP_PORT", "3890"));
-            if (ldapStarted)
-            {
-                Run("scripts/ldap.sh");
-            }
+            ldapStarted = StartIfSilent("SEP_LDAP_PORT", "3890", "scripts/ldap.sh");
 
             Folder = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
-            Copy(Path.Combine(root, "058_MLSvc", "bin", "Debug"), Folder);
-            string settings = Path.Combine(Folder, "Settings");
-            var ports = new System.Collections.Generic.Dictionary<string, string>();
-            foreach (string file in new[] { WCFServicePublisher.SettingsFileName, WCFEnvironment.ClientSettingsFileName })
-            {
-                string path = Path.Combine(settings, file);
-                File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), @"127\.0\.0\.1:(\d+)/", m =>
-                {
-                    string port;
-                    if (!ports.TryGetValue(m.Groups[1].Value, out port))
-                    {
-                        ports[m.Groups[1].Value] = port = FreePort().ToString();
-                    }
-
-                    return "127.0.0.1:" + port + "/";
-                }));
-            }
+            string settings = HostCopy.Make(Folder);
 
             // The tenant that the provisioning test adds gets a configuration database, as
             // post-install gives each tenant, so the configuration service can set it up.
@@ -74,30 +42,7 @@ namespace Host.Tests
             tenants.Root.Add(tenant);
             tenants.Save(csConfig);
 
-            var info = new ProcessStartInfo("mono", "ML.Svc.exe")
-            {
-                WorkingDirectory = Folder,
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-            };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            host = Process.Start(info);
-            Task<bool> started = Task.Run(() =>
-            {
-                string line;
-                while ((line = host.StandardOutput.ReadLine()) != null)
-                {
-                    if (line.Contains("Press Enter to exit"))
-                    {
-                        return true;
-                    }
-                }
-
-                return false;
-            });
-            Assert.True(started.Wait(TimeSpan.FromSeconds(60)) && started.Result, "the host did not start");
-            Task.Run(() => host.StandardOutput.ReadToEnd());
+            host = HostCopy.Start(Folder, TimeSpan.FromSeconds(60));
             WCFEnvironment.ClientSettingsPath = settings;
         }
 
@@ -133,20 +78,7 @@ namespace Host.Tests
 
         public void Dispose()
         {
-            host.StandardInput.WriteLine();
-            if (!host.WaitForExit(30000))
-            {
-                host.Kill();
-            }
-
-            try
-            {
-                Directory.Delete(Folder, true);
-            }
-            catch (IOException)
-            {
-                // A file the host was still writing as it ended: the temporary folder stays.
-            }
+            HostCopy.Stop(host, Folder);
 
             if (ldapStarted)
             {
@@ -154,56 +86,9 @@ namespace Host.Tests
             }
         }
 
-        private static string Setting(string name, string defaultValue)
-        {
-            return Environment.GetEnvironmentVariable(name) ?? defaultValue;
-        }
-
-        private static bool Answers(string port)
-        {
-            try
-            {
-                using (new TcpClient("127.0.0.1", int.Parse(port)))
-                {
-                    return true;
-                }
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
-        }
-
         internal static int FreePort()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        private static void Copy(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from).Where(f => !f.EndsWith(".log")))
-            {
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            }
-
-            foreach (string dir in Directory.GetDirectories(from))
-            {
-                Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
-            }
-        }
-
-        private void Run(string script, string argument = "")
-        {
-            using (Process process = Process.Start(new ProcessStartInfo("bash", (script + " " + argument).Trim()) { WorkingDirectory = root, UseShellExecute = false }))
-            {
-                process.WaitForExit();
-                Assert.True(process.ExitCode == 0, script + " failed");
-            }
+            return TestEnvironment.FreePort();
         }
     }
 

@@ -53,7 +53,7 @@ namespace Licensing.Tests
 
                 string logs = Path.Combine(services.Folder, "TData");
                 Directory.CreateDirectory(logs);
-                string callHome = string.Format("http://127.0.0.1:{0}/callhome/", Services.FreePort());
+                string callHome = string.Format("http://127.0.0.1:{0}/callhome/", global::Tests.Shared.TestEnvironment.FreePort());
                 TelemetrySettings.TelemetryLogsDirectory = logs;
                 TelemetrySettings.CallHomeURL = callHome;
                 TelemetrySettings.TelemetryReportResubmissionAttempts = 1;

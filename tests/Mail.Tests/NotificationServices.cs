@@ -2,18 +2,14 @@ namespace Mail.Tests
 {
     using System;
     using System.Collections.Generic;
-    using System.Diagnostics;
     using System.IO;
     using System.Linq;
     using System.Security.Principal;
     using System.Threading;
     using System.Xml.Linq;
-    using System.Xml.Serialization;
     using LANDETRO.Common.WCF.Base;
     using LANDETRO.SEP.Core.ConfigurationService;
     using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
-    using LANDETRO.SEP.Core.ConfigurationService.Base.Policy_Templates.Patch_Management;
-    using LANDETRO.SEP.Core.ConfigurationService.Base.PostInstall;
     using LANDETRO.SEP.Core.ConfigurationService.Base.RBAC;
     using LANDETRO.SEP.Core.ConfigurationService.Base.Store;
     using LANDETRO.SEP.Core.ConfigurationService.Base;
@@ -24,13 +20,8 @@ namespace Mail.Tests
     using LANDETRO.SEP.Provisioning.Base;
     using LANDETRO.SEP.Store.Core;
     using LANDETRO.SEP.WCF.Client;
-    using ML.Svc;
-    using MySql.Data.MySqlClient;
+    using global::Tests.Shared;
     using Xunit;
-
-    using Administrator = LANDETRO.SEP.Core.ConfigurationService.Base.Settings.Administrator;
-    using ProvisionedTenant = LANDETRO.SEP.Provisioning.Base.Tenant;
-    using ProvisioningData = LANDETRO.SEP.Provisioning.Base.Provisioning;
 
     /// <summary>
     /// The services the notification service works with, as the host publishes them: the
@@ -39,7 +30,7 @@ namespace Mail.Tests
     /// more user who manages antivirus on the device group <see cref="AntivirusGroup"/>; the directory
     /// service is named in the client settings but not running.
     /// </summary>
-    public sealed class NotificationServices : IDisposable, IServiceHost
+    public sealed class NotificationServices : InProcessServices
     {
         public const string Tenant = "NotifyTests";
         public const string ConfigurationDatabase = "sepnotify_cs";
@@ -47,47 +38,28 @@ namespace Mail.Tests
 
         private const string TenantsFile = "Tenants.xml";
 
-        private readonly WCFServicePublisher publisher = new WCFServicePublisher();
-
         public NotificationServices()
+            : base("notification-tests-")
         {
             // Under Mono, aborting a kept (duplex) channel also aborts the binding's channel factory,
             // so a configuration client disposed once spoils the shared factory for the next one.
             SEPClient<IConfigurationManager, SEPFormsInspector>.DisallowChannelFactoryCache = true;
-            Folder = Path.Combine(Path.GetTempPath(), "notification-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Folder);
-            using (var file = File.Create(Path.Combine(Folder, "VendorsTemplate.xml")))
-            {
-                new XmlSerializer(typeof(VendorsTemplate)).Serialize(file, new VendorsTemplate { Version = 1, Vendors = new List<Vendor>() });
-            }
+            TenantSetup.WriteVendorsTemplate(Folder);
 
             // The provisioning service reads the tenants from the working folder.
-            var tenants = new ProvisioningData();
-            tenants.Tenants.Add(new ProvisionedTenant(Tenant, "Notification tests", "LDAP://127.0.0.1:3890"));
-            using (var file = new StreamWriter(TenantsFile))
-            {
-                new XmlSerializer(typeof(ProvisioningData)).Serialize(file, tenants);
-            }
+            TenantSetup.WriteTenants(Tenant, "Notification tests", "LDAP://127.0.0.1:3890");
 
-            string configuration = Database(ConfigurationDatabase);
-            string store = Database(StoreDatabase);
+            string configuration = MariaDb.Create(ConfigurationDatabase);
+            string store = MariaDb.Create(StoreDatabase);
 
             Thread.CurrentPrincipal = new GenericPrincipal(new GenericIdentity("SYSTEM"), new[] { "System" });
             var setup = new ConfigurationManager();
             setup.Init(Folder);
-            setup.SetPostInstall(new PostInstallSettings
+            setup.SetPostInstall(TenantSetup.PostInstall(Tenant, "Security Admins", new List<DatabaseConfig>
             {
-                CompanyName = Tenant,
-                AdminGroupName = "Security Admins",
-                AdminGroupGuid = Guid.NewGuid().ToString(),
-                IsEmbedded = false,
-                NotificationAdmins = new List<Administrator>(),
-                DatabaseConfigs = new List<DatabaseConfig>
-                {
-                    new SqlConfig(DatabaseType.Configuration, configuration, false),
-                    new SqlConfig(DatabaseType.Notifications, store, false),
-                },
-            });
+                new SqlConfig(DatabaseType.Configuration, configuration, false),
+                new SqlConfig(DatabaseType.Notifications, store, false),
+            }));
 
             // The mail groups are device groups of the tenant, managed by one user, whose antivirus
             // policies send alerts (for the mail group; not for the silent group) to their own
@@ -137,36 +109,13 @@ namespace Mail.Tests
             setup.SetSettingsForTenant(Tenant, settings);
             setup.UnInit();
 
-            var services = new XElement("WCFServices", new XElement("Authentication", new XAttribute("ApplicationName", "NotificationTests"),
-                new XAttribute("Manager", "LANDETRO.SEP.WCF.SEPFormsAuthenticationManager, LANDETRO.SEP.WCF"),
-                new XAttribute("Authorization", "LANDETRO.SEP.WCF.SEPAuthorization, LANDETRO.SEP.WCF")));
-            var clients = new XElement("WCFClientSettings");
-            var published = new Dictionary<Type, Type>
+            Publish(ServiceSettings.Authentication("NotificationTests"), new[]
             {
-                { typeof(XmlProvisioningBackend), typeof(IProvisioning) },
-                { typeof(ConfigurationManager), typeof(IConfigurationManager) },
-                { typeof(NotificationStore), typeof(INotificationStore) },
-            };
-            foreach (KeyValuePair<Type, Type> serviceContract in published)
-            {
-                Type service = serviceContract.Key;
-                Type contract = serviceContract.Value;
-                string address = Address(service.Name);
-                services.Add(new XElement("Service", new XAttribute("Assembly", service.Assembly.Location), new XAttribute("Type", service.FullName),
-                    new XAttribute("Contract", contract.FullName), new XAttribute("Address", address)));
-                clients.Add(new XElement("Endpoint", new XAttribute("Contract", contract.FullName), new XAttribute("Address", address)));
-            }
-
-            clients.Add(new XElement("Endpoint", new XAttribute("Contract", "LANDETRO.SEP.Core.DirectoryManagement.Base.IDirectoryManagement"),
-                new XAttribute("Address", Address("NotRunning"))));
-
-            new XDocument(services).Save(Path.Combine(Folder, WCFServicePublisher.SettingsFileName));
-            new XDocument(clients).Save(Path.Combine(Folder, WCFEnvironment.ClientSettingsFileName));
-            WCFEnvironment.ClientSettingsPath = Folder;
-            if (!publisher.Init(this) || !publisher.Start())
-            {
-                throw new InvalidOperationException("The services were not published");
-            }
+                Tuple.Create(typeof(XmlProvisioningBackend), typeof(IProvisioning)),
+                Tuple.Create(typeof(ConfigurationManager), typeof(IConfigurationManager)),
+                Tuple.Create(typeof(NotificationStore), typeof(INotificationStore)),
+            }, null, new XElement("Endpoint", new XAttribute("Contract", "LANDETRO.SEP.Core.DirectoryManagement.Base.IDirectoryManagement"),
+                new XAttribute("Address", string.Format("net.tcp://127.0.0.1:{0}/NotRunning", TestEnvironment.FreePort()))));
 
             // Under Mono the first use of the store's EF context in a process fails in its database
             // check ("The current TransactionScope is already complete") and leaves its thread with
@@ -202,91 +151,11 @@ namespace Mail.Tests
 
         internal SmtpListener MailServer { get; }
 
-        public string Folder { get; }
-
-        public void Dispose()
+        public override void Dispose()
         {
-            publisher.Stop();
+            base.Dispose();
             MailServer.Dispose();
-            Directory.Delete(Folder, true);
             File.Delete(TenantsFile);
-        }
-
-        public void LogEvent(string message, int eventId)
-        {
-        }
-
-        public void LogWarning(string message, int eventId)
-        {
-        }
-
-        public void LogError(string message, int eventId)
-        {
-        }
-
-        public void LogException(IServicePlugin plugin, Exception exception)
-        {
-        }
-
-        public void LogException(string pluginName, Exception exception)
-        {
-        }
-
-        public string GetConfigDir()
-        {
-            return Folder;
-        }
-
-        private static string Address(string name)
-        {
-            return string.Format("net.tcp://127.0.0.1:{0}/{1}", SmtpListener.UnusedPort(), name);
-        }
-
-        /// <summary>
-        /// Makes the database afresh through scripts/mariadb.sh (which starts the server where it is not
-        /// running and loads the stores' schema) and returns its connection string.
-        /// </summary>
-        private static string Database(string name)
-        {
-            string server = string.Format("server={0};port={1};uid={2};pwd={3}", Setting("SEP_DB_HOST", "127.0.0.1"),
-                Setting("SEP_DB_PORT", "3306"), Setting("SEP_DB_USER", "sep"), Setting("SEP_DB_PASSWORD", "sep"));
-            try
-            {
-                using (var connection = new MySqlConnection(server))
-                using (var command = connection.CreateCommand())
-                {
-                    connection.Open();
-                    command.CommandText = "DROP DATABASE IF EXISTS `" + name + "`";
-                    command.ExecuteNonQuery();
-                }
-            }
-            catch (MySqlException)
-            {
-                // No server or no user yet: the script makes both.
-            }
-
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (dir != null && !File.Exists(Path.Combine(dir, "scripts", "mariadb.sh")))
-            {
-                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-            }
-
-            Assert.True(dir != null, "scripts/mariadb.sh not found above the test folder");
-            var start = new ProcessStartInfo("bash", "\"" + Path.Combine(dir, "scripts", "mariadb.sh") + "\"") { UseShellExecute = false };
-            start.EnvironmentVariables["SEP_DB_NAME"] = name;
-            using (var script = Process.Start(start))
-            {
-                script.WaitForExit();
-                Assert.True(script.ExitCode == 0, "scripts/mariadb.sh failed");
-            }
-
-            return server + ";database=" + name;
-        }
-
-        private static string Setting(string name, string fallback)
-        {
-            string value = Environment.GetEnvironmentVariable(name);
-            return string.IsNullOrEmpty(value) ? fallback : value;
         }
     }
 

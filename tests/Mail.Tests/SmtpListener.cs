@@ -37,11 +37,7 @@ namespace Mail.Tests
         /// </summary>
         internal static int UnusedPort()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
+            return global::Tests.Shared.TestEnvironment.FreePort();
         }
 
         /// <summary>

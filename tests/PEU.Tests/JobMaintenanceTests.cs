@@ -2,16 +2,13 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Runtime.Serialization.Json;
 using System.Threading;
-using System.Xml.Linq;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.PEU;
 using LANDETRO.SEP.Core.PEU.API;
 using LANDETRO.SEP.Core.PEU.Base;
-using ML.Svc;
+using Tests.Shared;
 using Xunit;
 
 namespace PEU.Tests
@@ -21,69 +18,15 @@ namespace PEU.Tests
     /// host's authentication manager), over the configured jobs folder, for the maintenance
     /// scheduler of this process to call.
     /// </summary>
-    public sealed class JobService : IDisposable, IServiceHost
+    public sealed class JobService : InProcessServices
     {
-        private readonly WCFServicePublisher publisher = new WCFServicePublisher();
-
         public JobService()
+            : base("peu-job-service-")
         {
             // The scheduler's timer callbacks wait on the service's replies, which need pool
             // threads of this same process: enough are made ready at once.
             ThreadPool.SetMinThreads(64, 64);
-            Folder = Path.Combine(Path.GetTempPath(), "peu-job-service-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Folder);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            string address = string.Format("net.tcp://127.0.0.1:{0}/Job", ((IPEndPoint)listener.LocalEndpoint).Port);
-            listener.Stop();
-
-            new XDocument(new XElement("WCFServices",
-                new XElement("Authentication", new XAttribute("ApplicationName", "PEUTests"),
-                    new XAttribute("Manager", "LANDETRO.SEP.WCF.SEPFormsAuthenticationManager, LANDETRO.SEP.WCF"),
-                    new XAttribute("Authorization", "LANDETRO.SEP.WCF.SEPAuthorization, LANDETRO.SEP.WCF")),
-                new XElement("Service", new XAttribute("Assembly", typeof(Job).Assembly.Location), new XAttribute("Type", typeof(Job).FullName),
-                    new XAttribute("Contract", typeof(IJob).FullName), new XAttribute("Address", address), new XAttribute("Binding", "NetTcp"))))
-                .Save(Path.Combine(Folder, WCFServicePublisher.SettingsFileName));
-            new XDocument(new XElement("WCFClientSettings",
-                new XElement("Endpoint", new XAttribute("Contract", typeof(IJob).FullName), new XAttribute("Address", address), new XAttribute("Binding", "NetTcp"))))
-                .Save(Path.Combine(Folder, WCFEnvironment.ClientSettingsFileName));
-            if (!publisher.Init(this) || !publisher.Start())
-            {
-                throw new InvalidOperationException("the Job service was not published");
-            }
-        }
-
-        public string Folder { get; }
-
-        public void Dispose()
-        {
-            publisher.Stop();
-            Directory.Delete(Folder, true);
-        }
-
-        public void LogEvent(string message, int eventId)
-        {
-        }
-
-        public void LogWarning(string message, int eventId)
-        {
-        }
-
-        public void LogError(string message, int eventId)
-        {
-        }
-
-        public void LogException(IServicePlugin plugin, Exception exception)
-        {
-        }
-
-        public void LogException(string pluginName, Exception exception)
-        {
-        }
-
-        public string GetConfigDir()
-        {
-            return Folder;
+            Publish(ServiceSettings.Authentication("PEUTests"), new[] { Tuple.Create(typeof(Job), typeof(IJob)) }, "NetTcp");
         }
     }
 

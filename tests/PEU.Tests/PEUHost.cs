@@ -1,21 +1,17 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Principal;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Threading.Tasks;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.ConfigurationService;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
-using MySql.Data.MySqlClient;
+using Tests.Shared;
 using Xunit;
+using static Tests.Shared.TestEnvironment;
 using Group = LANDETRO.SEP.Core.ConfigurationService.Base.Group;
 
 namespace PEU.Tests
@@ -40,55 +36,25 @@ namespace PEU.Tests
         /// </summary>
         public static readonly TimeSpan PolicyDelay = TimeSpan.FromSeconds(45);
 
-        private readonly string root;
-
         private readonly bool ldapStarted;
 
-        private readonly Process host;
+        private readonly System.Diagnostics.Process host;
 
         public PEUHost()
         {
             try
             {
-                root = AppDomain.CurrentDomain.BaseDirectory;
-                while (!File.Exists(Path.Combine(root, "start.sh")))
-                {
-                    root = Path.GetDirectoryName(root.TrimEnd('/'));
-                }
 
-                if (!Answers(Setting("SEP_DB_PORT", "3306")))
-                {
-                    Run("scripts/mariadb.sh");
-                }
+                StartIfSilent("SEP_DB_PORT", "3306", "scripts/mariadb.sh");
 
-                ldapStarted = !Answers(Setting("SEP_LDAP_PORT", "3890"));
-                if (ldapStarted)
-                {
-                    Run("scripts/ldap.sh");
-                }
+                ldapStarted = StartIfSilent("SEP_LDAP_PORT", "3890", "scripts/ldap.sh");
 
                 Folder = Path.Combine(Path.GetTempPath(), "peu-tests-" + Guid.NewGuid().ToString("N"));
-                Copy(Path.Combine(root, "058_MLSvc", "bin", "Debug"), Folder);
-                string settings = Path.Combine(Folder, "Settings");
-                var ports = new Dictionary<string, string>();
-                foreach (string file in new[] { WCFServicePublisher.SettingsFileName, WCFEnvironment.ClientSettingsFileName })
-                {
-                    string path = Path.Combine(settings, file);
-                    File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), @"127\.0\.0\.1:(\d+)/", m =>
-                    {
-                        string port;
-                        if (!ports.TryGetValue(m.Groups[1].Value, out port))
-                        {
-                            ports[m.Groups[1].Value] = port = FreePort().ToString();
-                        }
-
-                        return "127.0.0.1:" + port + "/";
-                    }));
-                }
+                string settings = HostCopy.Make(Folder, "Jobs", "Reports");
 
                 // The tenant's databases: one of these tests' own, made afresh, in place of the
                 // host's shared one.
-                Database();
+                MariaDb.Create(DatabaseName);
                 string csConfig = Path.Combine(settings, "CsConfig.xml");
                 File.WriteAllText(csConfig, Regex.Replace(File.ReadAllText(csConfig), "database=[^;<]*", "database=" + DatabaseName));
 
@@ -145,34 +111,7 @@ namespace PEU.Tests
                     Thread.CurrentPrincipal = principal;
                 }
 
-                var info = new ProcessStartInfo("mono", "ML.Svc.exe")
-                {
-                    WorkingDirectory = Folder,
-                    UseShellExecute = false,
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                };
-                info.EnvironmentVariables["MONO_IOMAP"] = "all";
-                host = Process.Start(info);
-                Task<bool> started = Task.Run(() =>
-                {
-                    string line;
-                    while ((line = host.StandardOutput.ReadLine()) != null)
-                    {
-                        if (line.Contains("Press Enter to exit"))
-                        {
-                            return true;
-                        }
-                    }
-
-                    return false;
-                });
-                if (!started.Wait(TimeSpan.FromSeconds(60)) || !started.Result)
-                {
-                    throw new InvalidOperationException("the host did not start");
-                }
-
-                Task.Run(() => host.StandardOutput.ReadToEnd());
+                host = HostCopy.Start(Folder, TimeSpan.FromSeconds(60));
                 WCFEnvironment.ClientSettingsPath = settings;
             }
             catch
@@ -198,118 +137,11 @@ namespace PEU.Tests
 
         public void Dispose()
         {
-            if (host != null && !host.HasExited)
-            {
-                host.StandardInput.WriteLine();
-                if (!host.WaitForExit(30000))
-                {
-                    host.Kill();
-                }
-            }
-
-            if (Folder != null && Directory.Exists(Folder))
-            {
-                try
-                {
-                    Directory.Delete(Folder, true);
-                }
-                catch (IOException)
-                {
-                    // A file the host was still writing as it ended: the temporary folder stays.
-                }
-            }
+            HostCopy.Stop(host, Folder);
 
             if (ldapStarted)
             {
                 Run("scripts/ldap.sh", "stop");
-            }
-        }
-
-        /// <summary>
-        /// Makes DatabaseName afresh through scripts/mariadb.sh, which loads the stores' schema.
-        /// </summary>
-        private void Database()
-        {
-            string server = string.Format("server=127.0.0.1;port={0};uid={1};pwd={2}", Setting("SEP_DB_PORT", "3306"), Setting("SEP_DB_USER", "sep"), Setting("SEP_DB_PASSWORD", "sep"));
-            try
-            {
-                using (var connection = new MySqlConnection(server))
-                using (var command = connection.CreateCommand())
-                {
-                    connection.Open();
-                    command.CommandText = "DROP DATABASE IF EXISTS `" + DatabaseName + "`";
-                    command.ExecuteNonQuery();
-                }
-            }
-            catch (MySqlException)
-            {
-                // Not made yet, so not granted to the user yet: the script makes and grants it.
-            }
-
-            var start = new ProcessStartInfo("bash", "scripts/mariadb.sh") { WorkingDirectory = root, UseShellExecute = false };
-            start.EnvironmentVariables["SEP_DB_NAME"] = DatabaseName;
-            using (Process process = Process.Start(start))
-            {
-                process.WaitForExit();
-                if (process.ExitCode != 0)
-                {
-                    throw new InvalidOperationException("scripts/mariadb.sh failed");
-                }
-            }
-        }
-
-        private static string Setting(string name, string defaultValue)
-        {
-            return Environment.GetEnvironmentVariable(name) ?? defaultValue;
-        }
-
-        private static bool Answers(string port)
-        {
-            try
-            {
-                using (new TcpClient("127.0.0.1", int.Parse(port)))
-                {
-                    return true;
-                }
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        private static void Copy(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from).Where(f => !f.EndsWith(".log")))
-            {
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            }
-
-            foreach (string dir in Directory.GetDirectories(from).Where(d => Path.GetFileName(d) != "Jobs" && Path.GetFileName(d) != "Reports"))
-            {
-                Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
-            }
-        }
-
-        private void Run(string script, string argument = "")
-        {
-            using (Process process = Process.Start(new ProcessStartInfo("bash", (script + " " + argument).Trim()) { WorkingDirectory = root, UseShellExecute = false }))
-            {
-                process.WaitForExit();
-                if (process.ExitCode != 0)
-                {
-                    throw new InvalidOperationException(script + " failed");
-                }
             }
         }
     }

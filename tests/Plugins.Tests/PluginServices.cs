@@ -103,12 +103,15 @@ namespace Plugins.Tests
                 new XAttribute("Manager", "LANDETRO.SEP.WCF.SEPFormsAuthenticationManager, LANDETRO.SEP.WCF"),
                 new XAttribute("Authorization", "LANDETRO.SEP.WCF.SEPAuthorization, LANDETRO.SEP.WCF")));
             var clients = new XElement("WCFClientSettings");
-            var published = new Dictionary<Type, Type>
+            // The publisher stops the services in this order: the stores' configuration clients
+            // unregister from the configuration service when they stop, so it stops last (an
+            // unregister sent to a closed service waits out the whole send timeout).
+            var published = new List<KeyValuePair<Type, Type>>
             {
-                { typeof(XmlProvisioningBackend), typeof(IProvisioning) },
-                { typeof(ConfigurationManager), typeof(IConfigurationManager) },
-                { typeof(AntivirusStore), typeof(IAntivirusStore) },
-                { typeof(PatchReporting), typeof(IPatchReporting) },
+                new KeyValuePair<Type, Type>(typeof(XmlProvisioningBackend), typeof(IProvisioning)),
+                new KeyValuePair<Type, Type>(typeof(AntivirusStore), typeof(IAntivirusStore)),
+                new KeyValuePair<Type, Type>(typeof(PatchReporting), typeof(IPatchReporting)),
+                new KeyValuePair<Type, Type>(typeof(ConfigurationManager), typeof(IConfigurationManager)),
             };
             foreach (KeyValuePair<Type, Type> serviceContract in published)
             {

@@ -6,6 +6,8 @@ using System.Reflection;
 using LANDETRO.SEP.Core.Reporting.Dal;
 using LANDETRO.SEP.Core.Reporting.Dal.Repository;
 using MySql.Data.MySqlClient;
+using Tests.Shared;
+using static Tests.Shared.TestEnvironment;
 
 namespace Reporting.Tests
 {
@@ -21,20 +23,13 @@ namespace Reporting.Tests
 
         public ReportingDatabase()
         {
-            ConnectionString = string.Format("server={0};port={1};database={2};uid={3};pwd={4}",
-                Setting("SEP_DB_HOST", "127.0.0.1"), Setting("SEP_DB_PORT", "3306"), Setting("SEP_DB_NAME", "dbo"),
-                Setting("SEP_DB_USER", "sep"), Setting("SEP_DB_PASSWORD", "sep"));
-
-            if (!CanConnect())
-            {
-                RunMariaDbScript();
-            }
+            ConnectionString = MariaDb.Stores();
 
             if (Scalar("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = DATABASE() AND table_name = 'ReportConfigurations'") == 0)
             {
                 // Through the client, as scripts/mariadb.sh loads the stores' schema: the connector cannot read the
                 // server's warnings (utf8mb3) that some statements of the script raise.
-                LoadScript(Path.Combine(Root(), "028_LANDETROSEPCoreReportingDal", "sql", "Reporting.sql"));
+                LoadScript(Path.Combine(RepositoryRoot(), "028_LANDETROSEPCoreReportingDal", "sql", "Reporting.sql"));
             }
 
             Cache(Tenant);
@@ -89,50 +84,6 @@ namespace Reporting.Tests
                     throw new InvalidOperationException("Loading " + path + " failed with exit code " + process.ExitCode);
                 }
             }
-        }
-
-        private bool CanConnect()
-        {
-            try
-            {
-                using (var connection = new MySqlConnection(ConnectionString))
-                {
-                    connection.Open();
-                    return true;
-                }
-            }
-            catch (MySqlException)
-            {
-                return false;
-            }
-        }
-
-        private static void RunMariaDbScript()
-        {
-            var start = new ProcessStartInfo("bash", Path.Combine(Root(), "scripts", "mariadb.sh")) { UseShellExecute = false };
-            using (var process = Process.Start(start))
-            {
-                process.WaitForExit();
-                if (process.ExitCode != 0)
-                {
-                    throw new InvalidOperationException("scripts/mariadb.sh failed with exit code " + process.ExitCode);
-                }
-            }
-        }
-
-        internal static string Root()
-        {
-            var directory = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (directory != null && !File.Exists(Path.Combine(directory.FullName, "scripts", "mariadb.sh")))
-            {
-                directory = directory.Parent;
-            }
-            return directory.FullName;
-        }
-
-        internal static string Setting(string name, string fallback)
-        {
-            return Environment.GetEnvironmentVariable(name) ?? fallback;
         }
     }
 }

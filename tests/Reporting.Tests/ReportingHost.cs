@@ -1,14 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Principal;
 using System.Threading;
-using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
@@ -16,7 +10,9 @@ using LANDETRO.SEP.Core.ConfigurationService.Base.RBAC;
 using Group = LANDETRO.SEP.Core.ConfigurationService.Base.Group;
 using LANDETRO.SEP.Core.ConfigurationService;
 using LANDETRO.SEP.Core.Reporting.Base;
+using Tests.Shared;
 using Xunit;
+using static Tests.Shared.TestEnvironment;
 
 namespace Reporting.Tests
 {
@@ -36,42 +32,19 @@ namespace Reporting.Tests
         /// </summary>
         public const string Collection = "Reporting host";
 
-        private readonly string root;
-
         private readonly bool ldapStarted;
 
-        private readonly Process host;
+        private readonly System.Diagnostics.Process host;
 
         public ReportingHost()
         {
             try
             {
                 var database = new ReportingDatabase();
-                root = ReportingDatabase.Root();
-                ldapStarted = !Answers(ReportingDatabase.Setting("SEP_LDAP_PORT", "3890"));
-                if (ldapStarted)
-                {
-                    Run("scripts/ldap.sh");
-                }
+                ldapStarted = StartIfSilent("SEP_LDAP_PORT", "3890", "scripts/ldap.sh");
 
                 Folder = Path.Combine(Path.GetTempPath(), "reporting-tests-" + Guid.NewGuid().ToString("N"));
-                Copy(Path.Combine(root, "058_MLSvc", "bin", "Debug"), Folder);
-                string settings = Path.Combine(Folder, "Settings");
-                var ports = new Dictionary<string, string>();
-                foreach (string file in new[] { WCFServicePublisher.SettingsFileName, WCFEnvironment.ClientSettingsFileName })
-                {
-                    string path = Path.Combine(settings, file);
-                    File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), @"127\.0\.0\.1:(\d+)/", m =>
-                    {
-                        string port;
-                        if (!ports.TryGetValue(m.Groups[1].Value, out port))
-                        {
-                            ports[m.Groups[1].Value] = port = FreePort().ToString();
-                        }
-
-                        return "127.0.0.1:" + port + "/";
-                    }));
-                }
+                string settings = HostCopy.Make(Folder, "Reports");
 
                 // The group and its device go into the configuration database before the host loads it, through a
                 // configuration service of this process on the host's settings.
@@ -123,34 +96,7 @@ namespace Reporting.Tests
                 // The tests read the tenant's reporting store on the same database as the host.
                 database.Cache(Tenant);
 
-                var info = new ProcessStartInfo("mono", "ML.Svc.exe")
-                {
-                    WorkingDirectory = Folder,
-                    UseShellExecute = false,
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                };
-                info.EnvironmentVariables["MONO_IOMAP"] = "all";
-                host = Process.Start(info);
-                Task<bool> started = Task.Run(() =>
-                {
-                    string line;
-                    while ((line = host.StandardOutput.ReadLine()) != null)
-                    {
-                        if (line.Contains("Press Enter to exit"))
-                        {
-                            return true;
-                        }
-                    }
-
-                    return false;
-                });
-                if (!started.Wait(TimeSpan.FromSeconds(90)) || !started.Result)
-                {
-                    throw new InvalidOperationException("the host did not start");
-                }
-
-                Task.Run(() => host.StandardOutput.ReadToEnd());
+                host = HostCopy.Start(Folder, TimeSpan.FromSeconds(90));
                 WCFEnvironment.ClientSettingsPath = settings;
                 ReportingSettings.ReportBaseRepositoryUri = Path.Combine(Folder, "Reports");
             }
@@ -180,80 +126,11 @@ namespace Reporting.Tests
 
         public void Dispose()
         {
-            if (host != null && !host.HasExited)
-            {
-                host.StandardInput.WriteLine();
-                if (!host.WaitForExit(30000))
-                {
-                    host.Kill();
-                }
-            }
-
-            if (Folder != null && Directory.Exists(Folder))
-            {
-                try
-                {
-                    Directory.Delete(Folder, true);
-                }
-                catch (IOException)
-                {
-                    // A file the host was still writing as it ended: the temporary folder stays.
-                }
-            }
+            HostCopy.Stop(host, Folder);
 
             if (ldapStarted)
             {
                 Run("scripts/ldap.sh", "stop");
-            }
-        }
-
-        private static bool Answers(string port)
-        {
-            try
-            {
-                using (new TcpClient("127.0.0.1", int.Parse(port)))
-                {
-                    return true;
-                }
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        private static void Copy(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from).Where(f => !f.EndsWith(".log")))
-            {
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            }
-
-            foreach (string dir in Directory.GetDirectories(from).Where(d => Path.GetFileName(d) != "Reports"))
-            {
-                Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
-            }
-        }
-
-        private void Run(string script, string argument = "")
-        {
-            using (Process process = Process.Start(new ProcessStartInfo("bash", (script + " " + argument).Trim()) { WorkingDirectory = root, UseShellExecute = false }))
-            {
-                process.WaitForExit();
-                if (process.ExitCode != 0)
-                {
-                    throw new InvalidOperationException(script + " failed");
-                }
             }
         }
     }

@@ -1,13 +1,11 @@
 namespace Store.Tests
 {
-    using System;
     using System.Collections.Generic;
-    using System.Diagnostics;
-    using System.IO;
     using System.Reflection;
     using LANDETRO.SEP.Core.ConfigurationService.Base.Store;
     using LANDETRO.SEP.Store.Base;
     using LANDETRO.SEP.Store.Repo;
+    using global::Tests.Shared;
     using MySql.Data.MySqlClient;
     using Xunit;
 
@@ -23,14 +21,7 @@ namespace Store.Tests
 
         public StoreDatabase()
         {
-            ConnectionString = string.Format("server={0};port={1};database={2};uid={3};pwd={4}",
-                Setting("SEP_DB_HOST", "127.0.0.1"), Setting("SEP_DB_PORT", "3306"), Setting("SEP_DB_NAME", "dbo"),
-                Setting("SEP_DB_USER", "sep"), Setting("SEP_DB_PASSWORD", "sep"));
-
-            if (!CanConnect())
-            {
-                RunMariaDbScript();
-            }
+            ConnectionString = MariaDb.Stores();
 
             var cache = (Dictionary<string, StoreConfigData>)typeof(RepoFactory)
                 .GetField("connectionStringCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -66,43 +57,6 @@ namespace Store.Tests
                 connection.Open();
                 return command.ExecuteNonQuery();
             }
-        }
-
-        private bool CanConnect()
-        {
-            try
-            {
-                using (var connection = new MySqlConnection(ConnectionString))
-                {
-                    connection.Open();
-                    return true;
-                }
-            }
-            catch (MySqlException)
-            {
-                return false;
-            }
-        }
-
-        private static void RunMariaDbScript()
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (dir != null && !File.Exists(Path.Combine(dir, "scripts", "mariadb.sh")))
-            {
-                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-            }
-            Assert.True(dir != null, "scripts/mariadb.sh not found above the test folder");
-
-            using (var process = Process.Start(new ProcessStartInfo("bash", Path.Combine(dir, "scripts", "mariadb.sh")) { UseShellExecute = false }))
-            {
-                process.WaitForExit();
-                Assert.True(process.ExitCode == 0, "scripts/mariadb.sh failed");
-            }
-        }
-
-        private static string Setting(string name, string defaultValue)
-        {
-            return Environment.GetEnvironmentVariable(name) ?? defaultValue;
         }
     }
 

@@ -4,13 +4,12 @@ namespace WCF.Tests
     using System.Diagnostics;
     using System.IO;
     using System.Linq;
-    using System.Net;
-    using System.Net.Sockets;
     using System.Threading.Tasks;
     using System.Xml.Linq;
 
     using LANDETRO.Common.WCF.Base;
     using LANDETRO.SEP.WCF.Client;
+    using global::Tests.Shared;
     using Xunit;
 
     /// <summary>
@@ -104,17 +103,11 @@ namespace WCF.Tests
                     new XElement("StartupObject", typeof(WCFServicePublisher).FullName),
                     new XElement("Enabled", "true")))).Save(Path.Combine(settings, "ASettings.xml"));
 
-            var services = new XElement(
-                "WCFServices",
-                new XElement(
-                    "Authentication",
-                    new XAttribute("ApplicationName", "Tests"),
-                    new XAttribute("Manager", "LANDETRO.SEP.WCF.SEPFormsAuthenticationManager, LANDETRO.SEP.WCF"),
-                    new XAttribute("Authorization", "LANDETRO.SEP.WCF.SEPAuthorization, LANDETRO.SEP.WCF")));
+            var services = new XElement("WCFServices", ServiceSettings.Authentication("Tests"));
             var clients = new XElement("WCFClientSettings");
             foreach (var service in new[] { Tuple.Create(typeof(EchoService), typeof(IEchoService)), Tuple.Create(typeof(TenantPublisher), typeof(ITenantPublisher)) })
             {
-                string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", FreePort(), service.Item1.Name);
+                string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", TestEnvironment.FreePort(), service.Item1.Name);
                 services.Add(new XElement(
                     "Service",
                     new XAttribute("Assembly", Path.GetFileName(service.Item1.Assembly.Location)),
@@ -131,15 +124,6 @@ namespace WCF.Tests
         private static XElement Setting(string key, string value)
         {
             return new XElement("add", new XAttribute("key", key), new XAttribute("value", value));
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
-using System.Xml.Linq;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.Reporting;
 using LANDETRO.SEP.Core.Reporting.Base;
 using LANDETRO.SEP.Core.Reporting.Base.WCF.ReportFilters.EndPointControl;
-using ML.Svc;
+using Tests.Shared;
 using Xunit;
 
 namespace Reporting.Tests
@@ -24,41 +21,6 @@ namespace Reporting.Tests
     public class SchedulerTests
     {
         public const string Tenant = "SchedulerTenant";
-
-        private class Host : IServiceHost
-        {
-            public Host(string configDir)
-            {
-                ConfigDir = configDir;
-            }
-
-            public string ConfigDir { get; }
-
-            public void LogEvent(string message, int eventId)
-            {
-            }
-
-            public void LogWarning(string message, int eventId)
-            {
-            }
-
-            public void LogError(string message, int eventId)
-            {
-            }
-
-            public void LogException(IServicePlugin plugin, Exception exception)
-            {
-            }
-
-            public void LogException(string pluginName, Exception exception)
-            {
-            }
-
-            public string GetConfigDir()
-            {
-                return ConfigDir;
-            }
-        }
 
         [Fact]
         public void A_due_schedule_is_asked_of_the_job_engine_and_moved_to_its_next_run()
@@ -84,7 +46,7 @@ namespace Reporting.Tests
             try
             {
                 Publish(folder, typeof(SchedulerReportingService), typeof(SchedulerJobEngine), typeof(SchedulerProvisioning));
-                var host = new Host(folder);
+                var host = new QuietHost(folder);
                 Assert.True(publisher.Init(host) && publisher.Start());
 
                 Assert.True(scheduler.Init(host));
@@ -123,35 +85,9 @@ namespace Reporting.Tests
         {
             // The endpoints authenticate as the host publishes them, so the scheduler's system account is
             // known to the reporting service.
-            var root = new XElement("WCFServices", new XElement("Authentication",
-                new XAttribute("ApplicationName", "ReportingTests"),
-                new XAttribute("Manager", "LANDETRO.SEP.WCF.SEPFormsAuthenticationManager, LANDETRO.SEP.WCF"),
-                new XAttribute("Authorization", "LANDETRO.SEP.WCF.SEPAuthorization, LANDETRO.SEP.WCF")));
-            var clients = new XElement("WCFClientSettings");
-            foreach (Type service in services)
-            {
-                Type contract = service.GetInterfaces().First(i => i.Namespace.StartsWith("LANDETRO.SEP.Core", StringComparison.Ordinal) || i.Namespace.StartsWith("LANDETRO.SEP.Provisioning", StringComparison.Ordinal));
-                string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", FreePort(), service.Name);
-                root.Add(new XElement("Service",
-                    new XAttribute("Assembly", service.Assembly.Location),
-                    new XAttribute("Type", service.FullName),
-                    new XAttribute("Contract", contract.FullName),
-                    new XAttribute("Address", address)));
-                clients.Add(new XElement("Endpoint", new XAttribute("Contract", contract.FullName), new XAttribute("Address", address)));
-            }
-
-            new XDocument(root).Save(Path.Combine(folder, WCFServicePublisher.SettingsFileName));
-            new XDocument(clients).Save(Path.Combine(folder, WCFEnvironment.ClientSettingsFileName));
+            ServiceSettings.Write(folder, ServiceSettings.Authentication("ReportingTests"), services.Select(service => Tuple.Create(service,
+                service.GetInterfaces().First(i => i.Namespace.StartsWith("LANDETRO.SEP.Core", StringComparison.Ordinal) || i.Namespace.StartsWith("LANDETRO.SEP.Provisioning", StringComparison.Ordinal)))));
             WCFEnvironment.ClientSettingsPath = folder;
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }
