@@ -286,6 +286,10 @@ namespace LANDETRO.Common.WCF.Base
             ChannelFactory<TChannel> factory = duplex
                 ? new DuplexChannelFactory<TChannel>(callback.GetType(), WCFBindings.Create(binding), endpointAddress)
                 : new ChannelFactory<TChannel>(WCFBindings.Create(binding), endpointAddress);
+            if (MonoRuntime.IsRunning)
+            {
+                MonoTaskOperations.UnwrapReplies(factory.Endpoint.Contract);
+            }
 
             var inspector = Activator.CreateInstance<TInspector>() as CustomMessageInspector;
             if (inspector != null)
@@ -325,7 +329,9 @@ namespace LANDETRO.Common.WCF.Base
 
         /// <summary>
         /// The user modes send the user's identity when the thread holds one (a FormsIdentity, or
-        /// an identity the services issued); without one the call goes as Guest.
+        /// an identity the services issued); without one the call goes as System in the service host
+        /// (its plug-ins act as the host's account), unless the thread serves a guest's call, and as
+        /// Guest elsewhere.
         /// </summary>
         private Authentication GetCallMode()
         {
@@ -335,7 +341,13 @@ namespace LANDETRO.Common.WCF.Base
             }
 
             IIdentity identity = Thread.CurrentPrincipal == null ? null : Thread.CurrentPrincipal.Identity;
-            return identity is FormsIdentity || identity is IErrorIdentity ? inspectorMode : Authentication.Guest;
+            if (identity is FormsIdentity || identity is IErrorIdentity)
+            {
+                return inspectorMode;
+            }
+
+            bool servesGuest = Thread.CurrentPrincipal != null && Thread.CurrentPrincipal.IsInRole("Guest");
+            return WCFServicePublisher.IsRunning && !servesGuest ? Authentication.System : Authentication.Guest;
         }
 
         /// <summary>
@@ -370,7 +382,9 @@ namespace LANDETRO.Common.WCF.Base
                         channel = CreateChannel(mode);
                     }
 
-                    object result = method.Invoke(channel, args);
+                    object result = MonoRuntime.IsRunning && MonoTaskOperations.ResultType(method as MethodInfo) != null
+                        ? MonoTaskOperations.Call(channel, (MethodInfo)method, args)
+                        : method.Invoke(channel, args);
                     if (!kept)
                     {
                         Close((ICommunicationObject)channel);

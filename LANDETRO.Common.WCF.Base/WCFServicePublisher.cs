@@ -35,6 +35,8 @@ namespace LANDETRO.Common.WCF.Base
 
         private const string Category = "WCFServicePublisher";
 
+        private const string HostMark = "LANDETRO_WCF_SERVICE_HOST";
+
         private readonly List<PublishedService> services = new List<PublishedService>();
 
         private IServiceHost host;
@@ -46,6 +48,17 @@ namespace LANDETRO.Common.WCF.Base
         public string GetPluginName()
         {
             return "WCF service publisher";
+        }
+
+        /// <summary>
+        /// Whether this process publishes the services (it is the service host): its clients then
+        /// call as the host's own account when no user is on the thread. The host runs each plug-in
+        /// in an application domain of its own, so the mark is kept in the process's environment.
+        /// </summary>
+        internal static bool IsRunning
+        {
+            get { return Environment.GetEnvironmentVariable(HostMark) != null; }
+            private set { Environment.SetEnvironmentVariable(HostMark, value ? "1" : null); }
         }
 
         /// <summary>
@@ -93,6 +106,7 @@ namespace LANDETRO.Common.WCF.Base
 
         public bool Start()
         {
+            IsRunning = true;
             foreach (PublishedService service in services.ToList())
             {
                 try
@@ -256,6 +270,11 @@ namespace LANDETRO.Common.WCF.Base
                 behavior.ConcurrencyMode = ConcurrencyMode.Multiple;
 
                 ServiceEndpoint endpoint = serviceHost.AddServiceEndpoint(service.Contract, WCFBindings.Create(service.Binding), service.Address);
+                if (MonoRuntime.IsRunning)
+                {
+                    MonoTaskOperations.Apply(endpoint);
+                }
+
                 if (authenticationManager != null || authorizationPolicy != null)
                 {
                     endpoint.Behaviors.Add(new HeaderAuthenticationBehavior(authenticationManager, authorizationPolicy));

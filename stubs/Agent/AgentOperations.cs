@@ -1,4 +1,4 @@
-// Stands in for the agent's services (patch scanning, antivirus, endpoint security, debug): answers
+// Stands in for the agent's services (patch scanning, antivirus, endpoint security, debug) and the controller's discovery: answers
 // each forwarded operation with a result made from the request and the machine the stand-in runs on.
 using System;
 using System.Collections.Generic;
@@ -22,6 +22,7 @@ namespace StandInAgent
         public const ushort AgentDebugService = 12;
         public const ushort ControllerService = 2;
         public const ushort ControllerDebugService = 7;
+        public const ushort ComputerDiscoveryService = 3;
 
         private readonly AgentClient client;
         private readonly List<string> logLines = new List<string>();
@@ -81,6 +82,14 @@ namespace StandInAgent
             if (service == ControllerDebugService && method == 2)
             {
                 lock (debugLevels) { debugLevels[service] = ProtoBufDataSerializer.Deserialize<DebugSeverityLevel>(request.data).severityLevel; }
+                return ServiceResponse.CreateEmpty(request);
+            }
+            if (service == ComputerDiscoveryService && method == 1)
+            {
+                return ServiceResponse.Create(request, Discover(ProtoBufDataSerializer.Deserialize<DiscoveryParameters>(request.data)));
+            }
+            if (service == ComputerDiscoveryService && method == 2)
+            {
                 return ServiceResponse.CreateEmpty(request);
             }
             if (service != ForwardService.ForwardServiceId)
@@ -222,6 +231,29 @@ namespace StandInAgent
             {
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The computers of this controller's network that logged on since the given time: the stand-in
+        /// knows only the machine it runs on, in use now.
+        /// </summary>
+        private static DiscoveryResult Discover(DiscoveryParameters parameters)
+        {
+            var result = new DiscoveryResult();
+            long now = DateTime.UtcNow.ToFileTimeUtc();
+            if (now >= parameters.lastLogon)
+            {
+                result.devices.Add(new DeviceObject()
+                {
+                    name = Environment.MachineName,
+                    type = ComputerType.Workstation,
+                    operatingSystem = Environment.OSVersion.Platform.ToString(),
+                    osVersion = Environment.OSVersion.Version.ToString(),
+                    lastLogon = now
+                });
+            }
+            result.detail = result.devices.Count == 0 ? DiscoveryResultDetail.NoDevicesDetectedForTheCurrentFilter : DiscoveryResultDetail.Unknown;
+            return result;
         }
 
         private SystemInfo SystemInfoOfThisMachine()

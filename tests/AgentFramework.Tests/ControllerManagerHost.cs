@@ -10,16 +10,15 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.ControllerManager.Base;
+using LANDETRO.SEP.WCF.Client;
 using StandInAgent;
 
 namespace AgentFramework.Tests
 {
     /// <summary>
     /// The built plug-in host (058_MLSvc/bin/Debug) run from a copy of its folder, every published
-    /// endpoint and the controller endpoint on a free port of 127.0.0.1, and 003's ControllerManager
-    /// started in this process the way the host's publisher starts it (Init on the settings folder),
-    /// in place of the published one: Mono's WCF gives no reply to its task-based operations. The
-    /// stand-in agent is installed for the host's tenant (its handshake key from the copy's
+    /// endpoint and the controller endpoint on a free port of 127.0.0.1; 003's ControllerManager is
+    /// reached through its published endpoint, as the plug-ins reach it. The stand-in agent is installed for the host's tenant (its handshake key from the copy's
     /// Settings/Tenants.xml). All start on first use; MariaDB is started through scripts/mariadb.sh
     /// when it does not answer.
     /// </summary>
@@ -34,6 +33,7 @@ namespace AgentFramework.Tests
         public IControllerManager Manager { get; private set; }
         private string folder;
         private Process host;
+        private SEPClient<IControllerManager, SEPFormsInspector> client;
         private readonly CancellationTokenSource cts = new CancellationTokenSource();
         private Task run;
         private bool? enrolled;
@@ -66,13 +66,12 @@ namespace AgentFramework.Tests
                     return "127.0.0.1:" + port + "/";
                 }));
             }
-            string services = Path.Combine(settings, "WCFServices.xml");
-            XDocument published = XDocument.Load(services);
-            published.Descendants("Service").Where(e => ((string)e.Attribute("Type")).EndsWith(".ControllerManager")).Remove();
-            published.Save(services);
             int agentPort = global::Tests.Shared.TestEnvironment.FreePort();
             string platform = Path.Combine(settings, "PlatformSettings.xml");
             File.WriteAllText(platform, Regex.Replace(File.ReadAllText(platform), @"<Port>\d+</Port>", "<Port>" + agentPort + "</Port>"));
+            // A discovery pass every 10 s after the plug-in's first minute.
+            string config = Path.Combine(folder, "ML.Svc.exe.config");
+            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "key=\"DiscoveryInterval\" value=\"\\d+\"", "key=\"DiscoveryInterval\" value=\"10000\""));
             TenantKey = XDocument.Load(Path.Combine(settings, "Tenants.xml")).Descendants("Tenant")
                 .First(t => (string)t.Element("TenantName") == Tenant).Element("HandshakeKey").Value;
 
@@ -103,9 +102,8 @@ namespace AgentFramework.Tests
             }
             Task.Run(() => host.StandardOutput.ReadToEnd());
             WCFEnvironment.ClientSettingsPath = settings;
-            var manager = new LANDETRO.SEP.Core.ControllerManager.ControllerManager();
-            manager.Init(settings);
-            Manager = manager;
+            client = new SEPClient<IControllerManager, SEPFormsInspector>(new ControllerCallback(null, null, null), Authentication.System, ClientLifeTime.PerCall);
+            Manager = client.Client;
 
             ControllerId = Guid.NewGuid();
             Agent = new AgentClient(string.Format("http://127.0.0.1:{0}/AlraDexServer/", agentPort), ControllerId, AgentName, "agent-test-1", null, null, TenantKey);
@@ -147,7 +145,7 @@ namespace AgentFramework.Tests
         public void Dispose()
         {
             cts.Cancel();
-            Manager?.Dispose();
+            client?.Dispose();
             if (host != null && !host.HasExited)
             {
                 host.StandardInput.WriteLine();

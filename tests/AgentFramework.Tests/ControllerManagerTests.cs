@@ -107,29 +107,33 @@ namespace AgentFramework.Tests
         }
 
         /// <summary>
-        /// A device of the tenant whose agent is not behind the connected controller.
+        /// The host's network discovery pass through the stand-in controller: the computer it reports
+        /// joins the tenant's unclassified devices, and an unclassified device unseen for longer than
+        /// LastLogonDays (60 by default) is removed.
         /// </summary>
         [Fact]
-        public async Task Operation_on_an_agent_that_is_not_connected_faults_with_AgentNotFound()
+        public void Discovery_adds_the_reported_computer_and_removes_a_stale_device()
         {
-            const string offline = "OFFLINETESTPC";
+            const string stale = "STALETESTPC";
+            DateTime started = DateTime.UtcNow;
             using (var cs = new CsClient(Tenant, true))
-            using (cs.WriteLock("AgentFramework.Tests"))
             {
-                CSDevices devices = cs.GetDevices(Tenant);
-                Device device = devices.FindDeviceByName(offline);
-                if (device == null)
+                using (cs.WriteLock("AgentFramework.Tests"))
                 {
-                    device = new Device { Guid = Guid.NewGuid().ToString(), FriendlyName = offline, ParentGuid = Group.UNCLASSIFIED_GRP_GUID, TenantName = Tenant };
-                    devices.AddDevice(device);
+                    CSDevices devices = cs.GetDevices(Tenant);
+                    devices.RemoveManyDevices(devices.Devices.Where(d => d.FriendlyName == Environment.MachineName || d.FriendlyName == stale).ToList());
+                    devices.AddDevice(new Device { Guid = Guid.NewGuid().ToString(), FriendlyName = stale, ParentGuid = Group.UNCLASSIFIED_GRP_GUID, TenantName = Tenant, UtcDiscoveryTime = started.AddDays(-61) });
+                    cs.SetDevices(Tenant, devices);
                 }
-                device.ControllerGuid = fx.ControllerId.ToString();
-                device.EntityChanged = true;
-                cs.SetDevices(Tenant, devices);
-            }
 
-            var ex = await Assert.ThrowsAsync<FaultException<WrapperAgentException>>(() => fx.Manager.SendMessage(Tenant, offline, "nobody"));
-            Assert.Equal((int)AgentError.AgentNotFound, ex.Detail.GetMessageEventLogID());
+                Assert.True(ControllerManagerHost.Eventually(() =>
+                {
+                    CSDevices devices = cs.GetDevices(Tenant);
+                    Device found = devices.FindDeviceByName(Environment.MachineName);
+                    return found != null && found.ParentGuid == Group.UNCLASSIFIED_GRP_GUID && found.ControllerGuid == fx.ControllerId.ToString()
+                        && devices.FindDeviceByName(stale) == null;
+                }, 120), "discovery did not add the reported computer and remove the stale device");
+            }
         }
     }
 }

@@ -80,28 +80,6 @@ namespace AgentFramework.Tests
         }
 
         [Fact]
-        public async Task Agent_system_info_comes_back_from_the_agent()
-        {
-            var info = await fx.Wrapper.GetAgentSystemInfo(fx.ControllerId, WrapperFixture.AgentName, AgentSystemInfoType.All);
-            Assert.Equal(WrapperFixture.AgentName, info.OperatingSystem.CSName);
-            Assert.Equal(DeviceType.Workstation, info.Type);
-        }
-
-        [Fact]
-        public async Task Message_reaches_the_agent()
-        {
-            await fx.Wrapper.SendMessage(fx.ControllerId, WrapperFixture.AgentName, "hello from the console");
-            Assert.Contains("hello from the console", fx.Agent.Operations.ShownMessages);
-        }
-
-        [Fact]
-        public async Task Patch_scan_returns_the_agent_result()
-        {
-            var result = await fx.Wrapper.LanguardScan("Full Scan", fx.ControllerId, WrapperFixture.AgentName);
-            Assert.Contains("profile=\"Full Scan\"", Assert.Single(result));
-        }
-
-        [Fact]
         public async Task Antivirus_policy_change_makes_the_agent_fetch_the_converted_policy()
         {
             string policyGuid = Guid.NewGuid().ToString();
@@ -123,6 +101,17 @@ namespace AgentFramework.Tests
             var ex = await Assert.ThrowsAsync<FaultException<WrapperControllerException>>(
                 () => fx.Wrapper.SendMessage(Guid.NewGuid(), WrapperFixture.AgentName, "nobody"));
             Assert.Equal((int)ControllerError.ControllerNotAvailable, ex.Detail.GetMessageEventLogID());
+        }
+
+        /// <summary>
+        /// The controller answers for the agents behind it; one it doesn't have is AgentNotFound.
+        /// </summary>
+        [Fact]
+        public async Task Operation_on_an_agent_that_is_not_connected_faults_with_AgentNotFound()
+        {
+            var ex = await Assert.ThrowsAsync<FaultException<WrapperAgentException>>(
+                () => fx.Wrapper.SendMessage(fx.ControllerId, "OFFLINETESTPC", "nobody"));
+            Assert.Equal((int)AgentError.AgentNotFound, ex.Detail.GetMessageEventLogID());
         }
     }
 }

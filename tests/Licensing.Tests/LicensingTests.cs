@@ -78,8 +78,7 @@ namespace Licensing.Tests
         }
 
         /// <summary>
-        /// Published as the host publishes it and called by the system account (through the
-        /// synchronous operations: the task-based ones do not return under Mono's WCF): a
+        /// Published as the host publishes it and called by the system account: a
         /// registration comes back refused as a failed authorization, and the licence query finds
         /// no valid licence for tenant Acme.
         /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Security.Principal;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -70,35 +69,24 @@ namespace Reporting.Tests
         }
 
         /// <summary>
-        /// Generates the report through the service's GenerateReport on this process's principal of the System role
-        /// (under Mono a task-based operation sends no reply over net.tcp, so the operation is run on the service
-        /// object), then lists and fetches it through the published service.
+        /// Generates the report through the published service's GenerateReport as the System
+        /// account, then lists and fetches it.
         /// </summary>
         private string GenerateThroughService(ReportConfigData config)
         {
             DateTime before = DateTime.Now.AddMinutes(-1);
-            GenerateReportResult result;
-            IPrincipal principal = Thread.CurrentPrincipal;
-            Thread.CurrentPrincipal = new GenericPrincipal(WindowsIdentity.GetCurrent(), new[] { "System" });
-            try
-            {
-                Task<GenerateReportResult> generating = new ReportingService().GenerateReport(ReportingHost.Tenant, config);
-                Assert.True(generating.Wait(TimeSpan.FromSeconds(60)), "the report was not generated in time");
-                result = generating.Result;
-            }
-            finally
-            {
-                Thread.CurrentPrincipal = principal;
-            }
-
             using (var client = new SEPClient<IReportingService, SEPFormsInspector>(new Subscriber(), Authentication.System))
             {
+                Task<GenerateReportResult> generating = client.Client.GenerateReport(ReportingHost.Tenant, config);
+                Assert.True(generating.Wait(TimeSpan.FromSeconds(60)), "the report was not generated in time");
+                GenerateReportResult result = generating.Result;
+
                 Report listed = client.Client.GetReports(ReportingHost.Tenant, before, DateTime.Now.AddMinutes(1)).SingleOrDefault(report => report.Guid == result.Guid);
                 Assert.NotNull(listed);
-                Assert.True(File.Exists(listed.FilePath), listed.FilePath);
+                Assert.True(File.Exists(Path.Combine(host.Folder, listed.FilePath)), listed.FilePath);
 
                 ReportInfo fetched = client.Client.GetReportInfo(ReportingHost.Tenant, result.Guid);
-                Assert.Equal(File.ReadAllBytes(listed.FilePath), fetched.Report);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(host.Folder, listed.FilePath)), fetched.Report);
                 return Encoding.UTF8.GetString(fetched.Report);
             }
         }

@@ -1,0 +1,156 @@
+namespace LANDETRO.Common.WCF.Base
+{
+    using System;
+    using System.Linq;
+    using System.Reflection;
+    using System.Runtime.Remoting;
+    using System.Runtime.Remoting.Messaging;
+    using System.ServiceModel.Channels;
+    using System.ServiceModel.Description;
+    using System.ServiceModel.Dispatcher;
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// Task-based operations under Mono, whose WCF sends the Task object itself as the reply and
+    /// reads the reply as a Task: the contract's reply carries the task's result instead, the
+    /// service side waits for the task, and the client side sends the call past the channel's
+    /// proxy and hands back a completed task.
+    /// </summary>
+    internal static class MonoTaskOperations
+    {
+        /// <summary>
+        /// The result type of a task-based operation (void for Task), or null for the others.
+        /// </summary>
+        public static Type ResultType(MethodInfo method)
+        {
+            Type type = method == null ? null : method.ReturnType;
+            if (type == typeof(Task))
+            {
+                return typeof(void);
+            }
+
+            return type != null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>) ? type.GetGenericArguments()[0] : null;
+        }
+
+        public static void UnwrapReplies(ContractDescription contract)
+        {
+            foreach (OperationDescription operation in contract.Operations)
+            {
+                Type result = ResultType(operation.SyncMethod);
+                if (result != null && operation.Messages.Count > 1)
+                {
+                    operation.Messages[1].Body.ReturnValue.Type = result;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Publishes the endpoint's task-based operations as operations that reply with the result.
+        /// </summary>
+        public static void Apply(ServiceEndpoint endpoint)
+        {
+            UnwrapReplies(endpoint.Contract);
+            endpoint.Behaviors.Add(new DispatchBehavior());
+        }
+
+        /// <summary>
+        /// Calls a task-based operation on a channel and returns its completed (or faulted) task.
+        /// </summary>
+        public static object Call(object channel, MethodInfo method, object[] args)
+        {
+            var call = new MethodCall(new[]
+            {
+                new Header("__Uri", null),
+                new Header("__MethodName", method.Name),
+                new Header("__MethodSignature", method.GetParameters().Select(p => p.ParameterType).ToArray()),
+                new Header("__TypeName", method.DeclaringType.AssemblyQualifiedName),
+                new Header("__Args", args),
+            });
+            var reply = (IMethodReturnMessage)RemotingServices.GetRealProxy(channel).Invoke(call);
+
+            // As a task-based call does on .NET, a failure comes back as a faulted task.
+            Type result = ResultType(method);
+            bool failed = reply.Exception != null;
+            MethodInfo complete = typeof(Task).GetMethods().First(m => m.IsGenericMethod && m.Name == (failed ? "FromException" : "FromResult"));
+            return complete.MakeGenericMethod(result == typeof(void) ? typeof(object) : result)
+                .Invoke(null, new[] { failed ? reply.Exception : reply.ReturnValue });
+        }
+
+        private class DispatchBehavior : IEndpointBehavior
+        {
+            public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
+            {
+            }
+
+            public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
+            {
+            }
+
+            public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
+            {
+                foreach (DispatchOperation operation in endpointDispatcher.DispatchRuntime.Operations)
+                {
+                    OperationDescription description = endpoint.Contract.Operations.Find(operation.Name);
+                    if (description != null && ResultType(description.SyncMethod) != null)
+                    {
+                        operation.Invoker = new TaskInvoker(operation.Invoker);
+                    }
+                }
+            }
+
+            public void Validate(ServiceEndpoint endpoint)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Runs the operation and waits for its task; a failure goes on as Mono's dispatcher takes
+        /// a failed operation (wrapped in a TargetInvocationException), so the client gets a fault.
+        /// </summary>
+        private class TaskInvoker : IOperationInvoker
+        {
+            private readonly IOperationInvoker inner;
+
+            public TaskInvoker(IOperationInvoker inner)
+            {
+                this.inner = inner;
+            }
+
+            public bool IsSynchronous
+            {
+                get { return true; }
+            }
+
+            public object[] AllocateInputs()
+            {
+                return inner.AllocateInputs();
+            }
+
+            public object Invoke(object instance, object[] inputs, out object[] outputs)
+            {
+                var task = (Task)inner.Invoke(instance, inputs, out outputs);
+                try
+                {
+                    task.GetAwaiter().GetResult();
+                }
+                catch (Exception ex)
+                {
+                    throw new TargetInvocationException(ex);
+                }
+
+                PropertyInfo result = task.GetType().IsGenericType ? task.GetType().GetProperty("Result") : null;
+                return result == null ? null : result.GetValue(task);
+            }
+
+            public IAsyncResult InvokeBegin(object instance, object[] inputs, AsyncCallback callback, object state)
+            {
+                throw new NotSupportedException();
+            }
+
+            public object InvokeEnd(object instance, out object[] outputs, IAsyncResult result)
+            {
+                throw new NotSupportedException();
+            }
+        }
+    }
+}
