@@ -92,6 +92,14 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         /// <summary>
         /// Unknown exception
         /// </summary>
-        Unknown
+        Unknown,
+        /// <summary>
+        /// The connection string can be reused.
+        /// </summary>
+        Reuse,
+        /// <summary>
+        /// The connection string is already given for another database.
+        /// </summary>
+        Duplicate
     }
 }

@@ -1023,6 +1023,22 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Store
 		[EnumMember]
 		DPMANAGER,
 		[EnumMember]
-		IDENTITY
+		IDENTITY,
+		[EnumMember]
+		Unknown,
+		[EnumMember]
+		FirebirdEmbedded,
+		[EnumMember]
+		MsSqlCompact,
+		[EnumMember]
+		MsSqlExpress,
+		[EnumMember]
+		MsSqlServerCore,
+		[EnumMember]
+		MsSqlServerEnterpriseOrBusinessIntelligence,
+		[EnumMember]
+		MsSqlServerPrintOrWeb,
+		[EnumMember]
+		MySql
 	}
 }

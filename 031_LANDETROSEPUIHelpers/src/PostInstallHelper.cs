@@ -136,7 +136,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     {
                         DisplayName = u.Name,
                         Guid = u.ObjectGuid,
-                        EntryType = DirectoryEntryType.DomainGroup,
+                        EntryType = DirectoryEntryType.Group,
                         SID = u.SID
                     }));
                 }
@@ -341,18 +341,18 @@ namespace LANDETRO.SEP.UI.Helpers
                 case CorePostInstall.ConnectionStringResultType.Duplicate:
                     res.ResultType = DbConStringResultType.Duplicate;
                     break;
-                case CorePostInstall.ConnectionStringResultType.Valid:
-                    res.ResultType = DbConStringResultType.Valid;
+                case CorePostInstall.ConnectionStringResultType.Successful:
+                    res.ResultType = DbConStringResultType.Successful;
                     break;
-                case CorePostInstall.ConnectionStringResultType.Invalid:
-                    res.ResultType = DbConStringResultType.Invalid;
+                case CorePostInstall.ConnectionStringResultType.InvalidFormat:
+                    res.ResultType = DbConStringResultType.InvalidFormat;
                     break;
-                case CorePostInstall.ConnectionStringResultType.LackOfRights:
-                    res.ResultType = DbConStringResultType.LackOfRights;
+                case CorePostInstall.ConnectionStringResultType.AlterSchemaAccessDenied:
+                    res.ResultType = DbConStringResultType.AlterSchemaDenied;
                     break;
-                case CorePostInstall.ConnectionStringResultType.DuplicateDb:
-                    res.ResultType = DbConStringResultType.DuplicateDb;
-                    // DatabaseTypeInUse is filled only for DuplicateDb. It holds the enum name of
+                case CorePostInstall.ConnectionStringResultType.DatabaseInUse:
+                    res.ResultType = DbConStringResultType.DatabaseInUse;
+                    // DatabaseTypeInUse is filled only for DatabaseInUse. It holds the enum name of
                     // the database type already in use.
                     res.DatabaseTypeInUse = result.DuplicateAsDb.ToString();
                     break;

@@ -65,7 +65,7 @@ namespace LANDETRO.SEP.UI.Helpers
 
             // The type name is only replaced with display text for a duplicate result; other
             // result types keep DatabaseTypeInUse as returned.
-            if (result.ResultType == PostInstallDbConStringResultType.DuplicateConnString)
+            if (result.ResultType == PostInstallDbConStringResultType.DatabaseInUse)
                 result.DatabaseTypeInUse = ConvertDatabaseTypeInUse(result.DatabaseTypeInUse);
 
             return result;
@@ -73,9 +73,9 @@ namespace LANDETRO.SEP.UI.Helpers
 
         public static void PersistSettings(UpgradeSetting[] upgradeSettings)
         {
-            // Only the CoreDb connection string is written for each tenant, keyed by CompanyName.
-            // Convert pairs CoreDb with EndpointControl.
-            var dbType = Core.ConfigurationService.Base.Store.DatabaseType.CoreDb;
+            // Only the EndPointControl connection string is written for each tenant, keyed by CompanyName.
+            // Convert pairs EndPointControl with EndpointControl.
+            var dbType = Core.ConfigurationService.Base.Store.DatabaseType.EndPointControl;
             // A null array throws here; an empty array writes nothing.
             foreach (var setting in upgradeSettings)
             {
@@ -124,12 +124,12 @@ namespace LANDETRO.SEP.UI.Helpers
         {
             switch (dbType)
             {
-                case Core.ConfigurationService.Base.Store.DatabaseType.ConfigurationService:
-                    return PostInstallDbType.AlraDex;
+                case Core.ConfigurationService.Base.Store.DatabaseType.Configuration:
+                    return PostInstallDbType.ConfigurationServices;
                 case Core.ConfigurationService.Base.Store.DatabaseType.Antivirus:
                     return PostInstallDbType.Antivirus;
-                case Core.ConfigurationService.Base.Store.DatabaseType.PatchReporting:
-                    return PostInstallDbType.PatchManagement;
+                case Core.ConfigurationService.Base.Store.DatabaseType.PatchManagement:
+                    return PostInstallDbType.PatchReporting;
                 case Core.ConfigurationService.Base.Store.DatabaseType.Reporting:
                     return PostInstallDbType.Reporting;
                 case Core.ConfigurationService.Base.Store.DatabaseType.Notifications:
@@ -138,7 +138,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     return PostInstallDbType.AssetTracking;
                 case Core.ConfigurationService.Base.Store.DatabaseType.AgentSystemInfo:
                     return PostInstallDbType.AgentSystemInfo;
-                case Core.ConfigurationService.Base.Store.DatabaseType.CoreDb:
+                case Core.ConfigurationService.Base.Store.DatabaseType.EndPointControl:
                     return PostInstallDbType.EndpointControl;
                 default:
                     throw new System.ArgumentOutOfRangeException("dbType",

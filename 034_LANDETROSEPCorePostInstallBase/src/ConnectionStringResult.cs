@@ -45,7 +45,17 @@ namespace LANDETRO.SEP.Core.PostInstall.Base
         /// <summary>
         /// Unknown database connectivity failure
         /// </summary>
-        Unknown
+        Unknown,
+
+        /// <summary>
+        /// The connection string can be reused
+        /// </summary>
+        Reuse,
+
+        /// <summary>
+        /// The connection string is already given for another database
+        /// </summary>
+        Duplicate
     }
 
     /// <summary>

@@ -39,7 +39,39 @@ namespace LANDETRO.SEP.Core.PostInstall.Base
         /// <summary>
         /// Endpoint Control
         /// </summary>
-        EndpointControl
+        EndpointControl,
+        /// <summary>
+        /// Unknown
+        /// </summary>
+        Unknown,
+        /// <summary>
+        /// Firebird
+        /// </summary>
+        Firebird,
+        /// <summary>
+        /// MS SQL Compact
+        /// </summary>
+        MsSqlCompact,
+        /// <summary>
+        /// MS SQL Express
+        /// </summary>
+        MsSqlExpress,
+        /// <summary>
+        /// MS SQL Server Core
+        /// </summary>
+        MsSqlServerCore,
+        /// <summary>
+        /// MS SQL Server Enterprise or Business Intelligence
+        /// </summary>
+        MsSqlServerEnterpriseOrBusinessIntelligence,
+        /// <summary>
+        /// MS SQL Server Print or Web
+        /// </summary>
+        MsSqlServerPrintOrWeb,
+        /// <summary>
+        /// MySQL
+        /// </summary>
+        MySQL
     }
 
     /// <summary>

@@ -84,7 +84,7 @@ namespace LANDETRO.SEP.UI.Controllers
                     try
                     {
                         //return back to initial state on exception throw
-                        PostInstallHelper.DeleteTenant(postInstallSettings.CompanyName);
+                        PostInstallHelper.DeleteTenant(postInstallSettings.CompanyName, true);
                     }
                     catch (Exception) // exception maybe thrown in the case where DeleteTenant is called but no tenant is added.
                     {

@@ -15,6 +15,8 @@ namespace LANDETRO.SEP.UI.Models.PostInstall
         InvalidCredentials,
         AlterSchemaDenied,
         DatabaseInUse,
-        Unknown
+        Unknown,
+        Reuse,
+        Duplicate
     }
 }

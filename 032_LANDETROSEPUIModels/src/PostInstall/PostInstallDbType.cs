@@ -15,6 +15,14 @@ namespace LANDETRO.SEP.UI.Models.PostInstall
         PatchReporting = 4,
         AssetTracking = 5,
         AgentSystemInfo = 6,
-        EndpointControl=7
+        EndpointControl=7,
+        Unknown = 8,
+        Firebird = 9,
+        MsSqlCompact = 10,
+        MsSqlExpress = 11,
+        MsSqlServerCore = 12,
+        MsSqlServerEnterpriseOrBusinessIntelligence = 13,
+        MsSqlServerPrintOrWeb = 14,
+        MySQL = 15
     }
 }
