@@ -69,9 +69,9 @@ namespace AgentFramework.Tests
             int agentPort = global::Tests.Shared.TestEnvironment.FreePort();
             string platform = Path.Combine(settings, "PlatformSettings.xml");
             File.WriteAllText(platform, Regex.Replace(File.ReadAllText(platform), @"<Port>\d+</Port>", "<Port>" + agentPort + "</Port>"));
-            // A discovery pass every 10 s after the plug-in's first minute.
+            // A discovery pass every minute after the plug-in's first minute.
             string config = Path.Combine(folder, "ML.Svc.exe.config");
-            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "key=\"DiscoveryInterval\" value=\"\\d+\"", "key=\"DiscoveryInterval\" value=\"10000\""));
+            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "key=\"DiscoveryInterval\" value=\"\\d+\"", "key=\"DiscoveryInterval\" value=\"60000\""));
             TenantKey = XDocument.Load(Path.Combine(settings, "Tenants.xml")).Descendants("Tenant")
                 .First(t => (string)t.Element("TenantName") == Tenant).Element("HandshakeKey").Value;
 

@@ -132,7 +132,7 @@ namespace AgentFramework.Tests
                     Device found = devices.FindDeviceByName(Environment.MachineName);
                     return found != null && found.ParentGuid == Group.UNCLASSIFIED_GRP_GUID && found.ControllerGuid == fx.ControllerId.ToString()
                         && devices.FindDeviceByName(stale) == null;
-                }, 120), "discovery did not add the reported computer and remove the stale device");
+                }, 180), "discovery did not add the reported computer and remove the stale device");
             }
         }
     }

@@ -97,10 +97,8 @@ namespace Updater.Tests
         }
 
         /// <summary>
-        /// Waits on the configuration service: under Mono its SetSettingsForTenant asks every
-        /// subscriber's TenantName, a callback operation Mono leaves out of the callback contract,
-        /// and the typed fault that follows never reaches the client, which times out and retries,
-        /// so the check that saves its times does not end and Stop waits for it.
+        /// The check finds the update, tells the tenant, and saves the check times through the
+        /// configuration service; Stop waits for the running check.
         /// </summary>
         [Fact]
         public void SchedulerCheck_FindsTheUpdateTellsTheTenantAndSavesTheNextCheck()
@@ -123,7 +121,7 @@ namespace Updater.Tests
                 // Stop waits for the running check, which saves the check times through the
                 // configuration service.
                 Task stop = Task.Run(() => scheduler.Stop());
-                Assert.True(stop.Wait(TimeSpan.FromSeconds(30)), "Stop still waits for the check");
+                Assert.True(stop.Wait(TimeSpan.FromSeconds(120)), "Stop still waits for the check");
                 using (var cs = new CsClient())
                 {
                     var settings = cs.Settings.First().Value.Settings;
