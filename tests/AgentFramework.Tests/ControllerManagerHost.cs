@@ -40,32 +40,12 @@ namespace AgentFramework.Tests
 
         private void Start()
         {
-            string root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "start.sh")))
-            {
-                root = Path.GetDirectoryName(root.TrimEnd('/'));
-            }
             folder = Path.Combine(Path.GetTempPath(), "agent-tests-" + Guid.NewGuid().ToString("N"));
-            Copy(Path.Combine(root, "058_MLSvc", "bin", "Debug"), folder);
-            string settings = Path.Combine(folder, "Settings");
+            string settings = global::Tests.Shared.HostCopy.Make(folder);
             // Its own configuration database: the policies the tests save stay out of the one other hosts use.
             global::Tests.Shared.MariaDb.Create(DatabaseName);
             string csConfig = Path.Combine(settings, "CsConfig.xml");
             File.WriteAllText(csConfig, Regex.Replace(File.ReadAllText(csConfig), "database=[^;<]*", "database=" + DatabaseName));
-            var ports = new System.Collections.Generic.Dictionary<string, string>();
-            foreach (string file in new[] { "WCFServices.xml", "WCFClientSettings.xml" })
-            {
-                string path = Path.Combine(settings, file);
-                File.WriteAllText(path, Regex.Replace(File.ReadAllText(path), @"127\.0\.0\.1:(\d+)/", m =>
-                {
-                    string port;
-                    if (!ports.TryGetValue(m.Groups[1].Value, out port))
-                    {
-                        ports[m.Groups[1].Value] = port = global::Tests.Shared.TestEnvironment.FreePort().ToString();
-                    }
-                    return "127.0.0.1:" + port + "/";
-                }));
-            }
             int agentPort = global::Tests.Shared.TestEnvironment.FreePort();
             string platform = Path.Combine(settings, "PlatformSettings.xml");
             File.WriteAllText(platform, Regex.Replace(File.ReadAllText(platform), @"<Port>\d+</Port>", "<Port>" + agentPort + "</Port>"));
@@ -75,32 +55,7 @@ namespace AgentFramework.Tests
             TenantKey = XDocument.Load(Path.Combine(settings, "Tenants.xml")).Descendants("Tenant")
                 .First(t => (string)t.Element("TenantName") == Tenant).Element("HandshakeKey").Value;
 
-            var info = new ProcessStartInfo("mono", "ML.Svc.exe")
-            {
-                WorkingDirectory = folder,
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-            };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            host = Process.Start(info);
-            Task<bool> started = Task.Run(() =>
-            {
-                string line;
-                while ((line = host.StandardOutput.ReadLine()) != null)
-                {
-                    if (line.Contains("Press Enter to exit"))
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            });
-            if (!started.Wait(TimeSpan.FromSeconds(180)) || !started.Result)
-            {
-                throw new TimeoutException("the host did not start");
-            }
-            Task.Run(() => host.StandardOutput.ReadToEnd());
+            host = global::Tests.Shared.HostCopy.Start(folder, TimeSpan.FromSeconds(180));
             WCFEnvironment.ClientSettingsPath = settings;
             client = new SEPClient<IControllerManager, SEPFormsInspector>(new ControllerCallback(null, null, null), Authentication.System, ClientLifeTime.PerCall);
             Manager = client.Client;
@@ -146,32 +101,8 @@ namespace AgentFramework.Tests
         {
             cts.Cancel();
             client?.Dispose();
-            if (host != null && !host.HasExited)
-            {
-                host.StandardInput.WriteLine();
-                if (!host.WaitForExit(30000))
-                {
-                    host.Kill();
-                }
-            }
             try { run?.Wait(TimeSpan.FromSeconds(5)); } catch (AggregateException) { }
-            if (folder != null)
-            {
-                try { Directory.Delete(folder, true); } catch (IOException) { }
-            }
-        }
-
-        private static void Copy(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from).Where(f => !f.EndsWith(".log")))
-            {
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            }
-            foreach (string dir in Directory.GetDirectories(from))
-            {
-                Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
-            }
+            global::Tests.Shared.HostCopy.Stop(host, folder);
         }
     }
 }
