@@ -14,7 +14,10 @@ namespace LANDETRO.Common.WCF.Base
     /// Task-based operations under Mono, whose WCF sends the Task object itself as the reply and
     /// reads the reply as a Task: the contract's reply carries the task's result instead, the
     /// service side waits for the task, and the client side sends the call past the channel's
-    /// proxy and hands back a completed task.
+    /// proxy and hands back a completed task. Also, each operation's formatter makes the serializer
+    /// of a message part on first use into a dictionary that calls in parallel write at once, which
+    /// corrupts it (a failed reply, or a call that waits out its timeout): every serializer is made
+    /// before the endpoint takes calls.
     /// </summary>
     internal static class MonoTaskOperations
     {
@@ -45,12 +48,35 @@ namespace LANDETRO.Common.WCF.Base
         }
 
         /// <summary>
-        /// Publishes the endpoint's task-based operations as operations that reply with the result.
+        /// Publishes (or calls) the endpoint's task-based operations as operations that reply with the
+        /// result, and makes the serializers of its operations and callbacks.
         /// </summary>
         public static void Apply(ServiceEndpoint endpoint)
         {
             UnwrapReplies(endpoint.Contract);
             endpoint.Behaviors.Add(new DispatchBehavior());
+        }
+
+        private static void MakeSerializers(ContractDescription contract, string operationName, object formatter)
+        {
+            OperationDescription description = contract.Operations.Find(operationName);
+            object messages = formatter == null ? null : formatter.GetType().GetField("impl", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(formatter);
+            MethodInfo make = messages?.GetType().GetMethod("GetSerializer", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (description == null || make == null)
+            {
+                return;
+            }
+
+            foreach (MessageDescription message in description.Messages)
+            {
+                foreach (MessagePartDescription part in message.Body.Parts.Concat(new[] { message.Body.ReturnValue }))
+                {
+                    if (part != null && part.Type != null && part.Type != typeof(void))
+                    {
+                        make.Invoke(messages, new object[] { part });
+                    }
+                }
+            }
         }
 
         /// <summary>
@@ -84,6 +110,15 @@ namespace LANDETRO.Common.WCF.Base
 
             public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
             {
+                foreach (ClientOperation operation in clientRuntime.Operations)
+                {
+                    MakeSerializers(endpoint.Contract, operation.Name, operation.Formatter);
+                }
+
+                foreach (DispatchOperation operation in clientRuntime.CallbackDispatchRuntime?.Operations ?? Enumerable.Empty<DispatchOperation>())
+                {
+                    MakeSerializers(endpoint.Contract, operation.Name, operation.Formatter);
+                }
             }
 
             public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
@@ -95,6 +130,13 @@ namespace LANDETRO.Common.WCF.Base
                     {
                         operation.Invoker = new TaskInvoker(operation.Invoker);
                     }
+
+                    MakeSerializers(endpoint.Contract, operation.Name, operation.Formatter);
+                }
+
+                foreach (ClientOperation operation in endpointDispatcher.DispatchRuntime.CallbackClientRuntime?.Operations ?? Enumerable.Empty<ClientOperation>())
+                {
+                    MakeSerializers(endpoint.Contract, operation.Name, operation.Formatter);
                 }
             }
 

@@ -288,7 +288,7 @@ namespace LANDETRO.Common.WCF.Base
                 : new ChannelFactory<TChannel>(WCFBindings.Create(binding), endpointAddress);
             if (MonoRuntime.IsRunning)
             {
-                MonoTaskOperations.UnwrapReplies(factory.Endpoint.Contract);
+                MonoTaskOperations.Apply(factory.Endpoint);
             }
 
             var inspector = Activator.CreateInstance<TInspector>() as CustomMessageInspector;
