@@ -138,11 +138,11 @@ namespace LANDETRO.SEP.UI.Helpers
 					// FirstOrDefault on the key/value pairs returns a default pair when a key is
 					// missing, so an absent category reads as the default value rather than
 					// throwing.
-					reportCounts.FavouritesCount = reportCountsDic.FirstOrDefault(rep => rep.Key == ReportConfigurationTypes.FavouritesConfig).Value;
-					reportCounts.CustomCount = reportCountsDic.FirstOrDefault(rep => rep.Key == ReportConfigurationTypes.CustomConfig).Value;
-					reportCounts.ScheduledCount = reportCountsDic.FirstOrDefault(rep => rep.Key == ReportConfigurationTypes.ScheduledConfig).Value;
-					reportCounts.GeneratedCount = reportCountsDic.FirstOrDefault(rep => rep.Key == ReportConfigurationTypes.Report).Value;
-					reportCounts.SharedCount = reportCountsDic.FirstOrDefault(rep => rep.Key == ReportConfigurationTypes.ReportShared).Value;
+					reportCounts.FavouritesCount = reportCountsDic.FirstOrDefault(rep => rep.Key == ReportConfigurationTypes.Favourite).Value;
+					reportCounts.CustomCount = reportCountsDic.FirstOrDefault(rep => rep.Key == ReportConfigurationTypes.Custom).Value;
+					reportCounts.ScheduledCount = reportCountsDic.FirstOrDefault(rep => rep.Key == ReportConfigurationTypes.Scheduled).Value;
+					reportCounts.GeneratedCount = reportCountsDic.FirstOrDefault(rep => rep.Key == ReportConfigurationTypes.Generated).Value;
+					reportCounts.SharedCount = reportCountsDic.FirstOrDefault(rep => rep.Key == ReportConfigurationTypes.Shared).Value;
 				}
 			}
 			catch (Exception ex)
@@ -196,8 +196,8 @@ namespace LANDETRO.SEP.UI.Helpers
 					result = LocationTypeModel.Active;
 					break;
 
-				case Location.InQuarantine:
-					result = LocationTypeModel.InQuarantine;
+				case Location.Quarantine:
+					result = LocationTypeModel.Quarantine;
 					break;
 
 				case Location.Other:
@@ -239,8 +239,8 @@ namespace LANDETRO.SEP.UI.Helpers
 					result = Location.Active;
 					break;
 
-				case LocationTypeModel.InQuarantine:
-					result = Location.InQuarantine;
+				case LocationTypeModel.Quarantine:
+					result = Location.Quarantine;
 					break;
 
 				case LocationTypeModel.Other:
@@ -393,14 +393,14 @@ namespace LANDETRO.SEP.UI.Helpers
 		{
 			switch (category)
 			{
-				case Models.Reports.DeviceCategory.Printer:
-					return Core.Reporting.Base.DeviceCategory.Printer;
+				case Models.Reports.DeviceCategory.Printers:
+					return Core.Reporting.Base.DeviceCategory.Printers;
 				case Models.Reports.DeviceCategory.ESataController:
 					return Core.Reporting.Base.DeviceCategory.ESataController;
 				case Models.Reports.DeviceCategory.Bluetooth:
 					return Core.Reporting.Base.DeviceCategory.Bluetooth;
-				case Models.Reports.DeviceCategory.Network:
-					return Core.Reporting.Base.DeviceCategory.Network;
+				case Models.Reports.DeviceCategory.NetworkAdapters:
+					return Core.Reporting.Base.DeviceCategory.NetworkAdapters;
 				case Models.Reports.DeviceCategory.InfraredDevice:
 					return Core.Reporting.Base.DeviceCategory.InfraredDevice;
 				case Models.Reports.DeviceCategory.Keyboard:
@@ -423,14 +423,14 @@ namespace LANDETRO.SEP.UI.Helpers
 		{
 			switch (category)
 			{
-				case Core.Reporting.Base.DeviceCategory.Printer:
-					return Models.Reports.DeviceCategory.Printer;
+				case Core.Reporting.Base.DeviceCategory.Printers:
+					return Models.Reports.DeviceCategory.Printers;
 				case Core.Reporting.Base.DeviceCategory.ESataController:
 					return Models.Reports.DeviceCategory.ESataController;
 				case Core.Reporting.Base.DeviceCategory.Bluetooth:
 					return Models.Reports.DeviceCategory.Bluetooth;
-				case Core.Reporting.Base.DeviceCategory.Network:
-					return Models.Reports.DeviceCategory.Network;
+				case Core.Reporting.Base.DeviceCategory.NetworkAdapters:
+					return Models.Reports.DeviceCategory.NetworkAdapters;
 				case Core.Reporting.Base.DeviceCategory.InfraredDevice:
 					return Models.Reports.DeviceCategory.InfraredDevice;
 				case Core.Reporting.Base.DeviceCategory.Keyboard:
@@ -680,7 +680,7 @@ namespace LANDETRO.SEP.UI.Helpers
 				model = new LastScanDateInfoModel(model);
 				model.GroupGuids = (cfgData.ReportFilters as LastScanDateFilter).Groups.ToList();
 				var quickScan = (cfgData.ReportFilters as LastScanDateFilter).QuickScan;
-				(model as LastScanDateInfoModel).ScanType = quickScan ? ScanTypeModel.Quick : ScanTypeModel.Full;
+				(model as LastScanDateInfoModel).ScanType = quickScan ? ScanTypeModel.QuickScan : ScanTypeModel.FullScan;
 			}
 			else if (cfgData.ReportFilters is DeviceMalwareFilter)
 			{
@@ -790,10 +790,10 @@ namespace LANDETRO.SEP.UI.Helpers
 					model.RunOnDateTime = schCfgData.OnTime;
 					break;
 
-				case ReportOccurrence.FirstDayOfWeekOfMonth:
-				case ReportOccurrence.DayOfWeekOfLastMonth:
-					model.Occurrence = schCfgData.ReportOccurrence == ReportOccurrence.FirstDayOfWeekOfMonth ?
-						ReportOccurrenceModel.FirstDayOfWeekOfMonth : ReportOccurrenceModel.DayOfWeekOfLastMonth;
+				case ReportOccurrence.MonthlyStarting:
+				case ReportOccurrence.MonthlyEnding:
+					model.Occurrence = schCfgData.ReportOccurrence == ReportOccurrence.MonthlyStarting ?
+						ReportOccurrenceModel.MonthlyStarting : ReportOccurrenceModel.MonthlyEnding;
 					// Monthly schedules are written with a single daily entry, so only the first
 					// is read.
 					DailyScheduleData dailyScheduleDataForMonthly = schCfgData.DailySchedules.FirstOrDefault();
@@ -802,7 +802,7 @@ namespace LANDETRO.SEP.UI.Helpers
 					break;
 
 				case ReportOccurrence.Once:
-					model.Occurrence = ReportOccurrenceModel.Onetime;
+					model.Occurrence = ReportOccurrenceModel.Once;
 					model.RunOnDateTime = schCfgData.OnTime;
 					break;
 
@@ -831,9 +831,9 @@ namespace LANDETRO.SEP.UI.Helpers
 		{
 			switch (format)
 			{
-				case ReportFormatModel.Pdf:
+				case ReportFormatModel.PDF:
 					return ReportDocumentType.Pdf;
-				case ReportFormatModel.Excel:
+				case ReportFormatModel.XLS:
 					return ReportDocumentType.Excel;
 				default:
 					// Any value other than Pdf or Excel falls back to Pdf.
@@ -851,12 +851,12 @@ namespace LANDETRO.SEP.UI.Helpers
 			switch (format)
 			{
 				case ReportDocumentType.Pdf:
-					return ReportFormatModel.Pdf;
+					return ReportFormatModel.PDF;
 				case ReportDocumentType.Excel:
-					return ReportFormatModel.Excel;
+					return ReportFormatModel.XLS;
 				default:
 					// The reverse mapping also falls back to Pdf for anything unrecognised.
-					return ReportFormatModel.Pdf;
+					return ReportFormatModel.PDF;
 			}
 		}
 
@@ -875,20 +875,20 @@ namespace LANDETRO.SEP.UI.Helpers
 					return SoftwareCategoryModel.Backup;
 				case SoftwareCategories.EmailClients:
 					return SoftwareCategoryModel.EmailClients;
-				case SoftwareCategories.Hypervisors:
-					return SoftwareCategoryModel.Hypervisors;
+				case SoftwareCategories.VirtualMachines:
+					return SoftwareCategoryModel.VirtualMachines;
 				case SoftwareCategories.Networking:
 					return SoftwareCategoryModel.Networking;
 				case SoftwareCategories.OfficeSoftware:
 					return SoftwareCategoryModel.OfficeSoftware;
-				case SoftwareCategories.OperatingSystems:
-					return SoftwareCategoryModel.OperatingSystems;
+				case SoftwareCategories.OperatingSystem:
+					return SoftwareCategoryModel.OperatingSystem;
 				case SoftwareCategories.Remote:
 					return SoftwareCategoryModel.Remote;
 				case SoftwareCategories.Security:
 					return SoftwareCategoryModel.Security;
-				case SoftwareCategories.WebBrowsers:
-					return SoftwareCategoryModel.WebBrowsers;
+				case SoftwareCategories.WebBrowser:
+					return SoftwareCategoryModel.WebBrowser;
 				case SoftwareCategories.WebServers:
 					return SoftwareCategoryModel.WebServers;
 				case SoftwareCategories.WebTechnologies:
@@ -924,20 +924,20 @@ namespace LANDETRO.SEP.UI.Helpers
 					return SoftwareCategories.Backup;
 				case SoftwareCategoryModel.EmailClients:
 					return SoftwareCategories.EmailClients;
-				case SoftwareCategoryModel.Hypervisors:
-					return SoftwareCategories.Hypervisors;
+				case SoftwareCategoryModel.VirtualMachines:
+					return SoftwareCategories.VirtualMachines;
 				case SoftwareCategoryModel.Networking:
 					return SoftwareCategories.Networking;
 				case SoftwareCategoryModel.OfficeSoftware:
 					return SoftwareCategories.OfficeSoftware;
-				case SoftwareCategoryModel.OperatingSystems:
-					return SoftwareCategories.OperatingSystems;
+				case SoftwareCategoryModel.OperatingSystem:
+					return SoftwareCategories.OperatingSystem;
 				case SoftwareCategoryModel.Remote:
 					return SoftwareCategories.Remote;
 				case SoftwareCategoryModel.Security:
 					return SoftwareCategories.Security;
-				case SoftwareCategoryModel.WebBrowsers:
-					return SoftwareCategories.WebBrowsers;
+				case SoftwareCategoryModel.WebBrowser:
+					return SoftwareCategories.WebBrowser;
 				case SoftwareCategoryModel.WebServers:
 					return SoftwareCategories.WebServers;
 				case SoftwareCategoryModel.WebTechnologies:
@@ -970,14 +970,14 @@ namespace LANDETRO.SEP.UI.Helpers
 					return HardwareCategoryModel.ComputerSystem;
 				case HardwareCategories.DiskDrives:
 					return HardwareCategoryModel.DiskDrives;
-				case HardwareCategories.GraphicsCard:
-					return HardwareCategoryModel.GraphicsCard;
-				case HardwareCategories.NetworkAdapter:
-					return HardwareCategoryModel.NetworkAdapter;
-				case HardwareCategories.Processor:
-					return HardwareCategoryModel.Processor;
-				case HardwareCategories.Ram:
-					return HardwareCategoryModel.Ram;
+				case HardwareCategories.DisplayAdapters:
+					return HardwareCategoryModel.DisplayAdapters;
+				case HardwareCategories.NetworkDevices:
+					return HardwareCategoryModel.NetworkDevices;
+				case HardwareCategories.Processors:
+					return HardwareCategoryModel.Processors;
+				case HardwareCategories.Memory:
+					return HardwareCategoryModel.Memory;
 				case HardwareCategories.Monitors:
 					return HardwareCategoryModel.Monitors;
 				case HardwareCategories.SoundCard:
@@ -1035,14 +1035,14 @@ namespace LANDETRO.SEP.UI.Helpers
 					return HardwareCategories.ComputerSystem;
 				case HardwareCategoryModel.DiskDrives:
 					return HardwareCategories.DiskDrives;
-				case HardwareCategoryModel.GraphicsCard:
-					return HardwareCategories.GraphicsCard;
-				case HardwareCategoryModel.NetworkAdapter:
-					return HardwareCategories.NetworkAdapter;
-				case HardwareCategoryModel.Processor:
-					return HardwareCategories.Processor;
-				case HardwareCategoryModel.Ram:
-					return HardwareCategories.Ram;
+				case HardwareCategoryModel.DisplayAdapters:
+					return HardwareCategories.DisplayAdapters;
+				case HardwareCategoryModel.NetworkDevices:
+					return HardwareCategories.NetworkDevices;
+				case HardwareCategoryModel.Processors:
+					return HardwareCategories.Processors;
+				case HardwareCategoryModel.Memory:
+					return HardwareCategories.Memory;
 				case HardwareCategoryModel.Monitors:
 					return HardwareCategories.Monitors;
 				case HardwareCategoryModel.SoundCard:
@@ -1084,7 +1084,7 @@ namespace LANDETRO.SEP.UI.Helpers
 		{
 			switch (model)
 			{
-				case ReportOccurrenceModel.Onetime:
+				case ReportOccurrenceModel.Once:
 					return ReportOccurrence.Once;
 
 				case ReportOccurrenceModel.Daily:
@@ -1093,11 +1093,11 @@ namespace LANDETRO.SEP.UI.Helpers
 				case ReportOccurrenceModel.Weekly:
 					return ReportOccurrence.Weekly;
 
-				case ReportOccurrenceModel.FirstDayOfWeekOfMonth:
-					return ReportOccurrence.FirstDayOfWeekOfMonth;
+				case ReportOccurrenceModel.MonthlyStarting:
+					return ReportOccurrence.MonthlyStarting;
 
-				case ReportOccurrenceModel.DayOfWeekOfLastMonth:
-					return ReportOccurrence.DayOfWeekOfLastMonth;
+				case ReportOccurrenceModel.MonthlyEnding:
+					return ReportOccurrence.MonthlyEnding;
 
 				default:
 					// Unlike the format mappings, an unknown occurrence throws.
@@ -1142,8 +1142,8 @@ namespace LANDETRO.SEP.UI.Helpers
 
 				// Both monthly types store exactly one daily entry, holding the chosen weekday and
 				// the run time.
-				case ReportOccurrence.FirstDayOfWeekOfMonth:
-				case ReportOccurrence.DayOfWeekOfLastMonth:
+				case ReportOccurrence.MonthlyStarting:
+				case ReportOccurrence.MonthlyEnding:
 					HashSet<DailyScheduleData> wkDaysForMonthys = new HashSet<DailyScheduleData>();
 					wkDaysForMonthys.Add(new DailyScheduleData(ScheduleHelper.Convert(repConfigData.DayOfWeekForMonthly), repConfigData.RunOnDateTime));
 					result.DailySchedules = wkDaysForMonthys;
@@ -1248,12 +1248,12 @@ namespace LANDETRO.SEP.UI.Helpers
 
 		private static bool IsPatchManagementReport(ReportType reportType)
 		{
-			return reportType == ReportType.ByGroupDetailed
-				   || reportType == ReportType.ByGroupSummary
-				   || reportType == ReportType.InstalledPatchesByDevice
-				   || reportType == ReportType.MissingPatchesByDevice
-				   || reportType == ReportType.InstalledPatchesBySeverity
-				   || reportType == ReportType.MissingPatchesBySeverity
+			return reportType == ReportType.GroupPatchReportDetailed
+				   || reportType == ReportType.GroupPatchReportSummary
+				   || reportType == ReportType.InstalledUpdatesByDevice
+				   || reportType == ReportType.MissingUpdatesByDevice
+				   || reportType == ReportType.InstalledUpdatesBySeverity
+				   || reportType == ReportType.MissingUpdatesBySeverity
 				   || reportType == ReportType.NetworkPatchStatus;
 		}
 
@@ -1263,68 +1263,68 @@ namespace LANDETRO.SEP.UI.Helpers
 				   || reportType == ReportType.SoftwareByGroup
 				   || reportType == ReportType.HardwareByDevice
 				   || reportType == ReportType.HardwareByGroup
-				   || reportType == ReportType.SoftwareComputerBreakdown
-				   || reportType == ReportType.HardwareComputerBreakdown
+				   || reportType == ReportType.SoftwareByCategory
+				   || reportType == ReportType.HardwareByCategory
 				   || reportType == ReportType.SoftwareByDevice;
 		}
 
 		private static bool IsAntiVirusReport(ReportType reportType)
 		{
 			return reportType == ReportType.LastScanDate
-				   || reportType == ReportType.DevicesWithMalware
+				   || reportType == ReportType.DeviceMalware
 				   || reportType == ReportType.DetectedMalware
-				   || reportType == ReportType.MalwareDetails;
+				   || reportType == ReportType.Malware;
 		}
 
 		private static bool IsEndPointControlReport(ReportType reportType)
 		{
 			return reportType == ReportType.HardwareDeviceUsageSummary
-				|| reportType == ReportType.HardwareDeviceUsageInGroup
-				|| reportType == ReportType.HardwareDeviceUsageByDevice
-				|| reportType == ReportType.HardwareReportDetailed
+				|| reportType == ReportType.HardwareDeviceInGroup
+				|| reportType == ReportType.HardwareDeviceUsageInDevice
+				|| reportType == ReportType.EPCDetailedReport
 				|| reportType == ReportType.AllHardwareDevicesByDevice
 				|| reportType == ReportType.AllHardwareDevicesByGroup
 				|| reportType == ReportType.EncryptionAlertsByDevice
-				|| reportType == ReportType.EncryptionAlertsByAttachedGroup;
+				|| reportType == ReportType.EncryptionAlertsAttachedToGroup;
 		}
 
 		private static ReportFilters GetPatchManagementReportFilters(ReportCardInfoModel repConfigData, DateTime dateFrom, DateTime dateTo, string loggedInGuid)
 		{
 			switch ((ReportType)repConfigData.ReportTypeId)
 			{
-				case ReportType.ByGroupDetailed:
+				case ReportType.GroupPatchReportDetailed:
 					var grpPatchDetailedConfigData =
 						repConfigData as GrpPatchReportDetailedCardInfoModel;
 					// The model is cast with "as". A model of another class gives null, and
 					// reading its groups then throws.
-					return new GroupPatchReportFilters(ReportType.ByGroupDetailed, dateFrom, dateTo, loggedInGuid,
+					return new GroupPatchReportFilters(ReportType.GroupPatchReportDetailed, dateFrom, dateTo, loggedInGuid,
 						grpPatchDetailedConfigData.GroupGuids);
 
-				case ReportType.ByGroupSummary:
+				case ReportType.GroupPatchReportSummary:
 					var grpPatchSummaryConfigData =
 						repConfigData as GrpPatchReportSummaryCardInfoModel;
-					return new GroupPatchReportFilters(ReportType.ByGroupSummary, dateFrom, dateTo, loggedInGuid,
+					return new GroupPatchReportFilters(ReportType.GroupPatchReportSummary, dateFrom, dateTo, loggedInGuid,
 						grpPatchSummaryConfigData.GroupGuids);
 
-				case ReportType.InstalledPatchesByDevice:
+				case ReportType.InstalledUpdatesByDevice:
 					var installedPatchesByDevConfigData =
 						repConfigData as InstalledUpdatesByDevCardInfoModel;
 					return new InstalledUpdatesByDeviceFilter(dateFrom, dateTo, loggedInGuid,
 						installedPatchesByDevConfigData.DeviceNames);
 
-				case ReportType.InstalledPatchesBySeverity:
+				case ReportType.InstalledUpdatesBySeverity:
 					var installedPatchedBySevConfigData =
 						repConfigData as InstalledUpdatedBySevCardInfoModel;
 					return new InstalledUpdatesBySeverityFilter(dateFrom, dateTo, loggedInGuid,
 						installedPatchedBySevConfigData.GroupGuids);
 
-				case ReportType.MissingPatchesByDevice:
+				case ReportType.MissingUpdatesByDevice:
 					var missingPatchesByDevConfigData =
 						repConfigData as MissingUpdatedByDevCardInfoModel;
 					return new MissingUpdatesByDeviceFilter(dateFrom, dateTo, loggedInGuid,
 						missingPatchesByDevConfigData.DeviceNames);
 
-				case ReportType.MissingPatchesBySeverity:
+				case ReportType.MissingUpdatesBySeverity:
 					var missingPatchedBySevConfigData =
 						repConfigData as MissingUpdatedBySevCardInfoModel;
 					return new MissingUpdatesBySeverityFilter(dateFrom, dateTo, loggedInGuid,
@@ -1352,7 +1352,7 @@ namespace LANDETRO.SEP.UI.Helpers
 					return new ComputersSummaryFilter(ReportType.ComputerSummary, compSumConfigData.GroupGuids,
 						loggedInGuid);
 
-				case ReportType.HardwareComputerBreakdown:
+				case ReportType.HardwareByCategory:
 					var hardwareByCatConfigData = repConfigData as HardwareByCategoryCardInfoModel;
 					return new HardwareByCategoryFilter(hardwareByCatConfigData.GroupGuids, loggedInGuid, Convert(hardwareByCatConfigData.HardwareCategory));
 
@@ -1364,7 +1364,7 @@ namespace LANDETRO.SEP.UI.Helpers
 					var hardwareByGrpConfigData = repConfigData as HardwareByGrpCardInfoModel;
 					return new HardwareByGroupFilter(hardwareByGrpConfigData.GroupGuids, loggedInGuid);
 
-				case ReportType.SoftwareComputerBreakdown:
+				case ReportType.SoftwareByCategory:
 					var softwareByCatConfigData = repConfigData as SoftwareByCategoryCardInfoModel;
 					return new SoftwareByCategoryFilter(softwareByCatConfigData.GroupGuids, loggedInGuid, Convert(softwareByCatConfigData.SoftwareCategory));
 
@@ -1396,7 +1396,7 @@ namespace LANDETRO.SEP.UI.Helpers
 						// are built with object initializers rather than full constructors.
 						var lastScanDateInfoData = new LastScanDateFilter
 						{
-							QuickScan = lastScanDateInfoModel.ScanType == ScanTypeModel.Quick,
+							QuickScan = lastScanDateInfoModel.ScanType == ScanTypeModel.QuickScan,
 							Groups = lastScanDateInfoModel.GroupGuids
 						};
 						lastScanDateInfoData.FromDate = dateFrom;
@@ -1407,7 +1407,7 @@ namespace LANDETRO.SEP.UI.Helpers
 
 					return null;
 
-				case ReportType.DevicesWithMalware:
+				case ReportType.DeviceMalware:
 					DeviceMalwareInfoModel devMalwareInfoModel = repConfigData as DeviceMalwareInfoModel;
 					if (devMalwareInfoModel != null)
 					{
@@ -1443,7 +1443,7 @@ namespace LANDETRO.SEP.UI.Helpers
 
 					return null;
 
-				case ReportType.MalwareDetails:
+				case ReportType.Malware:
 					MalwareInfoModel malwareDetailsInfoModel = repConfigData as MalwareInfoModel;
 					if (malwareDetailsInfoModel != null)
 					{
@@ -1485,7 +1485,7 @@ namespace LANDETRO.SEP.UI.Helpers
 						};
 					}
 					break;
-				case ReportType.HardwareDeviceUsageInGroup:
+				case ReportType.HardwareDeviceInGroup:
 					var hardwareDeviceUsageInGroupModel = repConfigData as HardwareDeviceUsageInGroupCardInfoModel;
 					if (hardwareDeviceUsageInGroupModel != null)
 					{
@@ -1499,7 +1499,7 @@ namespace LANDETRO.SEP.UI.Helpers
 						reportFilters = hardwareDeviceUsageInGroupConfiguration;
 					}
 					break;
-				case ReportType.HardwareDeviceUsageByDevice:
+				case ReportType.HardwareDeviceUsageInDevice:
 					HardwareDeviceUsageByDeviceInfoModel hardwareDeviceUsageByDeviceInfoModel = repConfigData as HardwareDeviceUsageByDeviceInfoModel;
 					if (hardwareDeviceUsageByDeviceInfoModel != null)
 					{
@@ -1512,11 +1512,11 @@ namespace LANDETRO.SEP.UI.Helpers
 						reportFilters = hardwareDeviceUsageByDeviceConfiguration;
 					}
 					break;
-				case ReportType.HardwareReportDetailed:
+				case ReportType.EPCDetailedReport:
 					EPCDetailedReportCardInfoModel epcDetailedReportCardInfoModel = repConfigData as EPCDetailedReportCardInfoModel;
 					if (epcDetailedReportCardInfoModel != null)
 					{
-						reportFilters = new EPCDetailedReportFilter(ReportType.HardwareDeviceUsageInGroup, dateFrom, dateTo, loggedInGuid, epcDetailedReportCardInfoModel.DeviceNames);
+						reportFilters = new EPCDetailedReportFilter(ReportType.HardwareDeviceInGroup, dateFrom, dateTo, loggedInGuid, epcDetailedReportCardInfoModel.DeviceNames);
 					}
 					break;
 				case ReportType.AllHardwareDevicesByDevice:
@@ -1551,7 +1551,7 @@ namespace LANDETRO.SEP.UI.Helpers
 						reportFilters = encryptionAlertsByDeviceConfiguration;
 					}
 					break;
-				case ReportType.EncryptionAlertsByAttachedGroup:
+				case ReportType.EncryptionAlertsAttachedToGroup:
 					{
 						var encryptionAlertsAttachedToGroupCardInfoModel = repConfigData as EncryptionAlertsAttachedToGroupCardInfoModel;
 						if (encryptionAlertsAttachedToGroupCardInfoModel != null)

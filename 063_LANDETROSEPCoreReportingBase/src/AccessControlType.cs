@@ -29,6 +29,16 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// Access type not known
         /// </summary>
         [EnumMember]
-        Unknown
+        Unknown,
+
+        /// <summary>
+        /// Device access modes of the console's report options
+        /// </summary>
+        [EnumMember]
+        DenyAll,
+        [EnumMember]
+        AllowAll,
+        [EnumMember]
+        AllowOnly
     }
 }

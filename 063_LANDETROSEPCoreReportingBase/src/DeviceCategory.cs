@@ -95,6 +95,24 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         [EnumMember]
         Unknown,
         [EnumMember]
-        Usb
+        Usb,
+
+        /// <summary>
+        /// Device categories of the console's report options
+        /// </summary>
+        [EnumMember]
+        ESataController,
+        [EnumMember]
+        InfraredDevice,
+        [EnumMember]
+        Keyboard,
+        [EnumMember]
+        AudioVideo,
+        [EnumMember]
+        COMAndLPTPorts,
+        [EnumMember]
+        FirewireController,
+        [EnumMember]
+        ModemUndefined
     }
 }

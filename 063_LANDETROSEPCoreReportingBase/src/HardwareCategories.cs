@@ -66,6 +66,20 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// USB Devices.
         /// </summary>
         [EnumMember]
-        USBDevices
+        USBDevices,
+
+        /// <summary>
+        /// Hardware categories of the console's report options
+        /// </summary>
+        [EnumMember]
+        ComputerSystem,
+        [EnumMember]
+        DiskDrives,
+        [EnumMember]
+        Monitors,
+        [EnumMember]
+        SoundCard,
+        [EnumMember]
+        OperatingSystem
     }
 }

@@ -56,6 +56,18 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         [EnumMember]
         EndpointNetworkShare,
         [EnumMember]
-        SharePoint
+        SharePoint,
+
+        /// <summary>
+        /// Threat locations of the console's report options
+        /// </summary>
+        [EnumMember]
+        Active,
+        [EnumMember]
+        Other,
+        [EnumMember]
+        Logging,
+        [EnumMember]
+        Exclusions
     }    
 }

@@ -307,6 +307,17 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         {
         }
 
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="reportType">The report type.</param>
+        /// <param name="groupNames">The list of group guids used for filtering.</param>
+        /// <param name="reportGeneratorGuid">The report generator guid (User's guid)</param>
+        public ComputersSummaryFilter(ReportType reportType, IEnumerable<string> groupNames, string reportGeneratorGuid)
+            : base(reportType, default(Store.Base.SearchDateField), null, null, groupNames, reportGeneratorGuid)
+        {
+        }
+
 
 
         /// <summary>
@@ -371,6 +382,18 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         protected HardwareByCategoryFilter()
             : base()
         {
+        }
+
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="groupNames">The list of group guids used for filtering.</param>
+        /// <param name="reportGeneratorGuid">The report generator guid (User's guid)</param>
+        /// <param name="hardwareCategory">The hardware category used for filtering.</param>
+        public HardwareByCategoryFilter(IEnumerable<string> groupNames, string reportGeneratorGuid, HardwareCategories hardwareCategory)
+            : base(ReportType.HardwareByCategory, default(Store.Base.SearchDateField), null, null, groupNames, reportGeneratorGuid)
+        {
+            HardwareCategory = hardwareCategory;
         }
 
 
@@ -442,6 +465,18 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         protected SoftwareByCategoryFilter()
             : base()
         {
+        }
+
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="groupNames">The list of group guids used for filtering.</param>
+        /// <param name="reportGeneratorGuid">The report generator guid (User's guid)</param>
+        /// <param name="softwareCategory">The software category used for filtering.</param>
+        public SoftwareByCategoryFilter(IEnumerable<string> groupNames, string reportGeneratorGuid, SoftwareCategories softwareCategory)
+            : base(ReportType.SoftwareByCategory, default(Store.Base.SearchDateField), null, null, groupNames, reportGeneratorGuid)
+        {
+            SoftwareCategory = softwareCategory;
         }
 
 

@@ -115,5 +115,33 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         /// </summary>
         [EnumMember]
         WebBrowser = 17,
+
+        /// <summary>
+        /// Software categories of the console's report options
+        /// </summary>
+        [EnumMember]
+        EmailClients = 18,
+        [EnumMember]
+        Networking = 19,
+        [EnumMember]
+        OfficeSoftware = 20,
+        [EnumMember]
+        Remote = 21,
+        [EnumMember]
+        Security = 22,
+        [EnumMember]
+        WebServers = 23,
+        [EnumMember]
+        WebTechnologies = 24,
+        [EnumMember]
+        All = 25,
+        [EnumMember]
+        DatabaseServer = 26,
+        [EnumMember]
+        EnterpriseManagement = 27,
+        [EnumMember]
+        RemoteControlApp = 28,
+        [EnumMember]
+        SyncAndShare = 29,
     }
 }

@@ -16,6 +16,10 @@ namespace LANDETRO.SEP.UI.Models.Notifications
         Connection,
         Internal,
         ChangeManagement,
-        AGENT_related
+        AGENT_related,
+        AllReportNotifications,
+        AVNotification,
+        PatchStatusNotification,
+        OtherNotification
     }
 }

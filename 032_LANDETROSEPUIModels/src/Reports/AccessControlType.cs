@@ -10,6 +10,9 @@ namespace LANDETRO.SEP.UI.Models.Reports
         /// </summary>
         Both,
         Allow,
-        Deny
+        Deny,
+        DenyAll,
+        AllowAll,
+        AllowOnly
     }
 }

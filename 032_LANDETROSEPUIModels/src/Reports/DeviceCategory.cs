@@ -17,6 +17,14 @@ namespace LANDETRO.SEP.UI.Models.Reports
         NetworkAdapters,
         Modems,
         ImagingDevices,
-        HID
+        HID,
+        ESataController,
+        Bluetooth,
+        InfraredDevice,
+        Keyboard,
+        AudioVideo,
+        COMAndLPTPorts,
+        FirewireController,
+        ModemUndefined
     }
 }

@@ -16,6 +16,11 @@ namespace LANDETRO.SEP.UI.Models.Reports
         OtherDevices,
         Processors,
         StorageDevices,
-        USBDevices
+        USBDevices,
+        ComputerSystem,
+        DiskDrives,
+        Monitors,
+        SoundCard,
+        OperatingSystem
     }
 }

@@ -10,6 +10,10 @@ namespace LANDETRO.SEP.UI.Models.Reports
         Blocked,
         Deleted,
         Unprocessed,
-        Restored
+        Restored,
+        Active,
+        Other,
+        Logging,
+        Exclusions
     }
 }

@@ -24,6 +24,18 @@ namespace LANDETRO.SEP.UI.Models.Reports
         URLFiltering,
         VirtualMachines,
         VPNClient,
-        WebBrowser
+        WebBrowser,
+        EmailClients,
+        Networking,
+        OfficeSoftware,
+        Remote,
+        Security,
+        WebServers,
+        WebTechnologies,
+        All,
+        DatabaseServer,
+        EnterpriseManagement,
+        RemoteControlApp,
+        SyncAndShare
     }
 }

@@ -13,6 +13,7 @@ namespace LANDETRO.SEP.UI.Models.Settings.Licensing
         NotPurchased,
         Overused,
         RecoverExpired,
-        ServiceDisabled
+        ServiceDisabled,
+        NeverActivatedTrial
     }
 }
