@@ -7,7 +7,7 @@ cd "$(dirname "$0")"
 dotnet build 058_MLSvc/ML.Svc.csproj -nologo -v q
 
 # ---- Services the plug-ins need (MariaDB, the LDAP directory, the SMTP listener, the stand-in
-# ---- agent), all on 127.0.0.1: start each one here, before the host, and stop it in
+# ---- agent) and the web console, all on 127.0.0.1: start each one here, before the host, and stop it in
 # ---- stop_services, which runs when the host has exited.
 mkdir -p bin
 bash scripts/mariadb.sh
@@ -20,10 +20,17 @@ SMTP_PID=$!
 dotnet build stubs/Agent/Agent.csproj -nologo -v q
 mono stubs/Agent/bin/Debug/StandInAgent.exe </dev/null >bin/standin-agent.log 2>&1 &
 AGENT_PID=$!
+# The web console (LANDETRO.SEP.UI.Web) served by the IIS stand-in (stubs/WebHost) on
+# 127.0.0.1:${SEP_WEB_PORT:-8080}; its gateway reaches the host's services once the host is up.
+dotnet build LANDETRO.SEP.UI.Web/LANDETRO.SEP.UI.Web.csproj -nologo -v q
+dotnet build stubs/WebHost/WebHost.csproj -nologo -v q
+MONO_IOMAP=all mono stubs/WebHost/bin/Debug/WebHost.exe LANDETRO.SEP.UI.Web "http://127.0.0.1:${SEP_WEB_PORT:-8080}/" </dev/null >bin/web-console.log 2>&1 &
+WEB_PID=$!
 ROOT="$(pwd)"
 stop_services() {
     kill "$SMTP_PID" 2>/dev/null || true
     kill "$AGENT_PID" 2>/dev/null || true
+    kill "$WEB_PID" 2>/dev/null || true
     bash "$ROOT/scripts/ldap.sh" stop
 }
 trap stop_services EXIT

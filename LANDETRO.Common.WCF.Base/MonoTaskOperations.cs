@@ -49,7 +49,7 @@ namespace LANDETRO.Common.WCF.Base
 
         /// <summary>
         /// Publishes (or calls) the endpoint's task-based operations as operations that reply with the
-        /// result, and makes the serializers of its operations and callbacks.
+        /// result, and makes the serializers of its operations.
         /// </summary>
         public static void Apply(ServiceEndpoint endpoint)
         {
@@ -114,11 +114,6 @@ namespace LANDETRO.Common.WCF.Base
                 {
                     MakeSerializers(endpoint.Contract, operation.Name, operation.Formatter);
                 }
-
-                foreach (DispatchOperation operation in clientRuntime.CallbackDispatchRuntime?.Operations ?? Enumerable.Empty<DispatchOperation>())
-                {
-                    MakeSerializers(endpoint.Contract, operation.Name, operation.Formatter);
-                }
             }
 
             public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
@@ -131,11 +126,6 @@ namespace LANDETRO.Common.WCF.Base
                         operation.Invoker = new TaskInvoker(operation.Invoker);
                     }
 
-                    MakeSerializers(endpoint.Contract, operation.Name, operation.Formatter);
-                }
-
-                foreach (ClientOperation operation in endpointDispatcher.DispatchRuntime.CallbackClientRuntime?.Operations ?? Enumerable.Empty<ClientOperation>())
-                {
                     MakeSerializers(endpoint.Contract, operation.Name, operation.Formatter);
                 }
             }
