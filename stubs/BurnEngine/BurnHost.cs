@@ -1,17 +1,21 @@
 // Stand-in for the WiX Burn engine, the native host of the installer UI (not rebuilt here). It hosts
 // a BootstrapperApplication as Burn does: Detect, Plan and Apply run one after another on the
 // engine's own thread and report through the application's callbacks; Apply installs or removes the
-// planned packages by changing their state; the string variables are the bundle's.
+// planned packages by changing their state. The string variables are the bundle's (from its
+// manifest) and the engine's built-in ones; the bootstrapper application's payloads are extracted
+// into TempFolder\WixBundleProviderKey\.ba1.
 namespace BurnEngine
 {
     using System;
     using System.Collections.Concurrent;
     using System.Collections.Generic;
+    using System.IO;
     using System.Linq;
     using System.Reflection;
     using System.Runtime.InteropServices;
     using System.Text;
     using System.Threading;
+    using System.Xml.Linq;
     using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
     public class BurnHost : IBootstrapperEngine, IDisposable
@@ -27,7 +31,40 @@ namespace BurnEngine
         private readonly Dictionary<string, RequestState> plan = new Dictionary<string, RequestState>();
         private IBootstrapperApplication application;
 
-        public BurnHost(IEnumerable<BurnPackage> packages)
+        /// <summary>
+        /// Runs the bundle described by the manifest: its Registration's ProviderKey, its Variable
+        /// rows, the UX payloads (files beside the manifest) and the Chain's packages, none of them
+        /// present yet.
+        /// </summary>
+        public BurnHost(string manifestPath)
+            : this(XDocument.Load(manifestPath).Root.Element("Chain").Elements()
+                .Select(p => new BurnPackage((string)p.Attribute("Id"), (string)p.Attribute("InstallCondition"), PackageState.Absent)))
+        {
+            XElement manifest = XDocument.Load(manifestPath).Root;
+            foreach (XElement variable in manifest.Elements("Variable"))
+            {
+                variables[(string)variable.Attribute("Id")] = (string)variable.Attribute("Value");
+            }
+            variables["WixBundleProviderKey"] = (string)manifest.Element("Registration").Attribute("ProviderKey");
+            variables["TempFolder"] = Path.GetTempPath();
+            variables["VersionNT"] = Environment.OSVersion.Version.ToString();
+            if (Environment.Is64BitOperatingSystem)
+            {
+                variables["VersionNT64"] = variables["VersionNT"];
+            }
+            // Debian marks a pending reboot with this file.
+            variables["RebootPending"] = File.Exists("/var/run/reboot-required") ? "1" : "0";
+
+            string ba = Path.Combine(Path.Combine(variables["TempFolder"], variables["WixBundleProviderKey"]), ".ba1");
+            Directory.CreateDirectory(ba);
+            foreach (XElement payload in manifest.Element("UX").Elements("Payload"))
+            {
+                string file = (string)payload.Attribute("FilePath");
+                File.Copy(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(manifestPath)), file), Path.Combine(ba, file), true);
+            }
+        }
+
+        private BurnHost(IEnumerable<BurnPackage> packages)
         {
             this.packages = packages.ToList();
             thread = new Thread(() =>
@@ -99,6 +136,13 @@ namespace BurnEngine
                 foreach (BurnPackage package in packages.Where(p => plan.ContainsKey(p.Id)))
                 {
                     application.OnExecutePackageBegin(package.Id, true);
+                    bool install = plan[package.Id] == RequestState.Present;
+                    if (install != (package.State == PackageState.Present))
+                    {
+                        // The package's action start, as Windows Installer reports it.
+                        string[] data = { package.Id, (install ? "Installing " : "Removing ") + package.Id };
+                        application.OnExecuteMsiMessage(package.Id, InstallMessage.ActionStart, 0, data[1], data.Length, data, 0);
+                    }
                     int overall = ++done * 100 / plan.Count;
                     if (application.OnExecuteProgress(package.Id, 100, overall) == Result.Cancel
                         || application.OnProgress(100, overall) == Result.Cancel)

@@ -13,9 +13,11 @@ namespace LANDETRO.SEP.Installation.UI.Wizard
     {
         private MainUIHandlers handlers;
         /// <summary>
-        /// The view model; InstallerInfo sets it on its placeholder pane.
+        /// The view model. Every pane starts with a plain one, which its constructor and
+        /// InitialiseWizardPane read or replace; it is not the data context until Model is set, so a
+        /// pane without its own view model binds the window's InstallerInfo.
         /// </summary>
-        internal BaseViewModel _model;
+        internal BaseViewModel _model = new BaseViewModel();
 
         public WizardPane(MainUIHandlers mainUIHandlers)
         {
