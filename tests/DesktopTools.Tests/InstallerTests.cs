@@ -77,7 +77,7 @@ namespace DesktopTools.Tests
             Assert.False(helper.IsBundleInstalled());
             Assert.True(Guid.TryParse(helper.GetInstallProperty("BUNDLEUPGRADECODE"), out _));
 
-            // Language pane: the chained packages' properties, no reboot pending, the bundle's build.
+            // Language pane: the chained packages' properties, the reboot state, the bundle's build.
             var language = new LanguageSelectionViewModel();
             helper.InitialiseMSI();
             helper.SetInstallProperty(InstallationHelper.LanguageKey, language.SelectedLanguage.Culture);
