@@ -363,7 +363,7 @@ namespace TroubleShooter.UI
             }
         }
 
-        bool SkipCalled { get; set; }
+        internal bool SkipCalled { get; set; }
 
         public bool SelectAll
         {

@@ -8,13 +8,17 @@ namespace LANDETRO.Common.WPF.Navigation
     /// <summary>
     /// The pages of one region: the current page, the pages behind it and the one page queued next.
     /// Next moves to the queued page when the current page lets it go; Back returns to the previous
-    /// page and queues the current one again. Each move shows the navigator again (a page may hide it
-    /// in Navigated). Changes run on the region's dispatcher.
+    /// page and queues the current one again, keeping the page that one had queued for the Next after
+    /// it. A page's Navigated runs once, when Next first shows it: a page shown again (by Back, or by
+    /// Next after Back) finds the navigator as it left it. Changes run on the region's dispatcher.
     /// </summary>
     public class NavigationViewModel : SimpleViewModelBase
     {
         private readonly Dispatcher dispatcher;
         private readonly Stack<INavigateable> history = new Stack<INavigateable>();
+        private readonly Stack<bool> historyNavigatorHidden = new Stack<bool>();
+        private readonly Stack<INavigateable> forward = new Stack<INavigateable>();
+        private readonly HashSet<INavigateable> navigated = new HashSet<INavigateable>();
         private INavigateable current;
         private INavigateable nextEntry;
         private bool nextAllowed;
@@ -74,13 +78,21 @@ namespace LANDETRO.Common.WPF.Navigation
                 if (current != null)
                 {
                     history.Push(current);
+                    historyNavigatorHidden.Push(DisableNavigator);
                 }
                 current = nextEntry;
-                nextEntry = null;
+                nextEntry = forward.Count > 0 ? forward.Pop() : null;
                 BackAllowed = history.Count > 0;
-                DisableNavigator = false;
+                bool first = navigated.Add(current);
+                if (first)
+                {
+                    DisableNavigator = false;
+                }
                 OnPropertyChanged("CurrentPage");
-                current.Navigated(this);
+                if (first)
+                {
+                    current.Navigated(this);
+                }
             });
         }
 
@@ -92,12 +104,12 @@ namespace LANDETRO.Common.WPF.Navigation
                 {
                     return;
                 }
+                forward.Push(nextEntry);
                 nextEntry = current;
                 current = history.Pop();
                 BackAllowed = history.Count > 0;
-                DisableNavigator = false;
+                DisableNavigator = historyNavigatorHidden.Pop();
                 OnPropertyChanged("CurrentPage");
-                current.Navigated(this);
             });
         }
     }

@@ -9,7 +9,7 @@ namespace TroubleShooter.UI.Properties {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Resources {
+    public class Resources {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -23,7 +23,7 @@ namespace TroubleShooter.UI.Properties {
         ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
+        public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("TroubleShooter.UI.Properties.Resources", typeof(Resources).Assembly);
@@ -38,7 +38,7 @@ namespace TroubleShooter.UI.Properties {
         ///   resource lookups using this strongly typed resource class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
+        public static global::System.Globalization.CultureInfo Culture {
             get {
                 return resourceCulture;
             }
@@ -50,7 +50,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Back.
         /// </summary>
-        internal static string appNavigator_BackTitle {
+        public static string appNavigator_BackTitle {
             get {
                 return ResourceManager.GetString("appNavigator_BackTitle", resourceCulture);
             }
@@ -59,7 +59,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Next.
         /// </summary>
-        internal static string appNavigator_NextTitle {
+        public static string appNavigator_NextTitle {
             get {
                 return ResourceManager.GetString("appNavigator_NextTitle", resourceCulture);
             }
@@ -68,7 +68,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Cancel.
         /// </summary>
-        internal static string ButtonCancel_Content {
+        public static string ButtonCancel_Content {
             get {
                 return ResourceManager.GetString("ButtonCancel_Content", resourceCulture);
             }
@@ -77,7 +77,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Connect.
         /// </summary>
-        internal static string ButtonConnect_Content {
+        public static string ButtonConnect_Content {
             get {
                 return ResourceManager.GetString("ButtonConnect_Content", resourceCulture);
             }
@@ -86,7 +86,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Finish.
         /// </summary>
-        internal static string ButtonFinish_Content {
+        public static string ButtonFinish_Content {
             get {
                 return ResourceManager.GetString("ButtonFinish_Content", resourceCulture);
             }
@@ -95,7 +95,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Skip.
         /// </summary>
-        internal static string ButtonSkip_Content {
+        public static string ButtonSkip_Content {
             get {
                 return ResourceManager.GetString("ButtonSkip_Content", resourceCulture);
             }
@@ -104,7 +104,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to  Please ensure the following fields are completed: Problem Description.
         /// </summary>
-        internal static string CaseDescEmptyToolTip {
+        public static string CaseDescEmptyToolTip {
             get {
                 return ResourceManager.GetString("CaseDescEmptyToolTip", resourceCulture);
             }
@@ -113,7 +113,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to  Please describe the problem and any potential solution you have applied so far.
         /// </summary>
-        internal static string CaseDescToolTip {
+        public static string CaseDescToolTip {
             get {
                 return ResourceManager.GetString("CaseDescToolTip", resourceCulture);
             }
@@ -122,7 +122,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to   Please enter a valid Case Number.
         /// </summary>
-        internal static string CaseNoInvalidToolTip {
+        public static string CaseNoInvalidToolTip {
             get {
                 return ResourceManager.GetString("CaseNoInvalidToolTip", resourceCulture);
             }
@@ -131,7 +131,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to  Please enter your Case Number.
         /// </summary>
-        internal static string CaseNoToolTip {
+        public static string CaseNoToolTip {
             get {
                 return ResourceManager.GetString("CaseNoToolTip", resourceCulture);
             }
@@ -140,7 +140,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Send log information.
         /// </summary>
-        internal static string CheckBoxUpload_Content {
+        public static string CheckBoxUpload_Content {
             get {
                 return ResourceManager.GetString("CheckBoxUpload_Content", resourceCulture);
             }
@@ -149,7 +149,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to  Please ensure the following fields are completed: Email.
         /// </summary>
-        internal static string EmailEmptyToolTip {
+        public static string EmailEmptyToolTip {
             get {
                 return ResourceManager.GetString("EmailEmptyToolTip", resourceCulture);
             }
@@ -158,7 +158,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to   Please enter a valid email address.
         /// </summary>
-        internal static string EmailInvalidToolTip {
+        public static string EmailInvalidToolTip {
             get {
                 return ResourceManager.GetString("EmailInvalidToolTip", resourceCulture);
             }
@@ -167,7 +167,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to  Please enter your email address that we can use to get in touch for further information.
         /// </summary>
-        internal static string EmailToolTip {
+        public static string EmailToolTip {
             get {
                 return ResourceManager.GetString("EmailToolTip", resourceCulture);
             }
@@ -176,7 +176,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Your case number(optional).
         /// </summary>
-        internal static string LabelCaseNo_Content {
+        public static string LabelCaseNo_Content {
             get {
                 return ResourceManager.GetString("LabelCaseNo_Content", resourceCulture);
             }
@@ -185,7 +185,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Clear All.
         /// </summary>
-        internal static string LabelClearAll {
+        public static string LabelClearAll {
             get {
                 return ResourceManager.GetString("LabelClearAll", resourceCulture);
             }
@@ -194,7 +194,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to In order to help you solving your problem, we need to collect several troubleshooting information from your PC. This is a completely non-intrusive process.This tool will collect the following data: Hardware information, Software information, Network information, Security settings and configurations, Registry values and several system configuration files.Please review the selected options on the next screen and click [Next] to start the tasks.
         /// </summary>
-        internal static string LabelCollectorNote1_Content {
+        public static string LabelCollectorNote1_Content {
             get {
                 return ResourceManager.GetString("LabelCollectorNote1_Content", resourceCulture);
             }
@@ -205,7 +205,7 @@ namespace TroubleShooter.UI.Properties {
         ///
         ///information gathering...
         /// </summary>
-        internal static string LabelCollectorTitle_Content {
+        public static string LabelCollectorTitle_Content {
             get {
                 return ResourceManager.GetString("LabelCollectorTitle_Content", resourceCulture);
             }
@@ -214,7 +214,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Company.
         /// </summary>
-        internal static string LabelCompany_Content {
+        public static string LabelCompany_Content {
             get {
                 return ResourceManager.GetString("LabelCompany_Content", resourceCulture);
             }
@@ -223,7 +223,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Country.
         /// </summary>
-        internal static string LabelCountry_Content {
+        public static string LabelCountry_Content {
             get {
                 return ResourceManager.GetString("LabelCountry_Content", resourceCulture);
             }
@@ -232,7 +232,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Submit debug information.
         /// </summary>
-        internal static string LabelDebug_Content {
+        public static string LabelDebug_Content {
             get {
                 return ResourceManager.GetString("LabelDebug_Content", resourceCulture);
             }
@@ -241,7 +241,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select Devices.
         /// </summary>
-        internal static string LabelDevices_Content {
+        public static string LabelDevices_Content {
             get {
                 return ResourceManager.GetString("LabelDevices_Content", resourceCulture);
             }
@@ -250,7 +250,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Filter.
         /// </summary>
-        internal static string LabelDevicesFilter_Content {
+        public static string LabelDevicesFilter_Content {
             get {
                 return ResourceManager.GetString("LabelDevicesFilter_Content", resourceCulture);
             }
@@ -259,7 +259,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Email address.
         /// </summary>
-        internal static string LabelEmail_Content {
+        public static string LabelEmail_Content {
             get {
                 return ResourceManager.GetString("LabelEmail_Content", resourceCulture);
             }
@@ -268,7 +268,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Filename.
         /// </summary>
-        internal static string LabelFilename_Content {
+        public static string LabelFilename_Content {
             get {
                 return ResourceManager.GetString("LabelFilename_Content", resourceCulture);
             }
@@ -277,7 +277,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to If you wish to try again, you can re-run the tool from here:.
         /// </summary>
-        internal static string LabelFinishCancelledNote_Content {
+        public static string LabelFinishCancelledNote_Content {
             get {
                 return ResourceManager.GetString("LabelFinishCancelledNote_Content", resourceCulture);
             }
@@ -290,7 +290,7 @@ namespace TroubleShooter.UI.Properties {
         ///
         ///cancelled...
         /// </summary>
-        internal static string LabelFinishCancelledTitle_Content {
+        public static string LabelFinishCancelledTitle_Content {
             get {
                 return ResourceManager.GetString("LabelFinishCancelledTitle_Content", resourceCulture);
             }
@@ -299,7 +299,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to You can write this file on a removable drive, and send it back to our Support team to complete your request.
         /// </summary>
-        internal static string LabelFinishFailureNote1_Content {
+        public static string LabelFinishFailureNote1_Content {
             get {
                 return ResourceManager.GetString("LabelFinishFailureNote1_Content", resourceCulture);
             }
@@ -312,7 +312,7 @@ namespace TroubleShooter.UI.Properties {
         ///
         ///•	You can write this file on a removable drive, and send it back to our Support team from here:.
         /// </summary>
-        internal static string LabelFinishFailureNoteFtp_Content {
+        public static string LabelFinishFailureNoteFtp_Content {
             get {
                 return ResourceManager.GetString("LabelFinishFailureNoteFtp_Content", resourceCulture);
             }
@@ -323,7 +323,7 @@ namespace TroubleShooter.UI.Properties {
         ///
         ///The system was unable to complete its information gathering.
         /// </summary>
-        internal static string LabelFinishFailureTitle_Content {
+        public static string LabelFinishFailureTitle_Content {
             get {
                 return ResourceManager.GetString("LabelFinishFailureTitle_Content", resourceCulture);
             }
@@ -332,7 +332,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to The data file has been successfully uploaded.
         /// </summary>
-        internal static string LabelFinishSuccessNote_Content {
+        public static string LabelFinishSuccessNote_Content {
             get {
                 return ResourceManager.GetString("LabelFinishSuccessNote_Content", resourceCulture);
             }
@@ -343,7 +343,7 @@ namespace TroubleShooter.UI.Properties {
         ///
         ///information gathering completed.
         /// </summary>
-        internal static string LabelFinishSuccessTitle_Content {
+        public static string LabelFinishSuccessTitle_Content {
             get {
                 return ResourceManager.GetString("LabelFinishSuccessTitle_Content", resourceCulture);
             }
@@ -352,7 +352,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to First Name.
         /// </summary>
-        internal static string LabelFirstName_Content {
+        public static string LabelFirstName_Content {
             get {
                 return ResourceManager.GetString("LabelFirstName_Content", resourceCulture);
             }
@@ -361,7 +361,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Password.
         /// </summary>
-        internal static string LabelFtpPassword_Content {
+        public static string LabelFtpPassword_Content {
             get {
                 return ResourceManager.GetString("LabelFtpPassword_Content", resourceCulture);
             }
@@ -370,7 +370,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to FTP Port.
         /// </summary>
-        internal static string LabelFtpPort_Content {
+        public static string LabelFtpPort_Content {
             get {
                 return ResourceManager.GetString("LabelFtpPort_Content", resourceCulture);
             }
@@ -379,7 +379,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to FTP Server.
         /// </summary>
-        internal static string LabelFtpServer_Content {
+        public static string LabelFtpServer_Content {
             get {
                 return ResourceManager.GetString("LabelFtpServer_Content", resourceCulture);
             }
@@ -388,7 +388,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Username.
         /// </summary>
-        internal static string LabelFtpUsername_Content {
+        public static string LabelFtpUsername_Content {
             get {
                 return ResourceManager.GetString("LabelFtpUsername_Content", resourceCulture);
             }
@@ -397,7 +397,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Welcome to the LANDETRO TroubleShooter Collector.
         /// </summary>
-        internal static string LabelIntroTitle_Content {
+        public static string LabelIntroTitle_Content {
             get {
                 return ResourceManager.GetString("LabelIntroTitle_Content", resourceCulture);
             }
@@ -406,7 +406,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Last Name.
         /// </summary>
-        internal static string LabelLastName_Content {
+        public static string LabelLastName_Content {
             get {
                 return ResourceManager.GetString("LabelLastName_Content", resourceCulture);
             }
@@ -415,7 +415,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Password.
         /// </summary>
-        internal static string LabelPassword_Content {
+        public static string LabelPassword_Content {
             get {
                 return ResourceManager.GetString("LabelPassword_Content", resourceCulture);
             }
@@ -424,7 +424,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Phone number.
         /// </summary>
-        internal static string LabelPhone_Content {
+        public static string LabelPhone_Content {
             get {
                 return ResourceManager.GetString("LabelPhone_Content", resourceCulture);
             }
@@ -433,7 +433,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Problem Description.
         /// </summary>
-        internal static string LabelProblemDesc_Content {
+        public static string LabelProblemDesc_Content {
             get {
                 return ResourceManager.GetString("LabelProblemDesc_Content", resourceCulture);
             }
@@ -442,7 +442,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Troubleshooting information gathering in progress....
         /// </summary>
-        internal static string LabelProgessTitle_Content {
+        public static string LabelProgessTitle_Content {
             get {
                 return ResourceManager.GetString("LabelProgessTitle_Content", resourceCulture);
             }
@@ -451,7 +451,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Review.
         /// </summary>
-        internal static string LabelReview {
+        public static string LabelReview {
             get {
                 return ResourceManager.GetString("LabelReview", resourceCulture);
             }
@@ -460,7 +460,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select All.
         /// </summary>
-        internal static string LabelSelectAll {
+        public static string LabelSelectAll {
             get {
                 return ResourceManager.GetString("LabelSelectAll", resourceCulture);
             }
@@ -469,7 +469,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Tenant.
         /// </summary>
-        internal static string LabelTenant_Content {
+        public static string LabelTenant_Content {
             get {
                 return ResourceManager.GetString("LabelTenant_Content", resourceCulture);
             }
@@ -478,7 +478,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Username.
         /// </summary>
-        internal static string LabelUsername_Content {
+        public static string LabelUsername_Content {
             get {
                 return ResourceManager.GetString("LabelUsername_Content", resourceCulture);
             }
@@ -487,7 +487,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Warning Messages.
         /// </summary>
-        internal static string LabelWarnings_Content {
+        public static string LabelWarnings_Content {
             get {
                 return ResourceManager.GetString("LabelWarnings_Content", resourceCulture);
             }
@@ -496,7 +496,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Please review the following warning(s) about potential problems encountered through the collection process.
         /// </summary>
-        internal static string LabelWarningsNote_Content {
+        public static string LabelWarningsNote_Content {
             get {
                 return ResourceManager.GetString("LabelWarningsNote_Content", resourceCulture);
             }
@@ -509,7 +509,7 @@ namespace TroubleShooter.UI.Properties {
         ///
         ///completed with warnings.
         /// </summary>
-        internal static string LabelWarningsTitle_Content {
+        public static string LabelWarningsTitle_Content {
             get {
                 return ResourceManager.GetString("LabelWarningsTitle_Content", resourceCulture);
             }
@@ -518,7 +518,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to  Please ensure the following fields are completed: Last name.
         /// </summary>
-        internal static string LastNameEmtptyToolTip {
+        public static string LastNameEmtptyToolTip {
             get {
                 return ResourceManager.GetString("LastNameEmtptyToolTip", resourceCulture);
             }
@@ -527,7 +527,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to  Please enter your last name.
         /// </summary>
-        internal static string LastNameToolTip {
+        public static string LastNameToolTip {
             get {
                 return ResourceManager.GetString("LastNameToolTip", resourceCulture);
             }
@@ -536,7 +536,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to {0} Localization.
         /// </summary>
-        internal static string Msg_Localization {
+        public static string Msg_Localization {
             get {
                 return ResourceManager.GetString("Msg_Localization", resourceCulture);
             }
@@ -545,7 +545,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to The [{0}] function was successful, and no have warnings.
         /// </summary>
-        internal static string Msg_NoWarnings {
+        public static string Msg_NoWarnings {
             get {
                 return ResourceManager.GetString("Msg_NoWarnings", resourceCulture);
             }
@@ -554,7 +554,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Cancelling...
         /// </summary>
-        internal static string ProgessBar_Cancelling {
+        public static string ProgessBar_Cancelling {
             get {
                 return ResourceManager.GetString("ProgessBar_Cancelling", resourceCulture);
             }
@@ -563,7 +563,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Completed.
         /// </summary>
-        internal static string ProgessBar_Completed {
+        public static string ProgessBar_Completed {
             get {
                 return ResourceManager.GetString("ProgessBar_Completed", resourceCulture);
             }
@@ -572,7 +572,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Compressing...
         /// </summary>
-        internal static string ProgessBar_Compressing {
+        public static string ProgessBar_Compressing {
             get {
                 return ResourceManager.GetString("ProgessBar_Compressing", resourceCulture);
             }
@@ -581,7 +581,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Executing Tasks....
         /// </summary>
-        internal static string ProgessBar_ExecutingTasks {
+        public static string ProgessBar_ExecutingTasks {
             get {
                 return ResourceManager.GetString("ProgessBar_ExecutingTasks", resourceCulture);
             }
@@ -590,7 +590,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Uploading...
         /// </summary>
-        internal static string ProgessBar_Uploading {
+        public static string ProgessBar_Uploading {
             get {
                 return ResourceManager.GetString("ProgessBar_Uploading", resourceCulture);
             }
@@ -599,7 +599,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to I have an existing case number.
         /// </summary>
-        internal static string RadioExistingCase_Content {
+        public static string RadioExistingCase_Content {
             get {
                 return ResourceManager.GetString("RadioExistingCase_Content", resourceCulture);
             }
@@ -608,7 +608,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Create new case.
         /// </summary>
-        internal static string RadioNewCase_Content {
+        public static string RadioNewCase_Content {
             get {
                 return ResourceManager.GetString("RadioNewCase_Content", resourceCulture);
             }
@@ -617,7 +617,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to You must specify a Case number.
         /// </summary>
-        internal static string Required_CaseNumber {
+        public static string Required_CaseNumber {
             get {
                 return ResourceManager.GetString("Required_CaseNumber", resourceCulture);
             }
@@ -626,7 +626,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Please specify your email.
         /// </summary>
-        internal static string Required_Email {
+        public static string Required_Email {
             get {
                 return ResourceManager.GetString("Required_Email", resourceCulture);
             }
@@ -635,7 +635,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Please specify your last name.
         /// </summary>
-        internal static string Required_LastName {
+        public static string Required_LastName {
             get {
                 return ResourceManager.GetString("Required_LastName", resourceCulture);
             }
@@ -644,7 +644,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Please specify your problem description.
         /// </summary>
-        internal static string Required_Problem {
+        public static string Required_Problem {
             get {
                 return ResourceManager.GetString("Required_Problem", resourceCulture);
             }
@@ -653,7 +653,7 @@ namespace TroubleShooter.UI.Properties {
         /// <summary>
         ///   Looks up a localized string similar to To help us solve your problem as fast as possible, please provide us with your detailed contact information as well as your problem description..
         /// </summary>
-        internal static string TextBlockIntroSubTitle_Text {
+        public static string TextBlockIntroSubTitle_Text {
             get {
                 return ResourceManager.GetString("TextBlockIntroSubTitle_Text", resourceCulture);
             }
@@ -664,7 +664,7 @@ namespace TroubleShooter.UI.Properties {
         ///
         ///You should consider that the files may contain network names, user names, and IP addresses you use. .
         /// </summary>
-        internal static string TextBoxDisclaimer_Text {
+        public static string TextBoxDisclaimer_Text {
             get {
                 return ResourceManager.GetString("TextBoxDisclaimer_Text", resourceCulture);
             }
