@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using DebugLogsTool;
 using Microsoft.Win32;
@@ -9,7 +11,9 @@ namespace DesktopTools.Tests
 {
     /// <summary>
     /// The silent -e / -d runs of the debug-logs tool, step by step as AlraDexDebugLogs.EnableLogs and
-    /// DisableLogs call DebugLogHelper, against an installation folder and registry keys made for the run.
+    /// DisableLogs call DebugLogHelper (the window class itself is WPF), on an installation folder
+    /// that holds the host's and the web console's real configuration files, with the registry keys
+    /// made for the run.
     /// </summary>
     public class DebugLogsTests : IDisposable
     {
@@ -17,16 +21,19 @@ namespace DesktopTools.Tests
         // key follows whatever the tool itself resolves.
         private static readonly string MainKey = @"SOFTWARE\LANDETRO\ALRADEX" + DebugLogHelper.AlraDexVersion;
         private readonly string installPath;
-        private readonly string configPath;
+        private readonly string hostConfig;
+        private readonly string webConfig;
 
         public DebugLogsTests()
         {
             installPath = Path.Combine(Path.GetTempPath(), "debuglogs-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(installPath, "Core"));
-            configPath = Path.Combine(installPath, "Core", "Svc.exe.config");
-            File.WriteAllText(configPath,
-                "<configuration><system.diagnostics><trace autoflush=\"true\"><listeners>" +
-                "<remove name=\"Default\" /></listeners></trace></system.diagnostics></configuration>");
+            Directory.CreateDirectory(Path.Combine(installPath, "Web"));
+            hostConfig = Path.Combine(installPath, "Core", "ML.Svc.exe.config");
+            webConfig = Path.Combine(installPath, "Web", "Web.config");
+            string shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Installed");
+            File.Copy(Path.Combine(shipped, "ML.Svc.exe.config"), hostConfig);
+            File.Copy(Path.Combine(shipped, "Web.config"), webConfig);
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(MainKey))
             {
                 key.SetValue("Path", installPath);
@@ -51,35 +58,45 @@ namespace DesktopTools.Tests
             Directory.Delete(installPath, true);
         }
 
-        private XmlNode LastListener()
+        private static XmlElement[] Listeners(string configPath)
         {
             var doc = new XmlDocument();
             doc.Load(configPath);
-            return doc.SelectSingleNode("/configuration/system.diagnostics/trace/listeners").LastChild;
+            return doc.SelectSingleNode("/configuration/system.diagnostics/trace/listeners").ChildNodes.OfType<XmlElement>().ToArray();
         }
 
         [Fact]
-        public void SilentEnableThenDisable_SwitchesTheListenerOfTheConfigFile()
+        public void SilentEnableThenDisable_SwitchesTheListenerOfTheHostAndTheWebConsole()
         {
             // -s -e: EnableLogs(false, false, false, silentMode: true)
             var helper = new DebugLogHelper();
+            Assert.Equal(0, helper.DebugStatus());
             Assert.True(helper.EnableDebugModeRegistry());
             helper.CreateDebugFolders();
             Assert.True(helper.StopServices(true));
             Assert.Empty(helper.AddTraceListeners());
             Assert.True(helper.StartServices(true));
 
-            XmlNode added = LastListener();
-            Assert.Equal("add", added.Name);
-            Assert.Equal("TextListener", added.Attributes["name"].Value);
+            foreach (string config in new[] { hostConfig, webConfig })
+            {
+                XmlElement added = Listeners(config).Last();
+                Assert.Equal("TextListener", added.GetAttribute("name"));
+                // The listener the tool names loads and writes into the folder it is given.
+                string folder = "DebugLogs-" + Guid.NewGuid().ToString("N") + "\\";
+                var listener = (TraceListener)Activator.CreateInstance(Type.GetType(added.GetAttribute("type"), true), folder);
+                listener.WriteLine("debug line");
+                string written = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder.TrimEnd('\\'));
+                Assert.Contains("debug line", File.ReadAllText(Directory.GetFiles(written).Single()));
+                Directory.Delete(written, true);
+            }
+            Assert.Equal("hostLog", Listeners(hostConfig).First().GetAttribute("name"));
             Assert.True(Directory.Exists(Path.Combine(installPath, "Core", "DebugLogs")));
+            Assert.True(Directory.Exists(Path.Combine(installPath, "Web", "DebugLogs")));
             Assert.Equal(1, new DebugLogHelper().DebugStatus());
 
             // A second -e adds no second listener.
             helper.AddTraceListeners();
-            var doc = new XmlDocument();
-            doc.Load(configPath);
-            Assert.Equal(2, doc.SelectSingleNode("/configuration/system.diagnostics/trace/listeners").ChildNodes.Count);
+            Assert.Equal(3, Listeners(hostConfig).Length);
 
             // -s -d: DisableLogs(false, false, false, silentMode: true)
             helper = new DebugLogHelper();
@@ -88,17 +105,19 @@ namespace DesktopTools.Tests
             Assert.Empty(helper.RemoveTraceListeners());
             Assert.True(helper.StartServices(true));
 
-            Assert.Equal("remove", LastListener().Name);
+            Assert.Equal(new[] { "add:hostLog", "remove:Default" }, Listeners(hostConfig).Select(e => e.Name + ":" + e.GetAttribute("name")));
+            Assert.Equal(new[] { "remove:Default" }, Listeners(webConfig).Select(e => e.Name + ":" + e.GetAttribute("name")));
             Assert.Equal(0, new DebugLogHelper().DebugStatus());
         }
 
         [Fact]
         public void MissingConfigFile_IsReportedAndNothingIsWritten()
         {
-            File.Delete(configPath);
+            File.Delete(hostConfig);
             var helper = new DebugLogHelper();
-            Assert.Equal(new[] { configPath }, helper.AddTraceListeners());
-            Assert.False(File.Exists(configPath));
+            Assert.Equal(new[] { hostConfig }, helper.AddTraceListeners());
+            Assert.False(File.Exists(hostConfig));
+            Assert.Equal("TextListener", Listeners(webConfig).Last().GetAttribute("name"));
         }
     }
 }

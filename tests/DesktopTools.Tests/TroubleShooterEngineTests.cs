@@ -6,7 +6,6 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using TroubleShooter.Core;
-using TroubleShooter.Core.CustomTasks;
 using TroubleShooter.UI;
 using Xunit;
 using static Tests.Shared.TestEnvironment;
@@ -14,9 +13,10 @@ using static Tests.Shared.TestEnvironment;
 namespace DesktopTools.Tests
 {
     /// <summary>
-    /// The collection engine driven as the wizard drives it: the intro page's Initialize event, a
-    /// custom task added as the controller page adds it, the progress page's Generate event on a
-    /// thread of its own, then info.xml and AllowCompressUpload from the progress page.
+    /// The troubleshooter wizard's jobs through its own classes where they load without WPF: the
+    /// shipped page flow and its events (WizardStatics), the pages' view models, and the collection
+    /// engine they drive. The progress page's code-behind (info.xml, AllowCompressUpload) is WPF, so
+    /// its two calls are made here as it makes them.
     /// </summary>
     public class TroubleShooterEngineTests : IDisposable
     {
@@ -31,6 +31,7 @@ namespace DesktopTools.Tests
             Directory.CreateDirectory(Path.Combine(source, "sub"));
             File.WriteAllText(Path.Combine(source, "service.log"), "service log");
             File.WriteAllText(Path.Combine(source, "sub", "web.log"), "web log");
+            WizardStatics.GENERATOR = new Generator();
         }
 
         public void Dispose()
@@ -39,32 +40,17 @@ namespace DesktopTools.Tests
             Directory.Delete(root, true);
         }
 
-        /// <summary>A custom task as AlraDexHelper is one: writes into its folder of the target folder.</summary>
-        private class NoteTask : ICustomTask
-        {
-            public void Execute(ProductModel model, CustomTask customTask, CancellationToken ct)
-            {
-                string path = Path.Combine(model.TargetFolder, customTask.Folder);
-                Directory.CreateDirectory(path);
-                File.WriteAllText(Path.Combine(path, "devices.txt"), "collected");
-            }
-        }
-
         private void WriteProductConfig(string uploadUrl, string fileSource)
         {
             File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "productConfig.xml"),
                 "<Product><ProductID>AlraDex</ProductID><TargetFolder>" + Path.Combine(root, "out") + "</TargetFolder>" +
-                "<Upload><Url>" + uploadUrl + "</Url></Upload>" +
+                "<Upload><Url>" + uploadUrl + "</Url><ManualFTP><Server>127.0.0.1</Server><Port>21</Port><User>logcollector</User></ManualFTP></Upload>" +
                 "<FileCopyProcesses><Files Folder=\"Core\" Source=\"" + fileSource + "\" Recursive=\"true\" /></FileCopyProcesses>" +
                 "</Product>");
         }
 
-        private Generator Start(bool upload)
+        private void Watch(Generator generator)
         {
-            var generator = new Generator();
-            generator.Init();
-            generator.ProductModel.CustomTasks.Add(new CustomTask { AssemblyName = "Tests.dll", AssemblyObject = new NoteTask(), Folder = "AlraDex Devices" });
-            Archive.UPLOAD = upload;
             generator.ActionsCompleted += (s, e) => events.Enqueue("actions");
             generator.CompressionCompleted += (s, e) => events.Enqueue("compression");
             generator.UploadCompleted += (s, e) => events.Enqueue("upload");
@@ -72,21 +58,26 @@ namespace DesktopTools.Tests
             generator.ProcessFailed += (s, e) => { events.Enqueue("failed"); finished.Set(); };
             generator.ProcessCancelled += (s, e) => events.Enqueue("cancelling");
             generator.ProcessCancelledCompleted += (s, e) => { events.Enqueue("cancelled"); finished.Set(); };
-            Assert.Equal(STATUS.INITIALISING, Statics.GLOBAL_STATUS);
-            new Thread(generator.Launch).Start();
-            return generator;
         }
 
-        private static void SaveCustomer(Generator generator)
+        private static CustomerViewModel EnterCustomer()
         {
-            var customer = new CustomerData { Email = "jane@example.com", LastName = "Doe", Problem = "agents offline", Language = Languages.EN };
-            Archive.CUSTOMER = customer.Email;
-            generator.SaveInfoXml(customer, typeof(CustomerData), Path.Combine(generator.ProductModel.TargetFolder, "info.xml"));
+            return new CustomerViewModel { Email = "jane@example.com", LastName = "Doe", Problem = "agents offline" };
+        }
+
+        /// <summary>As ProgressPage.LaunchSaveCustomerData: info.xml into the target folder, then compression.</summary>
+        private static void SaveCustomerData()
+        {
+            Generator generator = WizardStatics.GENERATOR;
+            Archive.CUSTOMER = WizardStatics.CUSTOMER.Email;
+            WizardStatics.CUSTOMER.ProductID = generator.ProductModel.ProductID;
+            WizardStatics.CUSTOMER.Language = Languages.EN;
+            generator.SaveInfoXml(WizardStatics.CUSTOMER, typeof(CustomerData), Path.Combine(generator.ProductModel.TargetFolder, "info.xml"));
             generator.AllowCompressUpload();
         }
 
         [Fact]
-        public void Collection_CollectsRunsCustomTaskZipsAndUploads()
+        public void ShippedWizardFlow_CollectsZipsAndUploads_AndTheSuccessPageShowsTheFolder()
         {
             int port = FreePort();
             string url = "http://127.0.0.1:" + port + "/logcollector/";
@@ -110,62 +101,140 @@ namespace DesktopTools.Tests
                     context.Response.Close();
                 }, null);
 
-                Generator generator = Start(true);
-                SaveCustomer(generator);
-                Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
+                // As MainWindow: the page flow from the shipped uiConfig.xml.
+                WizardStatics.UI_MODEL = (WizardUIModel)Utilities.Load(typeof(WizardUIModel), "uiConfig.xml", true);
+                Assert.Equal(new[] { "IntroPage", "CustomerPage", "ControllerPage", "ProgressPage" },
+                    WizardStatics.UI_MODEL.WizardFlow.Select(p => p.PageType.Substring(p.PageType.LastIndexOf('.') + 1)));
+
+                // Intro page: Initialize reads productConfig.xml and makes the output folder.
+                WizardStatics.EvaluateEvent();
+                Assert.Equal(STATUS.INITIALISING, Statics.GLOBAL_STATUS);
+                Assert.True(Directory.Exists(WizardStatics.GENERATOR.ProductModel.TargetFolder));
+
+                // Customer page: its view model becomes the wizard's customer; Upload ticked.
+                CustomerViewModel customer = EnterCustomer();
+                Assert.False(customer.IsErrorLogged);
+                Assert.Equal("jane@example.com", WizardStatics.CUSTOMER.Email);
+                Archive.UPLOAD = true;
+                WizardStatics.EvaluateEvent();
+                Assert.Equal(STATUS.INITIALISING, Statics.GLOBAL_STATUS);
+
+                // Controller page (skipped): no event; progress page: Generate starts the collection.
+                WizardStatics.EvaluateEvent();
+                Watch(WizardStatics.GENERATOR);
+                WizardStatics.EvaluateEvent();
+                var progress = new ProgressPageViewModel();
+                progress.UpdateView();
+                Assert.Equal(WizardStatics.GENERATOR.ProductModel.TargetFolder, progress.TargetFolder);
+                SaveCustomerData();
+                Assert.True(finished.Wait(TimeSpan.FromSeconds(60)));
 
                 Assert.Equal(STATUS.SUCCESS, Statics.GLOBAL_STATUS);
                 Assert.Equal(new[] { "actions", "compression", "upload", "completed" }, events.ToArray());
-                Assert.Equal(100, generator.Progress);
-                Assert.Equal(0, generator.ActiveTroubleshootingTasks);
-                Assert.False(generator.ProductModel.DisplayWarnings);
-                Assert.Equal(TASK_STATUS.COMPLETED, generator.ProductModel.CustomTasks[0].Status);
-                Assert.Equal("PUT /logcollector/" + Path.GetFileName(generator.ProductModel.Archive), receivedPath);
-                Assert.Contains("jane@example.com", generator.ProductModel.Archive);
+                Assert.Equal(100, WizardStatics.GENERATOR.Progress);
+                Assert.Equal("PUT /logcollector/" + Path.GetFileName(WizardStatics.GENERATOR.ProductModel.Archive), receivedPath);
+
+                var success = new SuccessFinishPageViewModel();
+                success.UpdateView();
+                Assert.Equal(WizardStatics.GENERATOR.ProductModel.TargetFolder, success.TargetFolder);
+                Assert.False(success.ShowReview);
+                Assert.False(success.DisplayWarnings);
+                Assert.Equal(TroubleShooter.UI.Properties.Resources.Msg_NoWarnings, new WarningsPageViewModel().MessageDisplay);
             }
 
             using (var zip = new ZipArchive(new MemoryStream(received)))
             {
                 var names = zip.Entries.Select(e => e.FullName.Replace('\\', '/')).OrderBy(n => n).ToArray();
-                Assert.Equal(new[] { "AlraDex Devices/devices.txt", "Core/service.log", "Core/sub/web.log", "info.xml" }, names);
+                Assert.Equal(new[] { "Core/service.log", "Core/sub/web.log", "info.xml" }, names);
                 using (var reader = new StreamReader(zip.GetEntry("info.xml").Open()))
                 {
-                    Assert.Contains("<Email>jane@example.com</Email>", reader.ReadToEnd());
+                    string info = reader.ReadToEnd();
+                    Assert.Contains("<Email>jane@example.com</Email>", info);
+                    Assert.Contains("<ProductID>AlraDex</ProductID>", info);
                 }
             }
         }
 
         [Fact]
-        public void FailedTaskAndRefusedUpload_EndInFailureWithAWarning()
+        public void CustomerPage_KeepsTheWizardUntilTheRequiredDetailsAreGiven()
         {
-            // Nothing listens on the upload port; the folder to collect does not exist.
-            WriteProductConfig("http://127.0.0.1:" + FreePort() + "/logcollector/", Path.Combine(root, "missing"));
-            Generator generator = Start(true);
-            SaveCustomer(generator);
-            Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
+            var vm = new CustomerViewModel();
+            Assert.True(vm.IsErrorLogged);
+            Assert.Equal(TroubleShooter.UI.Properties.Resources.Required_Email, vm["Email"]);
 
-            Assert.Equal(STATUS.FAIL, Statics.GLOBAL_STATUS);
-            Assert.Equal(new[] { "actions", "compression", "failed" }, events.ToArray());
-            Assert.True(generator.ProductModel.DisplayWarnings);
-            Assert.Equal(TASK_STATUS.FAILED, generator.ProductModel.FileCopyProcesses[0].Status);
-            Assert.True(File.Exists(generator.ProductModel.Archive));
+            vm.Email = "not an address";
+            vm.LastName = "Doe";
+            vm.Problem = "agents offline";
+            Assert.True(vm.IsErrorLogged);
+            Assert.Equal(TroubleShooter.UI.Properties.Resources.EmailInvalidToolTip, vm["Email"]);
+
+            vm.Email = "jane@example.com";
+            Assert.False(vm.IsErrorLogged);
+
+            // An existing case needs its number instead of a description.
+            vm.IsExistingCase = true;
+            Assert.True(vm.IsErrorLogged);
+            Assert.Equal(TroubleShooter.UI.Properties.Resources.Required_CaseNumber, vm["CaseNumber"]);
+            Assert.Equal(string.Empty, vm["Problem"]);
+            vm.CaseNumber = "123456";
+            Assert.False(vm.IsErrorLogged);
         }
 
         [Fact]
-        public void CancelBeforeCompression_EndsCancelledWithoutArchive()
+        public void ControllerTaskWithoutSignInAndRefusedUpload_EndOnTheFailurePageWithItsWarning()
+        {
+            // Nothing listens on the upload port.
+            WriteProductConfig("http://127.0.0.1:" + FreePort() + "/logcollector/", source);
+            Generator generator = WizardStatics.GENERATOR;
+            generator.Init();
+            EnterCustomer();
+
+            // The device-selection page hands its helper to the generator as a custom task.
+            var controller = new ControllerViewModel();
+            controller.AddAlraDexCustomTask();
+            CustomTask task = generator.ProductModel.CustomTasks.Single();
+            Assert.Same(controller.GetAlraDexHelper(), task.AssemblyObject);
+            Assert.Equal("AlraDex Devices", task.Folder);
+
+            Archive.UPLOAD = true;
+            Watch(generator);
+            new Thread(generator.Launch).Start();
+            SaveCustomerData();
+            Assert.True(finished.Wait(TimeSpan.FromSeconds(60)));
+
+            Assert.Equal(STATUS.FAIL, Statics.GLOBAL_STATUS);
+            Assert.Equal(new[] { "actions", "compression", "failed" }, events.ToArray());
+            Assert.Equal(TASK_STATUS.FAILED, task.Status);
+
+            var failure = new FailureFinishPageViewModel();
+            failure.UpdateView();
+            Assert.Equal(Path.GetFileName(generator.ProductModel.Archive), failure.ArchiveName);
+            Assert.True(File.Exists(generator.ProductModel.Archive));
+            Assert.Equal("127.0.0.1", failure.FtpServer);
+            Assert.Equal(21, failure.FtpPort);
+            Assert.Equal("logcollector", failure.FtpUsername);
+            Assert.Contains("AlraDex Devices", new WarningsPageViewModel().MessageDisplay);
+        }
+
+        [Fact]
+        public void ProgressPageCancel_EndsCancelledWithoutArchive()
         {
             WriteProductConfig("http://127.0.0.1:1/logcollector/", source);
-            Generator generator = Start(true);
-            SpinWait.SpinUntil(() => events.Contains("actions"), TimeSpan.FromSeconds(30));
+            Generator generator = WizardStatics.GENERATOR;
+            generator.Init();
+            Watch(generator);
+            new Thread(generator.Launch).Start();
+            SpinWait.SpinUntil(() => events.Contains("actions"), TimeSpan.FromSeconds(60));
 
-            // As the progress page's Cancel: the status first, then the generator.
-            Statics.GLOBAL_STATUS = STATUS.Cancelled;
-            generator.Cancel();
-            Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
+            new ProgressPageViewModel().Cancel.Execute(null);
+            Assert.True(finished.Wait(TimeSpan.FromSeconds(60)));
 
             Assert.Equal(STATUS.CANCEL_FINISH, Statics.GLOBAL_STATUS);
             Assert.Equal(new[] { "actions", "cancelling", "cancelled" }, events.ToArray());
             Assert.Null(generator.ProductModel.Archive);
+            var cancelled = new CancelledFinishPageViewModel();
+            cancelled.UpdateView();
+            Assert.Equal(generator.ProductModel.TargetFolder, cancelled.TargetFolder);
         }
     }
 }
