@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -68,6 +69,11 @@ namespace DesktopTools.Tests
         [Fact]
         public void SilentEnableThenDisable_SwitchesTheListenerOfTheHostAndTheWebConsole()
         {
+            // The run names the files the tool's shipped App.config names.
+            var shipped = ConfigurationManager.OpenExeConfiguration(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DebugLogsTool.exe"));
+            Assert.Equal(shipped.AppSettings.Settings["ConfigFile"].Value, ConfigurationManager.AppSettings["ConfigFile"]);
+            Assert.Equal(shipped.AppSettings.Settings["DebugFiles"].Value, ConfigurationManager.AppSettings["DebugFiles"]);
+
             // -s -e: EnableLogs(false, false, false, silentMode: true)
             var helper = new DebugLogHelper();
             Assert.Equal(0, helper.DebugStatus());
