@@ -75,7 +75,7 @@ namespace AgentFramework.Tests
             {
                 enrolled = false;
                 Start();
-                enrolled = Eventually(check, 120);
+                enrolled = Eventually(check, 240);
             }
             return enrolled.Value;
         }

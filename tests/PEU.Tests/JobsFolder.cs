@@ -23,9 +23,17 @@ namespace PEU.Tests
 
         public void Dispose()
         {
-            if (Directory.Exists(Root))
+            // The job service of the collection may still be writing a job file: try again.
+            for (int attempt = 0; Directory.Exists(Root); attempt++)
             {
-                Directory.Delete(Root, true);
+                try
+                {
+                    Directory.Delete(Root, true);
+                }
+                catch (IOException) when (attempt < 20)
+                {
+                    System.Threading.Thread.Sleep(250);
+                }
             }
         }
     }

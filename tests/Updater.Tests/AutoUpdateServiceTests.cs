@@ -113,7 +113,8 @@ namespace Updater.Tests
                 Assert.True(scheduler.Start());
 
                 Tuple<string, NotificationData> sent;
-                Assert.True(notifications.Sent.TryTake(out sent, TimeSpan.FromSeconds(30)), "no new-updates notification");
+                // A failed first try is retried after the scheduler's 30-second update timeout.
+                Assert.True(notifications.Sent.TryTake(out sent, TimeSpan.FromSeconds(90)), "no new-updates notification");
                 Assert.Equal(UpdateServices.Tenant, sent.Item1);
                 Assert.Equal(NotificationDetail.UpdatesAreAvailable_1_, sent.Item2.Reason);
                 Assert.Equal("Hotfix 7", sent.Item2.Arguments["[UPDATENAME]"]);
