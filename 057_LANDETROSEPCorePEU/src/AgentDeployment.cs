@@ -441,14 +441,14 @@ namespace LANDETRO.SEP.Core.PEU
         {
             switch(service)
             {
-                case Service.SEP:
-                    return SEPPEUServiceType.SEP;
-                case Service.Antispam:
-                    return SEPPEUServiceType.Antispam;
-                case Service.Antimalware:
-                    return SEPPEUServiceType.Antimalware;
-                case Service.DataLeakPrevention:
-                    return SEPPEUServiceType.DataLeakPrevention;
+                case Service.AntiVirus:
+                    return SEPPEUServiceType.Antivirus;
+                case Service.PatchManagement:
+                    return SEPPEUServiceType.PatchManagement;
+                case Service.AssetTracking:
+                    return SEPPEUServiceType.AssetTracking;
+                case Service.EndPointControl:
+                    return SEPPEUServiceType.EndpointControl;
             }
 
             throw new Exception(string.Format("Unhandled service: {0}", service));
