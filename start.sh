@@ -24,7 +24,7 @@ AGENT_PID=$!
 # 127.0.0.1:${SEP_WEB_PORT:-8080}; its gateway reaches the host's services once the host is up.
 dotnet build LANDETRO.SEP.UI.Web/LANDETRO.SEP.UI.Web.csproj -nologo -v q
 dotnet build stubs/WebHost/WebHost.csproj -nologo -v q
-MONO_IOMAP=all mono stubs/WebHost/bin/Debug/WebHost.exe LANDETRO.SEP.UI.Web "http://127.0.0.1:${SEP_WEB_PORT:-8080}/" </dev/null >bin/web-console.log 2>&1 &
+mono stubs/WebHost/bin/Debug/WebHost.exe LANDETRO.SEP.UI.Web "http://127.0.0.1:${SEP_WEB_PORT:-8080}/" </dev/null >bin/web-console.log 2>&1 &
 WEB_PID=$!
 ROOT="$(pwd)"
 stop_services() {
@@ -37,4 +37,4 @@ trap stop_services EXIT
 # ---- end of services
 
 cd 058_MLSvc/bin/Debug
-MONO_IOMAP=all mono ML.Svc.exe
+mono ML.Svc.exe
