@@ -14,6 +14,11 @@ bash scripts/mariadb.sh
 bash scripts/ldap.sh
 python3 scripts/smtp_listener.py --host 127.0.0.1 --port "${SEP_SMTP_PORT:-2525}" --out bin/received-mail >/dev/null &
 SMTP_PID=$!
+# The maker's message and update servers (stubs/VendorDownloads, served as static files on
+# 127.0.0.1:${SEP_DOWNLOADS_PORT:-8799}, the port of CustomMessagesCallHomeURL and LANGuardUrl in the
+# host's App.config).
+python3 -m http.server "${SEP_DOWNLOADS_PORT:-8799}" --bind 127.0.0.1 --directory stubs/VendorDownloads >bin/vendor-downloads.log 2>&1 &
+DOWNLOADS_PID=$!
 # The stand-in agent (stubs/Agent) polls the controller endpoint that the controller manager opens
 # (Settings/PlatformSettings.xml, port 8095; its ServerUrl in StandInAgent.exe.config), retrying
 # until the host is up.
@@ -29,6 +34,7 @@ WEB_PID=$!
 ROOT="$(pwd)"
 stop_services() {
     kill "$SMTP_PID" 2>/dev/null || true
+    kill "$DOWNLOADS_PID" 2>/dev/null || true
     kill "$AGENT_PID" 2>/dev/null || true
     kill "$WEB_PID" 2>/dev/null || true
     bash "$ROOT/scripts/ldap.sh" stop
