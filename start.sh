@@ -42,5 +42,9 @@ stop_services() {
 trap stop_services EXIT
 # ---- end of services
 
+# The platform-updates check's native update engine (stubs/UpdaterAPI) reads its updates and keeps
+# its state in these folders.
+export UPDATERAPI_UPDATES_DIR="$ROOT/bin/updates" UPDATERAPI_STATE_DIR="$ROOT/bin/updater-state"
+mkdir -p "$UPDATERAPI_UPDATES_DIR" "$UPDATERAPI_STATE_DIR"
 cd 058_MLSvc/bin/Debug
 mono ML.Svc.exe
