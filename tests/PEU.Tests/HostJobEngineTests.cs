@@ -1,8 +1,12 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using LANDETRO.Common.WCF.Base;
+using LANDETRO.SEP.Core.ConfigurationService.Base;
+using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
+using LANDETRO.SEP.Core.ConfigurationService.Client;
 using LANDETRO.SEP.Core.PEU.API;
 using LANDETRO.SEP.Core.PEU.Base;
 using LANDETRO.SEP.WCF.Client;
@@ -69,6 +73,45 @@ namespace PEU.Tests
                 var args = Assert.IsType<SEPJobPolicyArgs>(queued.JobArguments);
                 Assert.Equal(host.PolicyGuid, args.Guid);
                 Assert.Equal(PEUHost.Tenant, args.TenantName);
+            }
+        }
+
+        /// <summary>
+        /// The device with antivirus moves into the group where antivirus is on: the agent
+        /// deployment plug-in queues the job that installs antivirus on it.
+        /// </summary>
+        [Fact]
+        public void DeviceMovedIntoAnAntivirusGroupQueuesItsAntivirusDeployment()
+        {
+            // The plug-in hears of moves once it has read the devices (its line in the host log).
+            WaitFor(() => Directory.GetFiles(host.Folder, "*.log").Any(f => ReadShared(f).Contains("[Info] Run: Successfully connected to CS")), seen => seen, TimeSpan.FromSeconds(120));
+            using (var cs = new CsClient())
+            {
+                CSDevices devices = cs.GetDevices(PEUHost.Tenant);
+                Device moving = devices.FindDeviceByName(host.MovingDeviceName);
+                moving.ParentGuid = host.GroupGuid;
+                moving.EntityChanged = true;
+                cs.SetDevices(PEUHost.Tenant, devices);
+            }
+
+            using (var jobs = new SEPClient<IJob, SEPFormsInspector>(Authentication.System))
+            {
+                SEPJob queued = WaitFor(
+                    () => jobs.Client.GetAllJobs(PEUHost.Tenant).Where(t => t.JobType == SEPJobType.InstallSubagent).Select(t => jobs.Client.GetJob(t))
+                        .FirstOrDefault(j => j != null && j.JobArguments.DeviceName == host.MovingDeviceName),
+                    j => j != null,
+                    TimeSpan.FromSeconds(60));
+
+                var args = Assert.IsType<SEPJobChangeServiceArgs>(queued.JobArguments);
+                Assert.Equal(SEPPEUServiceType.Antivirus, Assert.Single(args.ServicesTypes));
+            }
+        }
+
+        private static string ReadShared(string path)
+        {
+            using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                return reader.ReadToEnd();
             }
         }
 

@@ -21,7 +21,8 @@ namespace PEU.Tests
     /// endpoint moved to a free port of 127.0.0.1. Before it starts, the host's tenant gets, through
     /// the configuration service on the copy's settings, a group with one device (patch management
     /// on, no agent enrolled) and a patch management policy on that group, due once today a little
-    /// after the policy scheduler has read the policies. MariaDB and the directory are started by
+    /// after the policy scheduler has read the policies; antivirus is on in that group too, and a
+    /// device with antivirus waits in another group. MariaDB and the directory are started by
     /// scripts/mariadb.sh and scripts/ldap.sh when they do not answer.
     /// </summary>
     public sealed class PEUHost : IDisposable
@@ -60,6 +61,7 @@ namespace PEU.Tests
 
                 string suffix = Guid.NewGuid().ToString("N").Substring(0, 8);
                 DeviceName = "peu-" + suffix;
+                MovingDeviceName = "peu-mv-" + suffix;
                 GroupGuid = Guid.NewGuid().ToString();
                 PolicyGuid = Guid.NewGuid().ToString();
                 IPrincipal principal = Thread.CurrentPrincipal;
@@ -71,12 +73,17 @@ namespace PEU.Tests
                     CSGroups groups = configuration.GetGroupsForTenant(Tenant);
                     var group = new Group("Jobs " + suffix, string.Empty, string.Empty, GroupGuid, Group.ROOT_GRP_GUID, 0) { EntityChanged = true };
                     groups.AddGroup(group);
+                    var other = new Group("Moves " + suffix, string.Empty, string.Empty, Guid.NewGuid().ToString(), Group.ROOT_GRP_GUID, 0) { EntityChanged = true };
+                    groups.AddGroup(other);
                     configuration.SetGroupsForTenant(Tenant, groups);
 
                     var device = new Device { FriendlyName = DeviceName, Guid = Guid.NewGuid().ToString(), ParentGuid = GroupGuid, DeviceType = DeviceType.Workstation, EntityChanged = true };
                     device.ServiceStatuses.Add(new ServiceStatus(Service.PatchManagement, true, AgentStatus.NotYetInstalled));
                     CSDevices devices = configuration.GetDevicesForTenant(Tenant);
                     devices.AddDevice(device);
+                    var moving = new Device { FriendlyName = MovingDeviceName, Guid = Guid.NewGuid().ToString(), ParentGuid = other.Guid, DeviceType = DeviceType.Workstation, EntityChanged = true };
+                    moving.ServiceStatuses.Add(new ServiceStatus(Service.AntiVirus, true, AgentStatus.NotYetInstalled));
+                    devices.AddDevice(moving);
                     configuration.SetDevicesForTenant(Tenant, devices);
 
                     // In whole seconds: the schedule's time column keeps none, and the server's
@@ -90,6 +97,8 @@ namespace PEU.Tests
                     // configuration database counts as one of an older version to upgrade.
                     policies.SetupPoliciesForGroup(group, false, true, Service.EndPointControl);
                     policies.AddPolicy(new EndPointControlProtectionPolicy { Name = "Devices " + suffix, Guid = Guid.NewGuid().ToString() }, GroupGuid, Service.EndPointControl);
+                    policies.SetupPoliciesForGroup(group, false, true, Service.AntiVirus);
+                    policies.AddPolicy(new AntivirusPolicy { Name = "Antivirus " + suffix, Guid = Guid.NewGuid().ToString() }, GroupGuid, Service.AntiVirus);
                     configuration.SetPoliciesForTenant(Tenant, policies);
                 }
                 finally
@@ -132,6 +141,12 @@ namespace PEU.Tests
         public string GroupGuid { get; }
 
         public string DeviceName { get; }
+
+        /// <summary>
+        /// A device with antivirus in another group (antivirus off there), for a test to move into
+        /// the group above.
+        /// </summary>
+        public string MovingDeviceName { get; }
 
         public string PolicyGuid { get; }
 

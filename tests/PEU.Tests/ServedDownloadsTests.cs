@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using LANDETRO.SEP.Core.NotificationServices.Base;
+using LANDETRO.SEP.Core.PEU;
+using LANDETRO.SEP.Core.PEU.Base;
+using LANDETRO.SEP.Core.PEU.Base.Proxy;
+using LANDETRO.SEP.Core.PEU.Utility;
+using Tests.Shared;
+using Xunit;
+
+namespace PEU.Tests
+{
+    /// <summary>
+    /// What the start script serves in place of the maker's message and update servers
+    /// (stubs/VendorDownloads), read by the host's own readers: the custom messages by the
+    /// custom-message provider, the patch definitions' dates by NewPatchesScheduler.
+    /// </summary>
+    public class ServedDownloadsTests
+    {
+        private static string Served(string path)
+        {
+            return Path.Combine(TestEnvironment.RepositoryRoot(), "stubs", "VendorDownloads", path);
+        }
+
+        [Fact]
+        public void ServedMessageFileGivesItsMessageToTheConsole()
+        {
+            // The provider reads its folder (CustomMessagesDirectory) once, when first used.
+            string folder = ConfigurationManager.AppSettings["CustomMessagesDirectory"];
+            Directory.CreateDirectory(folder);
+            File.Copy(Served("messages/message.xml"), Path.Combine(folder, "message.xml"), true);
+
+            CustomMessage message = Assert.Single(CustomMessageProvider.Instance.Value.GetMessages(NotificationLanguage.English, "sep").ToList());
+            Assert.Equal("welcome-1", message.Guid);
+            Assert.Equal("Welcome", message.Title);
+            Assert.Equal("Read more", message.LinkText);
+            Assert.True(message.EndingDate > DateTime.Now);
+        }
+
+        /// <summary>The definitions downloaded through a web client that answers the served file.</summary>
+        private sealed class Definitions : NewPatchesScheduler
+        {
+            public Definitions(ISEPWebClient webClient)
+                : base((IPolicyCache)new NoSettings().GetTransparentProxy(), webClient)
+            {
+            }
+
+            public Dictionary<string, DateTime> Load()
+            {
+                Assert.True(LoadLANGuardData("sep"));
+                return lanGuardLastUpdateDates;
+            }
+        }
+
+        /// <summary>A policy cache with no settings for the tenant (no proxy).</summary>
+        private sealed class NoSettings : RealProxy
+        {
+            public NoSettings()
+                : base(typeof(IPolicyCache))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private sealed class ServedFile : ISEPWebClient
+        {
+            public IWebProxy Proxy { get; set; }
+
+            public void DownloadFile(string address, string fileName)
+            {
+                throw new NotSupportedException();
+            }
+
+            public byte[] DownloadData(string address)
+            {
+                return File.ReadAllBytes(Served("lnsupdate/updateinfo.xml"));
+            }
+        }
+
+        [Fact]
+        public void ServedDefinitionsGiveTheDateOfEachScannerVersion()
+        {
+            Dictionary<string, DateTime> dates = new Definitions(new ServedFile()).Load();
+
+            Assert.Equal(new DateTime(2026, 12, 1), Assert.Single(dates, d => d.Key == "LANSS12.0").Value);
+        }
+    }
+}
