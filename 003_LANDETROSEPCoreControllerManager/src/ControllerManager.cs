@@ -28,11 +28,8 @@ using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.DirectoryManagement.Base.Data;
 using LANDETRO.SEP.Core.DirectoryManagement.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Settings;
-using LANDETRO.SEP.Core.Comm.VizualAgentComm;
-using LANDETRO.SEP.Core.Comm.AntivirusComm;
 
 using System.Threading.Tasks;
-using LANDETRO.SEP.Core.Comm.EndPointSecurityComm;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Services;
 using System.Text.RegularExpressions;
 

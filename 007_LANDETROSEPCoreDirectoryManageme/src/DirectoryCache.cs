@@ -1,11 +1,8 @@
 using LANDETRO.SEP.Core.DirectoryManagement.Base;
 using LANDETRO.SEP.Core.DirectoryManagement.Base.Data;
 using System.DirectoryServices;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Service;
-using LANDETRO.SEP.Core.ConfigurationService.Base.Service.Commands;
 using System.ServiceModel;
 using LANDETRO.SEP.WCF.Client;
-using LANDETRO.Common.Utilities.Trace;
 
 namespace LANDETRO.SEP.Core.DirectoryManagement
 {

@@ -8,7 +8,6 @@ using LANDETRO.SEP.Core.PEU.Base;
 using LANDETRO.SEP.Core.PEU.Base.Utility;
 using LANDETRO.SEP.Core.PEU.Facade;
 using LANDETRO.SEP.Core.PEU.JobQueue;
-using ML.Svc.Framework;
 
 namespace LANDETRO.SEP.Core.PEU
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LANDETRO.SEP.Base.Response;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;

@@ -5,17 +5,13 @@ using LANDETRO.SEP.Core.NotificationServices.Base;
 using LANDETRO.SEP.Core.PEU.API;
 using LANDETRO.SEP.Core.PEU.Base;
 using LANDETRO.SEP.Core.PEU.Facade;
-using LANDETRO.SEP.Core.PEU.Facade.Dbctrl;
 using LANDETRO.SEP.Core.PEU.Interfaces;
 using LANDETRO.SEP.Core.PEU.JobQueue;
 using LANDETRO.SEP.Core.Reporting.Base;
-using LANDETRO.SEP.Core.Tenants.Base;
 using LANDETRO.SEP.Provisioning.Base;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
-using TaskService.Base;
-using UpdaterAPIManaged;
 
 namespace LANDETRO.SEP.Core.PEU
 {

@@ -1,10 +1,8 @@
 using LANDETRO.Common.Utilities;
 using LANDETRO.SEP.Core.ControllerManager.Base;
-using LANDETRO.SEP.Core.ControllerManager.Helper;
 using LANDETRO.SEP.Core.PEU.API;
 using LANDETRO.SEP.Core.PEU.Base;
 using LANDETRO.SEP.Core.PEU.JobQueue;
-using LANDETRO.SEP.Core.Tenants.Base;
 using LANDETRO.SEP.Provisioning.Base;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ namespace LANDETRO.SEP.Core.PEU
     using System.Linq;
     using System.Threading.Tasks;
     using Base;
-    using Base.Settings;
     using ControllerManager.Base;
     using LANDETRO.SEP.WCF.Client;
     using LANDETRO.Common.Utilities;

@@ -10,7 +10,6 @@ using LANDETRO.SEP.Core.PEU.Interfaces;
 using LANDETRO.Common.Utilities;
 using LANDETRO.Common;
 using LANDETRO.SEP.Core.PEU.Base;
-using LANDETRO.SEP.Base.Commands;
 
 namespace LANDETRO.SEP.Core.PEU
 {

@@ -5,8 +5,6 @@ using AgentFramework;
 using LANDETRO.Common.Utilities;
 using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.SEP.Core.ControllerWrapper.Controllers;
-using LANDETRO.SEP.Core.ControllerWrapper.Infrastructure;
-using LANDETRO.SEP.Core.ControllerWrapper.Models;
 using LANDETRO.SEP.WCF.Client;
 using LANDETRO.SEP.Provisioning.Base;
 using CSClient = LANDETRO.SEP.Core.ConfigurationService.Client.CsClient;

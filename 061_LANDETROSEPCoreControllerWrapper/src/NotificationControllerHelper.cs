@@ -1,4 +1,3 @@
-using AgentCommProxyService;
 using AgentFramework;
 using LANDETRO.Common.Utilities;
 using LANDETRO.SEP.Core.ControllerManager.Base;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using AgentCommProxy;
 using LANDETRO.Common.Utilities;
 using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.SEP.Core.ControllerWrapper.Controllers;

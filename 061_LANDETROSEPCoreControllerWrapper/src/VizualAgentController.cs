@@ -1,7 +1,6 @@
 using LANDETRO.Common.Utilities;
 using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.SEP.Core.ControllerWrapper.Controllers;
-using LANDETRO.SEP.Core.ControllerWrapper.Utility;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using IntegratorController;
 using System.Net.Sockets;
-using VizualAgent;
 using System.IO;
 
 namespace AgentFramework

@@ -1,4 +1,3 @@
-using CalnevoAgentComm;
 
 namespace AgentFramework
 {

@@ -12,7 +12,6 @@ using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.SEP.Core.PEU.Base;
 using LANDETRO.SEP.Core.PEU.Interfaces;
 using LANDETRO.SEP.Core.PEU.JobQueue;
-using LANDETRO.SEP.Core.PEU.JobQueue.Interfaces;
 using LANDETRO.SEP.Core.NotificationServices.Base;
 using LANDETRO.SEP.Core.PEU.Utility;
 using LANDETRO.SEP.Core.PEU.API;

@@ -9,7 +9,6 @@ using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.SEP.Core.PEU.Base;
 using LANDETRO.SEP.Core.PEU.Utility;
-using LANDETRO.SEP.Core.Base.Reporting.ThreatManagement;
 using LANDETRO.SEP.Core.NotificationServices.Base;
 using LANDETRO.SEP.Store.Base;
 using LANDETRO.SEP.Core.PEU.API;

@@ -1,7 +1,6 @@
 namespace LANDETRO.SEP.Core.PEU.Facade
 {
   using LANDETRO.SEP.Core.PEU.Base;
-  using LANDETRO.SEP.Core.PEU.Controllers;
   using LANDETRO.SEP.Core.PEU.Interfaces;
   using LANDETRO.SEP.Core.PEU.JobQueue;
   using LANDETRO.SEP.Core.PEU.Utility;

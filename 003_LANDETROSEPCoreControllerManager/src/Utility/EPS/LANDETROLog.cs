@@ -1,5 +1,4 @@
 using LANDETRO.SEP.Core.ConfigurationService.Base;
-using EndPointSecurityComm;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using AgentFramework;
 

@@ -7,7 +7,6 @@ using System.Globalization;
 using LANDETRO.SEP.Core.Licensing.Base;
 using System.Security.Principal;
 using System.Collections.Generic;
-using LANDETRO.SEP.Core.ControllerManager.Client;
 
 namespace LANDETRO.SEP.Core.ControllerManager.Utility.EPS
 {
