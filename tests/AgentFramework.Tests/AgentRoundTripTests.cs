@@ -32,11 +32,15 @@ namespace AgentFramework.Tests
             using (var service = Service(s => new AgentService(s)))
             {
                 byte[] scan = await service.Scan(AgentHostFixture.AgentName, "Full Scan", Timeout);
-                string report = Encoding.UTF8.GetString(scan);
-                Assert.Contains("profile=\"Full Scan\"", report);
-                Assert.Contains(AgentHostFixture.AgentName, report);
+                var report = System.Xml.Linq.XElement.Parse(Encoding.UTF8.GetString(scan));
+                Assert.Equal(AgentHostFixture.AgentName, (string)report.Attribute("computer"));
+                Assert.Equal(Environment.ProcessorCount, (int)report.Attribute("processors"));
 
                 await service.RemediatePatches(AgentHostFixture.AgentName, new List<string> { "d1", "d2" }, Timeout);
+                // a refused remediation comes back as the agent's error code and text
+                var ex = await Assert.ThrowsAsync<RemediationException>(() => service.RemediatePatches("OTHERPC", new List<string> { "d1" }, Timeout));
+                Assert.Equal(LanGuardErrorCode.AgentNotFound, ex.ErrorCode);
+                Assert.Contains("OTHERPC", ex.ErrorDescription);
             }
         }
 

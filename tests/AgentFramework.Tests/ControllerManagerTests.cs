@@ -72,7 +72,9 @@ namespace AgentFramework.Tests
         public async Task Patch_scan_result_is_read_back()
         {
             var result = await fx.Manager.LanguardScan("Full Scan", Tenant, AgentName);
-            Assert.Contains("profile=\"Full Scan\"", Assert.Single(result));
+            var report = System.Xml.Linq.XElement.Parse(Assert.Single(result));
+            Assert.Equal(AgentName, (string)report.Attribute("computer"));
+            Assert.Equal(Environment.ProcessorCount, (int)report.Attribute("processors"));
         }
 
         [Fact]

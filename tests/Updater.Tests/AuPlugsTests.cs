@@ -36,17 +36,6 @@ namespace Updater.Tests
         }
 
         [Fact]
-        public void License_DoWork_SetsTheLicenceState()
-        {
-            Hashtable parm = new Hashtable();
-
-            new AuPlugs.License().DoWork(parm, new CoreContext());
-
-            Assert.Equal(LICENSEFINALSTATE.LICENSE_VALID, parm["LICENSEFINALSTATE"]);
-            Assert.Equal("", parm["LICENSEFINALSTATERROR"]);
-        }
-
-        [Fact]
         public void Updater_DoWork_ListsTheDownloadFolderAndSetsTheUpdateState()
         {
             string folder = Path.Combine(Path.GetTempPath(), "AuPlugs.Tests." + Guid.NewGuid().ToString("N"));

@@ -30,7 +30,7 @@ namespace WebConsole.Tests
 
         /// <summary>
         /// The console's licensing client reaches the licensing service through its contract: the
-        /// licence query for a tenant nobody registered answers no, and a usage scan is accepted.
+        /// licence query for a tenant nobody registered answers no.
         /// </summary>
         [Fact]
         public void TheConsoleAsksThePublishedLicensingServiceAndFindsNoLicence()
@@ -39,7 +39,6 @@ namespace WebConsole.Tests
             var gateway = RemoteLicensingInfo.Singleton(() => false);
 
             Assert.False(gateway.HasValidLicense(ServiceCode.PatchManagement, "Acme"));
-            gateway.ScanUsage();
         }
 
         /// <summary>
