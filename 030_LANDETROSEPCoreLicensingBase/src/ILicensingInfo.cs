@@ -64,6 +64,14 @@ namespace LANDETRO.SEP.Core.Licensing.Base
         bool IsValidEmbeddedLicenses(string tenantName);
 
         /// <summary>
+        /// Returns whether the tenant's trial has expired (its licence is forced to expire).
+        /// </summary>
+        /// <param name="tenantName">Name of tenant (in the embedded scenario).</param>
+        /// <returns>true if expired, or if the tenant has no account; false otherwise.</returns>
+        [OperationContract]
+        bool IsTrialExpired(string tenantName);
+
+        /// <summary>
         /// Forces a reset of the retrieved accoun This will then force a subsequent update to retrieve new licensing information from the server.
         /// </summary>
         [OperationContract]

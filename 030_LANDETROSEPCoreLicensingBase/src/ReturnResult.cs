@@ -8,6 +8,7 @@ namespace LANDETRO.SEP.Core.Licensing.Base
     /// Code and ErrorMessage.
     /// </summary>
     [DataContract]
+    [KnownType(typeof(ShoppingCart))]
     public class ReturnResult
     {
         /// <summary>

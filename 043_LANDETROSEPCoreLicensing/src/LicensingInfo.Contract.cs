@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Threading.Tasks;
 using LANDETRO.SEP.Core.Licensing.Base;
 
@@ -5,7 +7,7 @@ namespace LANDETRO.SEP.Core.Licensing
 {
     /// <summary>
     /// The operations of <see cref="ILicensingInfo"/>, each answered by the method of this service
-    /// with the same parameters and result.
+    /// that does what the operation's name and doc say (its Debug line names it).
     /// </summary>
     public partial class LicensingInfo
     {
@@ -34,19 +36,31 @@ namespace LANDETRO.SEP.Core.Licensing
             return U3s(serviceCode, tenantName);
         }
 
+        /// <summary>Valid while the trial is not expired and a service of the tenant has a valid licence.</summary>
         bool ILicensingInfo.IsValidEmbeddedLicenses(string tenantName)
+        {
+            return !Na2(tenantName) && ((ServiceCode[])Enum.GetValues(typeof(ServiceCode))).Any(code => U3s(code, tenantName));
+        }
+
+        bool ILicensingInfo.IsTrialExpired(string tenantName)
         {
             return Na2(tenantName);
         }
 
+        /// <summary>Retrieves the caller's licensing information from the server again.</summary>
         void ILicensingInfo.ResetAccountInfo()
         {
-            Z1s();
+            var tenantName = ValidateTenantName(null);
+            if (tenantName != null)
+                Task.Run(() => UpdateLicenseInformationAsync(tenantName, null, false)).Wait();
         }
 
+        /// <summary>True while the caller's account has failed to reach the licensing server since a date.</summary>
         bool ILicensingInfo.IsFailedToConnectWithLANDETRO()
         {
-            return S2U();
+            var tenantName = ValidateTenantName(null);
+            var account = tenantName == null ? null : Accounts.Get(tenantName);
+            return account != null && account.FailedConnectUnicornStartDate != DateTime.MaxValue;
         }
 
         Task<ReturnResult> ILicensingInfo.ValidateUserAsync(string userName, string password)
@@ -64,9 +78,9 @@ namespace LANDETRO.SEP.Core.Licensing
             return fQ9(userName, password, tenantName, proxySettings);
         }
 
-        Task<ReturnResult> ILicensingInfo.GetShoppingCartUrlAsync(ServiceCode serviceCode)
+        async Task<ReturnResult> ILicensingInfo.GetShoppingCartUrlAsync(ServiceCode serviceCode)
         {
-            return Njf(serviceCode);
+            return await X54();
         }
 
         Task<ShoppingCart> ILicensingInfo.GetSubscriptionManagementCartUrlAsync()
@@ -74,8 +88,12 @@ namespace LANDETRO.SEP.Core.Licensing
             return X54();
         }
 
+        /// <summary>Retrieves the tenant's licensing information from the server, then answers the tenant's client id.</summary>
         string ILicensingInfo.UpdateLicensingInformationBasedOnEvaluationTenantName(string tenantName)
         {
+            var validTenantName = ValidateTenantName(tenantName);
+            if (validTenantName != null)
+                Task.Run(() => UpdateLicenseInformationAsync(validTenantName, null, false)).Wait();
             return J7t(tenantName);
         }
 

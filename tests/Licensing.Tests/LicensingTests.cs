@@ -119,6 +119,94 @@ namespace Licensing.Tests
             }
         }
 
+        /// <summary>
+        /// The facades' licence check and the embedded licence status: with the licence server
+        /// refusing, no tenant has an account, so its trial counts as expired and its licence is not valid.
+        /// </summary>
+        [Fact]
+        public void TrialCountsAsExpiredWhileTheServerRefuses()
+        {
+            var service = new LicensingInfo();
+            Assert.True(service.Init(folder));
+            try
+            {
+                ILicensingInfo licensing = service;
+                Assert.True(licensing.IsTrialExpired(Tenant));
+                Assert.False(licensing.IsValidEmbeddedLicenses(Tenant));
+            }
+            finally
+            {
+                service.UnInit();
+            }
+        }
+
+        /// <summary>
+        /// The console's purchase link: without an account there is no cart, and asking for a
+        /// service's cart answers a cart, registering nothing.
+        /// </summary>
+        [Fact]
+        public async Task NoCartWhileTheServerRefuses()
+        {
+            var service = new LicensingInfo();
+            Assert.True(service.Init(folder));
+            try
+            {
+                ILicensingInfo licensing = service;
+                ShoppingCart cart = await licensing.GetSubscriptionManagementCartUrlAsync();
+                Assert.Equal(ReturnCode.ContactSupport, cart.Code);
+                Assert.Null(cart.PurchaseUrl);
+                Assert.Equal(ReturnCode.ContactSupport, Assert.IsType<ShoppingCart>(await licensing.GetShoppingCartUrlAsync(ServiceCode.Antivirus)).Code);
+                Assert.False(licensing.IsValidLicense(ServiceCode.Antivirus, Tenant));
+            }
+            finally
+            {
+                service.UnInit();
+            }
+        }
+
+        /// <summary>
+        /// The console's evaluation start for a service: refused without an account, and no licence follows.
+        /// </summary>
+        [Fact]
+        public async Task ServiceRegistrationIsRefusedWhileTheServerRefuses()
+        {
+            Thread.CurrentPrincipal = new GenericPrincipal(new SEPFormsIdentity("operator", string.Empty, Tenant), new[] { "DomainAdministrator" });
+            var service = new LicensingInfo();
+            Assert.True(service.Init(folder));
+            try
+            {
+                ILicensingInfo licensing = service;
+                Assert.Equal(ReturnCode.ContactSupport, (await licensing.RegisterServiceAsync(ServiceCode.PatchManagement)).Code);
+                Assert.False(licensing.IsValidLicense(ServiceCode.PatchManagement, Tenant));
+            }
+            finally
+            {
+                service.UnInit();
+            }
+        }
+
+        /// <summary>
+        /// The agent settings' licensing update for the agent's tenant: the server is asked again,
+        /// the tenant's client id comes back, and no account or licence is stored.
+        /// </summary>
+        [Fact]
+        public void AgentTenantsLicensingUpdateGrantsNothingWhileTheServerRefuses()
+        {
+            var service = new LicensingInfo();
+            Assert.True(service.Init(folder));
+            try
+            {
+                ILicensingInfo licensing = service;
+                Assert.Contains("-" + Tenant + "-", licensing.UpdateLicensingInformationBasedOnEvaluationTenantName(Tenant));
+                Assert.False(licensing.IsValidLicense(ServiceCode.PatchManagement, Tenant));
+                Assert.False(File.Exists(Path.Combine(folder, "AccountsSettings.xml")));
+            }
+            finally
+            {
+                service.UnInit();
+            }
+        }
+
         public static IEnumerable<object[]> Licences()
         {
             // billing state, trial, expired, days since the end (negative: days left), days in the billing state, valid
@@ -166,6 +254,8 @@ namespace Licensing.Tests
                 Assert.Equal(ReturnCode.Success, (await licensing.ValidateUserAsync("admin@acme.test", "secret")).Code);
 
                 Assert.Equal(valid, licensing.IsValidLicense(ServiceCode.PatchManagement, Tenant));
+                Assert.Equal(valid, licensing.IsValidEmbeddedLicenses(Tenant));
+                Assert.False(licensing.IsTrialExpired(Tenant));
                 LicenseInfo licence = (await licensing.GetAccountInfoAsync(false)).Licenses.Single();
                 Assert.Equal(valid, licence.IsValid);
                 Assert.Equal(25, licence.DevicesAllowed);

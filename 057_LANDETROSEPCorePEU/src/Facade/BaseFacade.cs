@@ -192,7 +192,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
             {
                 using (SEPClient<ILicensingInfo, SEPFormsInspector> proxy = new SEPClient<ILicensingInfo, SEPFormsInspector>(LANDETRO.Common.WCF.Base.Authentication.admin))
                 {
-                    result = !proxy.Client.IsValidEmbeddedLicenses(tenantName);
+                    result = !proxy.Client.IsTrialExpired(tenantName);
                 }
             }
             catch (Exception)
