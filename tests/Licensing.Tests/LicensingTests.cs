@@ -23,6 +23,7 @@ namespace Licensing.Tests
     /// service is reachable (the client settings folder is empty), so the calls it makes to the
     /// configuration, provisioning and notification services fail at once, as the service allows.
     /// </summary>
+    [Collection("Licensing")]
     public class LicensingTests : IDisposable
     {
         private const string Tenant = "Acme";

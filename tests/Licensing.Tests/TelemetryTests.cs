@@ -27,9 +27,14 @@ namespace Licensing.Tests
     using LANDETRO.SEP.WCF.Client;
     using Xunit;
 
+    [Collection("Licensing")]
     public class TelemetryTests
     {
         private const string Tenant = "Acme";
+        private const string UsageTenant = "AcmeUsage";
+
+        // made once: EF sets up a database's tables once a process
+        private static readonly Lazy<ConfigurationDatabase> Database = new Lazy<ConfigurationDatabase>(() => new ConfigurationDatabase());
 
         /// <summary>
         /// With the telemetry, provisioning and configuration services published (the
@@ -42,14 +47,10 @@ namespace Licensing.Tests
         [Fact]
         public async Task PushedTelemetryIsStoredThenUploaded()
         {
-            var database = new ConfigurationDatabase();
             using (var services = new Services())
             {
-                string tenantsFile = Path.Combine(Environment.CurrentDirectory, "Tenants.xml");
-                File.WriteAllText(tenantsFile,
-                    "<?xml version=\"1.0\" encoding=\"utf-8\"?><Provisioning><Tenants><Tenant><TenantName>" + Tenant +
-                    "</TenantName><DisplayName>acme.test</DisplayName><LdapUrl>LDAP://127.0.0.1:3890</LdapUrl><DirectoryMode>AD</DirectoryMode><Port>0</Port></Tenant></Tenants></Provisioning>");
-                SetUpConfiguration(services.Folder, database);
+                string tenantsFile = WriteTenants(Tenant);
+                SetUpConfiguration(services.Folder, Database.Value, Tenant);
 
                 string logs = Path.Combine(services.Folder, "TData");
                 Directory.CreateDirectory(logs);
@@ -173,6 +174,50 @@ namespace Licensing.Tests
             }
         }
 
+        /// <summary>
+        /// The console's usage scan: the licensing service counts, for each tenant the provisioning
+        /// service lists, the devices the configuration service holds per service (none in a new tenant).
+        /// </summary>
+        [Fact]
+        public void UsageScanCountsTheTenantsDevices()
+        {
+            using (var services = new Services())
+            {
+                string tenantsFile = WriteTenants(UsageTenant);
+                SetUpConfiguration(services.Folder, Database.Value, UsageTenant);
+                IPrincipal previous = Thread.CurrentPrincipal;
+                Thread.CurrentPrincipal = new GenericPrincipal(new GenericIdentity("SYSTEM"), new[] { "System" });
+                var licensing = new LANDETRO.SEP.Core.Licensing.LicensingInfo();
+                try
+                {
+                    services.Start(
+                        Tuple.Create(typeof(ConfigurationManager), typeof(LANDETRO.SEP.Core.ConfigurationService.Base.IConfigurationManager)),
+                        Tuple.Create(typeof(XmlProvisioningBackend), typeof(LANDETRO.SEP.Provisioning.Base.IProvisioning)));
+                    Assert.True(licensing.Init(services.Folder));
+                    Func<int> antivirusUsage = () => licensing.Usage.GetCurrentIfChanged(UsageTenant, LANDETRO.SEP.Core.Licensing.Base.ServiceCode.Antivirus, LANDETRO.SEP.Core.Licensing.HostType.Unknown);
+                    Assert.Equal(-1, antivirusUsage());
+
+                    ((LANDETRO.SEP.Core.Licensing.Base.ILicensingInfo)licensing).ScanUsage();
+                    Assert.True(SpinWait.SpinUntil(() => antivirusUsage() == 0, TimeSpan.FromSeconds(60)), "no usage recorded for the tenant");
+                }
+                finally
+                {
+                    licensing.UnInit();
+                    Thread.CurrentPrincipal = previous;
+                    File.Delete(tenantsFile);
+                }
+            }
+        }
+
+        private static string WriteTenants(string tenant)
+        {
+            string tenantsFile = Path.Combine(Environment.CurrentDirectory, "Tenants.xml");
+            File.WriteAllText(tenantsFile,
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><Provisioning><Tenants><Tenant><TenantName>" + tenant +
+                "</TenantName><DisplayName>acme.test</DisplayName><LdapUrl>LDAP://127.0.0.1:3890</LdapUrl><DirectoryMode>AD</DirectoryMode><Port>0</Port></Tenant></Tenants></Provisioning>");
+            return tenantsFile;
+        }
+
         private static void Write(string logs, string tenant, string module, InfoType type, string key, int value)
         {
             var block = new TelemetryBlock(type, '/');
@@ -193,7 +238,7 @@ namespace Licensing.Tests
         /// <summary>
         /// The configuration service's files and tenant, as its post-install leaves them.
         /// </summary>
-        private static void SetUpConfiguration(string folder, ConfigurationDatabase database)
+        private static void SetUpConfiguration(string folder, ConfigurationDatabase database, string tenant)
         {
             using (var file = File.Create(Path.Combine(folder, "VendorsTemplate.xml")))
             {
@@ -208,7 +253,7 @@ namespace Licensing.Tests
                 Thread.CurrentPrincipal = new GenericPrincipal(new GenericIdentity("SYSTEM"), new[] { "System" });
                 service.SetPostInstall(new PostInstallSettings
                 {
-                    CompanyName = Tenant,
+                    CompanyName = tenant,
                     AdminGroupName = "Security Admins",
                     AdminGroupGuid = Guid.NewGuid().ToString(),
                     IsEmbedded = false,
