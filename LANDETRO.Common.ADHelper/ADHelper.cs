@@ -82,27 +82,13 @@ namespace LANDETRO.Common.Utilities
                 using (DirectoryEntry container = Bind(containerPath))
                 using (DirectoryEntry user = container.Children.Add(rdn, "user"))
                 {
-                    // Set again for clients whose Children.Add leaves the class out (Mono's).
-                    user.Properties["objectClass"].Value = "user";
                     user.Properties["cn"].Value = userName;
                     user.Properties["sAMAccountName"].Value = userName;
                     user.Properties["userPrincipalName"].Value = userPrincipalName;
                     user.CommitChanges();
 
-                    int control = NormalAccount | (passwordNeverExpires ? DontExpirePassword : 0);
-                    try
-                    {
-                        user.Invoke("SetPassword", password);
-                        user.Properties["userAccountControl"].Value = control;
-                    }
-                    catch (NotImplementedException)
-                    {
-                        // A client without the directory's methods (Mono's) writes the password
-                        // attribute of LDAP directories, and writes values as text only.
-                        user.Properties["userPassword"].Value = password;
-                        user.Properties["userAccountControl"].Value = control.ToString();
-                    }
-
+                    user.Invoke("SetPassword", password);
+                    user.Properties["userAccountControl"].Value = NormalAccount | (passwordNeverExpires ? DontExpirePassword : 0);
                     user.CommitChanges();
                 }
 
@@ -155,8 +141,6 @@ namespace LANDETRO.Common.Utilities
                 using (DirectoryEntry parent = Bind(parentPath))
                 using (DirectoryEntry child = parent.Children.Add(rdn, schemaClassName))
                 {
-                    // Set again for clients whose Children.Add leaves the class out (Mono's).
-                    child.Properties["objectClass"].Value = schemaClassName;
                     child.Properties[namingAttribute].Value = name;
                     if (!string.IsNullOrEmpty(description))
                     {
@@ -297,12 +281,6 @@ namespace LANDETRO.Common.Utilities
 
         private static void DeleteSubtree(DirectoryEntry entry)
         {
-            // The children are not disposed: with Mono's client they share the parent's connection.
-            foreach (DirectoryEntry child in entry.Children)
-            {
-                DeleteSubtree(child);
-            }
-
             entry.DeleteTree();
         }
 
