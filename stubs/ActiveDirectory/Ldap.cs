@@ -6,7 +6,10 @@ namespace System.DirectoryServices
     using System.Collections.Generic;
     using System.Configuration;
     using System.Linq;
+    using System.Net.Sockets;
+    using System.Reflection;
     using System.Security.Principal;
+    using System.Threading;
     using System.Text;
 
     using Novell.Directory.Ldap;
@@ -118,13 +121,28 @@ namespace System.DirectoryServices
             }
             finally
             {
-                try
-                {
-                    connection.Disconnect();
-                }
-                catch (Exception)
-                {
-                }
+                Close(connection);
+            }
+        }
+
+        /// <summary>
+        /// Shuts the socket down first, so that the client's reader thread reads the end of the
+        /// stream and ends (closing the stream under it kills the process), then disconnects.
+        /// </summary>
+        private static void Close(LdapConnection connection)
+        {
+            const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+            object inner = typeof(LdapConnection).GetField("conn", Private).GetValue(connection);
+            var client = inner == null ? null : (TcpClient)inner.GetType().GetField("socket", Private).GetValue(inner);
+            var reader = inner == null ? null : (Thread)inner.GetType().GetField("reader", Private).GetValue(inner);
+            try
+            {
+                client?.Client?.Shutdown(SocketShutdown.Both);
+                reader?.Join(5000);
+                connection.Disconnect();
+            }
+            catch (Exception)
+            {
             }
         }
 

@@ -22,6 +22,8 @@ namespace Directory.Tests
     /// </summary>
     public sealed class ConfigurationService : IDisposable
     {
+        public const string Collection = "Configuration service";
+
         public const string Tenant = "Acme";
 
         private const string Database = "directory_tests";
@@ -35,7 +37,8 @@ namespace Directory.Tests
             // The tenant as provisioning lists it, and the patch-management policy template the
             // configuration service reads at start (no vendors).
             TenantSetup.WriteTenants(Tenant, "Configuration tenant", Directory.LdapUrl);
-            services = new Services(true, TenantSetup.WriteVendorsTemplate, typeof(XmlProvisioningBackend), typeof(ConfigurationManager));
+            services = new Services(true, TenantSetup.WriteVendorsTemplate, typeof(XmlProvisioningBackend), typeof(ConfigurationManager),
+                typeof(LANDETRO.SEP.Core.DirectoryManagement.DirectoryManagement), typeof(LANDETRO.SEP.Core.Authentication.Authentication));
 
             using (var client = new SEPClient<IConfigurationManager, SEPFormsInspector>(Authentication.System))
             {
@@ -82,5 +85,13 @@ namespace Directory.Tests
             device.ServiceStatuses.Add(new ServiceStatus(Service.MainAgent, true, status));
             return device;
         }
+    }
+
+    /// <summary>
+    /// The test classes that share one configuration service (one tenant set up once).
+    /// </summary>
+    [Xunit.CollectionDefinition(ConfigurationService.Collection)]
+    public class ConfigurationServiceCollection : Xunit.ICollectionFixture<ConfigurationService>
+    {
     }
 }

@@ -29,16 +29,6 @@ namespace Directory.Tests
         private const string JohnDoe = "cn=John Doe,ou=Users," + Directory.NamingContext;
 
         /// <summary>
-        /// A wrong password in the forms header is refused with the directory's refusal, before
-        /// the service runs.
-        /// </summary>
-        [Fact]
-        public void WrongPasswordInTheFormsHeaderIsRefused()
-        {
-            Assert.Equal(SEPWCFErrorType.Unknown, Refusal(new ClientCredentials(JohnDoe, "wrong", Tenant)));
-        }
-
-        /// <summary>
         /// A forms header naming a company that is not provisioned is refused as such, without
         /// asking any directory.
         /// </summary>

@@ -1,56 +1,77 @@
 namespace Directory.Tests
 {
     using System;
-    using System.IO;
     using System.ServiceModel;
-    using System.Xml.Serialization;
 
+    using LANDETRO.Common.WCF.Base;
+    using LANDETRO.SEP.Base;
     using LANDETRO.SEP.Core.Authentication.Base;
-    using LANDETRO.SEP.Core.DirectoryManagement;
-    using LANDETRO.SEP.Provisioning;
+    using LANDETRO.SEP.Core.DirectoryManagement.Base;
+    using LANDETRO.SEP.WCF.Client;
     using LANDETRO.SEP.WCF.Authentication;
     using LANDETRO.SEP.WCF.Base.Elements;
     using Xunit;
 
-    using ProvisioningData = LANDETRO.SEP.Provisioning.Base.Provisioning;
-    using Tenant = LANDETRO.SEP.Provisioning.Base.Tenant;
-
+    [Collection(ConfigurationService.Collection)]
     public class SignInTests
     {
-        private const string Tenant = "Signin";
-        private const string JohnDoe = "cn=John Doe,ou=Users," + Directory.NamingContext;
+        private const string Tenant = ConfigurationService.Tenant;
 
         /// <summary>
-        /// Forms sign-in as the authentication manager makes it: the tenant's forms authentication
-        /// asks the directory management service, which finds the tenant's directory through the
-        /// provisioning service and binds to it with the credentials. The right password passes, a
-        /// wrong one is refused.
+        /// Forms sign-in through the published IAuthentication, as the console makes it: a directory
+        /// user signs in by account name, DOMAIN\\name or name@upn; the identity's roles follow the
+        /// user's groups (the tenant's administrators group, SuperUsers); a wrong
+        /// password and a locked account are refused.
         /// </summary>
         [Fact]
-        public void RightPasswordSignsInAndWrongOneIsRefused()
+        public void DirectoryUsersSignInThroughThePublishedService()
         {
-            var tenants = new ProvisioningData();
-            tenants.Tenants.Add(new Tenant(Tenant, "Sign-in tenant", Directory.LdapUrl));
-            using (var file = new StreamWriter("Tenants.xml"))
+            foreach (string name in new[] { "jdoe", "SEP\\jdoe", "jdoe@sep.test" })
             {
-                new XmlSerializer(typeof(ProvisioningData)).Serialize(file, tenants);
+                SEPFormsIdentity user = SignIn(name, "Passw0rd!");
+                Assert.True(user.IsAuthenticated);
+                Assert.Equal("jdoe@sep.test", user.Mail);
+                Assert.False(user.IsAdministrator || user.IsSuperUser);
             }
 
-            try
-            {
-                using (new Services(typeof(XmlProvisioningBackend), typeof(DirectoryManagement)))
-                {
-                    var forms = new FormsAuthentication(Tenant);
+            SEPFormsIdentity admin = SignIn("aadmin", "Passw0rd!");
+            Assert.True(admin.IsAdministrator, "administrator");
+            Assert.False(admin.IsSuperUser);
+            SEPFormsIdentity super = SignIn("ssuper", "Passw0rd!");
+            Assert.True(super.IsSuperUser, "super user");
+            Assert.False(super.IsAdministrator);
 
-                    forms.Authenticate(JohnDoe, "Passw0rd!");
-                    var refused = Assert.Throws<SEPWCFException>(() => forms.Authenticate(JohnDoe, "wrong"));
-                    Assert.IsType<LANDETRO.SEP.Core.DirectoryManagement.Base.DirectoryManagementException>(refused.InnerException);
-                }
-            }
-            finally
+            Assert.Throws<FaultException<SEPWCFException>>(() => SignIn("jdoe", "wrong"));
+            Assert.Throws<FaultException<SEPWCFException>>(() => SignIn("llocked", "Passw0rd!"));
+        }
+
+        /// <summary>
+        /// The directory management service refuses a wrong password and a locked account with the
+        /// faults the sign-in reads.
+        /// </summary>
+        [Fact]
+        public void WrongPasswordAndLockedAccountAreRefusedAsSuch()
+        {
+            var forms = new FormsAuthentication(Tenant);
+
+            forms.Authenticate("SEP\\jdoe", "Passw0rd!");
+            Assert.Equal(DirectoryManagementError.ADFailedToAuthenticateMismatch, Refusal(() => forms.Authenticate("jdoe", "wrong")));
+            Assert.Equal(DirectoryManagementError.ADFailedToAuthenticateMismatch, Refusal(() => forms.Authenticate("nobody", "Passw0rd!")));
+            Assert.Equal(DirectoryManagementError.ADFailedToAuthenticateLocked, Refusal(() => forms.Authenticate("llocked@sep.test", "Passw0rd!")));
+        }
+
+        private static SEPFormsIdentity SignIn(string name, string password)
+        {
+            using (var client = new SEPClient<IAuthentication, SEPFormsInspector>(new ClientCredentials(name, password, Tenant)))
             {
-                File.Delete("Tenants.xml");
+                return (SEPFormsIdentity)client.Client.Authenticate().Identity;
             }
+        }
+
+        private static DirectoryManagementError Refusal(Action signIn)
+        {
+            var refused = Assert.Throws<SEPWCFException>(signIn);
+            return (DirectoryManagementError)((DirectoryManagementException)refused.InnerException).GetMessageEventLogID();
         }
 
         /// <summary>

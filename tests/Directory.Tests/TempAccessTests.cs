@@ -13,7 +13,8 @@ namespace Directory.Tests
     /// Temporary access as a user of a tenant asks for it: the service reads the request code's
     /// agent and looks it up among the tenant's devices in the configuration service.
     /// </summary>
-    public class TempAccessTests : IClassFixture<ConfigurationService>
+    [Collection(ConfigurationService.Collection)]
+    public class TempAccessTests
     {
         private static readonly KeyStructure Access = new KeyStructure { StartTime = 1200, EndTime = 1800, Duration = 60, DeviceClasses = 3 };
 
