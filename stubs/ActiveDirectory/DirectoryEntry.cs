@@ -236,9 +236,15 @@ namespace System.DirectoryServices
                         set.Add(LdapPath.Attribute(pair.Key, pair.Value));
                     }
 
-                    // The domain gives users and groups their objectGUID and objectSid.
+                    // The domain gives users and groups their objectGUID, objectSid and name (the
+                    // value of the relative name).
                     if (properties["objectClass"].Cast<object>().Any(c => "user".Equals(c.ToString(), StringComparison.OrdinalIgnoreCase) || "group".Equals(c.ToString(), StringComparison.OrdinalIgnoreCase)))
                     {
+                        if (!properties.Contains("name"))
+                        {
+                            set.Add(new LdapAttribute("name", Name.Substring(Name.IndexOf('=') + 1)));
+                        }
+
                         set.Add(LdapPath.Attribute("objectGUID", new object[] { Guid.NewGuid().ToByteArray() }));
                         var domain = LdapPath.DomainSid(connection, out int rid);
                         set.Add(LdapPath.Attribute("objectSid", new object[] { new Security.Principal.SecurityIdentifier(domain.Value + "-" + (rid + 1)).GetBinaryForm() }));
