@@ -236,13 +236,19 @@ namespace System.DirectoryServices
                         set.Add(LdapPath.Attribute(pair.Key, pair.Value));
                     }
 
-                    // The domain gives users and groups their objectGUID, objectSid and name (the
-                    // value of the relative name).
-                    if (properties["objectClass"].Cast<object>().Any(c => "user".Equals(c.ToString(), StringComparison.OrdinalIgnoreCase) || "group".Equals(c.ToString(), StringComparison.OrdinalIgnoreCase)))
+                    // The domain gives users and groups their objectGUID, objectSid, name (the value
+                    // of the relative name) and objectCategory.
+                    string kind = properties["objectClass"].Cast<object>().Select(c => c.ToString().ToLowerInvariant()).FirstOrDefault(c => c == "user" || c == "group");
+                    if (kind != null)
                     {
                         if (!properties.Contains("name"))
                         {
                             set.Add(new LdapAttribute("name", Name.Substring(Name.IndexOf('=') + 1)));
+                        }
+
+                        if (!properties.Contains("objectCategory"))
+                        {
+                            set.Add(new LdapAttribute("objectCategory", kind == "user" ? "person" : "group"));
                         }
 
                         set.Add(LdapPath.Attribute("objectGUID", new object[] { Guid.NewGuid().ToByteArray() }));

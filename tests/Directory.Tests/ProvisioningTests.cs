@@ -5,9 +5,12 @@ namespace Directory.Tests
     using System.DirectoryServices;
     using System.IO;
     using System.Linq;
+    using System.Security.Principal;
     using System.ServiceModel;
 
+    using LANDETRO.SEP.Core.DirectoryManagement;
     using LANDETRO.SEP.Provisioning;
+    using LANDETRO.SEP.WCF.Authentication;
     using LANDETRO.SEP.Provisioning.Base;
     using Xunit;
 
@@ -19,7 +22,8 @@ namespace Directory.Tests
         /// <summary>
         /// A tenant with the longest names allowed (15 and 20 characters) is stored with its
         /// directory objects: its OU, administrators group and administrator, and the super user in
-        /// SuperUsers, which the tenant's administrators group holds; a second tenant of the same
+        /// SuperUsers, which the tenant's administrators group holds, with the GUIDs and SIDs the domain
+        /// gives; the super user then signs in by account name; a second tenant of the same
         /// name in other letter case is refused; deleting it removes the tenant and its OU.
         /// </summary>
         [Fact]
@@ -46,9 +50,18 @@ namespace Directory.Tests
             Assert.True(DirectoryEntry.Exists(Directory.Path("CN=Admin" + name + "," + tenantOu)));
             Assert.Contains(("CN=SuperUsers," + SystemOu).ToLowerInvariant(), Members("CN=" + name + " Administrators," + tenantOu));
             Assert.Contains(("CN=" + superUser + "," + SystemOu).ToLowerInvariant(), Members("CN=SuperUsers," + SystemOu));
-            using (var signIn = new DirectoryEntry(Directory.LdapUrl, "CN=" + superUser + "," + SystemOu, "Passw0rd!"))
+            using (var admin = new DirectoryEntry(Directory.Path("CN=Admin" + name + "," + tenantOu)))
             {
-                signIn.RefreshCache();
+                Assert.Equal(16, admin.Guid.ToByteArray().Length);
+                Assert.StartsWith("S-1-5-21-1000-2000-3000-", new SecurityIdentifier((byte[])admin.Properties["objectSid"].Value, 0).Value);
+            }
+
+            // The tenant's super user signs in by account name.
+            using (new Services(typeof(XmlProvisioningBackend), typeof(DirectoryManagement)))
+            {
+                var forms = new FormsAuthentication(name);
+                forms.Authenticate(superUser, "Passw0rd!");
+                Assert.Equal(32, forms.ResolveUser(superUser).ObjectGuid.Length);
             }
 
             var duplicate = Assert.Throws<FaultException<SEPProvisioningException>>(
