@@ -20,8 +20,7 @@ namespace WebConsole.Tests
         /// <summary>
         /// A tenant's sign-in page posts to that tenant; a wrong password shows the page again
         /// with the refusal and gives no sign-in cookie, so the console's pages still send the
-        /// user to the sign-in page. (Under Mono the right password is refused too, after the
-        /// directory bind: the user's binary attributes can't be read, see the README.)
+        /// user to the sign-in page.
         /// </summary>
         [Fact]
         public void AWrongPasswordShowsTheSignInPageAgainWithTheRefusal()
