@@ -102,8 +102,26 @@ namespace LANDETRO.Common.WCF.Base
                 .Invoke(null, new[] { failed ? reply.Exception : reply.ReturnValue });
         }
 
-        private class DispatchBehavior : IEndpointBehavior
+        /// <summary>
+        /// Also gives a fault reply its request's action: Mono's duplex client takes a message whose
+        /// action is none of the contract's messages (as a typed fault's is) for a callback, and the
+        /// caller waits out its timeout; its client finds the fault's detail type by the detail itself.
+        /// </summary>
+        private class DispatchBehavior : IEndpointBehavior, IDispatchMessageInspector
         {
+            public object AfterReceiveRequest(ref Message request, System.ServiceModel.IClientChannel channel, System.ServiceModel.InstanceContext instanceContext)
+            {
+                return request.Headers.Action;
+            }
+
+            public void BeforeSendReply(ref Message reply, object correlationState)
+            {
+                if (reply != null && reply.IsFault && correlationState != null)
+                {
+                    reply.Headers.Action = (string)correlationState;
+                }
+            }
+
             public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
             {
             }
@@ -118,6 +136,7 @@ namespace LANDETRO.Common.WCF.Base
 
             public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
             {
+                endpointDispatcher.DispatchRuntime.MessageInspectors.Add(this);
                 foreach (DispatchOperation operation in endpointDispatcher.DispatchRuntime.Operations)
                 {
                     OperationDescription description = endpoint.Contract.Operations.Find(operation.Name);

@@ -47,6 +47,17 @@ namespace LANDETRO.Common.WCF.Base
 
         private readonly object channelLock = new object();
 
+        /// <summary>
+        /// Held by the call in flight on the kept channel: one call at a time on it.
+        /// </summary>
+        private readonly object callLock = new object();
+
+        /// <summary>
+        /// False for the client a callback's call goes through (see Invoke): it opens its session
+        /// without subscribing the callback a second time.
+        /// </summary>
+        private bool subscribes = true;
+
         private readonly bool useFactoryCache;
 
         /// <summary>
@@ -155,7 +166,7 @@ namespace LANDETRO.Common.WCF.Base
             {
                 var channel = keptChannel as ICommunicationObject;
                 var publisher = keptChannel as IPublisher;
-                if (publisher != null && callback != null && channel.State == CommunicationState.Opened)
+                if (publisher != null && callback != null && subscribes && channel.State == CommunicationState.Opened)
                 {
                     try
                     {
@@ -315,7 +326,7 @@ namespace LANDETRO.Common.WCF.Base
             {
                 try
                 {
-                    publisher.Register(callback == null, clientIdentifier);
+                    publisher.Register(callback == null || !subscribes, clientIdentifier);
                 }
                 catch (Exception)
                 {
@@ -354,6 +365,45 @@ namespace LANDETRO.Common.WCF.Base
         /// Runs one call of the contract, with the lifetime, identity and retries of this client.
         /// </summary>
         private object Invoke(MethodBase method, object[] args)
+        {
+            // Calls made at once on one channel take each other's replies under Mono, so a call on
+            // the kept channel waits for the one in flight. A callback runs on the thread Mono receives
+            // that call's reply on (its operation context has no channel dispatcher): its own call
+            // on this client goes through a client of its own instead of waiting.
+            var context = OperationContext.Current;
+            bool inCallback = context != null && context.EndpointDispatcher != null && context.EndpointDispatcher.ChannelDispatcher == null;
+            bool gated = false;
+            if (KeepsChannel && inCallback)
+            {
+                Monitor.TryEnter(callLock, ref gated);
+                if (!gated)
+                {
+                    using (var own = new WCFClient<TChannel, TInspector>(callback, inspectorMode, lifeTime, credentials, numRetries, retryTimeout) { subscribes = false, address = address, binding = binding })
+                    {
+                        return own.Invoke(method, args);
+                    }
+                }
+            }
+
+            if (KeepsChannel && !gated)
+            {
+                Monitor.Enter(callLock, ref gated);
+            }
+
+            try
+            {
+                return InvokeOnChannel(method, args);
+            }
+            finally
+            {
+                if (gated)
+                {
+                    Monitor.Exit(callLock);
+                }
+            }
+        }
+
+        private object InvokeOnChannel(MethodBase method, object[] args)
         {
             for (int attempt = 0; ; attempt++)
             {
@@ -395,7 +445,12 @@ namespace LANDETRO.Common.WCF.Base
                 catch (Exception ex)
                 {
                     Exception error = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
-                    if (channel != null && (!kept || ((ICommunicationObject)channel).State == CommunicationState.Faulted))
+                    if (channel != null && !kept && error is FaultException)
+                    {
+                        // A fault leaves the channel usable; under Mono an abort would take its factory along.
+                        Close((ICommunicationObject)channel);
+                    }
+                    else if (channel != null && (!kept || ((ICommunicationObject)channel).State == CommunicationState.Faulted))
                     {
                         ((ICommunicationObject)channel).Abort();
                     }

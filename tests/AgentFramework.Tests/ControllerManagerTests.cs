@@ -135,5 +135,31 @@ namespace AgentFramework.Tests
                 }, 180), "discovery did not add the reported computer and remove the stale device");
             }
         }
+
+        /// <summary>
+        /// A device of the tenant whose agent is not behind the connected controller.
+        /// </summary>
+        [Fact]
+        public async Task Operation_on_an_agent_that_is_not_connected_faults_with_AgentNotFound()
+        {
+            const string offline = "OFFLINETESTPC";
+            using (var cs = new CsClient(Tenant, true))
+            using (cs.WriteLock("AgentFramework.Tests"))
+            {
+                CSDevices devices = cs.GetDevices(Tenant);
+                Device device = devices.FindDeviceByName(offline);
+                if (device == null)
+                {
+                    device = new Device { Guid = Guid.NewGuid().ToString(), FriendlyName = offline, ParentGuid = Group.UNCLASSIFIED_GRP_GUID, TenantName = Tenant };
+                    devices.AddDevice(device);
+                }
+                device.ControllerGuid = fx.ControllerId.ToString();
+                device.EntityChanged = true;
+                cs.SetDevices(Tenant, devices);
+            }
+
+            var ex = await Assert.ThrowsAsync<FaultException<WrapperAgentException>>(() => fx.Manager.SendMessage(Tenant, offline, "nobody"));
+            Assert.Equal((int)AgentError.AgentNotFound, ex.Detail.GetMessageEventLogID());
+        }
     }
 }

@@ -101,17 +101,5 @@ namespace AgentFramework.Tests
             var ex = await Assert.ThrowsAsync<FaultException<WrapperControllerException>>(
                 () => fx.Wrapper.SendMessage(Guid.NewGuid(), WrapperFixture.AgentName, "nobody"));
             Assert.Equal((int)ControllerError.ControllerNotAvailable, ex.Detail.GetMessageEventLogID());
-        }
-
-        /// <summary>
-        /// The controller answers for the agents behind it; one it doesn't have is AgentNotFound.
-        /// </summary>
-        [Fact]
-        public async Task Operation_on_an_agent_that_is_not_connected_faults_with_AgentNotFound()
-        {
-            var ex = await Assert.ThrowsAsync<FaultException<WrapperAgentException>>(
-                () => fx.Wrapper.SendMessage(fx.ControllerId, "OFFLINETESTPC", "nobody"));
-            Assert.Equal((int)AgentError.AgentNotFound, ex.Detail.GetMessageEventLogID());
-        }
-    }
+        }    }
 }

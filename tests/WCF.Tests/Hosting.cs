@@ -43,7 +43,7 @@ namespace WCF.Tests
             Folder = Path.Combine(Path.GetTempPath(), "wcf-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             ServiceSettings.Write(Folder, authentication ? ServiceSettings.Authentication("Tests") : null,
-                services.Select(service => Tuple.Create(service, service.GetInterfaces()[0])), null, extraService);
+                services.Select(service => Tuple.Create(service, service.GetInterfaces().First(i => i.Assembly == service.Assembly))), null, extraService);
             Host = new RecordingHost(Folder);
             Publisher = new WCFServicePublisher();
             InitResult = Publisher.Init(Host);

@@ -19,6 +19,10 @@ namespace WCF.Tests
         [OperationContract]
         [FaultContract(typeof(SEPWCFException))]
         string CallerRole();
+
+        [OperationContract]
+        [FaultContract(typeof(SEPWCFException))]
+        string Refuse(string name);
     }
 
     public class EchoService : WCFServiceBase, IEchoService
@@ -38,6 +42,11 @@ namespace WCF.Tests
 
             return principal.IsInRole("Guest") ? "Guest" : principal.Identity.GetType().Name;
         }
+
+        public string Refuse(string name)
+        {
+            throw new FaultException<SEPWCFException>(new SEPWCFException(SEPWCFErrorType.TenantNotFound), name);
+        }
     }
 
     public interface ITenantCallback : ISEPDuplexSubscriber
@@ -51,6 +60,10 @@ namespace WCF.Tests
     {
         [OperationContract(IsInitiating = false)]
         void Publish(string tenantName, string message);
+
+        [OperationContract(IsInitiating = false)]
+        [FaultContract(typeof(SEPWCFException))]
+        string Echo(string text);
     }
 
     public class TenantPublisher : SEPDuplexBase<ITenantCallback>, ITenantPublisher
@@ -58,6 +71,16 @@ namespace WCF.Tests
         public void Publish(string tenantName, string message)
         {
             GetAuthorizedSubscribersForTenant(tenantName).ForEach(s => s.Notify(message));
+        }
+
+        public string Echo(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                throw new FaultException<SEPWCFException>(new SEPWCFException(SEPWCFErrorType.TenantNotFound), "empty");
+            }
+
+            return text;
         }
     }
 }
