@@ -29,7 +29,8 @@ namespace LANDETRO.Common.WCF.Base
                 // and listener open a TransactionScope they never dispose: the thread that opens a
                 // client or a host keeps an ambient transaction, and the database work done on it
                 // later enlists there and is never committed. No service flows transactions.
-                return new CustomBinding(tcp.CreateBindingElements().Where(e => !(e is TransactionFlowBindingElement)).ToArray());
+                return new CustomBinding(tcp.CreateBindingElements().Where(e => !(e is TransactionFlowBindingElement))
+                    .Select(e => MonoRuntime.IsRunning && e is MessageEncodingBindingElement ? new SessionlessEncoding((MessageEncodingBindingElement)e) : e).ToArray());
             }
 
             if (string.Equals(name, "BasicHttp", StringComparison.OrdinalIgnoreCase))
@@ -43,6 +44,69 @@ namespace LANDETRO.Common.WCF.Base
             }
 
             throw new NotSupportedException("Unknown binding " + name);
+        }
+
+        /// <summary>
+        /// Mono's net.tcp transport writes the messages of all the channels of a factory or listener through one
+        /// session encoder, setting the writing channel's dictionary session on it without a lock: messages
+        /// written at once on two channels take each other's session strings, and their receiver fails with
+        /// "XmlDictionaryString ID … not defined in the XmlBinaryReaderSession". Under Mono the transport gets the
+        /// binary encoder without a session instead: each message carries its own strings.
+        /// </summary>
+        private class SessionlessEncoding : MessageEncodingBindingElement
+        {
+            private readonly MessageEncodingBindingElement inner;
+
+            public SessionlessEncoding(MessageEncodingBindingElement inner)
+            {
+                this.inner = inner;
+            }
+
+            public override MessageVersion MessageVersion
+            {
+                get { return inner.MessageVersion; }
+                set { inner.MessageVersion = value; }
+            }
+
+            public override BindingElement Clone()
+            {
+                return new SessionlessEncoding(inner);
+            }
+
+            public override T GetProperty<T>(BindingContext context)
+            {
+                return inner.GetProperty<T>(context);
+            }
+
+            public override MessageEncoderFactory CreateMessageEncoderFactory()
+            {
+                return new Factory(inner.CreateMessageEncoderFactory());
+            }
+
+            private class Factory : MessageEncoderFactory
+            {
+                private readonly MessageEncoderFactory inner;
+
+                public Factory(MessageEncoderFactory inner)
+                {
+                    this.inner = inner;
+                }
+
+                public override MessageEncoder Encoder
+                {
+                    get { return inner.Encoder; }
+                }
+
+                public override MessageVersion MessageVersion
+                {
+                    get { return inner.MessageVersion; }
+                }
+
+                public override MessageEncoder CreateSessionEncoder()
+                {
+                    return inner.Encoder;
+                }
+            }
         }
     }
 }
