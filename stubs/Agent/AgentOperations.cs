@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Globalization;
+using System.Xml.Linq;
 using System.Threading.Tasks;
 using AgentFramework;
 using IntegratorController;
@@ -30,6 +32,11 @@ namespace StandInAgent
 
         public string AgentName { get; private set; }
         public string AgentId { get; private set; }
+
+        /// <summary>
+        /// The file of patches the scan reports missing (a missing_hotfixes element)
+        /// </summary>
+        public string MissingPatchesFile { get; set; }
 
         /// <summary>
         /// Settings the agent last fetched from the server, by service id
@@ -263,7 +270,7 @@ namespace StandInAgent
                 deviceType = SystemInfo.DeviceType.Workstation,
                 operatingSystem = new AgentFramework.WMI.OperatingSystem()
                 {
-                    caption = Environment.OSVersion.VersionString,
+                    caption = ThisMachine.OsName,
                     buildNumber = Environment.OSVersion.Version.Build.ToString(),
                     csName = AgentName,
                     osArchitecture = Environment.Is64BitOperatingSystem ? "64-bit" : "32-bit",
@@ -273,6 +280,16 @@ namespace StandInAgent
                 {
                     new AgentFramework.WMI.Processor() { name = "cpu", numberOfLogicalProcessors = (uint)Environment.ProcessorCount, addressWidth = (ushort)(IntPtr.Size * 8) }
                 },
+                bios = new AgentFramework.WMI.BIOS()
+                {
+                    name = ThisMachine.Dmi("bios_version", "not reported"),
+                    caption = ThisMachine.Dmi("bios_version", "not reported"),
+                    manufacturer = ThisMachine.Dmi("bios_vendor", "not reported"),
+                    serialNumber = ThisMachine.Dmi("product_serial"),
+                    releaseDate = DateTime.TryParseExact(ThisMachine.Dmi("bios_date"), "MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out DateTime released) ? released : (DateTime?)null
+                },
+                physicalMemory = new List<AgentFramework.WMI.PhysicalMemory>() { new AgentFramework.WMI.PhysicalMemory() { capacity = ThisMachine.MemInfoKb("MemTotal") * 1024 } },
+                userProfile = new List<AgentFramework.WMI.UserProfile>() { new AgentFramework.WMI.UserProfile() { sID = Environment.UserName, lastUseTime = DateTime.UtcNow } },
                 logicalDisk = DriveInfo.GetDrives().Where(d => d.IsReady && d.DriveType == DriveType.Fixed).Select(d => new AgentFramework.WMI.LogicalDisk()
                 {
                     name = d.Name,
@@ -305,10 +322,62 @@ namespace StandInAgent
             return Encoding.UTF8.GetBytes(text);
         }
 
+        /// <summary>
+        /// The scan document the server's patch and asset-tracking stores read (Data/Scan/hosts/host):
+        /// this machine's OS, hardware and installed packages, and the missing patches of
+        /// MissingPatchesFile (a missing_hotfixes element of product/hotfix entries).
+        /// </summary>
         private string ScanReport(string profile)
         {
-            return string.Format("<ScanResult profile=\"{0}\" computer=\"{1}\" os=\"{2}\" processors=\"{3}\" time=\"{4}\" />",
-                profile, AgentName, Environment.OSVersion, Environment.ProcessorCount, DateTime.UtcNow.ToString("o"));
+            XElement missing = File.Exists(MissingPatchesFile ?? "") ? XElement.Load(MissingPatchesFile) : new XElement("missing_hotfixes");
+            missing.Name = "missing_hotfixes";
+            var tables = new[] { "Software", "SoftwareDetail", "SoftwareUpdate", "AntiPhishingSoftware", "AntispywareSoftware", "AntivirusSoftware",
+                "BackupClientSoftware", "DataLossPreventionSoftware", "DeviceAccessControlSoftware", "DiskEncryptionSoftware", "FirewallSoftware",
+                "HealthAgentSoftware", "InstantMessengerSoftware", "P2pSoftware", "PatchManagementSoftware", "UrlFilteringSoftware",
+                "VirtualMachineSoftware", "VpnClientSoftware", "WebBrowserSoftware" };
+            var host = new XElement("host", new XAttribute("visible", 1),
+                new XElement("hostname", AgentName),
+                new XElement("ip", "127.0.0.1"),
+                new XElement("os", ThisMachine.OsName),
+                new XElement("StartTime", DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss tt", CultureInfo.InvariantCulture)),
+                new XElement("ComputerSystem",
+                    new XElement("Manufacturer", ThisMachine.Dmi("sys_vendor")),
+                    new XElement("ModelName", ThisMachine.Dmi("product_name")),
+                    new XElement("SerialNumber", ThisMachine.Dmi("product_serial")),
+                    new XElement("FormFactor", 0)),
+                new XElement("Motherboard",
+                    new XAttribute("BoardManufacturer", ThisMachine.Dmi("board_vendor")),
+                    new XAttribute("BoardProductName", ThisMachine.Dmi("board_name")),
+                    new XAttribute("BiosVendor", ThisMachine.Dmi("bios_vendor")),
+                    new XAttribute("BiosVersion", ThisMachine.Dmi("bios_version")),
+                    new XAttribute("BiosReleaseDate", ThisMachine.Dmi("bios_date"))),
+                new XElement("Memory",
+                    new XAttribute("PhysicalMemory", ThisMachine.MemInfoKb("MemTotal") / 1024),
+                    new XAttribute("FreePhysicalMemory", ThisMachine.MemInfoKb("MemFree") / 1024),
+                    new XAttribute("VirtualMemory", ThisMachine.MemInfoKb("SwapTotal") / 1024),
+                    new XAttribute("FreeVirtualMemory", ThisMachine.MemInfoKb("SwapFree") / 1024)),
+                new XElement("transports", System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces().Select(n =>
+                    new XElement(n.NetworkInterfaceType == System.Net.NetworkInformation.NetworkInterfaceType.Wireless80211 ? "device_phisical_wireless" : "device_phisical_wired",
+                        new XElement("CardName", n.Name),
+                        new XElement("MACAddress", n.GetPhysicalAddress().ToString()),
+                        new XElement("IPAddresses", string.Join(",", n.GetIPProperties().UnicastAddresses.Select(a => a.Address.ToString())))))),
+                new XElement("alerts", missing),
+                new XElement("hotfixes"),
+                new XElement("apps_installed", ThisMachine.InstalledPackages().Select(p =>
+                    new XElement("app", new XAttribute("name", p[0]), new XAttribute("version", p[1]), new XAttribute("publisher", p[2])))),
+                new XElement("drives", DriveInfo.GetDrives().Where(d => d.IsReady && d.DriveType == DriveType.Fixed).Select(d =>
+                    new XElement("drive", new XAttribute("name", d.Name), new XAttribute("fs_type", d.DriveFormat),
+                        new XAttribute("total_space", d.TotalSize / (1024 * 1024)), new XAttribute("free_space", d.AvailableFreeSpace / (1024 * 1024))))),
+                new XElement("processors", Enumerable.Range(0, Environment.ProcessorCount).Select(i =>
+                    new XElement("processor", new XAttribute("vendor", ThisMachine.CpuInfo("vendor_id")), new XAttribute("model", ThisMachine.CpuInfo("model name")),
+                        new XAttribute("speed", ThisMachine.CpuInfo("cpu MHz").Split('.')[0])))),
+                new XElement("DisplayAdapters"),
+                new XElement("HardwareDevices"),
+                new XElement("StorageDevices"),
+                new XElement("Tables", tables.Select(t => new XElement("Table", new XAttribute("Name", t)))));
+            return new XElement("Data",
+                new XElement("ProductVersion", typeof(AgentOperations).Assembly.GetName().Version.ToString()),
+                new XElement("Scan", new XAttribute("profile", profile), new XElement("hosts", host))).ToString();
         }
 
         private byte[] CollectLogs()

@@ -1,6 +1,7 @@
 // Stands in for an agent with its concentrator on a managed computer: runs the stand-in until Enter or end of input.
 using System;
 using System.Configuration;
+using System.IO;
 using System.Threading;
 
 namespace StandInAgent
@@ -16,6 +17,7 @@ namespace StandInAgent
             var agent = new AgentClient(url, new Guid(settings["ControllerId"]), agentName, settings["AgentId"],
                                         settings["User"], settings["Password"], settings["TenantKey"]);
             agent.Log = Console.WriteLine;
+            agent.Operations.MissingPatchesFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings["MissingPatchesFile"] ?? "");
 
             using (var cts = new CancellationTokenSource())
             {

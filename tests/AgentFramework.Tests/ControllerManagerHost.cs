@@ -26,7 +26,11 @@ namespace AgentFramework.Tests
     {
         public const string Tenant = "sep";
         public const string DatabaseName = "sep_agent_tests";
-        public const string AgentName = "AGENTTESTPC";
+        /// <summary>
+        /// The agent's name, its own per run: the stores keep what earlier runs stored.
+        /// </summary>
+        public static readonly string AgentName = "AGENT" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
+        public const string MissingPatchTitle = "Stand-in test update 1.0";
         public AgentClient Agent { get; private set; }
         public Guid ControllerId { get; private set; }
         public string TenantKey { get; private set; }
@@ -62,6 +66,12 @@ namespace AgentFramework.Tests
 
             ControllerId = Guid.NewGuid();
             Agent = new AgentClient(string.Format("http://127.0.0.1:{0}/AlraDexServer/", agentPort), ControllerId, AgentName, "agent-test-1", null, null, TenantKey);
+            // The patch its scan reports missing, in the file its user edits.
+            Agent.Operations.MissingPatchesFile = Path.Combine(folder, "MissingPatches.xml");
+            File.WriteAllText(Agent.Operations.MissingPatchesFile, "<missing_hotfixes><product><hotfix><title>" + MissingPatchTitle
+                + "</title><name>ST-1</name><vendor>Stand-in</vendor><Product>Stand-in tools</Product><severity>Critical</severity>"
+                + "<date>2026-01-15</date><filedigest>5d41402abc4b2a76</filedigest><updatetype>6</updatetype><IsSecurityUpdate>1</IsSecurityUpdate>"
+                + "<IsDeployable>1</IsDeployable></hotfix></product></missing_hotfixes>");
             run = Agent.RunAsync(cts.Token);
         }
 

@@ -7,6 +7,12 @@ using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.ConfigurationService.Client;
 using LANDETRO.SEP.Core.ControllerManager.Base;
+using LANDETRO.SEP.Core.PEU;
+using LANDETRO.SEP.Store.API;
+using LANDETRO.SEP.Store.Base;
+using AssetTrackingInfo = LANDETRO.SEP.Store.Base.Data.AssetTrackingInfo;
+using LANDETRO.SEP.WCF.Client;
+using LANDETRO.Common.WCF.Base;
 using Xunit;
 
 namespace AgentFramework.Tests
@@ -18,7 +24,7 @@ namespace AgentFramework.Tests
     public class ControllerManagerTests : IClassFixture<ControllerManagerHost>
     {
         private const string Tenant = ControllerManagerHost.Tenant;
-        private const string AgentName = ControllerManagerHost.AgentName;
+        private static readonly string AgentName = ControllerManagerHost.AgentName;
         private readonly ControllerManagerHost fx;
 
         public ControllerManagerTests(ControllerManagerHost fx)
@@ -56,6 +62,46 @@ namespace AgentFramework.Tests
         {
             AgentSystemInfo info = await fx.Manager.GetAgentSystemInfo(Tenant, AgentName, AgentSystemInfoType.All);
             Assert.Equal(AgentName, info.OperatingSystem.CSName);
+        }
+
+        /// <summary>
+        /// The agent's patch scan and audit, stored as the patch-scan and asset-tracking jobs store
+        /// them past their licence check: the missing patch of the agent's file and the machine's
+        /// installed packages reach the stores.
+        /// </summary>
+        [Fact]
+        public async Task Scan_and_audit_fill_the_patch_and_asset_tracking_stores()
+        {
+            StoreHelper.StorePatchManagementScanResults(Tenant, await fx.Manager.LanguardScanByteArray("ApplicationInternalMissingPatches", Tenant, AgentName));
+            StoreHelper.StoreAuditResults(Tenant, await fx.Manager.LanguardScanByteArray("System Information", Tenant, AgentName));
+
+            using (var patches = new SEPClient<IPatchReporting, SEPFormsInspector>(Authentication.System))
+            {
+                PatchInfo missing = patches.Client.GetPatchesStatus(Tenant).Single(p => p.Hostname == AgentName);
+                Assert.Equal(ControllerManagerHost.MissingPatchTitle, missing.Title);
+                Assert.Equal(PatchStatus.Missing, missing.Status);
+            }
+            AssetTrackingInfo asset = StoreHelper.GetAssetTrackingInfo(AgentName, Tenant);
+            Assert.Equal(StandInAgent.ThisMachine.InstalledPackages().Count, asset.Software.GenericSoftware.Count);
+        }
+
+        /// <summary>
+        /// The agent's system info, stored as the system-info scheduler stores it, under a host name
+        /// of this test's own.
+        /// </summary>
+        [Fact]
+        public async Task System_info_fills_the_system_info_store()
+        {
+            string hostName = "SYSINFO" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            AgentSystemInfo info = await fx.Manager.GetAgentSystemInfo(Tenant, AgentName, AgentSystemInfoType.Wrapper);
+            using (var store = new SEPClient<IAgentSystemInfo, SEPFormsInspector>(Authentication.System))
+            {
+                store.Client.StoreAgentSystemInfo(info, hostName, Tenant);
+                var stored = store.Client.GetAgentSystemInfo(hostName, Tenant);
+                Assert.NotNull(stored.Bios);
+                Assert.NotEmpty(stored.PhysicalMemory);
+                Assert.NotEmpty(stored.UserProfile);
+            }
         }
 
         [Fact]
