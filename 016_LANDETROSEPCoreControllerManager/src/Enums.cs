@@ -304,6 +304,8 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         LanguardSubagent,
         [EnumMember]
         AntivirusSubagent,
+        [EnumMember]
+        EndPointSecuritySubagent,
     }
 
     /// <summary>

@@ -730,6 +730,9 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                         List<DebugLevel> daldarioDebugLevel = await controllers.AntivirusController.GetDaldarioDebugLevel(controller, deviceName);
                         retVal = daldarioDebugLevel;
                         break;
+                    case Component.EndPointSecuritySubagent:
+                        retVal = await controllers.EndPointSecurityController.GetEndPointSecurityDebugLevel(controller, deviceName);
+                        break;
                 }
             }
             catch (Exception ex)
@@ -764,6 +767,9 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                         break;
                     case Component.AntivirusSubagent:
                         await controllers.AntivirusController.SetDaldarioDebugLevel(controller, deviceName, level);
+                        break;
+                    case Component.EndPointSecuritySubagent:
+                        await controllers.EndPointSecurityController.SetEndPointSecurityDebugLevel(controller, deviceName, level);
                         break;
                 }
             }
@@ -806,6 +812,9 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                     case Component.AntivirusSubagent:
                         List<byte[]> daldarioLogs = await controllers.AntivirusController.CollectDaldarioDebugLogs(controller, deviceName);
                         retVal = daldarioLogs;
+                        break;
+                    case Component.EndPointSecuritySubagent:
+                        retVal = await controllers.EndPointSecurityController.CollectEndPointSecurityDebugLogs(controller, deviceName);
                         break;
                 }
             }

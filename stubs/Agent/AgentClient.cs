@@ -17,6 +17,7 @@ namespace StandInAgent
         private int lastRequestId;
 
         public Guid ControllerId { get; private set; }
+        public string ServerUrl { get { return serverUrl; } }
         /// <summary>
         /// The tenant's handshake key the controller was installed with (empty: not installed for a tenant)
         /// </summary>

@@ -13,7 +13,7 @@ using IntegratorController;
 
 namespace StandInAgent
 {
-    public class AgentOperations
+    public partial class AgentOperations
     {
         // service ids of the server-side services (ServiceId attributes)
         public const ushort LanGuardService = 9;
@@ -98,6 +98,11 @@ namespace StandInAgent
             if (service == ComputerDiscoveryService && method == 2)
             {
                 return ServiceResponse.CreateEmpty(request);
+            }
+            HttpComm.Message controllerAnswer = AnswerController(request, service, method);
+            if (controllerAnswer != null)
+            {
+                return controllerAnswer;
             }
             if (service != ForwardService.ForwardServiceId)
             {

@@ -113,5 +113,56 @@ namespace AgentFramework.Tests
                 () => fx.Wrapper.SendMessage(fx.ControllerId, "OFFLINETESTPC", "nobody"));
             Assert.Equal((int)AgentError.AgentNotFound, ex.Detail.GetMessageEventLogID());
         }
+
+        /// <summary>
+        /// The concentrator's settings for its agents and the agent installer it hands out.
+        /// </summary>
+        [Fact]
+        public async Task Controller_gives_agent_communication_settings_and_installer()
+        {
+            var settings = await fx.Wrapper.GetAgentCommunicationSettings(fx.ControllerId);
+            Assert.EndsWith("/AlraDexServer/", settings.serverAddress);
+
+            var installer = await fx.Wrapper.GetAgentInstaller(fx.ControllerId);
+            Assert.Equal(installer.InstallerSize, installer.InstallerData.Count);
+            Assert.NotNull(new Version(installer.InstallerVersion));
+        }
+
+        /// <summary>
+        /// Agent deployment on another computer: installed, its version read, uninstalled; a second
+        /// uninstall faults.
+        /// </summary>
+        [Fact]
+        public async Task Agent_is_installed_read_and_uninstalled_on_a_computer()
+        {
+            string computer = "DEPLOY" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.Equal(computer, await fx.Wrapper.InstallAgent(fx.ControllerId, computer, "admin", "secret"));
+            Assert.NotNull(await fx.Wrapper.GetAgentInfo(fx.ControllerId, computer, "admin", "secret"));
+            Assert.Equal(computer, await fx.Wrapper.UninstallAgent(fx.ControllerId, computer, "admin", "secret"));
+            await Assert.ThrowsAnyAsync<FaultException>(() => fx.Wrapper.UninstallAgent(fx.ControllerId, computer, "admin", "secret"));
+        }
+
+        /// <summary>
+        /// The concentrator's user search answers with a list (the directory's users it finds).
+        /// </summary>
+        [Fact]
+        public async Task User_search_is_answered_by_the_concentrator()
+        {
+            Assert.NotNull(await fx.Wrapper.SearchForUser("*", 10, fx.ControllerId));
+        }
+
+        /// <summary>
+        /// The concentrator's logs, and the endpoint-control subagent's debug level and logs.
+        /// </summary>
+        [Fact]
+        public async Task Concentrator_logs_and_endpoint_control_debug_come_back()
+        {
+            byte[] logs = Assert.Single(await fx.Wrapper.CollectDebugLogs(Component.Concentrator, fx.ControllerId, null));
+            Assert.Contains("request ", System.Text.Encoding.UTF8.GetString(AgentFramework.GZip.Decompress(logs)));
+
+            await fx.Wrapper.SetDebugLevel(Component.EndPointSecuritySubagent, DebugLevel.Debug, fx.ControllerId, WrapperFixture.AgentName);
+            Assert.Equal(DebugLevel.Debug, Assert.Single(await fx.Wrapper.GetDebugLevel(Component.EndPointSecuritySubagent, fx.ControllerId, WrapperFixture.AgentName)));
+            Assert.Single(await fx.Wrapper.CollectDebugLogs(Component.EndPointSecuritySubagent, fx.ControllerId, WrapperFixture.AgentName));
+        }
     }
 }
