@@ -84,12 +84,42 @@ namespace StandInAgent
                     await Task.Delay(2000, ct);
                     if (await Task.Run(() => Operations.ControllerIsEnrolled() && Operations.Announce(), ct))
                     {
+                        await ReportAsync(ct);
                         return;
                     }
                 }
                 catch (OperationCanceledException)
                 {
                     return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Once announced, the agent reports its start, then every two seconds the new files of its
+        /// watched folders.
+        /// </summary>
+        private async Task ReportAsync(CancellationToken ct)
+        {
+            bool started = false;
+            while (!ct.IsCancellationRequested)
+            {
+                try
+                {
+                    await Task.Run(() =>
+                    {
+                        started = started || Operations.ReportStart();
+                        Operations.ReportFiles();
+                    }, ct);
+                    await Task.Delay(2000, ct);
+                }
+                catch (OperationCanceledException)
+                {
+                    return;
+                }
+                catch (Exception ex)
+                {
+                    WriteLog("report failed: " + ex.Message);
                 }
             }
         }

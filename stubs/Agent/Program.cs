@@ -18,6 +18,21 @@ namespace StandInAgent
                                         settings["User"], settings["Password"], settings["TenantKey"]);
             agent.Log = Console.WriteLine;
             agent.Operations.MissingPatchesFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings["MissingPatchesFile"] ?? "");
+            agent.Operations.InfectionsFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings["InfectionsFolder"] ?? "");
+            agent.Operations.DevicesFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings["DevicesFolder"] ?? "");
+            Directory.CreateDirectory(agent.Operations.InfectionsFolder);
+            Directory.CreateDirectory(agent.Operations.DevicesFolder);
+            if (!string.IsNullOrEmpty(settings["EnrollUser"]))
+            {
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    for (int i = 0; i < 60; i++)
+                    {
+                        try { agent.Operations.Enroll(settings["EnrollUser"], settings["EnrollPassword"]); return; }
+                        catch (Exception) { Thread.Sleep(5000); }
+                    }
+                });
+            }
 
             using (var cts = new CancellationTokenSource())
             {

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
@@ -24,6 +26,8 @@ namespace AgentFramework.Tests
         public AgentClient Agent { get; private set; }
         public Guid ControllerId { get; private set; }
         public readonly List<string> AntivirusPolicyRequests = new List<string>();
+        public readonly List<string> Infections = new List<string>();
+        public readonly List<string> DeviceLogs = new List<string>();
         private readonly CancellationTokenSource cts = new CancellationTokenSource();
         private readonly Task run;
 
@@ -43,11 +47,11 @@ namespace AgentFramework.Tests
                 lock (AntivirusPolicyRequests) { AntivirusPolicyRequests.Add(p); }
                 return new TimedSettings<AntivirusSettingsPolicy> { settings = DefaultPolicyGenerator.DefaultAntivirusPolicy.ConvertToPolicySettings(), timestamp = DateTime.UtcNow };
             };
-            Wrapper.OnItemsAdded = (c, a, k, items) => { };
+            Wrapper.OnItemsAdded = (c, a, k, items) => { lock (Infections) { Infections.AddRange(items.Select(i => k + "|" + i.virusName + "|" + i.restorePath)); } };
             Wrapper.OnGetAntivirusLicense = (c, a, k) => null;
             Wrapper.OnAntivirusStatusChange = (c, k, s) => { };
             Wrapper.OnGetEndPointSecuritySettings = (c, a, k, u, d) => null;
-            Wrapper.OnEndPointSecurityAgentLogs = (c, l) => { };
+            Wrapper.OnEndPointSecurityAgentLogs = (c, l) => { lock (DeviceLogs) { DeviceLogs.AddRange(l.Select(i => i.computerName + "|" + i.messageType + "|" + i.devicePath)); } };
             Wrapper.ServerOpened += server => server.onClientConnected += id => { if (id == ControllerId) connected.Set(); };
             Wrapper.Start(false, port.ToString(), null, null);
 
@@ -163,6 +167,36 @@ namespace AgentFramework.Tests
             await fx.Wrapper.SetDebugLevel(Component.EndPointSecuritySubagent, DebugLevel.Debug, fx.ControllerId, WrapperFixture.AgentName);
             Assert.Equal(DebugLevel.Debug, Assert.Single(await fx.Wrapper.GetDebugLevel(Component.EndPointSecuritySubagent, fx.ControllerId, WrapperFixture.AgentName)));
             Assert.Single(await fx.Wrapper.CollectDebugLogs(Component.EndPointSecuritySubagent, fx.ControllerId, WrapperFixture.AgentName));
+        }
+
+        /// <summary>
+        /// A file holding the antivirus test string in the agent's watched folder is reported as an
+        /// infection, a file dropped into its devices folder as a device plugged with its log; other
+        /// files are not reported, and a file only once.
+        /// </summary>
+        [Fact]
+        public void Watched_files_are_reported_as_infection_and_plugged_device()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "agent-reports-" + Guid.NewGuid().ToString("N"));
+            fx.Agent.Operations.InfectionsFolder = Directory.CreateDirectory(Path.Combine(root, "Infections")).FullName;
+            fx.Agent.Operations.DevicesFolder = Directory.CreateDirectory(Path.Combine(root, "Devices")).FullName;
+            string infected = Path.Combine(fx.Agent.Operations.InfectionsFolder, "infected.txt");
+            File.WriteAllText(infected, "header " + StandInAgent.AgentOperations.Eicar);
+            File.WriteAllText(Path.Combine(fx.Agent.Operations.InfectionsFolder, "clean.txt"), "nothing here");
+            string device = Path.Combine(fx.Agent.Operations.DevicesFolder, "usbstick");
+            File.WriteAllText(device, "");
+            try
+            {
+                fx.Agent.Operations.ReportFiles();
+                fx.Agent.Operations.ReportFiles();
+
+                lock (fx.Infections) { Assert.Equal(new[] { WrapperFixture.AgentName + "|EICAR-Test-File|" + infected }, fx.Infections.Where(i => i.Contains(root))); }
+                lock (fx.DeviceLogs) { Assert.Equal(new[] { WrapperFixture.AgentName + "|DeviceInserted|" + device }, fx.DeviceLogs.Where(i => i.Contains(root))); }
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
         }
     }
 }
