@@ -84,7 +84,10 @@ namespace StandInAgent
                     await Task.Delay(2000, ct);
                     if (await Task.Run(() => Operations.ControllerIsEnrolled() && Operations.Announce(), ct))
                     {
-                        await ReportAsync(ct);
+                        if (Operations.Reports)
+                        {
+                            await ReportAsync(ct);
+                        }
                         return;
                     }
                 }

@@ -28,6 +28,11 @@ namespace StandInAgent
         /// </summary>
         public string DevicesFolder { get; set; }
 
+        /// <summary>
+        /// Whether the agent sends its own reports once announced (on by default)
+        /// </summary>
+        public bool Reports { get; set; } = true;
+
         private readonly HashSet<string> reportedFiles = new HashSet<string>();
 
         /// <summary>

@@ -72,6 +72,9 @@ namespace AgentFramework.Tests
                 + "</title><name>ST-1</name><vendor>Stand-in</vendor><Product>Stand-in tools</Product><severity>Critical</severity>"
                 + "<date>2026-01-15</date><filedigest>5d41402abc4b2a76</filedigest><updatetype>6</updatetype><IsSecurityUpdate>1</IsSecurityUpdate>"
                 + "<IsDeployable>1</IsDeployable></hotfix></product></missing_hotfixes>");
+            // No reports of its own: this client is a subscriber of the controller manager's callbacks,
+            // which Mono's duplex channel crosses with the client's own calls.
+            Agent.Operations.Reports = false;
             run = Agent.RunAsync(cts.Token);
         }
 
