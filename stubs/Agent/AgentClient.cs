@@ -17,6 +17,7 @@ namespace StandInAgent
         private int lastRequestId;
 
         public Guid ControllerId { get; private set; }
+        public string ServerUrl { get { return serverUrl; } }
         /// <summary>
         /// The tenant's handshake key the controller was installed with (empty: not installed for a tenant)
         /// </summary>
@@ -83,12 +84,45 @@ namespace StandInAgent
                     await Task.Delay(2000, ct);
                     if (await Task.Run(() => Operations.ControllerIsEnrolled() && Operations.Announce(), ct))
                     {
+                        if (Operations.Reports)
+                        {
+                            await ReportAsync(ct);
+                        }
                         return;
                     }
                 }
                 catch (OperationCanceledException)
                 {
                     return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Once announced, the agent reports its start, then every two seconds the new files of its
+        /// watched folders.
+        /// </summary>
+        private async Task ReportAsync(CancellationToken ct)
+        {
+            bool started = false;
+            while (!ct.IsCancellationRequested)
+            {
+                try
+                {
+                    await Task.Run(() =>
+                    {
+                        started = started || Operations.ReportStart();
+                        Operations.ReportFiles();
+                    }, ct);
+                    await Task.Delay(2000, ct);
+                }
+                catch (OperationCanceledException)
+                {
+                    return;
+                }
+                catch (Exception ex)
+                {
+                    WriteLog("report failed: " + ex.Message);
                 }
             }
         }

@@ -1,6 +1,7 @@
 // Stands in for an agent with its concentrator on a managed computer: runs the stand-in until Enter or end of input.
 using System;
 using System.Configuration;
+using System.IO;
 using System.Threading;
 
 namespace StandInAgent
@@ -16,6 +17,22 @@ namespace StandInAgent
             var agent = new AgentClient(url, new Guid(settings["ControllerId"]), agentName, settings["AgentId"],
                                         settings["User"], settings["Password"], settings["TenantKey"]);
             agent.Log = Console.WriteLine;
+            agent.Operations.MissingPatchesFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings["MissingPatchesFile"] ?? "");
+            agent.Operations.InfectionsFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings["InfectionsFolder"] ?? "");
+            agent.Operations.DevicesFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings["DevicesFolder"] ?? "");
+            Directory.CreateDirectory(agent.Operations.InfectionsFolder);
+            Directory.CreateDirectory(agent.Operations.DevicesFolder);
+            if (!string.IsNullOrEmpty(settings["EnrollUser"]))
+            {
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    for (int i = 0; i < 60; i++)
+                    {
+                        try { agent.Operations.Enroll(settings["EnrollUser"], settings["EnrollPassword"]); return; }
+                        catch (Exception) { Thread.Sleep(5000); }
+                    }
+                });
+            }
 
             using (var cts = new CancellationTokenSource())
             {
