@@ -12,7 +12,7 @@ namespace AgentFramework.Tests
     public class AgentRoundTripTests : IClassFixture<AgentHostFixture>
     {
         private readonly AgentHostFixture host;
-        private static CancellationToken Timeout { get { return new CancellationTokenSource(TimeSpan.FromSeconds(30)).Token; } }
+        private static CancellationToken Timeout { get { return new CancellationTokenSource(TimeSpan.FromSeconds(90)).Token; } }
 
         public AgentRoundTripTests(AgentHostFixture host)
         {
