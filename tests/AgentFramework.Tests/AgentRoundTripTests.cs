@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -32,9 +33,9 @@ namespace AgentFramework.Tests
             using (var service = Service(s => new AgentService(s)))
             {
                 byte[] scan = await service.Scan(AgentHostFixture.AgentName, "Full Scan", Timeout);
-                var report = System.Xml.Linq.XElement.Parse(Encoding.UTF8.GetString(scan));
-                Assert.Equal(AgentHostFixture.AgentName, (string)report.Attribute("computer"));
-                Assert.Equal(Environment.ProcessorCount, (int)report.Attribute("processors"));
+                var host = System.Xml.Linq.XElement.Parse(Encoding.UTF8.GetString(scan)).Element("Scan").Element("hosts").Element("host");
+                Assert.Equal(AgentHostFixture.AgentName, (string)host.Element("hostname"));
+                Assert.Equal(Environment.ProcessorCount, host.Element("processors").Elements("processor").Count());
 
                 await service.RemediatePatches(AgentHostFixture.AgentName, new List<string> { "d1", "d2" }, Timeout);
                 // a refused remediation comes back as the agent's error code and text

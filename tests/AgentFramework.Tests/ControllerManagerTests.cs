@@ -118,9 +118,9 @@ namespace AgentFramework.Tests
         public async Task Patch_scan_result_is_read_back()
         {
             var result = await fx.Manager.LanguardScan("Full Scan", Tenant, AgentName);
-            var report = System.Xml.Linq.XElement.Parse(Assert.Single(result));
-            Assert.Equal(AgentName, (string)report.Attribute("computer"));
-            Assert.Equal(Environment.ProcessorCount, (int)report.Attribute("processors"));
+            var host = System.Xml.Linq.XElement.Parse(Assert.Single(result)).Element("Scan").Element("hosts").Element("host");
+            Assert.Equal(AgentName, (string)host.Element("hostname"));
+            Assert.Equal(Environment.ProcessorCount, host.Element("processors").Elements("processor").Count());
         }
 
         [Fact]
