@@ -36,13 +36,12 @@ namespace LANDETRO.SEP.WCF.Base
 
                 var callback = OperationContext.Current.GetCallbackChannel<T>();
                 ISEPDuplexSubscriber iTenant = callback as ISEPDuplexSubscriber;
+                // they are registering to follow messages from their tenant,
+                // if they are super we let it go through
+                // if their CompanyName matches tenant, let it go through
+                var currPrin = Thread.CurrentPrincipal.Identity as SEPFormsIdentity;
                 if (iTenant != null)
                 {
-                    string tenant = iTenant.TenantName();
-                    // they are registering to follow messages from their tenant,
-                    // if they are super we let it go through
-                    // if their CompanyName matches tenant, let it go through
-                    var currPrin = Thread.CurrentPrincipal.Identity as SEPFormsIdentity;
                     if (currPrin != null)
                     {
                         // Company and tenant names are compared ignoring case, so "Acme" matches
