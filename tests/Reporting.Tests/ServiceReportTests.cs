@@ -10,6 +10,8 @@ using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.Reporting;
 using LANDETRO.SEP.Core.Reporting.Base;
 using LANDETRO.SEP.Core.Reporting.Dal;
+using LANDETRO.SEP.Core.DirectoryManagement.Base;
+using LANDETRO.SEP.Store.Base.Data;
 using LANDETRO.SEP.Core.Reporting.Base.WCF.ReportFilters.Antivirus;
 using LANDETRO.SEP.Store.API;
 using LANDETRO.SEP.Store.Base;
@@ -58,14 +60,15 @@ namespace Reporting.Tests
             }
         }
 
-        private ReportConfigData Config(ReportType type, ReportFilters filter)
+        private ReportConfigData Config(ReportType type, ReportFilters filter, string originator = null)
         {
+            originator = originator ?? host.Originator;
             filter.ReportType = type;
             filter.FromDate = DateTime.UtcNow.AddDays(-1);
             filter.ToDate = DateTime.UtcNow.AddDays(1);
-            filter.ReportOriginatorGuid = host.Originator;
-            return new ReportConfigData(type + " service test", "d", host.Originator, (int)type, ReportDocumentType.Pdf,
-                ReportAccessType.Private, new[] { host.Originator }, new string[0], filter, false, false, false);
+            filter.ReportOriginatorGuid = originator;
+            return new ReportConfigData(type + " service test", "d", originator, (int)type, ReportDocumentType.Pdf,
+                ReportAccessType.Private, new[] { originator }, new string[0], filter, false, false, false);
         }
 
         /// <summary>
@@ -109,6 +112,32 @@ namespace Reporting.Tests
 
             Assert.StartsWith("%PDF", text);
             Assert.Contains(virus, text);
+        }
+
+        /// <summary>
+        /// The asset store answers for the devices the originator may see, which it asks the directory
+        /// service for: a super user of the directory sees every device.
+        /// </summary>
+        [Fact]
+        public void Software_report_of_a_directory_super_user_lists_the_stored_asset_data()
+        {
+            string application = "App" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var assets = new SEPClient<IAssetTracking, SEPFormsInspector>(Authentication.System))
+            {
+                assets.Client.StoreAssetTrackingInfo(new AssetTrackingInfo(host.DeviceName, new AssetTrackingSoftware { GenericSoftware =
+                    new List<AssetTrackingGenericSoftware> { new AssetTrackingGenericSoftware { Name = application } } }, new AssetTrackingHardware()), ReportingHost.Tenant);
+            }
+
+            string superUser;
+            using (var directory = new SEPClient<IDirectoryManagement, SEPFormsInspector>(Authentication.System))
+            {
+                superUser = directory.Client.GetAllSuperUsers(ReportingHost.Tenant).First().ObjectGuid;
+            }
+
+            string text = GenerateThroughService(Config(ReportType.SoftwareByDevice, new SoftwareByDeviceFilter(null, superUser), superUser));
+
+            Assert.Contains(application, text);
+            Assert.Contains(host.DeviceName, text);
         }
 
         [Fact]
