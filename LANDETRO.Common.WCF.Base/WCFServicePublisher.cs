@@ -269,6 +269,11 @@ namespace LANDETRO.Common.WCF.Base
                 behavior.InstanceContextMode = InstanceContextMode.Single;
                 behavior.ConcurrencyMode = ConcurrencyMode.Multiple;
 
+                // Mono's dispatcher holds no more channels at once than its default throttle (10), and a
+                // client's next session then waits without end for the service's answer to its preamble;
+                // every kept client channel (each subscriber's) is a session.
+                serviceHost.Description.Behaviors.Add(new ServiceThrottlingBehavior { MaxConcurrentCalls = 1000, MaxConcurrentSessions = 1000, MaxConcurrentInstances = 1000 });
+
                 ServiceEndpoint endpoint = serviceHost.AddServiceEndpoint(service.Contract, WCFBindings.Create(service.Binding), service.Address);
                 if (MonoRuntime.IsRunning)
                 {
