@@ -8,6 +8,9 @@ using System.Threading.Tasks;
 using AgentFramework;
 using Xunit;
 
+// The fixtures' stand-in agents run in this one process: one test class at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace AgentFramework.Tests
 {
     public class AgentRoundTripTests : IClassFixture<AgentHostFixture>
