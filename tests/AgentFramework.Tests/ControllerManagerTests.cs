@@ -97,7 +97,8 @@ namespace AgentFramework.Tests
             using (var store = new SEPClient<IAgentSystemInfo, SEPFormsInspector>(Authentication.System))
             {
                 store.Client.StoreAgentSystemInfo(info, hostName, Tenant);
-                var stored = store.Client.GetAgentSystemInfo(hostName, Tenant);
+                LANDETRO.SEP.Store.Base.Data.AgentSystemInfo stored = null;
+                Assert.True(ControllerManagerHost.Eventually(() => (stored = store.Client.GetAgentSystemInfo(hostName, Tenant)) != null, 30), "the system info was not stored");
                 Assert.NotNull(stored.Bios);
                 Assert.NotEmpty(stored.PhysicalMemory);
                 Assert.NotEmpty(stored.UserProfile);
