@@ -295,7 +295,8 @@ namespace StandInAgent
                 },
                 physicalMemory = new List<AgentFramework.WMI.PhysicalMemory>() { new AgentFramework.WMI.PhysicalMemory() { capacity = ThisMachine.MemInfoKb("MemTotal") * 1024 } },
                 userProfile = new List<AgentFramework.WMI.UserProfile>() { new AgentFramework.WMI.UserProfile() { sID = Environment.UserName, lastUseTime = DateTime.UtcNow } },
-                logicalDisk = DriveInfo.GetDrives().Where(d => d.IsReady && d.DriveType == DriveType.Fixed).Select(d => new AgentFramework.WMI.LogicalDisk()
+                // the root's drive too where the machine (a container) doesn't call it fixed: the store takes no empty list
+                logicalDisk = DriveInfo.GetDrives().Where(d => d.IsReady && (d.DriveType == DriveType.Fixed || d.Name == "/")).Select(d => new AgentFramework.WMI.LogicalDisk()
                 {
                     name = d.Name,
                     fileSystem = d.DriveFormat,
