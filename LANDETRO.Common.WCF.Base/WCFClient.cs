@@ -19,8 +19,10 @@ namespace LANDETRO.Common.WCF.Base
     /// authentication asks for, and hands out the channel as Client. Each call through Client takes a
     /// channel according to the lifetime, puts the credentials' identity on the thread while it runs,
     /// and is tried again up to numRetries times, retryTimeout milliseconds apart, while the service
-    /// can't be reached. A client of a publishing contract (IPublisher) registers when its channel
-    /// opens, subscribing its callback if it has one, and unregisters on Dispose.
+    /// can't be reached; a connection the service resets (Mono's net.tcp service now and then resets a
+    /// new one before it reads the request) is tried again at least once. A client of a publishing
+    /// contract (IPublisher) registers when its channel opens, subscribing its callback if it has
+    /// one, and unregisters on Dispose.
     /// </summary>
     public class WCFClient<TChannel, TInspector> : IDisposable
         where TChannel : class
@@ -457,7 +459,8 @@ namespace LANDETRO.Common.WCF.Base
 
                     bool unreachable = error is EndpointNotFoundException || error is ServerTooBusyException
                         || error is CommunicationObjectFaultedException || error is TimeoutException;
-                    if (!unreachable || attempt >= numRetries)
+                    bool reset = error is System.IO.IOException && error.InnerException is System.Net.Sockets.SocketException;
+                    if (!(unreachable || reset) || attempt >= (reset ? Math.Max(1, numRetries) : numRetries))
                     {
                         throw error;
                     }
