@@ -318,8 +318,21 @@ namespace LANDETRO.Common.WCF.Base
         {
             ChannelFactory<TChannel> factory = GetFactory(mode);
             var duplexFactory = factory as DuplexChannelFactory<TChannel>;
-            TChannel channel = duplexFactory != null ? duplexFactory.CreateChannel(new InstanceContext(callback)) : factory.CreateChannel();
-            ((ICommunicationObject)channel).Open();
+            TChannel channel;
+            for (int attempt = 0; ; attempt++)
+            {
+                channel = duplexFactory != null ? duplexFactory.CreateChannel(new InstanceContext(callback)) : factory.CreateChannel();
+                if (Opened((ICommunicationObject)channel, factory.Endpoint.Binding.OpenTimeout))
+                {
+                    break;
+                }
+
+                ((ICommunicationObject)channel).Abort();
+                if (attempt > 0)
+                {
+                    throw new TimeoutException("The channel to " + factory.Endpoint.Address + " did not open");
+                }
+            }
 
             // The operations of a publishing service don't open its session: Register does, and
             // with a callback it also subscribes the callback.
@@ -338,6 +351,32 @@ namespace LANDETRO.Common.WCF.Base
             }
 
             return channel;
+        }
+
+        /// <summary>
+        /// Opens the channel; false when it did not open in time. Under Mono the net.tcp transport
+        /// waits without end for the answer to its preamble, which the service now and then never
+        /// reads: a new channel is then tried.
+        /// </summary>
+        private static bool Opened(ICommunicationObject channel, TimeSpan timeout)
+        {
+            if (!MonoRuntime.IsRunning)
+            {
+                channel.Open();
+                return true;
+            }
+
+            // a thread of its own: a busy thread pool would count against the open's time
+            var opening = System.Threading.Tasks.Task.Factory.StartNew(channel.Open, System.Threading.Tasks.TaskCreationOptions.LongRunning);
+            try
+            {
+                return opening.Wait(timeout);
+            }
+            catch (AggregateException ex)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                throw;
+            }
         }
 
         /// <summary>
