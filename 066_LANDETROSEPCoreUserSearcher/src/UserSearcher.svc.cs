@@ -26,8 +26,9 @@ namespace LANDETRO.SEP.Core.UserSearcher
             LANDETRO.Common.Utilities.Logger.Info("+++SearchForUser(). pattern: {0}", CAT, searchPattern);
             List<User> result = new List<User>();
 
-            // PerCall lifetime: this client is created per search and authenticates with Forms.
-            SEPClient<IControllerManager, SEPFormsInspector> client = new SEPClient<IControllerManager, SEPFormsInspector>(controllerCallback, Authentication.Forms, ClientLifeTime.PerCall);
+            // PerCall lifetime: this client is created per search; the controller manager's duplex
+            // service takes System callers only, so the search asks it as System.
+            SEPClient<IControllerManager, SEPFormsInspector> client = new SEPClient<IControllerManager, SEPFormsInspector>(controllerCallback, Authentication.System, ClientLifeTime.PerCall);
 
             // Get the list of all the conected controllers.
             Dictionary<string, List<ControllerInfo>> controller = client.Client.ConnectedConcentrators;
