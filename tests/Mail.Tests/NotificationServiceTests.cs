@@ -107,6 +107,28 @@ namespace Mail.Tests
         }
 
         /// <summary>
+        /// A notification on a group owned by a directory group, whose policy mails the owners, reaches
+        /// the SMTP server at the directory address of the member who is a notification administrator.
+        /// </summary>
+        [Fact]
+        public void NotificationOnAGroupOwnedByADirectoryGroupIsMailedToItsNotificationAdministrator()
+        {
+            string device = "pc-" + Guid.NewGuid().ToString("N");
+            int before = services.MailServer.WaitForMessages(0, TimeSpan.Zero).Count;
+
+            List<string> received = InMailFolder(NotificationDetail.EPMalwareDetected, () =>
+            {
+                new NotificationService().CreateNotification(new NotificationData(NotificationCategory.Critical, NotificationSource.AntiVirus,
+                    new Dictionary<string, string>(), NotificationDetail.EPMalwareDetected, services.StaffGroup, device), NotificationServices.Tenant);
+                return services.MailServer.WaitForMessages(before + 1, TimeSpan.FromSeconds(30));
+            });
+
+            MimeMessage message = MailFolder.Parse(Assert.Single(received.Skip(before)));
+            Assert.Equal("jdoe@sep.test", ((MailboxAddress)message.To.Single()).Address);
+            Assert.Contains("EP Malware Detected.", message.TextBody);
+        }
+
+        /// <summary>
         /// The group's antivirus policy decides whether its owners want mail: with its alerts off,
         /// the notification is stored for them and nothing is sent.
         /// </summary>

@@ -2,11 +2,11 @@ namespace Mail.Tests
 {
     using System;
     using System.Collections.Generic;
+    using System.DirectoryServices;
     using System.IO;
     using System.Linq;
     using System.Security.Principal;
     using System.Threading;
-    using System.Xml.Linq;
     using LANDETRO.Common.WCF.Base;
     using LANDETRO.SEP.Core.ConfigurationService;
     using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
@@ -14,6 +14,9 @@ namespace Mail.Tests
     using LANDETRO.SEP.Core.ConfigurationService.Base.Store;
     using LANDETRO.SEP.Core.ConfigurationService.Base;
     using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
+    using LANDETRO.SEP.Core.ConfigurationService.Base.Settings;
+    using LANDETRO.SEP.Core.DirectoryManagement;
+    using LANDETRO.SEP.Core.DirectoryManagement.Base;
     using LANDETRO.SEP.Core.NotificationServices.Base;
     using LANDETRO.SEP.Store.API;
     using LANDETRO.SEP.Provisioning;
@@ -27,8 +30,8 @@ namespace Mail.Tests
     /// The services the notification service works with, as the host publishes them: the
     /// configuration service and the notification store, on MariaDB (scripts/mariadb.sh; settings SEP_DB_HOST, SEP_DB_PORT,
     /// SEP_DB_USER, SEP_DB_PASSWORD), and the provisioning service that names the tenant. The tenant is set up the way the post-install does it, with one
-    /// more user who manages antivirus on the device group <see cref="AntivirusGroup"/>; the directory
-    /// service is named in the client settings but not running.
+    /// more user who manages antivirus on the device group <see cref="AntivirusGroup"/>, and the
+    /// directory service on the directory stand-in (scripts/ldap.sh).
     /// </summary>
     public sealed class NotificationServices : InProcessServices
     {
@@ -47,7 +50,7 @@ namespace Mail.Tests
             TenantSetup.WriteVendorsTemplate(Folder);
 
             // The provisioning service reads the tenants from the working folder.
-            TenantSetup.WriteTenants(Tenant, "Notification tests", "LDAP://127.0.0.1:3890");
+            TenantSetup.WriteTenants(Tenant, "Notification tests", Ldap.Url);
 
             string configuration = MariaDb.Create(ConfigurationDatabase);
             string store = MariaDb.Create(StoreDatabase);
@@ -70,6 +73,7 @@ namespace Mail.Tests
             {
                 new Group("Mail", string.Empty, string.Empty, MailGroup, Group.ROOT_GRP_GUID, 0) { EntityChanged = true },
                 new Group("Silent", string.Empty, string.Empty, SilentGroup, Group.ROOT_GRP_GUID, 1) { EntityChanged = true },
+                new Group("Staff", string.Empty, string.Empty, StaffGroup, Group.ROOT_GRP_GUID, 2) { EntityChanged = true },
             };
             CSGroups groups = setup.GetGroupsForTenant(Tenant);
             Array.ForEach(mailGroups, groups.AddGroup);
@@ -81,19 +85,19 @@ namespace Mail.Tests
             rbac.AddRoleAssignment(MailManager, ADObjectType.User, operations.Guid, MailGroup, SilentGroup);
 
             // A new group takes the role assignments of its parent: the administrators' directory
-            // group is taken off the mail groups, so their owners don't need the directory, which
-            // Mono can't ask for a group's members.
+            // group is taken off the mail groups.
             foreach (RoleAssignment assignment in rbac.RoleAssignments.Where(ra => ra.AdObjectType == ADObjectType.Group))
             {
                 assignment.GroupRoleRelations.RemoveAll(relation => mailGroups.Any(group => group.Guid == relation.Group.GroupGuid));
             }
 
+            rbac.AddRoleAssignment(ObjectGuid("cn=Staff,ou=Groups"), ADObjectType.Group, operations.Guid, StaffGroup);
             setup.SetRoleBasedAccessForTenant(Tenant, rbac);
 
             CSPolicies policies = setup.GetPoliciesForTenant(Tenant);
             foreach (Group group in mailGroups)
             {
-                var policy = new AntivirusPolicy { Name = group.DisplayName, Guid = Guid.NewGuid().ToString(), EnableAlerts = group.Guid == MailGroup, NotifyUsersWithAccess = false };
+                var policy = new AntivirusPolicy { Name = group.DisplayName, Guid = Guid.NewGuid().ToString(), EnableAlerts = group.Guid != SilentGroup, NotifyUsersWithAccess = group.Guid == StaffGroup };
                 policy.AlertRecipients.Add(new Recipient("security@test.local"));
                 policies.SetupPoliciesForGroup(group, false, true, Service.AntiVirus);
                 policies.AddPolicy(policy, group.Guid, Service.AntiVirus);
@@ -106,6 +110,7 @@ namespace Mail.Tests
             settings.Settings.SmtpServerAddress = "127.0.0.1";
             settings.Settings.SmtpServerPort = MailServer.Port;
             settings.Settings.SmtpEmailAddress = "notifications@test.local";
+            settings.Settings.NotificationAdmins.Add(new Administrator { DisplayName = "John Doe", ObjectGuid = ObjectGuid("cn=John Doe,ou=Users"), TenantName = Tenant });
             setup.SetSettingsForTenant(Tenant, settings);
             setup.UnInit();
 
@@ -114,8 +119,8 @@ namespace Mail.Tests
                 Tuple.Create(typeof(XmlProvisioningBackend), typeof(IProvisioning)),
                 Tuple.Create(typeof(ConfigurationManager), typeof(IConfigurationManager)),
                 Tuple.Create(typeof(NotificationStore), typeof(INotificationStore)),
-            }, null, new XElement("Endpoint", new XAttribute("Contract", "LANDETRO.SEP.Core.DirectoryManagement.Base.IDirectoryManagement"),
-                new XAttribute("Address", string.Format("net.tcp://127.0.0.1:{0}/NotRunning", TestEnvironment.FreePort()))));
+                Tuple.Create(typeof(DirectoryManagement), typeof(IDirectoryManagement)),
+            });
 
             // Under Mono the first use of the store's EF context in a process fails in its database
             // check ("The current TransactionScope is already complete") and leaves its thread with
@@ -149,7 +154,21 @@ namespace Mail.Tests
 
         public string MailManager { get; } = Guid.NewGuid().ToString();
 
+        /// <summary>
+        /// A device group managed by the directory group Staff, whose antivirus policy mails the
+        /// owners; of Staff only John Doe is a notification administrator of the tenant.
+        /// </summary>
+        public string StaffGroup { get; } = Guid.NewGuid().ToString();
+
         internal SmtpListener MailServer { get; }
+
+        private static string ObjectGuid(string rdn)
+        {
+            using (var entry = new DirectoryEntry(Ldap.Url + "/" + rdn + "," + Ldap.NamingContext))
+            {
+                return entry.NativeGuid;
+            }
+        }
 
         public override void Dispose()
         {

@@ -140,6 +140,33 @@ namespace Reporting.Tests
             Assert.Contains(host.DeviceName, text);
         }
 
+        /// <summary>
+        /// The patch store answers for the devices the originator may see, as the asset store does: a super
+        /// user's missing-updates report lists the patch stored for the device.
+        /// </summary>
+        [Fact]
+        public void Missing_updates_report_of_a_directory_super_user_lists_the_stored_patch()
+        {
+            string title = "KB" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var patches = new SEPClient<IPatchReporting, SEPFormsInspector>(Authentication.System))
+            {
+                patches.Client.AddPatchesInfo(ReportingHost.Tenant, new List<PatchInfo> { new PatchInfo { Hostname = host.DeviceName, Title = title, Application = "Windows",
+                    Vendor = "Microsoft", Status = PatchStatus.Missing, Date = DateTime.UtcNow, ScanDate = DateTime.UtcNow, FoundDate = DateTime.UtcNow } }, true);
+            }
+
+            string superUser;
+            using (var directory = new SEPClient<IDirectoryManagement, SEPFormsInspector>(Authentication.System))
+            {
+                superUser = directory.Client.GetAllSuperUsers(ReportingHost.Tenant).First().ObjectGuid;
+            }
+
+            string text = GenerateThroughService(Config(ReportType.MissingUpdatesByDevice,
+                new MissingUpdatesByDeviceFilter(DateTime.UtcNow, DateTime.UtcNow, superUser, new[] { host.DeviceName }), superUser));
+
+            Assert.Contains(title, text);
+            Assert.Contains(host.DeviceName, text);
+        }
+
         [Fact]
         public void A_schedule_saved_and_made_due_through_the_service_is_sent_to_the_job_engine_by_the_scheduler_and_moved_a_week_on()
         {
