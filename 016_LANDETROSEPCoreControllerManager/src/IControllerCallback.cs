@@ -9,16 +9,16 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
     public interface IControllerCallback
     {
         /// <summary>
-        /// Not one-way, so the sender waits for the client to answer. A slow or failing client
-        /// holds up or faults the call.
+        /// One-way: the sender doesn't wait for the client (Mono's service side never takes a
+        /// callback's reply, so a two-way callback held the sender until it timed out).
         /// </summary>
-        [OperationContract(IsOneWay = false)]
+        [OperationContract(IsOneWay = true)]
         void OnAntivirusNotification(List<AntivirusEvent> changes);
 
-        [OperationContract(IsOneWay = false)]
+        [OperationContract(IsOneWay = true)]
         void OnAntivirusStatusChange(AntivirusStatus status);
 
-        [OperationContract(IsOneWay = false)]
+        [OperationContract(IsOneWay = true)]
         void OnEndPointSecurityNotification(List<EndPointSecurityEvent> events);
     }
 }

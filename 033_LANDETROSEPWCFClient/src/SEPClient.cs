@@ -46,7 +46,7 @@ namespace LANDETRO.SEP.WCF.Client
         /// <summary>
         /// See WCFClient.WCFClient(object)
         /// </summary>
-        public SEPClient(object callback) : base(callback)
+        public SEPClient(object callback) : base(callback, Authentication.SEP_FORMS, ClientLifeTime.CreateClientForCall, null)
         {
         }
         /// <summary>
@@ -127,7 +127,7 @@ namespace LANDETRO.SEP.WCF.Client
         /// <param name="callback"></param>
         /// <param name="numRetries"></param>
         /// <param name="retryTimeout"></param>
-        public SEPClient(object callback, int numRetries, long retryTimeout) : base (callback, numRetries, retryTimeout)
+        public SEPClient(object callback, int numRetries, long retryTimeout) : base (callback, Authentication.SEP_FORMS, ClientLifeTime.CreateClientForCall, null, numRetries, retryTimeout)
         {
         }
 

@@ -152,6 +152,8 @@ namespace LANDETRO.SEP.Core.PEU
             // therefore reach the callback while the cache is still being built; the Lazy creates
             // the cache on whichever access comes first.
             controllerManager = new SEPClient<IControllerManager, SEPFormsInspector>(this.controllerCallback);
+            // The callback is subscribed when the client's channel opens: open it now.
+            controllerManager.Client.Register(true, null);
             // Reading Value here forces the policy cache to be created during Start.
             this.policyCache.Value.PoliciesChangedGrouped += OnPoliciesChanged;
             Common.Utilities.Logger.Info("Init: <<", Category);

@@ -72,6 +72,13 @@ namespace LANDETRO.SEP.Core.PEU.Facade
             // Per-call client, built with the system account and the callback wired above. The 10
             // and 10000 arguments are passed through as they stand.
             this.controllerManager = new SEPClient<IControllerManager, SEPFormsInspector>(this.controllerCallback, LANDETRO.Common.WCF.Base.Authentication.SystemAccount, 10, 10000, ClientLifeTime.PerCall);
+            // The callback is subscribed when the client's channel opens: open it now, once the
+            // controller manager answers (the facade is made while the host publishes its services).
+            for (int attempt = 0; ; attempt++)
+            {
+                try { this.controllerManager.Client.Register(true, null); break; }
+                catch (Exception ex) when (attempt < 30) { Logger.Warn("Ctor: controller manager not reached: {0}", Category, ex.Message); System.Threading.Thread.Sleep(10000); }
+            }
 
             Logger.Info("Ctor: <<", Category);
         }
@@ -99,6 +106,12 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                         if (device.GetStatusForService(Service.AntiVirus) != null)
                         {
                             var policy = PolicyCache.GetPolicyForGroup(device.ParentGuid, Service.AntiVirus, device.TenantName);
+                            // A group without an antivirus policy has nothing to tell its devices.
+                            if (policy == null)
+                            {
+                                continue;
+                            }
+
                             // This takes the first policy of the group's antivirus set. An empty
                             // Policies list throws and, through the catch below, ends notification
                             // for the remaining modified devices as well.
