@@ -107,7 +107,7 @@ namespace StandInAgent
                 var entry = new IntegratorEndPointSecurity.AgentLogsEntry()
                 {
                     computerName = AgentName,
-                    messageTimestamp = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds,
+                    messageTimestamp = DateTime.Now.ToOADate(),
                     messageType = IntegratorEndPointSecurity.AgentLogsEntry.MessageType.DeviceInserted,
                     destination = IntegratorEndPointSecurity.AgentLogsEntry.Destination.DatabaseAndAlerting,
                     userName = Environment.UserName,
