@@ -49,6 +49,8 @@ SCHEMA_DIR="$(cd "$(dirname "$0")/.." && pwd)/013_LANDETROSEPStoreRepo/sql"
 if [ -z "$(sql -N -e "SHOW TABLES FROM \`$DB_NAME\` LIKE '__MigrationHistory';")" ]; then
     cat "$SCHEMA_DIR"/*.sql | sql "$DB_NAME"
 fi
+# The function the EF provider for MySQL calls for DbFunctions.TruncateTime (the antivirus summaries).
+sql "$DB_NAME" -e "CREATE FUNCTION IF NOT EXISTS TruncateTime(value DATETIME) RETURNS DATE DETERMINISTIC RETURN DATE(value);"
 
 # The report store's schema (028), loaded once in the same way.
 REPORTING_SQL="$(cd "$(dirname "$0")/.." && pwd)/028_LANDETROSEPCoreReportingDal/sql/Reporting.sql"

@@ -69,7 +69,7 @@ namespace Plugins.Tests
             using (var command = sql.CreateCommand())
             {
                 sql.Open();
-                command.CommandText = "CREATE FUNCTION TruncateTime(value DATETIME) RETURNS DATE DETERMINISTIC RETURN DATE(value)";
+                command.CommandText = "CREATE FUNCTION IF NOT EXISTS TruncateTime(value DATETIME) RETURNS DATE DETERMINISTIC RETURN DATE(value)";
                 command.ExecuteNonQuery();
             }
             string configuration = Database(ConfigurationDatabase);
