@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using System.Linq;
+using LANDETRO.Common.WCF.Base;
+using LANDETRO.SEP.Core.ConfigurationService.Client;
+using LANDETRO.SEP.Core.NotificationServices.Base;
+using LANDETRO.SEP.Store.API;
+using LANDETRO.SEP.Store.Base.Data.Antivirus.Filters;
+using LANDETRO.SEP.WCF.Client;
+using StandInAgent;
+using Xunit;
+
+namespace AgentFramework.Tests
+{
+    /// <summary>
+    /// What the stand-in agent reports on its own, from the files of its watched folders, reaches the
+    /// stores through the controller manager's callbacks to the host's plug-ins. No client of this
+    /// class subscribes to the callbacks itself.
+    /// </summary>
+    public class AgentReportTests : IClassFixture<ControllerManagerHost>
+    {
+        private const string Tenant = ControllerManagerHost.Tenant;
+        private readonly ControllerManagerHost fx;
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "agent-reports-" + Guid.NewGuid().ToString("N"));
+
+        public AgentReportTests(ControllerManagerHost fx)
+        {
+            this.fx = fx;
+            // The notification service asks the directory for the tenant's administrators.
+            Assert.NotNull(global::Tests.Shared.Ldap.Url);
+            Assert.True(fx.Enrolled(() =>
+            {
+                using (var cs = new CsClient(Tenant, true))
+                {
+                    return cs.GetDevices(Tenant).FindDeviceByName(ControllerManagerHost.AgentName)?.ControllerGuid == fx.ControllerId.ToString();
+                }
+            }), "the stand-in agent did not enroll");
+            Directory.CreateDirectory(folder);
+        }
+
+        /// <summary>
+        /// Drops a new file into the folder and has the agent report it, until the check holds (the
+        /// plug-ins subscribe while the host starts: a report before that reaches no one).
+        /// </summary>
+        private bool ReportedUntil(string contents, Func<bool> check)
+        {
+            return ControllerManagerHost.Eventually(() =>
+            {
+                File.WriteAllText(Path.Combine(folder, Guid.NewGuid().ToString("N")), contents);
+                fx.Agent.Operations.ReportFiles();
+                return ControllerManagerHost.Eventually(check, 20);
+            }, 240);
+        }
+
+        /// <summary>
+        /// A file holding the EICAR test string is stored as a quarantined detection of the agent's
+        /// device, and its malware notification is listed for the tenant.
+        /// </summary>
+        [Fact]
+        public void Infection_fills_the_antivirus_store_and_is_notified()
+        {
+            fx.Agent.Operations.InfectionsFolder = folder;
+            using (var store = new SEPClient<IAntivirusStore, SEPFormsInspector>(Authentication.System))
+            {
+                Assert.True(ReportedUntil(AgentOperations.Eicar, () => store.Client.GetAntivirusEntries(new AntivirusFilter(), AntivirusEntryType.DateFound, false, 1, int.MaxValue, Tenant)
+                    .Any(e => e.HostName == ControllerManagerHost.AgentName && e.FileName.StartsWith(folder) && e.StorageLocation == LANDETRO.SEP.Store.Base.StorageLocation.Quarantine)),
+                    "the infection was not stored");
+            }
+            using (var notifications = new SEPClient<INotificationStore, SEPFormsInspector>(Authentication.System))
+            {
+                Assert.True(ControllerManagerHost.Eventually(() => notifications.Client.GetAllNotificationOwners(Tenant).Any(owner =>
+                    notifications.Client.GetNotifications(1, 100, NotificationSortStrategy.NewestFirst, new NotificationFilter(), owner, Tenant)
+                        .Any(n => n.Notification.DeviceName == ControllerManagerHost.AgentName && n.Notification.Reason == NotificationDetail.AVMalwareDetected)), 30),
+                    "the malware notification was not listed");
+            }
+        }
+
+        /// <summary>
+        /// A device plugged is stored as an endpoint-control alert of a USB storage device named
+        /// after the file.
+        /// </summary>
+        [Fact]
+        public void Plugged_device_fills_the_endpoint_control_store()
+        {
+            fx.Agent.Operations.DevicesFolder = folder;
+            using (var store = new SEPClient<IEndpointControlStore, SEPFormsInspector>(Authentication.System))
+            {
+                Assert.True(ReportedUntil(string.Empty, () => store.Client.GetEndPointControlAlerts(Tenant)
+                    .Any(a => Directory.GetFiles(folder).Any(f => Path.GetFileName(f) == a.Description) && a.DeviceName == "USB")),
+                    "the device alert was not stored");
+            }
+        }
+    }
+}
