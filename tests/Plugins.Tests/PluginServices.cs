@@ -63,15 +63,6 @@ namespace Plugins.Tests
 
             string connection = Database(DatabaseName);
 
-            // The EF provider for MySQL sends DbFunctions.TruncateTime, which the antivirus summary
-            // repository uses, as a call of a TruncateTime function that the stores' schema lacks.
-            using (var sql = new MySqlConnection(connection))
-            using (var command = sql.CreateCommand())
-            {
-                sql.Open();
-                command.CommandText = "CREATE FUNCTION IF NOT EXISTS TruncateTime(value DATETIME) RETURNS DATE DETERMINISTIC RETURN DATE(value)";
-                command.ExecuteNonQuery();
-            }
             string configuration = Database(ConfigurationDatabase);
             using (var file = File.Create(Path.Combine(Folder, "VendorsTemplate.xml")))
             {
