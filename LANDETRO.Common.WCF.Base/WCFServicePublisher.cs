@@ -152,6 +152,7 @@ namespace LANDETRO.Common.WCF.Base
             }
 
             services.Clear();
+            Logger.Info("Stop: the published services are closed", Category);
         }
 
         /// <summary>

@@ -155,9 +155,10 @@ namespace LANDETRO.SEP.Core.PEU
                 {
                     agentSystemInfoTimer.Dispose();
                 }
-                // Reading PolicyCache here creates the cache through the Lazy if nothing has used
-                // it yet, only for it to be disposed.
-                if (PolicyCache != null)
+                // Only a cache that was made is disposed: making one here would open a channel to
+                // the configuration service while the host stops, and one that failed to be made
+                // would throw its error again.
+                if (policyCache.IsValueCreated && PolicyCache != null)
                 {
                     PolicyCache.Dispose();
                 }
@@ -335,7 +336,7 @@ namespace LANDETRO.SEP.Core.PEU
             {
                 // Like Stop, this disposes the policy cache and timer; calling both disposes each
                 // of them twice.
-                if(PolicyCache != null)
+                if(policyCache.IsValueCreated && PolicyCache != null)
                 {
                     PolicyCache.Dispose();
                 }

@@ -181,10 +181,10 @@ namespace LANDETRO.SEP.Core.PEU {
                     this.idleJobsTimer.Dispose();
                 }
 
-                // Reading PolicyCache forces the lazy value, so Stop creates a cache just to
-                // dispose it if none was used yet. A disposal failure skips the log and nothing
-                // else, since this is the last step.
-                if(this.PolicyCache != null) {
+                // Only a cache that was used is disposed: making one here would open a channel to the
+                // configuration service while the host stops. A disposal failure skips the log and
+                // nothing else, since this is the last step.
+                if(this.policyCache.IsValueCreated && this.PolicyCache != null) {
                     this.PolicyCache.Dispose();
                 }
 

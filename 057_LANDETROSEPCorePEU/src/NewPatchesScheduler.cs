@@ -167,8 +167,9 @@ namespace LANDETRO.SEP.Core.PEU
                 }
 
                 Logger.Info("Stop: disposing CS", LoggingCategory);
-                // Reading Value here forces creation of the lazy cache even if it was never used.
-                if (policyCache.Value != null)
+                // Only a cache that was made is disposed (making one would open a channel to the
+                // configuration service while the host stops).
+                if (policyCache.IsValueCreated && policyCache.Value != null)
                 {
                     policyCache.Value.Dispose();
                 }

@@ -2,9 +2,14 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.Serialization.Json;
 using System.Threading;
+using System.Threading.Tasks;
+using System.Xml.Linq;
 using LANDETRO.Common.WCF.Base;
+using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.PEU;
 using LANDETRO.SEP.Core.PEU.API;
 using LANDETRO.SEP.Core.PEU.Base;
@@ -204,6 +209,33 @@ namespace PEU.Tests
             Assert.True(scheduler.Start());
             WaitUntil(() => StatusOf(stalled) == SEPJobStatus.New, "stalled job not restarted");
             Assert.Equal(SEPJobStatus.Scanning, StatusOf(busy));
+        }
+
+        /// <summary>
+        /// Stopping a scheduler that never used its policy cache opens no channel to the configuration
+        /// service (one opened while the host stops waited without end for the answer to its preamble).
+        /// </summary>
+        [Fact]
+        public void StopOpensNoChannelToTheConfigurationService()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                string settings = Path.Combine(service.Folder, WCFEnvironment.ClientSettingsFileName);
+                XDocument clients = XDocument.Load(settings);
+                clients.Root.Add(new XElement("Endpoint", new XAttribute("Contract", typeof(IConfigurationManager).FullName),
+                    new XAttribute("Address", "net.tcp://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/ConfigurationManager")));
+                clients.Save(settings);
+
+                var unused = new JobMaintenanceScheduler();
+                Assert.True(Task.Run(() => unused.Stop()).Wait(TimeSpan.FromSeconds(60)), "Stop waits on the configuration service");
+                Assert.False(silent.Pending());
+            }
+            finally
+            {
+                silent.Stop();
+            }
         }
     }
 }
