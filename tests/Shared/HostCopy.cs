@@ -57,7 +57,6 @@ namespace Tests.Shared
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
             };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
             Process host = Process.Start(info);
             Task<bool> started = Task.Run(() =>
             {

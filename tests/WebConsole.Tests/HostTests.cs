@@ -32,7 +32,6 @@ namespace WebConsole.Tests
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
             };
-            start.EnvironmentVariables["MONO_IOMAP"] = "all";
             host = Process.Start(start);
             string line;
             while ((line = host.StandardOutput.ReadLine()) != null && !line.StartsWith("Serving"))
