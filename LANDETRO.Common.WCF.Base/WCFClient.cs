@@ -322,7 +322,8 @@ namespace LANDETRO.Common.WCF.Base
             for (int attempt = 0; ; attempt++)
             {
                 channel = duplexFactory != null ? duplexFactory.CreateChannel(new InstanceContext(callback)) : factory.CreateChannel();
-                if (Opened((ICommunicationObject)channel, factory.Endpoint.Binding.OpenTimeout))
+                TimeSpan timeout = factory.Endpoint.Binding.OpenTimeout;
+                if (Opened((ICommunicationObject)channel, attempt == 0 && timeout > FirstOpenTimeout ? FirstOpenTimeout : timeout))
                 {
                     break;
                 }
@@ -354,9 +355,16 @@ namespace LANDETRO.Common.WCF.Base
         }
 
         /// <summary>
+        /// How long the first open of a call's channel may take under Mono before a new channel is
+        /// tried; the second gets the binding's open timeout.
+        /// </summary>
+        private static readonly TimeSpan FirstOpenTimeout = TimeSpan.FromSeconds(10);
+
+        /// <summary>
         /// Opens the channel; false when it did not open in time. Under Mono the net.tcp transport
         /// waits without end for the answer to its preamble, which the service now and then never
-        /// reads: a new channel is then tried.
+        /// reads (its listener leaves a connection that came in just before it began to wait until
+        /// the next one comes): a new channel is then tried.
         /// </summary>
         private static bool Opened(ICommunicationObject channel, TimeSpan timeout)
         {
