@@ -16,11 +16,19 @@ namespace WebConsole.Tests
         private readonly string folder;
 
         public Site(Services services)
+            : this(services.Folder)
+        {
+        }
+
+        /// <summary>
+        /// The site with the client settings file of the given folder.
+        /// </summary>
+        public Site(string clientSettingsFolder)
         {
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", ".."));
             folder = Path.Combine(Path.GetTempPath(), "webconsole-site-" + Guid.NewGuid().ToString("N"));
             Copy(Path.Combine(root, "LANDETRO.SEP.UI.Web"), folder);
-            File.Copy(Path.Combine(services.Folder, "WCFClientSettings.xml"), Path.Combine(folder, "Settings", "WCFClientSettings.xml"), true);
+            File.Copy(Path.Combine(clientSettingsFolder, "WCFClientSettings.xml"), Path.Combine(folder, "Settings", "WCFClientSettings.xml"), true);
             Address = "http://127.0.0.1:" + Services.FreePort() + "/";
 
             var start = new ProcessStartInfo("mono",

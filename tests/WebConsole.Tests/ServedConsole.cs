@@ -1,0 +1,62 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Web.Script.Serialization;
+using Tests.Shared;
+using Xunit;
+
+namespace WebConsole.Tests
+{
+    /// <summary>
+    /// The console served by the IIS stand-in against the built plug-in host, run from a copy of its
+    /// folder (its endpoints on free ports of 127.0.0.1), with MariaDB and the directory started when
+    /// they don't answer: the console as ./start.sh serves it.
+    /// </summary>
+    public sealed class ServedConsole : IDisposable
+    {
+        private readonly Process host;
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "served-console-" + Guid.NewGuid().ToString("N"));
+
+        public ServedConsole()
+        {
+            TestEnvironment.StartIfSilent("SEP_DB_PORT", "3306", "scripts/mariadb.sh");
+            Assert.NotNull(Ldap.Url);
+            Settings = HostCopy.Make(folder);
+            host = HostCopy.Start(folder, TimeSpan.FromMinutes(3));
+            Site = new Site(Settings);
+        }
+
+        /// <summary>
+        /// The host copy's settings folder (its client settings file names its endpoints).
+        /// </summary>
+        public string Settings { get; }
+
+        internal Site Site { get; }
+
+        /// <summary>
+        /// Signs a directory user of scripts/ldap/sep.ldif in to the tenant sep.
+        /// </summary>
+        public void SignIn(string user)
+        {
+            var response = Site.Send("sep/Account/LoginUser", "UserName=" + user + "&Password=" + Uri.EscapeDataString("Passw0rd!"));
+            Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+            response.Dispose();
+        }
+
+        /// <summary>
+        /// Posts a JSON action of the tenant sep and reads its answer.
+        /// </summary>
+        public dynamic Post(string path, string form = "")
+        {
+            string body = Site.Read(Site.Send("sep/" + path, form, true));
+            return new JavaScriptSerializer().DeserializeObject(body);
+        }
+
+        public void Dispose()
+        {
+            Site.Dispose();
+            HostCopy.Stop(host, folder);
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Principal;
+using System.Threading;
+using LANDETRO.Common.WCF.Base;
+using LANDETRO.SEP.Core.NotificationServices.Base;
+using LANDETRO.SEP.UI.Gateway.Communication;
+using LANDETRO.SEP.WCF.Client;
+using Xunit;
+
+namespace WebConsole.Tests
+{
+    /// <summary>
+    /// The console's dashboards, reports and notifications, signed in through the served site.
+    /// </summary>
+    public class SignedInConsoleTests : IClassFixture<ServedConsole>, IDisposable
+    {
+        private readonly ServedConsole console;
+        private readonly IPrincipal previous = Thread.CurrentPrincipal;
+        private readonly string previousSettings = WCFEnvironment.ClientSettingsPath;
+
+        public SignedInConsoleTests(ServedConsole console)
+        {
+            this.console = console;
+            // This process reads the stores as the console's administrator does.
+            WCFEnvironment.ClientSettingsPath = console.Settings;
+            Thread.CurrentPrincipal = new GenericPrincipal(new FormsIdentity("aadmin", "Passw0rd!", "sep"), null);
+        }
+
+        public void Dispose()
+        {
+            Thread.CurrentPrincipal = previous;
+            WCFEnvironment.ClientSettingsPath = previousSettings;
+        }
+
+        [Fact]
+        public void TheNetworkStatusWidgetCountsTheDevicesTheConfigurationServiceHolds()
+        {
+            console.SignIn("aadmin");
+
+            dynamic widget = console.Post("Home/GetNetworkStatusWidgetData");
+
+            Assert.Equal("OK", widget["result"]);
+            int devices = new RemoteConfiguration("sep", null).CSDevices.Devices.Count;
+            Assert.Equal(devices, (int)widget["devicesGrouped"] + (int)widget["devicesNotGrouped"]);
+        }
+
+        [Fact]
+        public void AReportSavedThroughTheConsoleIsListedWithTheCustomReportsAndDeleted()
+        {
+            string name = "Computers-" + Guid.NewGuid().ToString("N");
+            console.SignIn("ssuper");
+
+            Assert.Equal("OK", console.Post("Reports/SaveReport_15", "ReportTypeId=15&Format=PDF&operation=Save&Name=" + name)["result"]);
+            dynamic report = ((object[])console.Post("Reports/GetTemplateReports", "templateCategory=Custom")["data"]).Cast<dynamic>().Single(r => r["Name"] == name);
+            Assert.Equal("SaveReport_15", report["Action"]);
+
+            Assert.Equal("OK", console.Post("Reports/DeleteReportCustomConfiguration", "reportGuid=" + report["ReportConfigId"])["result"]);
+            Assert.DoesNotContain(((object[])console.Post("Reports/GetTemplateReports", "templateCategory=Custom")["data"]).Cast<dynamic>(), r => r["Name"] == name);
+        }
+
+        [Fact]
+        public void ANotificationOfTheNotificationServiceIsListedAndDeletedThroughTheConsole()
+        {
+            string device = "webtest-" + Guid.NewGuid().ToString("N");
+            using (var service = new SEPClient<INotificationService, SEPFormsInspector>())
+            {
+                service.Client.CreateNotification(new NotificationData(NotificationCategory.Device, NotificationSource.System,
+                    new Dictionary<string, string>(), NotificationDetail.AgentDisconnected, string.Empty, device), "sep");
+            }
+
+            console.SignIn("ssuper");
+            // A row of the list stands for the notifications of one reason, each in its details.
+            Func<IEnumerable<Dictionary<string, object>>> listed = () => ((object[])console.Post("Notifications/GetNotifications", "notType=All")["data"]["TableRows"])
+                .Cast<Dictionary<string, object>>().SelectMany(row => ((object[])row["Details"]).Cast<Dictionary<string, object>>().Concat(new[] { row }))
+                .Where(n => n["AssociatedDevice"] is Dictionary<string, object> d && (string)d["Name"] == device);
+
+            var notification = Assert.Single(listed());
+            Assert.Equal("Agent Disconnected.", notification["Description"]);
+            Assert.Equal("OK", console.Post("Notifications/DeleteNotification", "notificationIDs=" + notification["Guid"])["status"]);
+            Assert.Empty(listed());
+        }
+    }
+}
