@@ -46,7 +46,7 @@ namespace LANDETRO.SEP.WCF.Client
         /// <summary>
         /// See WCFClient.WCFClient(object)
         /// </summary>
-        public SEPClient(object callback) : base(callback)
+        public SEPClient(object callback) : base(callback, Authentication.SEP_FORMS, ClientLifeTime.CreateClientForCall, null)
         {
         }
         /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Base;
@@ -35,7 +36,9 @@ namespace LANDETRO.SEP.WCF.Base
                 }
 
                 var callback = OperationContext.Current.GetCallbackChannel<T>();
-                ISEPDuplexSubscriber iTenant = callback as ISEPDuplexSubscriber;
+                // Mono's callback channels carry only the callback contract's own operations, not the
+                // inherited TenantName (calling it fails), so there the subscriber is not asked.
+                ISEPDuplexSubscriber iTenant = Type.GetType("Mono.Runtime") != null ? null : callback as ISEPDuplexSubscriber;
                 // they are registering to follow messages from their tenant,
                 // if they are super we let it go through
                 // if their CompanyName matches tenant, let it go through

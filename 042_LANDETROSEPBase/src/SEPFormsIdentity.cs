@@ -394,6 +394,7 @@ namespace LANDETRO.SEP.Base
             }
 
             this.name = name;
+            this.password = password;
             try
             {
                 authentication.Authenticate(name, password);
