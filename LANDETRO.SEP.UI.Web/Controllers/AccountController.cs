@@ -3,6 +3,7 @@ using System.Web.Mvc;
 using LANDETRO.SEP.UI.Controllers;
 using LANDETRO.SEP.UI.Gateway.Communication;
 using LANDETRO.SEP.UI.Helpers;
+using LANDETRO.SEP.UI.Models;
 using LANDETRO.SEP.UI.Models.Account;
 
 namespace LANDETRO.SEP.UI.Web.Controllers
@@ -41,7 +42,9 @@ namespace LANDETRO.SEP.UI.Web.Controllers
         [HttpGet]
         public ActionResult ChooseTenant()
         {
-            return View("ChooseTenant", AuthenticationHelper.GetSuperUserTenants());
+            // A user who is no super user has the one tenant signed in to.
+            return View("ChooseTenant", AuthenticationHelper.GetSuperUserTenants()
+                ?? new TenantsModel { Tenants = { new TenantModel { TenantName = AuthenticationHelper.ActiveTenant } } });
         }
 
         [HttpGet]
