@@ -151,7 +151,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         }
 
         /// <summary>
-        /// Reauthenticates with no explicit credentials (Authentication.None) and applies the same
+        /// Reauthenticates with no explicit credentials (the signed-in identity) and applies the same
         /// role check as Authenticate. The company argument is only logged.
         /// </summary>
         public SEPPrincipal RefreshAuthenticateClaims(string company = null)
@@ -168,7 +168,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
 
                 using (new RemoteInfo(RemoteObj + ".Authenticate()"))
                 {
-                    using (var serviceClient = new SEPClient<IAuthentication, SEPReauthFormsInspector>(Authentication.None))
+                    using (var serviceClient = new SEPClient<IAuthentication, SEPReauthFormsInspector>())
                     {
                         var identity = serviceClient.Client.Authenticate();
 

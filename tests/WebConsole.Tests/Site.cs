@@ -16,11 +16,17 @@ namespace WebConsole.Tests
         private readonly string folder;
 
         public Site(Services services)
+            : this(services.Folder)
+        {
+        }
+
+        /// <param name="settings">The folder of the client settings file the gateway reads.</param>
+        public Site(string settings)
         {
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", ".."));
             folder = Path.Combine(Path.GetTempPath(), "webconsole-site-" + Guid.NewGuid().ToString("N"));
             Copy(Path.Combine(root, "LANDETRO.SEP.UI.Web"), folder);
-            File.Copy(Path.Combine(services.Folder, "WCFClientSettings.xml"), Path.Combine(folder, "Settings", "WCFClientSettings.xml"), true);
+            File.Copy(Path.Combine(settings, "WCFClientSettings.xml"), Path.Combine(folder, "Settings", "WCFClientSettings.xml"), true);
             Address = "http://127.0.0.1:" + Services.FreePort() + "/";
 
             var start = new ProcessStartInfo("mono",
