@@ -67,5 +67,33 @@ namespace WebConsole.Tests
             Assert.Equal("OK", console.Post("Notifications/DeleteNotification", "notificationIDs=" + notification["Guid"])["status"]);
             Assert.Empty(listed());
         }
+
+        [Fact]
+        public void TheTenantChoiceOfAnAdministratorWhoIsNoSuperUserListsItsOneTenant()
+        {
+            console.SignIn("aadmin");
+            Assert.Contains("<li><a href=\"/sep\">sep</a></li>", Site.Read(console.Site.Send("sep/Account/ChooseTenant")));
+        }
+
+        /// <summary>
+        /// A directory user who is neither administrator nor super user is not signed in and is sent from the
+        /// administrators' pages to the sign-in page.
+        /// </summary>
+        [Fact]
+        public void APlainDirectoryUserIsRefusedTheAdministratorsPages()
+        {
+            using (var site = new Site(console.Settings))
+            {
+                Assert.Contains("<p class=\"result\">Invalid</p>", Site.Read(site.Send("sep/Account/LoginUser", "UserName=jdoe&Password=Passw0rd!")));
+                foreach (string page in new[] { "/Groups/Index", "/Settings/RolesPermissions" })
+                {
+                    using (var refused = site.Send("sep" + page))
+                    {
+                        Assert.Equal(System.Net.HttpStatusCode.Found, refused.StatusCode);
+                        Assert.Equal("/sep/Account/Logon", new Uri(refused.ResponseUri, refused.Headers["Location"]).AbsolutePath);
+                    }
+                }
+            }
+        }
     }
 }
