@@ -293,6 +293,23 @@ namespace LANDETRO.Common.WCF.Base
             return FactoryCache.GetOrAdd(key, k => CreateFactory(mode, duplex));
         }
 
+        /// <summary>
+        /// Aborts the channel; under Mono that disposes its factory's transport too, so the factory
+        /// is dropped and the next channel gets a new one.
+        /// </summary>
+        private void Abort(ICommunicationObject channel, Authentication mode)
+        {
+            channel.Abort();
+            ChannelFactory<TChannel> dropped;
+            if (!useFactoryCache)
+            {
+                ownFactories.TryRemove(mode, out dropped);
+                return;
+            }
+
+            FactoryCache.TryRemove(string.Join("|", address, binding, mode, callback != null), out dropped);
+        }
+
         private ChannelFactory<TChannel> CreateFactory(Authentication mode, bool duplex)
         {
             var endpointAddress = new EndpointAddress(address);
@@ -316,11 +333,11 @@ namespace LANDETRO.Common.WCF.Base
 
         private TChannel CreateChannel(Authentication mode)
         {
-            ChannelFactory<TChannel> factory = GetFactory(mode);
-            var duplexFactory = factory as DuplexChannelFactory<TChannel>;
             TChannel channel;
             for (int attempt = 0; ; attempt++)
             {
+                ChannelFactory<TChannel> factory = GetFactory(mode);
+                var duplexFactory = factory as DuplexChannelFactory<TChannel>;
                 channel = duplexFactory != null ? duplexFactory.CreateChannel(new InstanceContext(callback)) : factory.CreateChannel();
                 TimeSpan timeout = factory.Endpoint.Binding.OpenTimeout;
                 if (Opened((ICommunicationObject)channel, attempt == 0 && timeout > FirstOpenTimeout ? FirstOpenTimeout : timeout))
@@ -328,7 +345,7 @@ namespace LANDETRO.Common.WCF.Base
                     break;
                 }
 
-                ((ICommunicationObject)channel).Abort();
+                Abort((ICommunicationObject)channel, mode);
                 if (attempt > 0)
                 {
                     throw new TimeoutException("The channel to " + factory.Endpoint.Address + " did not open");
@@ -346,7 +363,7 @@ namespace LANDETRO.Common.WCF.Base
                 }
                 catch (Exception)
                 {
-                    ((ICommunicationObject)channel).Abort();
+                    Abort((ICommunicationObject)channel, mode);
                     throw;
                 }
             }
@@ -459,10 +476,11 @@ namespace LANDETRO.Common.WCF.Base
                 TChannel channel = null;
                 bool kept = KeepsChannel;
                 IPrincipal previous = Thread.CurrentPrincipal;
+                Authentication mode = inspectorMode;
                 try
                 {
                     SetCallerIdentity();
-                    Authentication mode = GetCallMode();
+                    mode = GetCallMode();
                     if (kept)
                     {
                         lock (channelLock)
@@ -501,7 +519,7 @@ namespace LANDETRO.Common.WCF.Base
                     }
                     else if (channel != null && (!kept || ((ICommunicationObject)channel).State == CommunicationState.Faulted))
                     {
-                        ((ICommunicationObject)channel).Abort();
+                        Abort((ICommunicationObject)channel, mode);
                     }
 
                     bool unreachable = error is EndpointNotFoundException || error is ServerTooBusyException
