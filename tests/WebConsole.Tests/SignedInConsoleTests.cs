@@ -12,7 +12,7 @@ using Xunit;
 namespace WebConsole.Tests
 {
     /// <summary>
-    /// The console's dashboards and notifications, signed in through the served site.
+    /// The console's areas, signed in through the served site.
     /// </summary>
     public class SignedInConsoleTests : IClassFixture<ServedConsole>, IDisposable
     {
@@ -44,6 +44,20 @@ namespace WebConsole.Tests
             Assert.Equal("OK", widget["result"]);
             int devices = new RemoteConfiguration("sep", null).CSDevices.Devices.Count;
             Assert.Equal(devices, (int)widget["devicesGrouped"] + (int)widget["devicesNotGrouped"]);
+        }
+
+        [Fact]
+        public void AReportSavedThroughTheConsoleIsListedWithTheCustomReportsAndDeleted()
+        {
+            string name = "Computers-" + Guid.NewGuid().ToString("N");
+            console.SignIn("ssuper");
+
+            Assert.Equal("OK", console.Post("Reports/SaveReport_15", "ReportTypeId=15&Format=PDF&operation=Save&Name=" + name)["result"]);
+            dynamic report = ((object[])console.Post("Reports/GetTemplateReports", "templateCategory=Custom")["data"]).Cast<dynamic>().Single(r => r["Name"] == name);
+            Assert.Equal("SaveReport_15", report["Action"]);
+
+            Assert.Equal("OK", console.Post("Reports/DeleteReportCustomConfiguration", "reportGuid=" + report["ReportConfigId"])["result"]);
+            Assert.DoesNotContain(((object[])console.Post("Reports/GetTemplateReports", "templateCategory=Custom")["data"]).Cast<dynamic>(), r => r["Name"] == name);
         }
 
         [Fact]
