@@ -78,7 +78,8 @@ namespace PEU.Tests
 
         /// <summary>
         /// The device with antivirus moves into the group where antivirus is on: the agent
-        /// deployment plug-in queues the job that installs antivirus on it.
+        /// deployment plug-in queues the job that installs antivirus on it (among other jobs it may
+        /// queue for the device).
         /// </summary>
         [Fact]
         public void DeviceMovedIntoAnAntivirusGroupQueuesItsAntivirusDeployment()
@@ -98,7 +99,8 @@ namespace PEU.Tests
             {
                 SEPJob queued = WaitFor(
                     () => jobs.Client.GetAllJobs(PEUHost.Tenant).Where(t => t.JobType == SEPJobType.InstallSubagent).Select(t => jobs.Client.GetJob(t))
-                        .FirstOrDefault(j => j != null && j.JobArguments.DeviceName == host.MovingDeviceName),
+                        .FirstOrDefault(j => j != null && j.JobArguments.DeviceName == host.MovingDeviceName
+                            && (j.JobArguments as SEPJobChangeServiceArgs)?.ServicesTypes.Contains(SEPPEUServiceType.Antivirus) == true),
                     j => j != null,
                     TimeSpan.FromSeconds(60));
 
