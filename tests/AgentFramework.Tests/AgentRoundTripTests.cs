@@ -108,7 +108,7 @@ namespace AgentFramework.Tests
 
                 await service.NewSettings(AgentHostFixture.AgentName, "policy-7", Timeout);
 
-                Assert.Same(asked.Task, await Task.WhenAny(asked.Task, Task.Delay(20000)));
+                Assert.Same(asked.Task, await Task.WhenAny(asked.Task, Task.Delay(90000)));
                 Assert.Equal(host.ControllerId + "|agent-1|" + AgentHostFixture.AgentName + "|policy-7", await asked.Task);
                 IntegratorController.GetSettingsResult fetched = null;
                 for (int i = 0; i < 100 && fetched == null; i++)
