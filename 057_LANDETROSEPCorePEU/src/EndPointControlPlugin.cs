@@ -152,8 +152,13 @@ namespace LANDETRO.SEP.Core.PEU
             // therefore reach the callback while the cache is still being built; the Lazy creates
             // the cache on whichever access comes first.
             controllerManager = new SEPClient<IControllerManager, SEPFormsInspector>(this.controllerCallback);
-            // The callback is subscribed when the client's channel opens: open it now.
-            controllerManager.Client.Register(true, null);
+            // The callback is subscribed when the client's channel opens: open it now, once the
+            // controller manager answers.
+            for (int attempt = 0; ; attempt++)
+            {
+                try { controllerManager.Client.Register(true, null); break; }
+                catch (Exception ex) when (attempt < 30) { Common.Utilities.Logger.Warn("Init: controller manager not reached: {0}", Category, ex.Message); System.Threading.Thread.Sleep(2000); }
+            }
             // Reading Value here forces the policy cache to be created during Start.
             this.policyCache.Value.PoliciesChangedGrouped += OnPoliciesChanged;
             Common.Utilities.Logger.Info("Init: <<", Category);
