@@ -304,7 +304,8 @@ namespace StandInAgent
                     freeSpace = (ulong)d.AvailableFreeSpace,
                     volumeName = d.VolumeLabel
                 }).ToList(),
-                networkAdapterConfiguration = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces().Select(n => new AgentFramework.WMI.NetworkAdapterConfiguration()
+                // adapters with an address, as an agent reports its IP-enabled ones: an empty list reaches the store as none
+                networkAdapterConfiguration = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces().Where(n => n.GetIPProperties().UnicastAddresses.Count > 0).Select(n => new AgentFramework.WMI.NetworkAdapterConfiguration()
                 {
                     description = n.Description,
                     macAddress = n.GetPhysicalAddress().ToString(),
