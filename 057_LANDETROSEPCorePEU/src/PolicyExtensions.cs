@@ -29,6 +29,12 @@ namespace LANDETRO.SEP.Core.PEU
                 case ScanOccurrence.Daily:
                     dueDate = CalculateDueDateForTime(policySchedule.Time);
                     break;
+                case ScanOccurrence.WeekDays:
+                    // the next Monday to Friday at Time
+                    dueDate = CalculateDueDateForTime(policySchedule.Time);
+                    while (dueDate.DayOfWeek == DayOfWeek.Saturday || dueDate.DayOfWeek == DayOfWeek.Sunday)
+                        dueDate = dueDate.AddDays(1);
+                    break;
                 case ScanOccurrence.Weekly:
                     var enumDays = policySchedule.DaysOfWeek;
 

@@ -57,6 +57,14 @@ namespace PEU.Tests
         }
 
         [Fact]
+        public void WeekDaysRunsOnTheNextMondayToFriday()
+        {
+            DateTime next = DateTime.Today.AddDays(1);
+            while (next.DayOfWeek == DayOfWeek.Saturday || next.DayOfWeek == DayOfWeek.Sunday) next = next.AddDays(1);
+            Assert.Equal(next, Make(ScanOccurrence.WeekDays, Midnight).GetNextScheduledDate());
+        }
+
+        [Fact]
         public void MonthlyRunsOnTheFirstOrLastChosenWeekdayOfTheMonth()
         {
             DateTime now = DateTime.Now;
