@@ -24,7 +24,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="deviceName">Specified device</param>
         /// <returns>Anti virus dashboard tab model for device</returns>
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult GetAVDeviceTabInfo(string deviceName)
         {
             return CallHandlingJsonException(() =>
@@ -39,7 +39,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="deviceName">Select node name</param>
         /// <returns>Json result</returns>
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true )]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult UpdateAVDefinitions(List<string> deviceName)
         {
             return CallHandlingJsonException(() =>
@@ -57,7 +57,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <returns></returns>
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult GetAVDashboardTableInfo()
         {
             return CallHandlingJsonException(() =>
@@ -72,7 +72,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <returns></returns>
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult GetAVDashboardChartInfo()
         {
             return CallHandlingJsonException(() =>
@@ -87,7 +87,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <returns></returns>
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult GetAVDashboardLineChartInfo()
         {
             return CallHandlingJsonException(() =>
@@ -103,7 +103,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="deviceNames">Devices names</param>
         /// <returns>Json result</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult StartFullAVScan(List<string> deviceNames)
         {
             return CallHandlingJsonException(() =>
@@ -123,7 +123,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="deviceNames">Devices names</param>
         /// <returns>Json result</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult StartQuickAVScan(List<string> deviceNames)
         {
             return CallHandlingJsonException(() =>
@@ -143,7 +143,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="actionItems"></param>
         /// <returns>Json result</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult AVRescanThreat(List<AVActionModel> actionItems)
         {
             return CallHandlingJsonException(() =>
@@ -171,7 +171,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="actionItems"></param>
         /// <returns>Json result</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult AVRestoreFile(List<AVActionModel> actionItems)
         {
             return CallHandlingJsonException(() =>
@@ -200,7 +200,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="actionItems"></param>
         /// <returns>Json result</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult AVDeleteThreat(List<AVActionModel> actionItems)
         {
             return CallHandlingJsonException(() =>
@@ -228,7 +228,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="daldarioId">Specified daldario ID</param>
         /// <returns>Threat card model</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult GetThreatInfo(string daldarioId)
         {
             return CallHandlingJsonException(() =>
@@ -243,7 +243,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="threatName">Specified threat</param>
         /// <returns>Threat card Infected devices model</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsAntiVirus)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult GetInfectedDevices(string threatName)
         {
             return CallHandlingJsonException(() =>

@@ -21,7 +21,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// Partial view with Dashboard 
         /// </summary>
         /// <returns>Partial view as action result </returns>
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsPatchManagement)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult DashboardPM()
         {
             return PartialView("DashboardPM", new PatchManagementDashboardPageModel());
@@ -31,7 +31,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// Partial view with Anti Virus Dashboard 
         /// </summary>
         /// <returns>Partial view as action result </returns>
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsPatchManagement)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult DashboardAV()
         {
             return PartialView("DashboardAV", new AntiVirusDashboardPageModel());
@@ -41,7 +41,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// Partial view with Endpoint Control Dashboard 
         /// </summary>
         /// <returns>Partial view as action result </returns>
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsEndpointControl)]
+        [ALRADEXAuthorize(UIPermissionType.ManageEndPointControl)]
         public ActionResult DashboardEPS()
         {
             return PartialView("DashboardEPS", new Models.Dashboard.EndpointControl.Page.EndpointControlDashboardModel());

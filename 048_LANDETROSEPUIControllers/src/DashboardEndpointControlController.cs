@@ -22,7 +22,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <returns>True or False</returns>
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsEndpointControl)]
+        [ALRADEXAuthorize(UIPermissionType.ManageEndPointControl)]
         public ActionResult GetEPSServiceInfo()
         {
             return CallHandlingJsonException(() =>
@@ -44,7 +44,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="id">Alert id</param>
         /// <returns>The model alert card</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsEndpointControl)]
+        [ALRADEXAuthorize(UIPermissionType.ManageEndPointControl)]
         public ActionResult GetAlertCardInfo(Int32 id)
         {
             return CallHandlingJsonException(() =>
@@ -63,7 +63,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="deviceName">Specified device</param>
         /// <returns>Endpoint control device tab info</returns>
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsEndpointControl)]
+        [ALRADEXAuthorize(UIPermissionType.ManageEndPointControl)]
         public ActionResult GetECDeviceTabInfo(string deviceName)
         {
             return CallHandlingJsonException(() =>
@@ -78,7 +78,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="deviceAlertIds">Alert IDs to hide </param>
         /// <returns>JSon result</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsEndpointControl)]
+        [ALRADEXAuthorize(UIPermissionType.ManageEndPointControl)]
         public ActionResult HideDeviceAlerts(List<int> deviceAlertIds)
         {
             return CallHandlingJsonException(() =>
@@ -100,7 +100,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <returns>The model for Dashboad Chart</returns>
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsEndpointControl)]
+        [ALRADEXAuthorize(UIPermissionType.ManageEndPointControl)]
         public ActionResult GetDeviceControlChartInfo()
         {
             return CallHandlingJsonException(() =>
@@ -114,7 +114,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <returns>The model for Dashboad Table</returns>
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsEndpointControl)]
+        [ALRADEXAuthorize(UIPermissionType.ManageEndPointControl)]
         public ActionResult GetAlertTableInfo()
         {
             return CallHandlingJsonException(() =>
@@ -130,7 +130,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <returns>The model for Dashboad Chart</returns>
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsEndpointControl)]
+        [ALRADEXAuthorize(UIPermissionType.ManageEndPointControl)]
         public ActionResult GetDeviceControlLineChartInfo()
         {
             return CallHandlingJsonException(() =>
@@ -140,7 +140,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsEndpointControl)]
+        [ALRADEXAuthorize(UIPermissionType.ManageEndPointControl)]
         public ActionResult GetRequestCodeInfo(string requestKey)
         {
             return CallHandlingJsonException(() =>
@@ -151,7 +151,7 @@ namespace LANDETRO.SEP.UI.Controllers
 
         [HttpPost]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
-        [ALRADEXAuthorize(UIPermissionType.UIDashboardsEndpointControl)]
+        [ALRADEXAuthorize(UIPermissionType.ManageEndPointControl)]
         public ActionResult GetTempAccessKey(TempAccessKeyStructure keyStructure)
         {
             return CallHandlingJsonException(() =>

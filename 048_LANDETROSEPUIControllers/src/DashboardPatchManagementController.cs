@@ -15,7 +15,7 @@ namespace LANDETRO.SEP.UI.Controllers
     /// </summary>
     public class DashboardPatchManagementController : AuthorizationController
     {
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetPatchesAndUpdates()
         {
@@ -30,7 +30,7 @@ namespace LANDETRO.SEP.UI.Controllers
                     }, JsonRequestBehavior.AllowGet));
         }
 
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetPatchesAndUpdatesForDevice(string deviceName)
         {
@@ -43,7 +43,7 @@ namespace LANDETRO.SEP.UI.Controllers
                     }, JsonRequestBehavior.AllowGet));
         }
 
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetDeviceCardPatchTabInfo(string deviceName)
         {
@@ -56,7 +56,7 @@ namespace LANDETRO.SEP.UI.Controllers
                     }, JsonRequestBehavior.AllowGet));
         }
 
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetPatchInstallChartData()
         {
@@ -69,7 +69,7 @@ namespace LANDETRO.SEP.UI.Controllers
                     }, JsonRequestBehavior.AllowGet));
         }
 
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetPatchinfo(string encodedPid)
         {
@@ -85,7 +85,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult ForceScanEntireNetwork()
         {
             return CallHandlingJsonException(
@@ -102,7 +102,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult InstallPatchUpdatesForDevices(List<string> encodedPids, List<string> deviceHostNames, PatchStatusModel status)
         {
             return CallHandlingJsonException(
@@ -142,7 +142,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult InstallPatchUpdatesForGroups(List<string> encodedPids, List<string> groupGuids)
         {
             return CallHandlingJsonException(
@@ -185,7 +185,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult UninstallPatchUpdate(string encodedPid, List<string> deviceHostNames, PatchStatusModel status)
         {
             return CallHandlingJsonException(
@@ -224,7 +224,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult UninstallPatchUpdateForGroups(string encodedPid, List<string> groupGuids)
         {
             return CallHandlingJsonException(
@@ -270,7 +270,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult IgnorePatchUpdatesForDevices(List<string> encodedPids, List<string> deviceHostNames, PatchStatusModel status)
         {
             return CallHandlingJsonException(
@@ -324,7 +324,7 @@ namespace LANDETRO.SEP.UI.Controllers
             });
         }
 
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult IgnorePatchUpdatesForGroups(List<string> encodedPids, List<string> groupGuids)
         {
             return CallHandlingJsonException(
@@ -367,7 +367,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult ApprovePatchUpdatesForDevices(List<string> encodedPids, List<string> deviceHostNames, PatchStatusModel status)
         {
             return CallHandlingJsonException(
@@ -420,7 +420,7 @@ namespace LANDETRO.SEP.UI.Controllers
         }
 
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.GuardPatchManagementDashboardAndCard)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult ApprovePatchUpdatesForGroups(List<string> encodedPids, List<string> groupGuids)
         {
             return CallHandlingJsonException(
