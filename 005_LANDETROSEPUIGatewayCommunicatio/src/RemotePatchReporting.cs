@@ -107,7 +107,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
             // client created inside.
             return SingletonManagement.RemoteFuncCall(() =>
             {
-                using (var client = new SEPClient<IPatchReporting, SEPReauthFormsInspector>(Authentication.Windows))
+                using (var client = new SEPClient<IPatchReporting, SEPReauthFormsInspector>(Authentication.Forms))
                 {
                     return client.Client.GetPatchesInfo(patchSearch);
                 }
@@ -123,7 +123,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
 
             return SingletonManagement.RemoteFuncCall(() =>
             {
-                using (var client = new SEPClient<IPatchReporting, SEPReauthFormsInspector>(Authentication.Windows))
+                using (var client = new SEPClient<IPatchReporting, SEPReauthFormsInspector>(Authentication.Forms))
                 {
                     return client.Client.GetPatchInfoForDevice(patchSearch, hostName);
                 }
@@ -139,7 +139,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
 
             return SingletonManagement.RemoteFuncCall(() =>
             {
-                using (var client = new SEPClient<IPatchReporting, SEPReauthFormsInspector>(Authentication.Windows))
+                using (var client = new SEPClient<IPatchReporting, SEPReauthFormsInspector>(Authentication.Forms))
                 {
                     return client.Client.GetPatchesStatus();
                 }
@@ -171,7 +171,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
 
             return SingletonManagement.RemoteFuncCall(() =>
             {
-                using (var client = new SEPClient<IPatchReporting, SEPReauthFormsInspector>(Authentication.Windows))
+                using (var client = new SEPClient<IPatchReporting, SEPReauthFormsInspector>(Authentication.Forms))
                 {
                     return client.Client.GetPatchesInfoForDevice(deviceName);
                 }
