@@ -109,5 +109,31 @@ namespace WebConsole.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// The antivirus dashboard lists, for a tenant administrator, the detections the antivirus store holds that
+        /// are quarantined, blocked or unprocessed (a deleted one is not), and counts them in its status chart.
+        /// </summary>
+        [Fact]
+        public void TheAntivirusDashboardListsAndCountsTheDetectionsTheStoreHolds()
+        {
+            string host = "webtest-" + Guid.NewGuid().ToString("N");
+            using (var store = new SEPClient<LANDETRO.SEP.Store.API.IAntivirusStore, SEPFormsInspector>())
+            {
+                foreach (var location in new[] { LANDETRO.SEP.Store.Base.StorageLocation.Quarantine, LANDETRO.SEP.Store.Base.StorageLocation.Deleted })
+                {
+                    store.Client.AddEntry(new LANDETRO.SEP.Store.Base.AntivirusEntry { HostName = host, DaldarioId = Guid.NewGuid().ToString(), VirusName = "Win.Test." + location,
+                        StorageLocation = location, DateFound = DateTime.UtcNow, LastCheckDatabase = DateTime.UtcNow }, "sep");
+                }
+            }
+
+            console.SignIn("aadmin");
+
+            var rows = ((object[])console.Post("DashboardAntiVirus/GetAVDashboardTableInfo")["devices"]["TableThreatsRows"]).Cast<Dictionary<string, object>>();
+            var row = Assert.Single(rows, r => (string)r["DeviceName"] == host);
+            Assert.Equal("Win.Test.Quarantine", row["Name"]);
+            Assert.Equal("Quarantined", row["Status_Str"]);
+            Assert.True((int)console.Post("DashboardAntiVirus/GetAVDashboardChartInfo")["donut"]["StatusDonut"]["TotalQuarantined"] >= 1);
+        }
     }
 }
