@@ -302,7 +302,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <returns>The <see cref="ActionResult"/>.</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.HomePatchManagementWidget)]
+        [ALRADEXAuthorize(UIPermissionType.ManagePatchManagement)]
         public ActionResult GetPatchManagementData()
         {
             return CallHandlingJsonException(() =>
@@ -316,7 +316,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <returns>The <see cref="ActionResult"/>.</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.HomeAntivirusWidget)]
+        [ALRADEXAuthorize(UIPermissionType.ManageAntiVirus)]
         public ActionResult GetAntivirusWidgetData()
         {
             return CallHandlingJsonException(() =>
@@ -331,7 +331,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <returns>The <see cref="ActionResult"/>.</returns>
         [HttpPost]
-        [ALRADEXAuthorize(UIPermissionType.HomeEndPointControlWidget)]
+        [ALRADEXAuthorize(UIPermissionType.ManageEndPointControl)]
         public ActionResult GetEndPointControlWidgetData()
         {
             return CallHandlingJsonException(() =>
