@@ -323,10 +323,11 @@ namespace LANDETRO.SEP.UI.Helpers
                 case ServiceTypeModel.EndPointControl:
                     status = IsServiceEnabled(svcType);
                     break;
+                case ServiceTypeModel.AssetTracking:
                 case ServiceTypeModel.OperatingSystemAndSoftware:
                     status = IsServiceEnabled(svcType);
                     break;
-                // Only the four listed service types are supported; any other type, including
+                // Only the five listed service types are supported; any other type, including
                 // Unknown, throws NotImplementedException. Each supported case just asks whether
                 // any group currently has that service enabled.
                 default:

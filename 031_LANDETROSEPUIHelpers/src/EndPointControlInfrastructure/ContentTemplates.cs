@@ -76,12 +76,12 @@ namespace LANDETRO.SEP.UI.Helpers.EndPointControlInfrastructure
         /// </summary>
         static ContentTemplates()
         {
-            uiContentTemplatesFilename = HttpContext.Current.Server.MapPath("~\\Content\\xml\\ContentTemplates.xml");
+            uiContentTemplatesFilename = HttpContext.Current.Server.MapPath("~/Content/xml/ContentTemplates.xml");
             programDataContentTemplatesFilename = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "LANDETRO", "AlraDex",
                 "Content Templates", "xml", "ContentTemplates.xml");
             pathToProgramDataDictionaries = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "LANDETRO",
                 "AlraDex", "Content Templates", "Dictionaries");
-            pathToUIDictionaries = HttpContext.Current.Server.MapPath("~\\Content\\dictionaries");
+            pathToUIDictionaries = HttpContext.Current.Server.MapPath("~/Content/dictionaries");
             _notLoaded = true;
             Templates = new List<ContentTemplateModel>();
         }
