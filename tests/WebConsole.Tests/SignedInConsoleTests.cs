@@ -109,5 +109,26 @@ namespace WebConsole.Tests
                 }
             }
         }
+
+        [Fact]
+        public void AnAntivirusPolicySavedThroughTheConsoleIsReadBackFromTheConsoleAndTheConfigurationService()
+        {
+            console.SignIn("aadmin");
+            string group = console.Post("Groups/AddGroup", "grpName=av-" + Guid.NewGuid().ToString("N") + "&parentGrpGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID)["Record"];
+            dynamic inherited = console.Post("AVPolicy/GetGrpPolicySettings", "grpGuid=" + group)["SettingsModel"];
+            Assert.True(inherited["InheritFromParent"]);
+
+            Assert.Equal("OK", console.Post("AVPolicy/SaveGrpPolicySettings", "grpGuid=" + group + "&InheritFromParent=false&Enabled=" + inherited["Enabled"]
+                + "&UseQuarantineDayLimit=true&QuarantineDayLimit=45&CheckForUpdatesEveryHourInterval=3")["Result"]);
+
+            dynamic saved = console.Post("AVPolicy/GetGrpPolicySettings", "grpGuid=" + group)["SettingsModel"];
+            Assert.False(saved["InheritFromParent"]);
+            Assert.Equal(45, saved["QuarantineDayLimit"]);
+            var relation = new RemoteConfiguration("sep", null).FindGroupPolicyRelation("sep", group, LANDETRO.SEP.Core.ConfigurationService.Base.Service.AntiVirus);
+            var policy = (LANDETRO.SEP.Core.ConfigurationService.Base.Policies.AntivirusPolicy)relation.Policies.Last();
+            Assert.Equal(saved["Guid"], policy.Guid);
+            Assert.Equal(3, policy.PeriodicUpdateCheckInterval);
+            Assert.Equal("OK", console.Post("Groups/DeleteGroup", "grpGuid=" + group)["Result"]);
+        }
     }
 }
