@@ -517,8 +517,10 @@ namespace LANDETRO.Common.WCF.Base
                         // A fault leaves the channel usable; under Mono an abort would take its factory along.
                         Close((ICommunicationObject)channel);
                     }
-                    else if (channel != null && (!kept || ((ICommunicationObject)channel).State == CommunicationState.Faulted))
+                    else if (channel != null && (!kept || error is TimeoutException || ((ICommunicationObject)channel).State == CommunicationState.Faulted))
                     {
+                        // A kept channel whose call timed out is not used again (Mono leaves it open, and a reply the
+                        // service could not send may have left its session unreadable).
                         Abort((ICommunicationObject)channel, mode);
                     }
 
