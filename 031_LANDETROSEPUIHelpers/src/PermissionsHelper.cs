@@ -195,9 +195,14 @@ namespace LANDETRO.SEP.UI.Helpers
                 {
                     return true;
                 }
-                // Claims are reloaded for the active tenant before the check, so grants changed
-                // since sign-in take effect here.
-                AuthenticationHelper.RefreshAuthenticationClaimsForThisTenant();
+                // Claims are reloaded for the active tenant once a request, before its first check, so grants
+                // changed since sign-in take effect here (a page's group tree checks each group many times).
+                var request = System.Web.HttpContext.Current;
+                if (request == null || request.Items[Category] == null)
+                {
+                    AuthenticationHelper.RefreshAuthenticationClaimsForThisTenant();
+                    if (request != null) request.Items[Category] = true;
+                }
 
                 SEPPrincipal mainThreadPrincipal = Thread.CurrentPrincipal as SEPPrincipal;
                 // A claim value with no tab throws IndexOutOfRangeException once it matches the
