@@ -35,12 +35,14 @@ namespace WebConsole.Tests
         internal Site Site { get; }
 
         /// <summary>
-        /// Signs a directory user of scripts/ldap/sep.ldif in to the tenant sep.
+        /// Signs a directory user of scripts/ldap/sep.ldif in to the tenant sep and opens the page the sign-in leads to.
         /// </summary>
         public void SignIn(string user)
         {
             var response = Site.Send("sep/Account/LoginUser", "UserName=" + user + "&Password=" + Uri.EscapeDataString("Passw0rd!"));
             Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+            // The page it leads to, as a browser follows it (the home page's first visit sets up the tenant's groups).
+            Site.Send(new Uri(response.ResponseUri, response.Headers["Location"]).AbsolutePath).Dispose();
             response.Dispose();
         }
 

@@ -137,10 +137,11 @@ namespace WebConsole.Tests
         }
 
         [Fact]
-        public void AnAntivirusPolicySavedThroughTheConsoleIsReadBackFromTheConsoleAndTheConfigurationService()
+        public void AGroupAndItsAntivirusPolicySavedThroughTheConsoleAreReadBackFromTheConsoleAndTheConfigurationService()
         {
             console.SignIn("aadmin");
             string group = console.Post("Groups/AddGroup", "grpName=av-" + Guid.NewGuid().ToString("N") + "&parentGrpGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID)["Record"];
+            Assert.Contains(new RemoteConfiguration("sep", null).CSGroups.Groups, g => g.Guid == group);
             dynamic inherited = console.Post("AVPolicy/GetGrpPolicySettings", "grpGuid=" + group)["SettingsModel"];
             Assert.True(inherited["InheritFromParent"]);
 
