@@ -16,7 +16,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="forceRefresh">The forceRefresh<see cref="bool"/>.</param>
         /// <returns>The <see cref="ActionResult"/>.</returns>
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.LicensingDialog)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult GetLicensingInfo(bool forceRefresh)
         {
             return CallHandlingJsonException(() =>
@@ -38,7 +38,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="password">The password<see cref="string"/>.</param>
         /// <returns>The <see cref="ActionResult"/>.</returns>
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.LicensingDialog)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult RegsiterLANDETROAccount(string username, string password)
         {
             return CallHandlingJsonException(() =>
@@ -56,7 +56,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="servicesSettings">The servicesSettings<see cref="List{LicensingServiceSettingModel}"/>.</param>
         /// <returns>The <see cref="ActionResult"/>.</returns>
         [Authorize]
-        [ALRADEXAuthorize(UIPermissionType.LicensingDialog)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult UpdateServicesSettings(List<LicensingServiceSettingModel> servicesSettings)
         {
             return CallHandlingJsonException(() =>

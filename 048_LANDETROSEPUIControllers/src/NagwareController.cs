@@ -20,7 +20,7 @@ namespace LANDETRO.SEP.UI.Controllers
 {
     public class NagwareController : AuthorizationController
     {
-        [AuthorizeAttribute, ALRADEXAuthorize(UIPermissionType.ModifyAll)]
+        [AuthorizeAttribute, ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         public ActionResult GetNagwareMessages()
         {
             return CallHandlingJsonException(() =>

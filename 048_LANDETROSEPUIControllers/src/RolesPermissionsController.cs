@@ -24,7 +24,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// Returns a Json object with a list of all the roles defined in the policy family
         /// List of RoleModel
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetAllRoles()
         {
@@ -45,7 +45,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// Returns a Json object with a list of the permissions of the given role
         /// List of PermissionModel
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetPermissionsForRole(string roleGuid)
         {
@@ -66,7 +66,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// Returns a Json object with a list of all the assignments of roles to users/groups defined in the policy family
         /// List of RoleAssignmentModel
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetAllRoleAssignments()
         {
@@ -86,7 +86,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns>
         /// Returns a Json object with the fail-safe flag
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult IsFailSafe()
         {
@@ -119,7 +119,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns>
         /// Returns a Json object with a reply to the performed action 
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         public ActionResult AddRoleAssignment(RoleAssignmentModel roleAssignment)
         {
             return this.CallHandlingJsonException(() =>
@@ -154,7 +154,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns>
         /// Returns a Json object with a reply to the performed action 
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         public ActionResult EditRoleAssignment(RoleAssignmentModel roleAssignment)
         {
             return this.CallHandlingJsonException(() =>
@@ -183,7 +183,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns>
         /// Returns a Json object with a reply to the performed action 
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         public ActionResult DeleteRoleAssignment(string objectGuid)
         {
             return this.CallHandlingJsonException(() =>
@@ -216,7 +216,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns>
         /// Returns a Json object with a reply to the performed action 
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         public ActionResult MoveAssignment(string grpGuid, bool moveUp)
         {
             return this.CallHandlingJsonException(() =>
@@ -241,7 +241,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns>
         /// Returns a Json object with a reply to the performed action 
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         public ActionResult RemoveRoleInAssignment(string objectGuid, string roleGuid)
         {
             return this.CallHandlingJsonException(() =>
@@ -264,7 +264,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns>
         /// Returns a Json object with a reply to the performed action 
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         public ActionResult AddRole(RoleModel role)
         {
             return this.CallHandlingJsonException(() =>
@@ -289,7 +289,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns>
         /// Returns a Json object with a reply to the performed action 
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         public ActionResult EditRole(RoleModel role)
         {
             return this.CallHandlingJsonException(() =>
@@ -319,7 +319,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <value>
         /// Returns a Json object with a reply to the performed action 
         /// </value>
-        [ALRADEXAuthorize(UIPermissionType.Admin)]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         public ActionResult DeleteRole(string guid)
         {
             return this.CallHandlingJsonException(() =>

@@ -26,7 +26,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns>
         /// Returns a Json object with a list of UserModel containing information about the matches
         /// </returns>
-        [ALRADEXAuthorize(UIPermissionType.Delegate)]
+        [ALRADEXAuthorize(UIPermissionType.ModifyPolicySettings)]
         public ActionResult SearchUser(string groupGuid, string pattern)
         {
             return this.CallHandlingJsonException(() =>
