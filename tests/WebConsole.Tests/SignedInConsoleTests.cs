@@ -157,5 +157,17 @@ namespace WebConsole.Tests
             Assert.Equal(3, policy.PeriodicUpdateCheckInterval);
             Assert.Equal("OK", console.Post("Groups/DeleteGroup", "grpGuid=" + group)["Result"]);
         }
+
+        /// <summary>
+        /// A tenant administrator opens the roles and permissions and the user search.
+        /// </summary>
+        [Fact]
+        public void ATenantAdministratorOpensTheRolesAndTheUserSearch()
+        {
+            console.SignIn("aadmin");
+
+            Assert.Equal("OK", console.Post("RolesPermissions/GetAllRoles")["result"]);
+            Assert.Equal("OK", console.Post("SearchForUser/SearchUser", "groupGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID + "&pattern=Ann")["result"]);
+        }
     }
 }
