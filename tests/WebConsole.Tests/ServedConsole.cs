@@ -35,15 +35,21 @@ namespace WebConsole.Tests
         internal Site Site { get; }
 
         /// <summary>
-        /// Signs a directory user of scripts/ldap/sep.ldif in to the tenant sep and opens the page the sign-in leads to.
+        /// Signs a directory user of scripts/ldap/sep.ldif in to the tenant sep.
         /// </summary>
         public void SignIn(string user)
         {
             var response = Site.Send("sep/Account/LoginUser", "UserName=" + user + "&Password=" + Uri.EscapeDataString("Passw0rd!"));
             Assert.Equal(HttpStatusCode.Found, response.StatusCode);
-            // The page it leads to, as a browser follows it (the home page's first visit sets up the tenant's groups).
-            Site.Send(new Uri(response.ResponseUri, response.Headers["Location"]).AbsolutePath).Dispose();
             response.Dispose();
+        }
+
+        /// <summary>
+        /// Opens the home page the sign-in leads to, as a browser follows it (its first visit sets up the tenant's groups).
+        /// </summary>
+        public void OpenHomePage()
+        {
+            Site.Send("sep").Dispose();
         }
 
         /// <summary>

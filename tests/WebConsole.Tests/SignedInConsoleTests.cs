@@ -128,6 +128,7 @@ namespace WebConsole.Tests
             }
 
             console.SignIn("aadmin");
+            console.OpenHomePage();
 
             var rows = ((object[])console.Post("DashboardAntiVirus/GetAVDashboardTableInfo")["devices"]["TableThreatsRows"]).Cast<Dictionary<string, object>>();
             var row = Assert.Single(rows, r => (string)r["DeviceName"] == host);
@@ -140,6 +141,7 @@ namespace WebConsole.Tests
         public void AGroupAndItsAntivirusPolicySavedThroughTheConsoleAreReadBackFromTheConsoleAndTheConfigurationService()
         {
             console.SignIn("aadmin");
+            console.OpenHomePage();
             string group = console.Post("Groups/AddGroup", "grpName=av-" + Guid.NewGuid().ToString("N") + "&parentGrpGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID)["Record"];
             Assert.Contains(new RemoteConfiguration("sep", null).CSGroups.Groups, g => g.Guid == group);
             dynamic inherited = console.Post("AVPolicy/GetGrpPolicySettings", "grpGuid=" + group)["SettingsModel"];
@@ -165,6 +167,7 @@ namespace WebConsole.Tests
         public void ATenantAdministratorOpensTheRolesAndTheUserSearch()
         {
             console.SignIn("aadmin");
+            console.OpenHomePage();
 
             Assert.Equal("OK", console.Post("RolesPermissions/GetAllRoles")["result"]);
             Assert.Equal("OK", console.Post("SearchForUser/SearchUser", "groupGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID + "&pattern=Ann")["result"]);
