@@ -46,18 +46,7 @@ namespace LANDETRO.SEP.UI.Helpers
         ViewActivityMonitor = 18,
         /// <summary>Can cancel and reorder pending Jobs.</summary>
         ManageJobs = 19,
-        Admin = 20,
         Create = 21,
-        Modify = 22,
-        Delegate = 23,
-        ModifyAll = 24,
-        LicensingDialog = 25,
-        UIDashboardsAntiVirus = 26,
-        UIDashboardsEndpointControl = 27,
-        UIDashboardsPatchManagement = 28,
-        GuardPatchManagementDashboardAndCard = 29,
-        HomeAntivirusWidget = 30,
-        HomeEndPointControlWidget = 31,
-        HomePatchManagementWidget = 32
+        Modify = 22
     }
 }
