@@ -46,10 +46,9 @@ namespace LANDETRO.SEP.UI.Helpers
                 DeviceTilesInfoModel deviceList = DevicesHelper.GetDeviceTilesInfoModel(groupGuid);
                 var segementDictionary = new Dictionary<ServiceTypeModel, GroupOverviewChartSegment>();
 
-                // Monitoring gets no segment; the second loop also skips Monitoring statuses, so
-                // no dictionary lookup for it can miss. Any other service value added to the enum
-                // must also be handled by IsServiceEnabled, which throws for unknown values.
-                foreach (ServiceTypeModel enumValue in Enum.GetValues(typeof (ServiceTypeModel)).Cast<ServiceTypeModel>().Where(x => x != ServiceTypeModel.Monitoring))
+                // A segment for each service IsServiceEnabled knows; the second loop skips the
+                // statuses of the services that have none.
+                foreach (ServiceTypeModel enumValue in new[] { ServiceTypeModel.AntiVirus, ServiceTypeModel.PatchManagement, ServiceTypeModel.AssetTracking, ServiceTypeModel.EndPointControl })
                 {
                     String serviceName = HelperBase.GetString("DeviceServiceStatusModel_Name_" + enumValue);
                     // Each segment starts with the group's total device count as its denominator;
@@ -67,7 +66,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 }
                 // populate enabled devices counts
                 foreach (DeviceServiceStatusModel svcStatus in deviceList.DevicesTileInfo.SelectMany(x => x.ServiceStats)
-                    .Where(x => x.ServiceNameType != ServiceTypeModel.AssetTracking && x.ServiceNameType != ServiceTypeModel.Monitoring))
+                    .Where(x => x.ServiceNameType != ServiceTypeModel.AssetTracking && segementDictionary.ContainsKey(x.ServiceNameType)))
                 {
                     // A device counts as enabled for a service when its agent reports Normal or
                     // NotInstalled. Example: 10 devices, 7 Normal, 1 NotInstalled, 2 in other
@@ -75,8 +74,6 @@ namespace LANDETRO.SEP.UI.Helpers
                     if (svcStatus.ServiceAgentStatus == ServiceStatusTypeModel.Normal ||
                         svcStatus.ServiceAgentStatus == ServiceStatusTypeModel.NotInstalled)
                     {
-                        // This lookup throws KeyNotFoundException if a status carries a service
-                        // type that received no segment in the first loop.
                         segementDictionary[svcStatus.ServiceNameType].EnabledDevicesCount++;
                     }
                 }

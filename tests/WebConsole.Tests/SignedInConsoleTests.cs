@@ -142,8 +142,10 @@ namespace WebConsole.Tests
         {
             console.SignIn("aadmin");
             console.OpenHomePage();
-            string group = console.Post("Groups/AddGroup", "grpName=av-" + Guid.NewGuid().ToString("N") + "&parentGrpGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID)["Record"];
+            string name = "av-" + Guid.NewGuid().ToString("N");
+            string group = console.Post("Groups/AddGroup", "grpName=" + name + "&parentGrpGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID)["Record"];
             Assert.Contains(new RemoteConfiguration("sep", null).CSGroups.Groups, g => g.Guid == group);
+            Assert.Equal(name, console.Post("Groups/GetOverviewChartData", "groupGuid=" + group)["Record"]["GroupName"]);
             dynamic inherited = console.Post("AVPolicy/GetGrpPolicySettings", "grpGuid=" + group)["SettingsModel"];
             Assert.True(inherited["InheritFromParent"]);
 
