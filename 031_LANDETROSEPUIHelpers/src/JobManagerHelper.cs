@@ -1188,11 +1188,11 @@ namespace LANDETRO.SEP.UI.Helpers
         /// <returns>Localized text for the placeholders, otherwise the device name</returns>
         private static string GetDeviceDescriptionForActivity(string deviceName)
         {
-            if (deviceName.Equals("[ALL_DEVICES_PLACEHOLDER]"))
+            if ("[ALL_DEVICES_PLACEHOLDER]".Equals(deviceName))
             {
                 return GetString("ActivityRowModel_AllDevices");
             }
-            if (deviceName.Equals("[ALL_GROUPS_PLACEHOLDER]"))
+            if ("[ALL_GROUPS_PLACEHOLDER]".Equals(deviceName))
             {
                 return GetString("ActivityRowModel_AllGroups");
             }

@@ -35,7 +35,14 @@ namespace LANDETRO.SEP.UI.Web.Controllers
         public ActionResult LoginUser(string username, string password, bool keepMeLoggedIn = false)
         {
             LogInfo("LoginUser [{0}] company [{1}]", username, Company);
-            string result = AuthenticationHelper.AuthenticateUser(username, password, keepMeLoggedIn, string.IsNullOrWhiteSpace(Company) ? null : Company);
+            // A sign-in that the setup or the upgrade asked for is a domain administrator's, and goes back there.
+            string setup = "true".Equals(Session["FromPostInstall"] as string) ? "PostInstall" : "true".Equals(Session["FromUpgrade"] as string) ? "Upgrade" : null;
+            string result = AuthenticationHelper.AuthenticateUser(username, password, keepMeLoggedIn, string.IsNullOrWhiteSpace(Company) ? null : Company, setup != null);
+            if (setup != null && result == AuthResult.Authenticated.ToString())
+            {
+                Session.Remove("From" + setup);
+                return Redirect("~/" + setup);
+            }
             return AfterSignIn(result, "Logon", new LogonModel());
         }
 

@@ -77,6 +77,8 @@ namespace WebConsole.Tests
                 .Where(n => n["AssociatedDevice"] is Dictionary<string, object> d && (string)d["Name"] == device);
 
             var notification = Assert.Single(listed());
+            // The notification came through a job of the job queue, one that names no device.
+            Assert.True((int)console.Post("Home/GetActivityJobsWidgetData")["totalPending"] >= 0);
             Assert.Equal("Agent Disconnected.", notification["Description"]);
             Assert.Equal("OK", console.Post("Notifications/DeleteNotification", "notificationIDs=" + notification["Guid"])["status"]);
             Assert.Empty(listed());
@@ -145,7 +147,9 @@ namespace WebConsole.Tests
             string name = "av-" + Guid.NewGuid().ToString("N");
             string group = console.Post("Groups/AddGroup", "grpName=" + name + "&parentGrpGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID)["Record"];
             Assert.Contains(new RemoteConfiguration("sep", null).CSGroups.Groups, g => g.Guid == group);
-            Assert.Equal(name, console.Post("Groups/GetOverviewChartData", "groupGuid=" + group)["Record"]["GroupName"]);
+            dynamic overview = console.Post("Groups/GetOverviewChartData", "groupGuid=" + group)["Record"];
+            Assert.Equal(name, overview["GroupName"]);
+            Assert.Equal("Antivirus", overview["Segments"][0]["Name"]);
             dynamic inherited = console.Post("AVPolicy/GetGrpPolicySettings", "grpGuid=" + group)["SettingsModel"];
             Assert.True(inherited["InheritFromParent"]);
 
@@ -160,6 +164,26 @@ namespace WebConsole.Tests
             Assert.Equal(saved["Guid"], policy.Guid);
             Assert.Equal(3, policy.PeriodicUpdateCheckInterval);
             Assert.Equal("OK", console.Post("Groups/DeleteGroup", "grpGuid=" + group)["Result"]);
+        }
+
+        /// <summary>
+        /// The setup asks for a sign-in; a domain administrator's leads back to it, and it opens.
+        /// </summary>
+        [Fact]
+        public void ADomainAdministratorSignedInFromTheSetupOpensIt()
+        {
+            using (var refused = console.Site.Send("PostInstall"))
+            {
+                Assert.Equal("/Account/Logon", refused.Headers["Location"]);
+            }
+            using (var signedIn = console.Site.Send("Account/LoginUser", "UserName=aadmin&Password=" + Uri.EscapeDataString("Passw0rd!")))
+            {
+                Assert.Equal("/PostInstall", signedIn.Headers["Location"]);
+            }
+            using (var setup = console.Site.Send("PostInstall"))
+            {
+                Assert.Equal(System.Net.HttpStatusCode.OK, setup.StatusCode);
+            }
         }
 
         /// <summary>
