@@ -187,16 +187,18 @@ namespace WebConsole.Tests
         }
 
         /// <summary>
-        /// A tenant administrator opens the roles and permissions and the user search.
+        /// A tenant administrator opens the roles and permissions, the user search and the licensing,
+        /// which shows the licence server's refusal.
         /// </summary>
         [Fact]
-        public void ATenantAdministratorOpensTheRolesAndTheUserSearch()
+        public void ATenantAdministratorOpensTheRolesTheUserSearchAndTheLicensing()
         {
             console.SignIn("aadmin");
             console.OpenHomePage();
 
             Assert.Equal("OK", console.Post("RolesPermissions/GetAllRoles")["result"]);
             Assert.Equal("OK", console.Post("SearchForUser/SearchUser", "groupGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID + "&pattern=Ann")["result"]);
+            Assert.Equal("failed", console.Post("Licensing/GetLicensingInfo", "forceRefresh=true")["model"]["AccountStatusClass"]);
         }
     }
 }
