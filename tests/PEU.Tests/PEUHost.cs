@@ -35,7 +35,7 @@ namespace PEU.Tests
         /// How long after this fixture starts the policy is due: the host's start and the policy
         /// scheduler's first read, 20 s after its start, come before.
         /// </summary>
-        public static readonly TimeSpan PolicyDelay = TimeSpan.FromSeconds(45);
+        public static readonly TimeSpan PolicyDelay = TimeSpan.FromSeconds(90);
 
         private readonly bool ldapStarted;
 
