@@ -58,7 +58,14 @@ namespace WebConsole.Tests
         public dynamic Post(string path, string form = "")
         {
             string body = Site.Read(Site.Send("sep/" + path, form, true));
-            return new JavaScriptSerializer().DeserializeObject(body);
+            try
+            {
+                return new JavaScriptSerializer().DeserializeObject(body);
+            }
+            catch (ArgumentException)
+            {
+                throw new Xunit.Sdk.XunitException(path + " answered no JSON: " + body.Substring(0, Math.Min(body.Length, 2000)));
+            }
         }
 
         public void Dispose()

@@ -167,6 +167,35 @@ namespace WebConsole.Tests
         }
 
         /// <summary>
+        /// A tenant administrator opens the roles and permissions, the user search and the licensing,
+        /// which shows the licence server's refusal.
+        /// </summary>
+        [Fact]
+        public void ATenantAdministratorOpensTheRolesTheUserSearchAndTheLicensing()
+        {
+            console.SignIn("aadmin");
+            console.OpenHomePage();
+
+            Assert.Equal("OK", console.Post("RolesPermissions/GetAllRoles")["result"]);
+            Assert.Equal("OK", console.Post("SearchForUser/SearchUser", "groupGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID + "&pattern=Ann")["result"]);
+            Assert.Equal("failed", console.Post("Licensing/GetLicensingInfo", "forceRefresh=true")["model"]["AccountStatusClass"]);
+        }
+    }
+
+    /// <summary>
+    /// The setup's sign-in, through a served console of its own: a domain administrator's sign-in names no
+    /// tenant, and the tenant administrators' tests sign the same directory user in to the tenant.
+    /// </summary>
+    public class SetupSignInTests : IClassFixture<ServedConsole>
+    {
+        private readonly ServedConsole console;
+
+        public SetupSignInTests(ServedConsole console)
+        {
+            this.console = console;
+        }
+
+        /// <summary>
         /// The setup asks for a sign-in; a domain administrator's leads back to it, and it opens.
         /// </summary>
         [Fact]
@@ -184,21 +213,6 @@ namespace WebConsole.Tests
             {
                 Assert.Equal(System.Net.HttpStatusCode.OK, setup.StatusCode);
             }
-        }
-
-        /// <summary>
-        /// A tenant administrator opens the roles and permissions, the user search and the licensing,
-        /// which shows the licence server's refusal.
-        /// </summary>
-        [Fact]
-        public void ATenantAdministratorOpensTheRolesTheUserSearchAndTheLicensing()
-        {
-            console.SignIn("aadmin");
-            console.OpenHomePage();
-
-            Assert.Equal("OK", console.Post("RolesPermissions/GetAllRoles")["result"]);
-            Assert.Equal("OK", console.Post("SearchForUser/SearchUser", "groupGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID + "&pattern=Ann")["result"]);
-            Assert.Equal("failed", console.Post("Licensing/GetLicensingInfo", "forceRefresh=true")["model"]["AccountStatusClass"]);
         }
     }
 }
