@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Web.Script.Serialization;
 using Tests.Shared;
@@ -64,8 +66,30 @@ namespace WebConsole.Tests
             }
             catch (ArgumentException)
             {
-                throw new Xunit.Sdk.XunitException(path + " answered no JSON: " + body.Substring(0, Math.Min(body.Length, 2000)));
+                throw new Xunit.Sdk.XunitException(path + " answered no JSON: " + body.Substring(0, Math.Min(body.Length, 2000)) + Environment.NewLine + HostErrors());
             }
+        }
+
+        /// <summary>
+        /// The last errors the host logged, each with the lines after it (the failure it names).
+        /// </summary>
+        private string HostErrors()
+        {
+            var errors = new List<string>();
+            foreach (string log in Directory.GetFiles(folder, "*.log"))
+            {
+                using (var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    string[] lines = reader.ReadToEnd().Split('\n');
+                    errors.AddRange(lines.Select((line, i) => new { line, i }).Where(l => l.line.Contains("[Error]"))
+                        .Select(l => string.Join("\n", lines.Skip(l.i).Take(4))));
+                }
+            }
+
+            // Each line reads "Category: yyyy-MM-dd HH:mm:ss.fff [Error] ...".
+            var time = new System.Text.RegularExpressions.Regex(@"\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d+");
+            errors = errors.OrderBy(error => time.Match(error).Value, StringComparer.Ordinal).ToList();
+            return "The host's last errors:\n" + string.Join("\n", errors.Skip(Math.Max(0, errors.Count - 12)));
         }
 
         public void Dispose()

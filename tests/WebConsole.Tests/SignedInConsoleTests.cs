@@ -12,7 +12,7 @@ using Xunit;
 namespace WebConsole.Tests
 {
     /// <summary>
-    /// The console's areas, signed in through the served site.
+    /// The tenant administrators' areas (and a plain directory user's refusal), signed in through the served site.
     /// </summary>
     public class SignedInConsoleTests : IClassFixture<ServedConsole>, IDisposable
     {
@@ -44,44 +44,6 @@ namespace WebConsole.Tests
             Assert.Equal("OK", widget["result"]);
             int devices = new RemoteConfiguration("sep", null).CSDevices.Devices.Count;
             Assert.Equal(devices, (int)widget["devicesGrouped"] + (int)widget["devicesNotGrouped"]);
-        }
-
-        [Fact]
-        public void AReportSavedThroughTheConsoleIsListedWithTheCustomReportsAndDeleted()
-        {
-            string name = "Computers-" + Guid.NewGuid().ToString("N");
-            console.SignIn("ssuper");
-
-            Assert.Equal("OK", console.Post("Reports/SaveReport_15", "ReportTypeId=15&Format=PDF&operation=Save&Name=" + name)["result"]);
-            dynamic report = ((object[])console.Post("Reports/GetTemplateReports", "templateCategory=Custom")["data"]).Cast<dynamic>().Single(r => r["Name"] == name);
-            Assert.Equal("SaveReport_15", report["Action"]);
-
-            Assert.Equal("OK", console.Post("Reports/DeleteReportCustomConfiguration", "reportGuid=" + report["ReportConfigId"])["result"]);
-            Assert.DoesNotContain(((object[])console.Post("Reports/GetTemplateReports", "templateCategory=Custom")["data"]).Cast<dynamic>(), r => r["Name"] == name);
-        }
-
-        [Fact]
-        public void ANotificationOfTheNotificationServiceIsListedAndDeletedThroughTheConsole()
-        {
-            string device = "webtest-" + Guid.NewGuid().ToString("N");
-            using (var service = new SEPClient<INotificationService, SEPFormsInspector>())
-            {
-                service.Client.CreateNotification(new NotificationData(NotificationCategory.Device, NotificationSource.System,
-                    new Dictionary<string, string>(), NotificationDetail.AgentDisconnected, string.Empty, device), "sep");
-            }
-
-            console.SignIn("ssuper");
-            // A row of the list stands for the notifications of one reason, each in its details.
-            Func<IEnumerable<Dictionary<string, object>>> listed = () => ((object[])console.Post("Notifications/GetNotifications", "notType=All")["data"]["TableRows"])
-                .Cast<Dictionary<string, object>>().SelectMany(row => ((object[])row["Details"]).Cast<Dictionary<string, object>>().Concat(new[] { row }))
-                .Where(n => n["AssociatedDevice"] is Dictionary<string, object> d && (string)d["Name"] == device);
-
-            var notification = Assert.Single(listed());
-            // The notification came through a job of the job queue, one that names no device.
-            Assert.True((int)console.Post("Home/GetActivityJobsWidgetData")["totalPending"] >= 0);
-            Assert.Equal("Agent Disconnected.", notification["Description"]);
-            Assert.Equal("OK", console.Post("Notifications/DeleteNotification", "notificationIDs=" + notification["Guid"])["status"]);
-            Assert.Empty(listed());
         }
 
         [Fact]
@@ -179,6 +141,69 @@ namespace WebConsole.Tests
             Assert.Equal("OK", console.Post("RolesPermissions/GetAllRoles")["result"]);
             Assert.Equal("OK", console.Post("SearchForUser/SearchUser", "groupGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID + "&pattern=Ann")["result"]);
             Assert.Equal("failed", console.Post("Licensing/GetLicensingInfo", "forceRefresh=true")["model"]["AccountStatusClass"]);
+        }
+    }
+
+    /// <summary>
+    /// The super user's areas, through a served console of its own: the tenant administrators' tests above
+    /// don't share a host or a session with them.
+    /// </summary>
+    public class SuperUserConsoleTests : IClassFixture<ServedConsole>, IDisposable
+    {
+        private readonly ServedConsole console;
+        private readonly IPrincipal previous = Thread.CurrentPrincipal;
+        private readonly string previousSettings = WCFEnvironment.ClientSettingsPath;
+
+        public SuperUserConsoleTests(ServedConsole console)
+        {
+            this.console = console;
+            // This process writes to the stores as the console's administrator does.
+            WCFEnvironment.ClientSettingsPath = console.Settings;
+            Thread.CurrentPrincipal = new GenericPrincipal(new FormsIdentity("aadmin", "Passw0rd!", "sep"), null);
+        }
+
+        public void Dispose()
+        {
+            Thread.CurrentPrincipal = previous;
+            WCFEnvironment.ClientSettingsPath = previousSettings;
+        }
+
+        [Fact]
+        public void AReportSavedThroughTheConsoleIsListedWithTheCustomReportsAndDeleted()
+        {
+            string name = "Computers-" + Guid.NewGuid().ToString("N");
+            console.SignIn("ssuper");
+
+            Assert.Equal("OK", console.Post("Reports/SaveReport_15", "ReportTypeId=15&Format=PDF&operation=Save&Name=" + name)["result"]);
+            dynamic report = ((object[])console.Post("Reports/GetTemplateReports", "templateCategory=Custom")["data"]).Cast<dynamic>().Single(r => r["Name"] == name);
+            Assert.Equal("SaveReport_15", report["Action"]);
+
+            Assert.Equal("OK", console.Post("Reports/DeleteReportCustomConfiguration", "reportGuid=" + report["ReportConfigId"])["result"]);
+            Assert.DoesNotContain(((object[])console.Post("Reports/GetTemplateReports", "templateCategory=Custom")["data"]).Cast<dynamic>(), r => r["Name"] == name);
+        }
+
+        [Fact]
+        public void ANotificationOfTheNotificationServiceIsListedAndDeletedThroughTheConsole()
+        {
+            string device = "webtest-" + Guid.NewGuid().ToString("N");
+            using (var service = new SEPClient<INotificationService, SEPFormsInspector>())
+            {
+                service.Client.CreateNotification(new NotificationData(NotificationCategory.Device, NotificationSource.System,
+                    new Dictionary<string, string>(), NotificationDetail.AgentDisconnected, string.Empty, device), "sep");
+            }
+
+            console.SignIn("ssuper");
+            // A row of the list stands for the notifications of one reason, each in its details.
+            Func<IEnumerable<Dictionary<string, object>>> listed = () => ((object[])console.Post("Notifications/GetNotifications", "notType=All")["data"]["TableRows"])
+                .Cast<Dictionary<string, object>>().SelectMany(row => ((object[])row["Details"]).Cast<Dictionary<string, object>>().Concat(new[] { row }))
+                .Where(n => n["AssociatedDevice"] is Dictionary<string, object> d && (string)d["Name"] == device);
+
+            var notification = Assert.Single(listed());
+            // The notification came through a job of the job queue, one that names no device.
+            Assert.True((int)console.Post("Home/GetActivityJobsWidgetData")["totalPending"] >= 0);
+            Assert.Equal("Agent Disconnected.", notification["Description"]);
+            Assert.Equal("OK", console.Post("Notifications/DeleteNotification", "notificationIDs=" + notification["Guid"])["status"]);
+            Assert.Empty(listed());
         }
     }
 
