@@ -12,18 +12,17 @@ using Xunit;
 namespace WebConsole.Tests
 {
     /// <summary>
-    /// The tenant administrators' areas (and a plain directory user's refusal), signed in through the served site.
+    /// Tests through a served console; this process reads and writes the stores as the console's administrator does.
     /// </summary>
-    public class SignedInConsoleTests : IClassFixture<ServedConsole>, IDisposable
+    public abstract class ServedConsoleTests : IDisposable
     {
-        private readonly ServedConsole console;
+        protected readonly ServedConsole console;
         private readonly IPrincipal previous = Thread.CurrentPrincipal;
         private readonly string previousSettings = WCFEnvironment.ClientSettingsPath;
 
-        public SignedInConsoleTests(ServedConsole console)
+        protected ServedConsoleTests(ServedConsole console)
         {
             this.console = console;
-            // This process reads the stores as the console's administrator does.
             WCFEnvironment.ClientSettingsPath = console.Settings;
             Thread.CurrentPrincipal = new GenericPrincipal(new FormsIdentity("aadmin", "Passw0rd!", "sep"), null);
         }
@@ -32,6 +31,17 @@ namespace WebConsole.Tests
         {
             Thread.CurrentPrincipal = previous;
             WCFEnvironment.ClientSettingsPath = previousSettings;
+        }
+    }
+
+    /// <summary>
+    /// The tenant administrators' areas (and a plain directory user's refusal), signed in through the served site.
+    /// </summary>
+    public class SignedInConsoleTests : ServedConsoleTests, IClassFixture<ServedConsole>
+    {
+        public SignedInConsoleTests(ServedConsole console)
+            : base(console)
+        {
         }
 
         [Fact]
@@ -148,24 +158,11 @@ namespace WebConsole.Tests
     /// The super user's areas, through a served console of its own: the tenant administrators' tests above
     /// don't share a host or a session with them.
     /// </summary>
-    public class SuperUserConsoleTests : IClassFixture<ServedConsole>, IDisposable
+    public class SuperUserConsoleTests : ServedConsoleTests, IClassFixture<ServedConsole>
     {
-        private readonly ServedConsole console;
-        private readonly IPrincipal previous = Thread.CurrentPrincipal;
-        private readonly string previousSettings = WCFEnvironment.ClientSettingsPath;
-
         public SuperUserConsoleTests(ServedConsole console)
+            : base(console)
         {
-            this.console = console;
-            // This process writes to the stores as the console's administrator does.
-            WCFEnvironment.ClientSettingsPath = console.Settings;
-            Thread.CurrentPrincipal = new GenericPrincipal(new FormsIdentity("aadmin", "Passw0rd!", "sep"), null);
-        }
-
-        public void Dispose()
-        {
-            Thread.CurrentPrincipal = previous;
-            WCFEnvironment.ClientSettingsPath = previousSettings;
         }
 
         [Fact]
