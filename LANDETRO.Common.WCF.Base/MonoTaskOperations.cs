@@ -5,6 +5,7 @@ namespace LANDETRO.Common.WCF.Base
     using System.Reflection;
     using System.Runtime.Remoting;
     using System.Runtime.Remoting.Messaging;
+    using System.Runtime.Serialization;
     using System.ServiceModel.Channels;
     using System.ServiceModel.Description;
     using System.ServiceModel.Dispatcher;
@@ -106,9 +107,39 @@ namespace LANDETRO.Common.WCF.Base
         /// Also gives a fault reply its request's action: Mono's duplex client takes a message whose
         /// action is none of the contract's messages (as a typed fault's is) for a callback, and the
         /// caller waits out its timeout; its client finds the fault's detail type by the detail itself.
+        /// A typed fault whose detail is an exception goes without the detail's inner exception: the
+        /// serializer does not know the inner exception's type (a NullReferenceException, say), Mono's
+        /// reply then fails to write, no reply is sent, and the caller waits out its timeout.
         /// </summary>
-        private class DispatchBehavior : IEndpointBehavior, IDispatchMessageInspector
+        private class DispatchBehavior : IEndpointBehavior, IDispatchMessageInspector, IErrorHandler
         {
+            public bool HandleError(Exception error)
+            {
+                return false;
+            }
+
+            public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
+            {
+                var fe = error as System.ServiceModel.FaultException;
+                var detail = fe == null ? null : fe.GetType().GetProperty("Detail")?.GetValue(fe) as Exception;
+                if (fault != null || detail == null || detail.InnerException == null)
+                {
+                    return;
+                }
+
+                var context = new StreamingContext(StreamingContextStates.All);
+                var info = new SerializationInfo(detail.GetType(), new FormatterConverter());
+                var sent = new SerializationInfo(detail.GetType(), new FormatterConverter());
+                detail.GetObjectData(info, context);
+                foreach (SerializationEntry entry in info)
+                {
+                    sent.AddValue(entry.Name, entry.Name == "InnerException" ? null : entry.Value, entry.ObjectType);
+                }
+
+                object copy = Activator.CreateInstance(detail.GetType(), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { sent, context }, null);
+                fault = Message.CreateMessage(version, MessageFault.CreateFault(fe.Code, fe.Reason, copy), fe.Action);
+            }
+
             public object AfterReceiveRequest(ref Message request, System.ServiceModel.IClientChannel channel, System.ServiceModel.InstanceContext instanceContext)
             {
                 return request.Headers.Action;
@@ -137,6 +168,7 @@ namespace LANDETRO.Common.WCF.Base
             public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
             {
                 endpointDispatcher.DispatchRuntime.MessageInspectors.Add(this);
+                endpointDispatcher.ChannelDispatcher.ErrorHandlers.Add(this);
                 foreach (DispatchOperation operation in endpointDispatcher.DispatchRuntime.Operations)
                 {
                     OperationDescription description = endpoint.Contract.Operations.Find(operation.Name);

@@ -51,6 +51,21 @@ namespace WCF.Tests
             }
         }
 
+        /// <summary>
+        /// As the controller manager's fault for an unexpected failure: no reason, and an inner
+        /// exception of a type the detail's serializer does not know.
+        /// </summary>
+        [Fact]
+        public void TypedFaultWithAnInnerExceptionReachesADuplexCaller()
+        {
+            using (new PublishedServices(true, typeof(TenantPublisher)))
+            using (var client = new WCFClient<ITenantPublisher, SEPFormsInspector>(new RoundTripTests.TenantCallback(), Authentication.System, ClientLifeTime.CreateClientForCall, null))
+            {
+                var fault = Assert.Throws<FaultException<SEPWCFException>>(() => client.Client.Echo(null));
+                Assert.Equal((int)SEPWCFErrorType.TenantNotFound, fault.Detail.GetMessageEventLogID());
+            }
+        }
+
         [Fact]
         public void CallbackCallsBackOnItsClientWhileTheCallThatCausedItWaits()
         {

@@ -77,7 +77,8 @@ namespace WCF.Tests
         {
             if (string.IsNullOrEmpty(text))
             {
-                throw new FaultException<SEPWCFException>(new SEPWCFException(SEPWCFErrorType.TenantNotFound), "empty");
+                // null: as the fault of an unexpected failure, no reason and the failure as the detail's inner exception
+                throw new FaultException<SEPWCFException>(new SEPWCFException(SEPWCFErrorType.TenantNotFound, text == null ? new System.NullReferenceException() : null), text == null ? "" : "empty");
             }
 
             return text;
