@@ -20,7 +20,7 @@ namespace LANDETRO.Common.WCF.Base
     /// channel according to the lifetime, puts the credentials' identity on the thread while it runs,
     /// and is tried again up to numRetries times, retryTimeout milliseconds apart, while the service
     /// can't be reached; a connection the service resets (Mono's net.tcp service now and then resets a
-    /// new one before it reads the request) is tried again at least once. A client of a publishing
+    /// new one before it reads the request) is tried again at once, at least once. A client of a publishing
     /// contract (IPublisher) registers when its channel opens, subscribing its callback if it has
     /// one, and unregisters on Dispose.
     /// </summary>
@@ -533,7 +533,9 @@ namespace LANDETRO.Common.WCF.Base
                     }
 
                     Logger.Warn("Call {0}.{1} failed, retry {2} of {3}: {4}", Category, typeof(TChannel).Name, method.Name, attempt + 1, numRetries, error.Message);
-                    Thread.Sleep(TimeSpan.FromMilliseconds(retryTimeout));
+                    // A reset connection is tried again at once: the service runs, it only dropped the
+                    // request unread (the wait between tries is for a service that can't be reached).
+                    Thread.Sleep(reset ? TimeSpan.Zero : TimeSpan.FromMilliseconds(retryTimeout));
                 }
                 finally
                 {
