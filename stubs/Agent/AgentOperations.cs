@@ -239,8 +239,9 @@ namespace StandInAgent
                 return answer != null && answer.flags != (int)MessageFlags.ExceptionMessageFlag
                     && ProtoBufDataSerializer.Deserialize<GetSettingsResult>(answer.data ?? new byte[0]).settings != null;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                client.WriteLog("settings not fetched: " + ex.Message);
                 return false;
             }
         }

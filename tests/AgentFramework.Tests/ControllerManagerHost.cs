@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -41,6 +42,12 @@ namespace AgentFramework.Tests
         private readonly CancellationTokenSource cts = new CancellationTokenSource();
         private Task run;
         private bool? enrolled;
+        private readonly List<string> agentLog = new List<string>();
+
+        /// <summary>
+        /// The host copy's and the stand-in agent's last log lines when the agent did not enroll (else empty).
+        /// </summary>
+        public string Failure { get; private set; } = "";
 
         private void Start()
         {
@@ -75,6 +82,7 @@ namespace AgentFramework.Tests
             // No reports of its own: this client is a subscriber of the controller manager's callbacks,
             // which Mono's duplex channel crosses with the client's own calls.
             Agent.Operations.Reports = false;
+            Agent.Log = line => { lock (agentLog) { agentLog.Add(DateTime.UtcNow.ToString("HH:mm:ss.fff ") + line); } };
             run = Agent.RunAsync(cts.Token);
         }
 
@@ -87,8 +95,18 @@ namespace AgentFramework.Tests
             if (!enrolled.HasValue)
             {
                 enrolled = false;
-                Start();
-                enrolled = Eventually(check, 240);
+                try
+                {
+                    Start();
+                    enrolled = Eventually(check, 240);
+                }
+                finally
+                {
+                    if (!enrolled.Value)
+                    {
+                        Failure = LastLines();
+                    }
+                }
             }
             return enrolled.Value;
         }
@@ -110,12 +128,37 @@ namespace AgentFramework.Tests
             return true;
         }
 
+        /// <summary>
+        /// The last lines the host copy's controller manager, its wrapper and its clients logged (the copy's
+        /// folder is kept), and the stand-in agent's last lines.
+        /// </summary>
+        private string LastLines()
+        {
+            // Each line reads "Category: yyyy-MM-dd HH:mm:ss.fff [Level] ..."; each plug-in's domain logs to a file of its own.
+            var time = new Regex(@"\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d+");
+            var hostLines = new List<string>();
+            foreach (string log in Directory.GetFiles(folder, "*.log"))
+            {
+                using (var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    hostLines.AddRange(reader.ReadToEnd().Split('\n').Where(l => Regex.IsMatch(l, @"^(Controller|CommServerHost|WCFClient)|\[Error\]")));
+                }
+            }
+            hostLines = hostLines.OrderBy(l => time.Match(l).Value, StringComparer.Ordinal).ToList();
+            lock (agentLog)
+            {
+                return "\nThe host's last log lines (" + folder + "):\n" + string.Join("\n", hostLines.Skip(Math.Max(0, hostLines.Count - 40)))
+                    + "\nThe stand-in agent's last log lines:\n" + string.Join("\n", agentLog.Skip(Math.Max(0, agentLog.Count - 20)));
+            }
+        }
+
         public void Dispose()
         {
             cts.Cancel();
             client?.Dispose();
             try { run?.Wait(TimeSpan.FromSeconds(5)); } catch (AggregateException) { }
-            global::Tests.Shared.HostCopy.Stop(host, folder);
+            // The copy of a host whose agent did not enroll stays, with its logs.
+            global::Tests.Shared.HostCopy.Stop(host, enrolled == false ? null : folder);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace AgentFramework.Tests
         public ControllerManagerTests(ControllerManagerHost fx)
         {
             this.fx = fx;
-            Assert.True(fx.Enrolled(Enrolled), "the stand-in agent did not enroll");
+            Assert.True(fx.Enrolled(Enrolled), "the stand-in agent did not enroll" + fx.Failure);
         }
 
         private bool Enrolled()

@@ -16,7 +16,7 @@ namespace AgentFramework.Tests
         {
             Assert.StartsWith("LDAP://", global::Tests.Shared.Ldap.Url);
             Assert.True(fx.Enrolled(() => fx.Manager.ConnectedConcentrators.TryGetValue(fx.TenantKey, out var controllers)
-                && controllers.Any(c => c.Guid == fx.ControllerId.ToString())), "the stand-in agent did not connect");
+                && controllers.Any(c => c.Guid == fx.ControllerId.ToString())), "the stand-in agent did not connect" + fx.Failure);
         }
 
         [Fact]
