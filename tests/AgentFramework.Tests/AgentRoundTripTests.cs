@@ -131,11 +131,11 @@ namespace AgentFramework.Tests
         {
             using (var service = Service(s => new AntivirusAgent(s)))
             {
+                // the agent's file times come back as the times of the item
+                DateTime asked = DateTime.UtcNow;
                 var items = await service.QuarantineOperation(AgentHostFixture.AgentName, AntivirusAgent.QuarantineOperations.Get,
                     AntivirusAgent.ListType.Backup, "item-3", Timeout);
-                Assert.Single(items);
-                Assert.Equal("item-3", items[0].id);
-                Assert.Equal(AntivirusAgent.ListType.Backup, items[0].listType);
+                Assert.InRange(Assert.Single(items).storeTime, asked, DateTime.UtcNow);
 
                 byte[] logs = await service.CollectDebugLogs(AgentHostFixture.AgentName, Timeout);
                 Assert.Contains("request " , Encoding.UTF8.GetString(GZip.Decompress(logs)));

@@ -136,12 +136,15 @@ namespace AgentFramework.Tests
         }
 
         /// <summary>
-        /// The concentrator's user search answers with a list (the directory's users it finds).
+        /// The concentrator's user search answers with the directory's user the pattern names.
         /// </summary>
         [Fact]
         public async Task User_search_is_answered_by_the_concentrator()
         {
-            Assert.NotNull(await fx.Wrapper.SearchForUser("*", 10, fx.ControllerId));
+            Assert.StartsWith("LDAP://", global::Tests.Shared.Ldap.Url);
+            FoundUser user = Assert.Single(await fx.Wrapper.SearchForUser("John*", 10, fx.ControllerId));
+            Assert.Equal(new[] { "John Doe", "John", "Doe" }, new[] { user.Name, user.FirstName, user.LastName });
+            Assert.False(user.IsGroup);
         }
 
         /// <summary>
