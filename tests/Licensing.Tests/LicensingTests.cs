@@ -100,6 +100,62 @@ namespace Licensing.Tests
         }
 
         /// <summary>
+        /// The licence refresh: the caller's account is read again from the server, so a licence the
+        /// server now lists as cancelled is no longer valid (until then the stored answer holds).
+        /// </summary>
+        [Fact]
+        public async Task ResetReadsTheAccountAgain()
+        {
+            var server = PaidServer();
+            var service = new LicensingWith(server);
+            Assert.True(service.Init(folder));
+            try
+            {
+                ILicensingInfo licensing = service;
+                Assert.Equal(ReturnCode.Success, (await licensing.ValidateUserAsync("admin@acme.test", "secret")).Code);
+                server.Licence.BillingStatus = RegistrationBillingStatus.Cancelled;
+                Assert.True(licensing.IsValidLicense(ServiceCode.PatchManagement, Tenant));
+                licensing.ResetAccountInfo();
+                Assert.False(licensing.IsValidLicense(ServiceCode.PatchManagement, Tenant));
+            }
+            finally
+            {
+                service.UnInit();
+            }
+        }
+
+        /// <summary>
+        /// No failed connection for the caller's account after the server answered, one once the
+        /// account has failed to reach the server.
+        /// </summary>
+        [Fact]
+        public async Task FailedConnectionIsTold()
+        {
+            var service = new LicensingWith(PaidServer());
+            Assert.True(service.Init(folder));
+            try
+            {
+                ILicensingInfo licensing = service;
+                Assert.Equal(ReturnCode.Success, (await licensing.ValidateUserAsync("admin@acme.test", "secret")).Code);
+                Assert.False(licensing.IsFailedToConnectWithLANDETRO());
+                service.Accounts.Get(Tenant).FailedConnectUnicornStartDate = DateTime.Now;
+                Assert.True(licensing.IsFailedToConnectWithLANDETRO());
+            }
+            finally
+            {
+                service.UnInit();
+            }
+        }
+
+        /// <summary>
+        /// A server that accepts the registration and lists a paid licence of patch management.
+        /// </summary>
+        private static AnsweringServer PaidServer()
+        {
+            return new AnsweringServer { Licence = new License { Id = 7, Product = new Product { ProductCode = ServiceCode.PatchManagement.ToString() }, BillingStatus = RegistrationBillingStatus.Paid, DeviceCount = 25, StartDate = DateTime.Now.AddDays(-10), EndDate = DateTime.Now.AddDays(300) } };
+        }
+
+        /// <summary>
         /// A caller whose tenant can't be told is refused before the server is asked.
         /// </summary>
         [Fact]
