@@ -187,7 +187,7 @@ namespace LANDETRO.SEP.Core.PEU
         }
 
         /// <summary>
-        /// Only policies whose ServiceType is AccessorService are forwarded. For each one, every
+        /// Only endpoint-control policies (ServiceType EndPointControl) are forwarded. For each one, every
         /// device in the policy's group for its tenant is told the policy Guid. Added and Modified
         /// lists are handled the same way, and either may be null.
         /// </summary>
@@ -205,7 +205,7 @@ namespace LANDETRO.SEP.Core.PEU
                     {
                         var curGroupId = polListForGroup.Key;
 
-                        foreach (var policy in polListForGroup.Value.Where(a => a.ServiceType == Service.AccessorService))
+                        foreach (var policy in polListForGroup.Value.Where(a => a.ServiceType == Service.EndPointControl))
                         {
                             var devices = policyCache.Value.GetDevicesForGroup(curGroupId, policy.TenantName);
 
@@ -237,7 +237,7 @@ namespace LANDETRO.SEP.Core.PEU
                     {
                         var curGroupId = polListForGroup.Key;
 
-                        foreach (var policy in polListForGroup.Value.Where(a => a.ServiceType == Service.AccessorService))
+                        foreach (var policy in polListForGroup.Value.Where(a => a.ServiceType == Service.EndPointControl))
                         {
                             var devices = policyCache.Value.GetDevicesForGroup(curGroupId, policy.TenantName);
 
@@ -293,7 +293,7 @@ namespace LANDETRO.SEP.Core.PEU
                 Common.Utilities.Logger.Info("{0} {1}", Category, val.Key, val.Value);
             }
 
-            ret = new NotificationData(category, NotificationSource.SecurityEndpoint, args, notificationId);
+            ret = new NotificationData(category, NotificationSource.EndPointControl, args, notificationId);
 
             Common.Utilities.Logger.Info("---CreateNotificationData()", Category);
             return ret;

@@ -1,11 +1,14 @@
 // Stands in for what an agent and its concentrator send on their own: enrollment, the agent's settings and
 // licence requests, antivirus infections and status, endpoint-control device plugs and logs; each made
-// from what the stand-in is given (its settings, the files in the folders it watches).
+// from what the stand-in is given (its settings, the files in the folders it watches, the endpoint-control
+// policy it fetched).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using AgentFramework;
 using IntegratorController;
 
@@ -53,7 +56,8 @@ namespace StandInAgent
 
         /// <summary>
         /// What the agent asks once it runs: its settings (11/2), its antivirus and endpoint-control
-        /// licences (11/3, 11/4), and its antivirus status (15/3); true when all were answered.
+        /// licences (11/3, 11/4), and its antivirus status (15/3); true when all were answered. Its
+        /// endpoint-control policy (18/1) it fetches as on a new-settings notice.
         /// </summary>
         public bool ReportStart()
         {
@@ -64,6 +68,7 @@ namespace StandInAgent
                 lock (FetchedSettings) { FetchedSettings[MasterAgentService] = ProtoBufDataSerializer.Deserialize<GetSettingsResult>(settings.data ?? new byte[0]); }
             }
             answered &= settings.flags != (int)MessageFlags.ExceptionMessageFlag;
+            NewSettings(EndPointSecurityService, 1, (byte)3, new NewSettingsParameters());
             var av = client.SendAgentRequest(0, MasterAgentService, 3, AgentId, AgentName, new byte[0]);
             var epc = client.SendAgentRequest(0, MasterAgentService, 4, AgentId, AgentName, new byte[0]);
             answered &= av.flags != (int)MessageFlags.ExceptionMessageFlag && epc.flags != (int)MessageFlags.ExceptionMessageFlag;
@@ -122,13 +127,38 @@ namespace StandInAgent
                     productId = "",
                     productSerial = "",
                     productName = Path.GetFileName(file),
-                    policyGuid = ""
+                    policyGuid = RuleFor(IntegratorEndPointSecurity.AgentLogsEntry.DeviceCategory.StorageDevices, IntegratorEndPointSecurity.AgentLogsEntry.DevicePort.USB)
                 };
                 client.SendAgentRequest(3, EndPointSecurityService, 2, AgentId, AgentName, ProtoBufDataSerializer.Serialize(entry));
                 var logs = new IntegratorEndPointSecurity.AgentLogs();
                 logs.entries.Add(entry);
                 client.SendAgentRequest(3, EndPointSecurityService, 3, AgentId, AgentName, ProtoBufDataSerializer.Serialize(logs));
                 client.WriteLog("device plugged: " + Path.GetFileName(file));
+            }
+        }
+
+        /// <summary>
+        /// The rule of the endpoint-control policy last fetched (18/1) that controls the device's category
+        /// or port: the guid its _PolicySettings.xml names; empty where the agent was given none.
+        /// </summary>
+        private string RuleFor(IntegratorEndPointSecurity.AgentLogsEntry.DeviceCategory category, IntegratorEndPointSecurity.AgentLogsEntry.DevicePort port)
+        {
+            GetSettingsResult fetched;
+            lock (FetchedSettings)
+            {
+                if (!FetchedSettings.TryGetValue(EndPointSecurityService, out fetched) || fetched.settings == null)
+                {
+                    return "";
+                }
+            }
+            byte[] zipped = ProtoBufDataSerializer.Deserialize<IntegratorEndPointSecurity.EndPointSecuritySettings>(fetched.settings).zippedconfig;
+            using (var zip = new ZipArchive(new MemoryStream(zipped)))
+            using (Stream xml = zip.GetEntry("_PolicySettings.xml").Open())
+            {
+                XElement policy = XDocument.Load(xml).Root.Element("Policy");
+                string categories = (string)policy.Element("ControlledDeviceCategories").Attribute("deviceCategory") ?? "";
+                string ports = (string)policy.Element("ControlledPorts").Attribute("ports") ?? "";
+                return categories.ElementAtOrDefault((int)category) == '1' || ports.ElementAtOrDefault((int)port) == '1' ? (string)policy.Attribute("guid") : "";
             }
         }
 

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using LANDETRO.Common.WCF.Base;
+using LANDETRO.SEP.Core.ConfigurationService.Base;
+using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.ConfigurationService.Client;
 using LANDETRO.SEP.Core.NotificationServices.Base;
 using LANDETRO.SEP.Store.API;
@@ -88,6 +90,33 @@ namespace AgentFramework.Tests
                 Assert.True(ReportedUntil(string.Empty, () => store.Client.GetEndPointControlAlerts(Tenant)
                     .Any(a => Directory.GetFiles(folder).Any(f => Path.GetFileName(f) == a.Description) && a.DeviceName == "USB")),
                     "the device alert was not stored");
+            }
+        }
+
+        /// <summary>
+        /// A device plugged once the agent's group has an endpoint-control policy names the rule of the
+        /// policy the agent fetched, which the notification service takes: its notification is listed.
+        /// </summary>
+        [Fact]
+        public void Plugged_device_names_its_policy_rule_and_is_notified()
+        {
+            using (var cs = new CsClient((string)null, true))
+            using (cs.WriteLock("AgentFramework.Tests"))
+            {
+                CSPolicies policies = cs.Policies[Tenant];
+                policies.AddManyPolicies(new[] { DefaultPolicyGenerator.DefaultEndPointControlPolicy },
+                    cs.GetDevices(Tenant).FindDeviceByName(ControllerManagerHost.AgentName).ParentGuid, Service.EndPointControl);
+                cs.SetPolicies(Tenant, policies);
+            }
+            // the agent's start fetches its policy
+            fx.Agent.Operations.ReportStart();
+            fx.Agent.Operations.DevicesFolder = folder;
+            using (var notifications = new SEPClient<INotificationStore, SEPFormsInspector>(Authentication.System))
+            {
+                Assert.True(ReportedUntil(string.Empty, () => notifications.Client.GetAllNotificationOwners(Tenant).Any(owner =>
+                    notifications.Client.GetNotifications(1, 100, NotificationSortStrategy.NewestFirst, new NotificationFilter(), owner, Tenant)
+                        .Any(n => n.Notification.DeviceName == ControllerManagerHost.AgentName && n.Notification.Source == NotificationSource.EndPointControl))),
+                    "the device's notification was not listed");
             }
         }
     }
