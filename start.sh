@@ -19,6 +19,11 @@ SMTP_PID=$!
 # host's App.config).
 python3 -m http.server "${SEP_DOWNLOADS_PORT:-8799}" --bind 127.0.0.1 --directory stubs/VendorDownloads >bin/vendor-downloads.log 2>&1 &
 DOWNLOADS_PID=$!
+# The maker's call-home and log-collector servers (stubs/UploadReceiver, on
+# 127.0.0.1:${SEP_CALLHOME_PORT:-8790}, the port of CallHomeURL in the host's App.config and of the
+# troubleshooter's upload Url), each upload kept as a file in bin/uploads.
+python3 stubs/UploadReceiver/upload_receiver.py --host 127.0.0.1 --port "${SEP_CALLHOME_PORT:-8790}" --out bin/uploads >bin/upload-receiver.log 2>&1 &
+RECEIVER_PID=$!
 # The stand-in agent (stubs/Agent) polls the controller endpoint that the controller manager opens
 # (Settings/PlatformSettings.xml, port 8095; its ServerUrl in StandInAgent.exe.config), retrying
 # until the host is up.
@@ -35,6 +40,7 @@ ROOT="$(pwd)"
 stop_services() {
     kill "$SMTP_PID" 2>/dev/null || true
     kill "$DOWNLOADS_PID" 2>/dev/null || true
+    kill "$RECEIVER_PID" 2>/dev/null || true
     kill "$AGENT_PID" 2>/dev/null || true
     kill "$WEB_PID" 2>/dev/null || true
     bash "$ROOT/scripts/ldap.sh" stop
