@@ -4,7 +4,8 @@ namespace LANDETRO.Common.WCF.Base
     /// How a client authenticates to a service. The callers use several spellings for the same kind;
     /// WCFClient maps each onto one of the four modes its message inspector knows: Guest (no identity
     /// header), SendUserIdentity (the user's forms identity), System (the account the process runs
-    /// as) and Administrator (the user's identity, asking for domain administrator rights).
+    /// as) and Administrator (the user's identity, asking for domain administrator rights). None calls
+    /// as Guest, but inside the service host as the host's account, as a user mode without a user does.
     /// </summary>
     public enum Authentication
     {

@@ -45,6 +45,8 @@ namespace LANDETRO.Common.WCF.Base
 
         private readonly long retryTimeout;
 
+        private readonly Authentication authentication;
+
         private readonly Authentication inspectorMode;
 
         private readonly object channelLock = new object();
@@ -115,6 +117,7 @@ namespace LANDETRO.Common.WCF.Base
             this.credentials = credentials;
             this.numRetries = Math.Max(0, numRetries);
             this.retryTimeout = Math.Max(0, retryTimeout);
+            this.authentication = authentication;
             inspectorMode = GetInspectorMode(authentication);
             // Mono's client channel aborts the factory it was made by when it is aborted, so under
             // Mono a shared factory would be lost to every other client of the type.
@@ -408,17 +411,17 @@ namespace LANDETRO.Common.WCF.Base
         /// The user modes send the user's identity when the thread holds one (a FormsIdentity, or
         /// an identity the services issued); without one the call goes as System in the service host
         /// (its plug-ins act as the host's account), unless the thread serves a guest's call, and as
-        /// Guest elsewhere.
+        /// Guest elsewhere. None, no identity of a user, goes the same way as a user mode without one.
         /// </summary>
         private Authentication GetCallMode()
         {
-            if (inspectorMode != Authentication.SendUserIdentity && inspectorMode != Authentication.Administrator)
+            if (authentication != Authentication.None && inspectorMode != Authentication.SendUserIdentity && inspectorMode != Authentication.Administrator)
             {
                 return inspectorMode;
             }
 
             IIdentity identity = Thread.CurrentPrincipal == null ? null : Thread.CurrentPrincipal.Identity;
-            if (identity is FormsIdentity || identity is IErrorIdentity)
+            if (authentication != Authentication.None && (identity is FormsIdentity || identity is IErrorIdentity))
             {
                 return inspectorMode;
             }
@@ -444,7 +447,7 @@ namespace LANDETRO.Common.WCF.Base
                 Monitor.TryEnter(callLock, ref gated);
                 if (!gated)
                 {
-                    using (var own = new WCFClient<TChannel, TInspector>(callback, inspectorMode, lifeTime, credentials, numRetries, retryTimeout) { subscribes = false, address = address, binding = binding })
+                    using (var own = new WCFClient<TChannel, TInspector>(callback, authentication, lifeTime, credentials, numRetries, retryTimeout) { subscribes = false, address = address, binding = binding })
                     {
                         return own.Invoke(method, args);
                     }

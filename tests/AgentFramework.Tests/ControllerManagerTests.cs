@@ -8,6 +8,7 @@ using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.ConfigurationService.Client;
 using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.SEP.Core.PEU;
+using LANDETRO.SEP.Core.PEU.Utility;
 using LANDETRO.SEP.Store.API;
 using LANDETRO.SEP.Store.Base;
 using AssetTrackingInfo = LANDETRO.SEP.Store.Base.Data.AssetTrackingInfo;
@@ -182,6 +183,25 @@ namespace AgentFramework.Tests
                     return found != null && found.ParentGuid == Group.UNCLASSIFIED_GRP_GUID && found.ControllerGuid == fx.ControllerId.ToString()
                         && devices.FindDeviceByName(stale) == null;
                 }, 180), "discovery did not add the reported computer and remove the stale device");
+            }
+        }
+
+        /// <summary>
+        /// The host's own calls carry no identity (Authentication.None): made inside the service host
+        /// (its mark in the process's environment), they go as its account, which the controller manager's
+        /// Register takes, and the antivirus policy change reaches the agent.
+        /// </summary>
+        [Fact]
+        public async Task Policy_change_without_identity_inside_the_service_host_reaches_the_agent()
+        {
+            Environment.SetEnvironmentVariable("LANDETRO_WCF_SERVICE_HOST", "1");
+            try
+            {
+                await AntivirusHelper.DaldarioNotifyPolicyChange(Tenant, AgentName, Guid.NewGuid().ToString());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LANDETRO_WCF_SERVICE_HOST", null);
             }
         }
 
