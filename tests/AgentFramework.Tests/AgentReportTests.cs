@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
+using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.ConfigurationService.Client;
 using LANDETRO.SEP.Core.NotificationServices.Base;
@@ -78,27 +79,12 @@ namespace AgentFramework.Tests
         }
 
         /// <summary>
-        /// A device plugged is stored as an endpoint-control alert of a USB storage device named
-        /// after the file.
+        /// A device plugged once the agent's group has an endpoint-control policy is stored as an
+        /// endpoint-control alert of a USB storage device named after the file, and names the rule of
+        /// the policy the agent fetched, which the notification service takes: its notification is listed.
         /// </summary>
         [Fact]
-        public void Plugged_device_fills_the_endpoint_control_store()
-        {
-            fx.Agent.Operations.DevicesFolder = folder;
-            using (var store = new SEPClient<IEndpointControlStore, SEPFormsInspector>(Authentication.System))
-            {
-                Assert.True(ReportedUntil(string.Empty, () => store.Client.GetEndPointControlAlerts(Tenant)
-                    .Any(a => Directory.GetFiles(folder).Any(f => Path.GetFileName(f) == a.Description) && a.DeviceName == "USB")),
-                    "the device alert was not stored");
-            }
-        }
-
-        /// <summary>
-        /// A device plugged once the agent's group has an endpoint-control policy names the rule of the
-        /// policy the agent fetched, which the notification service takes: its notification is listed.
-        /// </summary>
-        [Fact]
-        public void Plugged_device_names_its_policy_rule_and_is_notified()
+        public void Plugged_device_fills_the_endpoint_control_store_and_is_notified()
         {
             using (var cs = new CsClient((string)null, true))
             using (cs.WriteLock("AgentFramework.Tests"))
@@ -117,6 +103,12 @@ namespace AgentFramework.Tests
                     notifications.Client.GetNotifications(1, 100, NotificationSortStrategy.NewestFirst, new NotificationFilter(), owner, Tenant)
                         .Any(n => n.Notification.DeviceName == ControllerManagerHost.AgentName && n.Notification.Source == NotificationSource.EndPointControl))),
                     "the device's notification was not listed");
+            }
+            using (var store = new SEPClient<IEndpointControlStore, SEPFormsInspector>(Authentication.System))
+            {
+                Assert.True(ControllerManagerHost.Eventually(() => store.Client.GetEndPointControlAlerts(Tenant)
+                    .Any(a => Directory.GetFiles(folder).Any(f => Path.GetFileName(f) == a.Description) && a.DeviceName == "USB"), 30),
+                    "the device alert was not stored");
             }
         }
     }
