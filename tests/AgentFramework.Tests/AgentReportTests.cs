@@ -37,7 +37,7 @@ namespace AgentFramework.Tests
                 {
                     return cs.GetDevices(Tenant).FindDeviceByName(ControllerManagerHost.AgentName)?.ControllerGuid == fx.ControllerId.ToString();
                 }
-            }), "the stand-in agent did not enroll");
+            }), "the stand-in agent did not enroll" + fx.Failure);
             Directory.CreateDirectory(folder);
         }
 
