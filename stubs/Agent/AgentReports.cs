@@ -56,8 +56,8 @@ namespace StandInAgent
 
         /// <summary>
         /// What the agent asks once it runs: its settings (11/2), its antivirus and endpoint-control
-        /// licences (11/3, 11/4), and its antivirus status (15/3); true when all were answered. Its
-        /// endpoint-control policy (18/1) it fetches as on a new-settings notice.
+        /// licences (11/3, 11/4), and its antivirus status (15/3); true when all were answered. Once the
+        /// server has answered those, its endpoint-control policy (18/1) it fetches as on a new-settings notice.
         /// </summary>
         public bool ReportStart()
         {
@@ -68,7 +68,6 @@ namespace StandInAgent
                 lock (FetchedSettings) { FetchedSettings[MasterAgentService] = ProtoBufDataSerializer.Deserialize<GetSettingsResult>(settings.data ?? new byte[0]); }
             }
             answered &= settings.flags != (int)MessageFlags.ExceptionMessageFlag;
-            NewSettings(EndPointSecurityService, 1, (byte)3, new NewSettingsParameters());
             var av = client.SendAgentRequest(0, MasterAgentService, 3, AgentId, AgentName, new byte[0]);
             var epc = client.SendAgentRequest(0, MasterAgentService, 4, AgentId, AgentName, new byte[0]);
             answered &= av.flags != (int)MessageFlags.ExceptionMessageFlag && epc.flags != (int)MessageFlags.ExceptionMessageFlag;
@@ -76,6 +75,7 @@ namespace StandInAgent
             {
                 client.WriteLog("antivirus licence valid: " + ProtoBufDataSerializer.Deserialize<Agent.AgentLicense<AntivirusLicense>>(av.data ?? new byte[0]).license?.valid
                     + ", endpoint-control licence valid: " + ProtoBufDataSerializer.Deserialize<Agent.AgentLicense<EndPointSecurityLicense>>(epc.data ?? new byte[0]).license?.valid);
+                NewSettings(EndPointSecurityService, 1, (byte)3, new NewSettingsParameters());
             }
             var status = new SubagentStatus() { lastAVUpdateTime = DateTime.UtcNow.ToFileTimeUtc(), StatusChange = "DBUpdateComplete" };
             answered &= client.SendAgentRequest(2, AntivirusService, 3, AgentId, AgentName, ProtoBufDataSerializer.Serialize(status)).flags != (int)MessageFlags.ExceptionMessageFlag;
