@@ -173,6 +173,12 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
         {
             switch (scanMode)
             {
+                // The console's modes name what is done with a detected object (detectionActions
+                // carries that), not when files are scanned, so they take the default SmartMode.
+                case ActiveProtectionScanMode.Disinfect:
+                case ActiveProtectionScanMode.Quarantine:
+                case ActiveProtectionScanMode.None:
+                case ActiveProtectionScanMode.AskUser:
                 case ActiveProtectionScanMode.SmartMode: return AntivirusSettingsPolicy.ScanMode.SmartMode;
                 case ActiveProtectionScanMode.AccessAndModification: return AntivirusSettingsPolicy.ScanMode.OnAccessAndModification;
                 case ActiveProtectionScanMode.AccessOnly: return AntivirusSettingsPolicy.ScanMode.OnAccessOnly;
@@ -186,8 +192,14 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
         {
             switch (level)
             {
+                // The console's levels rise from Normal to Paranoid; its default SecurityRisks is
+                // the default Medium, the two below it are Low and Paranoid is High.
+                case SecurityLevel.Paranoid:
                 case SecurityLevel.High: return AntivirusSettingsPolicy.SecurityLevel.High;
+                case SecurityLevel.Normal:
+                case SecurityLevel.UnwantedFiles:
                 case SecurityLevel.Low: return AntivirusSettingsPolicy.SecurityLevel.Low;
+                case SecurityLevel.SecurityRisks:
                 case SecurityLevel.Medium: return AntivirusSettingsPolicy.SecurityLevel.Medium;
                 case SecurityLevel.Custom: return AntivirusSettingsPolicy.SecurityLevel.Custom;
 
