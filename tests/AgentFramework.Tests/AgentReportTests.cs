@@ -9,6 +9,7 @@ using LANDETRO.SEP.Core.ConfigurationService.Client;
 using LANDETRO.SEP.Core.NotificationServices.Base;
 using LANDETRO.SEP.Store.API;
 using LANDETRO.SEP.Store.Base.Data.Antivirus.Filters;
+using LANDETRO.SEP.UI.Helpers;
 using LANDETRO.SEP.WCF.Client;
 using StandInAgent;
 using Xunit;
@@ -110,6 +111,38 @@ namespace AgentFramework.Tests
                     .Any(a => Directory.GetFiles(folder).Any(f => Path.GetFileName(f) == a.Description) && a.DeviceName == "USB"), 30),
                     "the device alert was not stored");
             }
+        }
+
+        /// <summary>
+        /// The antivirus policy the console makes (its default, which the groups it sets up take) saved
+        /// for the agent's group reaches the agent: told of it, the agent's settings request is answered
+        /// by the controller manager with the policy's settings.
+        /// </summary>
+        [Fact]
+        public void Console_antivirus_policy_reaches_the_agent()
+        {
+            AntivirusPolicy policy = AVHelper.GetDefaultAVPolicy();
+            long stamp;
+            using (var cs = new CsClient((string)null, true))
+            using (cs.WriteLock("AgentFramework.Tests"))
+            {
+                CSPolicies policies = cs.Policies[Tenant];
+                policies.AddManyPolicies(new[] { policy }, cs.GetDevices(Tenant).FindDeviceByName(ControllerManagerHost.AgentName).ParentGuid, Service.AntiVirus);
+                cs.SetPolicies(Tenant, policies);
+            }
+            // the settings come stamped with the policy's time as stored
+            using (var cs = new CsClient((string)null, true))
+            {
+                stamp = ((AntivirusPolicy)cs.Policies[Tenant].FindPolicyByGuid(policy.Guid)).LastUpdated.ToFileTimeUtc();
+            }
+            Assert.True(ControllerManagerHost.Eventually(() =>
+            {
+                lock (fx.Agent.Operations.FetchedSettings)
+                {
+                    return fx.Agent.Operations.FetchedSettings.TryGetValue(AgentOperations.AntivirusService, out var fetched)
+                        && fetched.timestamp == stamp && fetched.settings != null && fetched.settings.Length > 0;
+                }
+            }, 60), "the agent did not get the policy's settings");
         }
     }
 }
