@@ -703,42 +703,24 @@ namespace LANDETRO.SEP.UI.Helpers
             };
 
             // Permissions that do not match the role type are dropped silently. For example, a
-            // platform role given ViewPermission ends up without it.
+            // platform role given ViewGroups ends up without it.
             switch (roleModel.RoleType)
             {
                 case RoleTypeModel.PlatformRole:
                     roleModel.Permissions.ForEach(p =>
                     {
-                        if (p.PermissionType == PermissionTypeModel.RbacPermission ||
-                            p.PermissionType == PermissionTypeModel.CsaPermission ||
-                            p.PermissionType == PermissionTypeModel.LanguagePermission ||
-                            p.PermissionType == PermissionTypeModel.LogInformationPermission ||
-                            p.PermissionType == PermissionTypeModel.LogConfigurationPermission ||
-                            p.PermissionType == PermissionTypeModel.ManageRetentionPolicyPermission ||
-                            p.PermissionType == PermissionTypeModel.SettingsManagerPermission)
+                        if (ConvertModel(p) is cs_rbac_model.PlatformPermission permission)
                         {
-                            role.Permissions.Add(ConvertModel(p));
+                            role.Permissions.Add(permission);
                         }
                     });
                     break;
                 case RoleTypeModel.OperationsRole:
                     roleModel.Permissions.ForEach(p =>
                     {
-                        if (p.PermissionType == PermissionTypeModel.ViewPermission ||  
-                            p.PermissionType == PermissionTypeModel.AddPermission ||
-                            p.PermissionType == PermissionTypeModel.ModifyPermission ||
-                            p.PermissionType == PermissionTypeModel.DeletePermission ||
-                            p.PermissionType == PermissionTypeModel.AcknowledgePermission ||
-                            p.PermissionType == PermissionTypeModel.ArchivePermission ||
-                            p.PermissionType == PermissionTypeModel.MessageCenterRestore ||
-                            p.PermissionType == PermissionTypeModel.ViewAndDesignPermission ||
-                            p.PermissionType == PermissionTypeModel.RepairPermission ||
-                            p.PermissionType == PermissionTypeModel.ViewQuarantinePermission ||
-                            p.PermissionType == PermissionTypeModel.ReviewQuarantinePermission ||
-                            p.PermissionType == PermissionTypeModel.RetryExportPermission ||
-                            p.PermissionType == PermissionTypeModel.RequestEntityContentPermission)
+                        if (ConvertModel(p) is cs_rbac_model.OperationsPermission permission)
                         {
-                            role.Permissions.Add(ConvertModel(p));
+                            role.Permissions.Add(permission);
                         }
                     });
                     break;
@@ -1014,7 +996,9 @@ namespace LANDETRO.SEP.UI.Helpers
                 };
 
             // Any permission that is not a PlatformPermission is cast to OperationsPermission.
-            // Unmatched enum values leave PermissionType at its default.
+            // This version's types keep their names (ManageAntiVirus, ManagePatchManagement and
+            // ManageEndPointControl are ManageAV, ManagePM and ManageEC); unmatched enum values
+            // (RefreshGroupEndpoint, JobDelete) leave PermissionType at its default.
             if (csPermission is cs_rbac_model.PlatformPermission)
             {
                 switch (((cs_rbac_model.PlatformPermission)csPermission).PermissionType)
@@ -1029,7 +1013,7 @@ namespace LANDETRO.SEP.UI.Helpers
                         model.PermissionType = PermissionTypeModel.ManageRetentionPolicyPermission;
                         break;
                     case cs_rbac_model.PlatformPermissionType.ConfigureSettings:
-                        model.PermissionType = PermissionTypeModel.SettingsManagerPermission;
+                        model.PermissionType = PermissionTypeModel.ConfigureSettings;
                         break;
                     case cs_rbac_model.PlatformPermissionType.ChangeCSAddress:
                         model.PermissionType = PermissionTypeModel.CsaPermission;
@@ -1038,7 +1022,11 @@ namespace LANDETRO.SEP.UI.Helpers
                         model.PermissionType = PermissionTypeModel.LanguagePermission;
                         break;
                     case cs_rbac_model.PlatformPermissionType.ConfigureRolesAndPermissions:
-                        model.PermissionType = PermissionTypeModel.RbacPermission;
+                        model.PermissionType = PermissionTypeModel.ConfigureRolesAndPermissions;
+                        break;
+                    default:
+                        Enum.TryParse(((cs_rbac_model.PlatformPermission)csPermission).PermissionType.ToString(), out PermissionTypeModel platformType);
+                        model.PermissionType = platformType;
                         break;
                 }
             }
@@ -1085,6 +1073,19 @@ namespace LANDETRO.SEP.UI.Helpers
                     case cs_rbac_model.OperationsPermissionType.RequestEntityContent:
                         model.PermissionType = PermissionTypeModel.RequestEntityContentPermission;
                         break;
+                    case cs_rbac_model.OperationsPermissionType.ManageAntiVirus:
+                        model.PermissionType = PermissionTypeModel.ManageAV;
+                        break;
+                    case cs_rbac_model.OperationsPermissionType.ManagePatchManagement:
+                        model.PermissionType = PermissionTypeModel.ManagePM;
+                        break;
+                    case cs_rbac_model.OperationsPermissionType.ManageEndPointControl:
+                        model.PermissionType = PermissionTypeModel.ManageEC;
+                        break;
+                    default:
+                        Enum.TryParse(((cs_rbac_model.OperationsPermission)csPermission).PermissionType.ToString(), out PermissionTypeModel operationsType);
+                        model.PermissionType = operationsType;
+                        break;
                 }
             }
 
@@ -1098,10 +1099,25 @@ namespace LANDETRO.SEP.UI.Helpers
         /// <returns></returns>
         public static cs_rbac_model.Permission ConvertModel(PermissionModel permissionModel)
         {
-            // Anything that is not an operations type falls through to PlatformPermission. An
-            // unknown type keeps the default PermissionType.
+            // Anything that is not an operations type falls through to PlatformPermission. This
+            // version's types keep their names (ManageAV, ManagePM and ManageEC are ManageAntiVirus,
+            // ManagePatchManagement and ManageEndPointControl). An unknown type keeps the default
+            // PermissionType.
             switch (permissionModel.PermissionType)
             {
+                case PermissionTypeModel.AddGroups:
+                case PermissionTypeModel.ModifyGroups:
+                case PermissionTypeModel.ViewGroups:
+                case PermissionTypeModel.MoveDevices:
+                case PermissionTypeModel.RemoveDevices:
+                case PermissionTypeModel.ManageDeviceOperations:
+                case PermissionTypeModel.ModifyPolicySettings:
+                case PermissionTypeModel.DefinePolicyExceptions:
+                case PermissionTypeModel.DisablePolicies:
+                case PermissionTypeModel.ManagePM:
+                case PermissionTypeModel.ManageAV:
+                case PermissionTypeModel.ManageEC:
+                case PermissionTypeModel.ManageJobs:
                 case PermissionTypeModel.ViewPermission:
                 case PermissionTypeModel.AddPermission:
                 case PermissionTypeModel.ModifyPermission:
@@ -1166,6 +1182,19 @@ namespace LANDETRO.SEP.UI.Helpers
                             case PermissionTypeModel.RequestEntityContentPermission:
                                 permission.PermissionType = cs_rbac_model.OperationsPermissionType.RequestEntityContent;
                                 break;
+                            case PermissionTypeModel.ManageAV:
+                                permission.PermissionType = cs_rbac_model.OperationsPermissionType.ManageAntiVirus;
+                                break;
+                            case PermissionTypeModel.ManagePM:
+                                permission.PermissionType = cs_rbac_model.OperationsPermissionType.ManagePatchManagement;
+                                break;
+                            case PermissionTypeModel.ManageEC:
+                                permission.PermissionType = cs_rbac_model.OperationsPermissionType.ManageEndPointControl;
+                                break;
+                            default:
+                                Enum.TryParse(permissionModel.PermissionType.ToString(), out cs_rbac_model.OperationsPermissionType operationsType);
+                                permission.PermissionType = operationsType;
+                                break;
                         }
                         return permission;
                     }
@@ -1200,6 +1229,10 @@ namespace LANDETRO.SEP.UI.Helpers
                                 break;
                             case PermissionTypeModel.RbacPermission:
                                 permission.PermissionType = cs_rbac_model.PlatformPermissionType.ConfigureRolesAndPermissions;
+                                break;
+                            default:
+                                Enum.TryParse(permissionModel.PermissionType.ToString(), out cs_rbac_model.PlatformPermissionType platformType);
+                                permission.PermissionType = platformType;
                                 break;
                         }
                         return permission;
