@@ -6,6 +6,7 @@ using System.Threading;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.NotificationServices.Base;
 using LANDETRO.SEP.UI.Gateway.Communication;
+using LANDETRO.SEP.UI.Models.Settings.RolesPermissions;
 using LANDETRO.SEP.WCF.Client;
 using Xunit;
 
@@ -151,6 +152,57 @@ namespace WebConsole.Tests
             Assert.Equal("OK", console.Post("RolesPermissions/GetAllRoles")["result"]);
             Assert.Equal("OK", console.Post("SearchForUser/SearchUser", "groupGuid=" + LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID + "&pattern=Ann")["result"]);
             Assert.Equal("failed", console.Post("Licensing/GetLicensingInfo", "forceRefresh=true")["model"]["AccountStatusClass"]);
+        }
+
+        /// <summary>
+        /// An operations role made in the console with ViewGroups and MoveDevices, assigned to the tenant
+        /// administrator for the root group (with a platform role that keeps the roles open to them), lets them
+        /// view the groups and move devices there, and not add a group. The assignment and the roles are taken
+        /// back from the configuration service afterwards, whatever the roles held before.
+        /// </summary>
+        [Fact]
+        public void ARoleAssignedThroughTheConsoleGrantsItsPermissionsForItsGroup()
+        {
+            string root = LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID, name = "ops-" + Guid.NewGuid().ToString("N");
+            string aadmin;
+            using (var entry = new System.DirectoryServices.DirectoryEntry(Ldap.Url + "/cn=Ann Admin,ou=Users," + Ldap.NamingContext))
+            {
+                aadmin = entry.NativeGuid;
+            }
+            console.SignIn("aadmin");
+            console.OpenHomePage();
+            Assert.Equal("OK", console.Post("RolesPermissions/AddRole", "Name=" + name + "&RoleType=OperationsRole"
+                + "&Permissions.Index=ViewGroups&Permissions[ViewGroups].PermissionType=ViewGroups&Permissions.Index=MoveDevices&Permissions[MoveDevices].PermissionType=MoveDevices")["result"]);
+            Assert.Equal("OK", console.Post("RolesPermissions/AddRole", "Name=" + name + "-platform&RoleType=PlatformRole"
+                + "&Permissions.Index=0&Permissions[0].PermissionType=ConfigureRolesAndPermissions")["result"]);
+            var roles = ((object[])console.Post("RolesPermissions/GetAllRoles")["roles"]).Cast<Dictionary<string, object>>().ToList();
+            var operations = roles.Single(r => (string)r["Name"] == name);
+            string platform = (string)roles.Single(r => (string)r["Name"] == name + "-platform")["Guid"];
+            try
+            {
+                Assert.Equal(new[] { (int)PermissionTypeModel.ViewGroups, (int)PermissionTypeModel.MoveDevices },
+                    ((object[])operations["Permissions"]).Cast<Dictionary<string, object>>().Select(p => (int)p["PermissionType"]));
+
+                Assert.Equal("OK", console.Post("RolesPermissions/AddRoleAssignment", "Name=Ann+Admin&ObjectGuid=" + aadmin + "&IsUser=true&IsUser=false"
+                    + "&Roles.Index=0&Roles[0].Guid=" + operations["Guid"] + "&Roles[0].RoleType=OperationsRole&Roles[0].GroupsAssociatedTo[0].Guid=" + root
+                    + "&Roles.Index=1&Roles[1].Guid=" + platform + "&Roles[1].RoleType=PlatformRole")["result"]);
+
+                dynamic rootGroup = ((object[])console.Post("Groups/GetAllGroups"))[0];
+                Assert.Equal(root, rootGroup["guid"], StringComparer.InvariantCultureIgnoreCase);
+                Assert.True(rootGroup["ViewGroupAllowed"]);
+                Assert.True(rootGroup["MoveDevsGroupAllowed"]);
+                Assert.False(rootGroup["AddGroupAllowed"]);
+                Assert.Equal("ACCESS_DENIED", console.Post("Groups/AddGroup", "grpName=" + name + "&parentGrpGuid=" + root)["Message"]);
+            }
+            finally
+            {
+                var configuration = new RemoteConfiguration("sep", null);
+                var access = configuration.CSRoleAccess;
+                access.RemoveRoleAssignment(access.RoleAssignments.FirstOrDefault(ra => ra.ObjectGuid.Equals(aadmin, StringComparison.InvariantCultureIgnoreCase)));
+                access.RemoveRole((string)operations["Guid"]);
+                access.RemoveRole(platform);
+                configuration.CSRoleAccess = access;
+            }
         }
     }
 
