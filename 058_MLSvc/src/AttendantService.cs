@@ -52,6 +52,12 @@ namespace ML.Svc
         private const string _cat = "Attendant Service";
 
         /// <summary>
+        /// The pool threads the host keeps ready under Mono: one for each published service's listener,
+        /// and as many again for the sessions and the plug-ins' own work.
+        /// </summary>
+        private const int PoolThreads = 128;
+
+        /// <summary>
         /// Localized strings.
         /// </summary>
         private SimpleStrings simpleStrings;
@@ -129,6 +135,17 @@ namespace ML.Svc
         [MTAThread]
         static void Main(string[] args)
         {
+            // Under Mono the WCF listener of each published service waits for its next connection on a
+            // thread of the pool, and each open session waits there for its next message. The pool starts
+            // with a thread a processor and adds about two a second (fewer on a busy processor), so at start
+            // the calls between the services waited tens of seconds for a thread to read them. Its minimum
+            // can be raised only before its first use (ThreadPool.SetMinThreads leaves the count of threads
+            // it lets run as it was), through MONO_THREADS_PER_CPU.
+            if (Type.GetType("Mono.Runtime") != null && Environment.GetEnvironmentVariable("MONO_THREADS_PER_CPU") == null)
+            {
+                Environment.SetEnvironmentVariable("MONO_THREADS_PER_CPU", ((PoolThreads / Environment.ProcessorCount) + 1).ToString());
+            }
+
             // The working directory is set before anything else, because plugin paths,
             // InstallState.dat and Install.log are all resolved relative to it. ProductPath is
             // tried first relative to the executable, then as it stands. If neither exists, the
