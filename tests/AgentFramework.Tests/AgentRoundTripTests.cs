@@ -106,6 +106,11 @@ namespace AgentFramework.Tests
                     };
                 };
 
+                // The server refuses (400) a client's request that comes within a second of each of its
+                // last 30 (CommServerHost's flood protection). The earlier tests' exchanges come that fast,
+                // and the agent asks for its controller's settings every two seconds: the notice goes after
+                // two seconds of quiet, so the agent's fetch is not refused as a flood.
+                await Task.Delay(2100);
                 await service.NewSettings(AgentHostFixture.AgentName, "policy-7", Timeout);
 
                 Assert.Same(asked.Task, await Task.WhenAny(asked.Task, Task.Delay(90000)));
