@@ -12,6 +12,9 @@ namespace Store.Tests
     /// <summary>
     /// The stores' MariaDB on 127.0.0.1 (settings SEP_DB_HOST, SEP_DB_PORT, SEP_DB_NAME, SEP_DB_USER, SEP_DB_PASSWORD,
     /// as scripts/mariadb.sh takes them). When no server answers, scripts/mariadb.sh is run to install and start it.
+    /// The asset-tracking store alone is a database of the tests' own, made afresh: its averages are taken over every
+    /// stored report, which would count the reports that a run of the program or another test project left in the
+    /// stores' database. The others stay there, where the cleanups' own SQL (dbo.table) deletes.
     /// The tenant's connection strings are put where the configuration service's answer is kept, so RepoFactory
     /// builds the repositories as the store services have it do.
     /// </summary>
@@ -22,6 +25,7 @@ namespace Store.Tests
         public StoreDatabase()
         {
             ConnectionString = MariaDb.Stores();
+            string assets = MariaDb.Create(Tenant);
 
             var cache = (Dictionary<string, StoreConfigData>)typeof(RepoFactory)
                 .GetField("connectionStringCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -30,7 +34,8 @@ namespace Store.Tests
                 foreach (DatabaseType type in new[] { DatabaseType.Antivirus, DatabaseType.PatchManagement, DatabaseType.Notifications,
                                                       DatabaseType.AgentSystemInfo, DatabaseType.AssetTracking, DatabaseType.EndPointControl })
                 {
-                    cache[Tenant + type] = new StoreConfigData { ReadConnectionString = ConnectionString, WriteConnectionString = ConnectionString };
+                    string store = type == DatabaseType.AssetTracking ? assets : ConnectionString;
+                    cache[Tenant + type] = new StoreConfigData { ReadConnectionString = store, WriteConnectionString = store };
                 }
             }
         }
