@@ -161,7 +161,7 @@ namespace WebConsole.Tests
         /// back from the configuration service afterwards, whatever the roles held before.
         /// </summary>
         [Fact]
-        public void ARoleAssignedThroughTheConsoleGrantsItsPermissionsForItsGroup()
+        public void ARoleAssignedThroughTheConsoleGrantsItsPermissionsForItsGroupUntilItIsTakenBack()
         {
             string root = LANDETRO.SEP.Core.ConfigurationService.Base.Group.ROOT_GRP_GUID, name = "ops-" + Guid.NewGuid().ToString("N");
             string aadmin;
@@ -193,6 +193,11 @@ namespace WebConsole.Tests
                 Assert.True(rootGroup["MoveDevsGroupAllowed"]);
                 Assert.False(rootGroup["AddGroupAllowed"]);
                 Assert.Equal("ACCESS_DENIED", console.Post("Groups/AddGroup", "grpName=" + name + "&parentGrpGuid=" + root)["Message"]);
+
+                Assert.Equal("OK", console.Post("RolesPermissions/RemoveRoleInAssignment", "objectGuid=" + aadmin + "&roleGuid=" + operations["Guid"])["result"]);
+                rootGroup = ((object[])console.Post("Groups/GetAllGroups"))[0];
+                Assert.False(rootGroup["ViewGroupAllowed"]);
+                Assert.False(rootGroup["MoveDevsGroupAllowed"]);
             }
             finally
             {

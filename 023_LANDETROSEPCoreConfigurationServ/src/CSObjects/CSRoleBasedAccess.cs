@@ -567,6 +567,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
             {
                 GroupRoleRelations.Remove(relation);
             }
+            // GetPermissions reads each assignment's own relations, so the relation leaves those too.
+            RoleAssignments.ForEach(ra => ra.GroupRoleRelations.RemoveAll(r => relationGuid.Equals(r.Guid, StringComparison.InvariantCultureIgnoreCase)));
         }
 
         public List<RoleAssignment> GetRoleAssignmentsForGroup(string groupGuid)
