@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
 using Tests.Shared;
 using Xunit;
@@ -25,9 +26,19 @@ namespace WebConsole.Tests
             TestEnvironment.StartIfSilent("SEP_DB_PORT", "3306", "scripts/mariadb.sh");
             Assert.NotNull(Ldap.Url);
             Settings = HostCopy.Make(folder);
+            // Its own stores' database, made afresh: the role assignments and groups that an earlier run or a try of
+            // ./start.sh left in the one other hosts use don't change what the tenant administrator may do here.
+            MariaDb.Create(Database);
+            string csConfig = Path.Combine(Settings, "CsConfig.xml");
+            File.WriteAllText(csConfig, Regex.Replace(File.ReadAllText(csConfig), "database=[^;<]*", "database=" + Database));
             host = HostCopy.Start(folder, TimeSpan.FromMinutes(3));
             Site = new Site(Settings);
         }
+
+        /// <summary>
+        /// The host copy's stores' database.
+        /// </summary>
+        public const string Database = "ConsoleTests";
 
         /// <summary>
         /// The host copy's settings folder (its client settings file names its endpoints).
