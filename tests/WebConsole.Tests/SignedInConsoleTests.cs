@@ -157,7 +157,8 @@ namespace WebConsole.Tests
         /// <summary>
         /// An operations role made in the console with ViewGroups and MoveDevices, assigned to the tenant
         /// administrator for the root group (with a platform role that keeps the roles open to them), lets them
-        /// view the groups and move devices there, and not add a group. The assignment and the roles are taken
+        /// view the groups and move devices there, and not add a group; taken out of the assignment through the
+        /// console, it grants neither from the next call on. The assignment and the roles are taken
         /// back from the configuration service afterwards, whatever the roles held before.
         /// </summary>
         [Fact]
