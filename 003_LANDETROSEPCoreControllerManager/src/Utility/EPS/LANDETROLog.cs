@@ -12,8 +12,8 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility.EPS
         private static string CAT = "EPSPolicySettings";
         public static void LogError(string message, params object[] args)
         {
-            // Only the message is logged; the args are not formatted into it.
-            LANDETRO.Common.Utilities.Logger.Error(message, CAT);
+            // The args are handed on to the logger, which formats them into the message.
+            LANDETRO.Common.Utilities.Logger.Error(message, CAT, args);
         }
     }
 }
