@@ -546,6 +546,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility.EPS
                     return false;
 
                 userNode.ParentNode.RemoveChild(userNode);
+                deviceListModified = true;
                 return true;
             }
             catch (Exception e)
@@ -1000,7 +1001,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility.EPS
                     return false;
 
                 if (m_userNodeList[m_indexOfUserNodes].SelectSingleNode(@"Devices/Device" +
-                    "[@id=\"" + device.DeviceId + " \"]") != null)
+                    "[@id=\"" + device.DeviceId + "\"]") != null)
                     return false;
 
                 if (m_userNodeList[m_indexOfUserNodes].SelectSingleNode(@"Devices") == null)
