@@ -89,9 +89,9 @@ namespace LANDETRO.SEP.Core.Reporting
             {
                 if (reportConfig.GetNextScheduledDayTimeOfWeekForward(startOfCurrMonth, ref dayFound, ref lowestTime))
                 {
-                    // Only a match on exactly dateToStart's date is used here. Any other result
-                    // causes the next month to be searched.
-                    if (dayFound.Date == dateToStart.Date) // <- rare case might be this equals to dateToStart.Date
+                    // The day found is kept only if it is not before dateToStart. Otherwise the
+                    // search moves to the next month.
+                    if (dayFound.Date >= dateToStart.Date) // <- rare case might be this equals to dateToStart.Date
                     {
                         reportConfig.NextGenerationTime = dayFound.Date + lowestTime.TimeOfDay;
                         if (lowestTime == ScheduledReportConfigData.NeverDateTime)
