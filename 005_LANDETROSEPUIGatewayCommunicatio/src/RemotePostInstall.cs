@@ -202,7 +202,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
                 }
                 catch (System.ServiceModel.FaultException<SEPProvisioningException> ex)
                 {
-                    throw new System.ServiceModel.FaultException<SEPProvisioningException>(ex.InnerException as SEPProvisioningException, ex.Detail.Message);
+                    throw new System.ServiceModel.FaultException<SEPProvisioningException>(ex.Detail, ex.Detail.Message);
                 }
             }, null);
         }
@@ -220,7 +220,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
                 }
                 catch (System.ServiceModel.FaultException<SEPProvisioningException> ex)
                 {
-                    throw new System.ServiceModel.FaultException<SEPProvisioningException>(ex.InnerException as SEPProvisioningException, ex.Detail.Message);
+                    throw new System.ServiceModel.FaultException<SEPProvisioningException>(ex.Detail, ex.Detail.Message);
                 }
             }, null);
         }
