@@ -21,6 +21,7 @@ namespace LANDETRO.SEP.Store.Base
         /// <summary>
         /// Number of Unprocessed files
         /// </summary>
+        [DataMember]
         public long TotalUnprocessed { get; set; }
         /// <summary>
         /// Date of summary
@@ -33,8 +34,8 @@ namespace LANDETRO.SEP.Store.Base
         /// </summary>
         public AntivirusSummary(long totalQuarantined, long totalBlocked, long totalUnprocessed, DateTime date)
         {
-            // TotalUnprocessed has no DataMember attribute, so it is set here but never crosses
-            // the wire; a deserialized copy always holds zero.
+            // TotalUnprocessed has a DataMember attribute, so it is set here and crosses
+            // the wire with the other counts.
             this.TotalQuarantined = totalQuarantined;
             this.TotalBlocked = totalBlocked;
             this.TotalUnprocessed = totalUnprocessed;
