@@ -279,12 +279,11 @@ namespace LANDETRO.SEP.Store.Base
         }
 
         /// <summary>
-        /// Returns the reference-based hash while Equals compares Hash values, so two equal patches
-        /// may land in different hash buckets.
+        /// Returns a hash derived from the Hash value, matching Equals, so equal patches share a hash bucket.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Hash.GetHashCode();
         }
 
     }
