@@ -67,9 +67,9 @@ namespace LANDETRO.SEP.Store.Base.Utility
             // if there is a lower bound then construct the expression
             if (fromDate.HasValue)
             {
-                // The constant is typed DateTime? to match a nullable property. For a non-nullable
-                // DateTime property the comparison throws for mismatched operand types.
-                constantExpression = Expression.Constant(fromDate);
+                // The constant is typed to match the property, DateTime or DateTime?, so the
+                // comparison operand types agree.
+                constantExpression = Expression.Constant(fromDate, propertyExpression.Type);
                 // Both bounds are inclusive. From 1 Jan and to 1 Jan keeps only values exactly
                 // equal to that instant, not the whole day.
                 fromDateExpression = Expression.GreaterThanOrEqual(propertyExpression, constantExpression);
@@ -78,7 +78,7 @@ namespace LANDETRO.SEP.Store.Base.Utility
             // if there is an upper bound then construct the expression
             if (toDate.HasValue)
             {
-                constantExpression = Expression.Constant(toDate);
+                constantExpression = Expression.Constant(toDate, propertyExpression.Type);
                 toDateExpression = Expression.LessThanOrEqual(propertyExpression, constantExpression);
             }
 
