@@ -25,6 +25,8 @@ namespace LANDETRO.SEP.Core.DirectoryManagement
             if (entry.GetType() != typeof(DirectoryEntry))
             {
                 var entryValue = GetMockedProperties(entry, property);
+                if (entryValue == null)
+                    return null;
                 return entryValue.GetType().GetProperty("Value", BindingFlags.Public | BindingFlags.Instance | BindingFlags.NonPublic).GetValue(entryValue);
             }
            
