@@ -368,9 +368,10 @@ namespace LANDETRO.SEP.Core.DirectoryManagement
                     searcher.PropertiesToLoad.Add("displayName");
                     searcher.PropertiesToLoad.Add("objectGuid");
 
-                    SearchResultCollection results = searcher.FindAll();
-
-                    Logger.Info("Found: " + results.Count, Category);
+                    using (SearchResultCollection results = searcher.FindAll())
+                    {
+                        Logger.Info("Found: " + results.Count, Category);
+                    }
 
                     SearchResult result = searcher.FindOne();
 
@@ -388,12 +389,15 @@ namespace LANDETRO.SEP.Core.DirectoryManagement
                                 userGroupSearcher.Filter = filter;
                                 userGroupSearcher.PropertiesToLoad.Add("objectGuid");
 
-                                foreach (SearchResult userGroupResults in userGroupSearcher.FindAll())
+                                using (SearchResultCollection userGroupResultCollection = userGroupSearcher.FindAll())
                                 {
-                                    if (userGroupResults != null)
+                                    foreach (SearchResult userGroupResults in userGroupResultCollection)
                                     {
-                                        Logger.Info("Member of: " + DirectoryExtensions.ConvertedGuid(userGroupResults), Category);
-                                        members.Add(DirectoryExtensions.ConvertedGuid(userGroupResults));
+                                        if (userGroupResults != null)
+                                        {
+                                            Logger.Info("Member of: " + DirectoryExtensions.ConvertedGuid(userGroupResults), Category);
+                                            members.Add(DirectoryExtensions.ConvertedGuid(userGroupResults));
+                                        }
                                     }
                                 }
                             }
@@ -504,6 +508,12 @@ namespace LANDETRO.SEP.Core.DirectoryManagement
             catch (COMException com)
             {
                 var person = GetPerson(user, tenantName);
+
+                if (person == null)
+                {
+                    throw new FaultException<DirectoryManagementException>(
+                        new DirectoryManagementException(DirectoryManagementError.ADFailedToAuthenticateMismatch));
+                }
 
                 if (person.IsLocked)
                 {
@@ -793,11 +803,12 @@ namespace LANDETRO.SEP.Core.DirectoryManagement
                             {
                                 foreach (SearchResult userObject in allUsers)
                                 {
-                                    var child = userObject.GetDirectoryEntry();
+                                    using (var child = userObject.GetDirectoryEntry())
+                                    {
+                                        User user = (child.GetType() == typeof(DirectoryEntry)) ? child.ConvertToLocalUser() : new User { ObjectGuid = child.ToString() };
 
-                                    User user = (child.GetType() == typeof(DirectoryEntry)) ? child.ConvertToLocalUser() : new User { ObjectGuid = child.ToString() };
-
-                                    result.Add(user);
+                                        result.Add(user);
+                                    }
                                 }
                             }
                             else
@@ -935,8 +946,21 @@ namespace LANDETRO.SEP.Core.DirectoryManagement
         /// <returns></returns>
         public List<User> GetAllUsersInGroup(string groupGuid, string tenantName)
         {
+            return GetAllUsersInGroup(groupGuid, tenantName, new HashSet<string>(StringComparer.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Returns the users in the group, skipping groups already visited
+        /// </summary>
+        private List<User> GetAllUsersInGroup(string groupGuid, string tenantName, HashSet<string> visitedGroups)
+        {
             Logger.Info("GetAllUsersInGroup: With groupGuid [{0}, len: {1}]>>", Category, groupGuid == null ? "null" : groupGuid, groupGuid == null ? 0 : groupGuid.Length);
             List<User> users = new List<User>();
+
+            if (!visitedGroups.Add(groupGuid))
+            {
+                return users;
+            }
 
             try
             {
@@ -968,7 +992,7 @@ namespace LANDETRO.SEP.Core.DirectoryManagement
                                         {
                                             var childGroupGuid = de.GetType() == typeof(DirectoryEntry) ? de.ConvertedGuid() : string.Empty;
 
-                                            users.AddRange(GetAllUsersInGroup(childGroupGuid, tenantName));
+                                            users.AddRange(GetAllUsersInGroup(childGroupGuid, tenantName, visitedGroups));
                                             break;
                                         }
                                     }
