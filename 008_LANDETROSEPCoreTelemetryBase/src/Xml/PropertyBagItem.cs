@@ -115,12 +115,12 @@ namespace LANDETRO.SEP.Core.Telemetry.Base.Xml
             }
 
             // One bag item is added per top-level element of the block's XML; an empty block adds
-            // nothing at all. Unlike the other overloads, the key keeps its spaces here.
+            // nothing at all. As in the other overloads, spaces in the key become underscores.
             foreach (var block in item.AsXml())
             {
                 // The value is serialized XML text beginning with '<', which AsXml later parses
                 // back into a nested element instead of storing as text.
-                base.Add(new PropertyBagItem(key, block.ToString()));
+                base.Add(new PropertyBagItem(key.Replace(' ', '_'), block.ToString()));
             }
         }
     }
