@@ -167,7 +167,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Base.Xml
             {
                 // A value starting with '<' is tried as an XML fragment so that nested blocks
                 // become real child elements.
-                if (entry.Item.StartsWith(InitialXmlCharacter, StringComparison.OrdinalIgnoreCase))
+                if (entry.Item != null && entry.Item.StartsWith(InitialXmlCharacter, StringComparison.OrdinalIgnoreCase))
                 {
                     try
                     {
