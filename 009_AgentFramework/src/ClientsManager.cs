@@ -90,7 +90,11 @@ namespace AgentFramework
                         bool clientSuccessfulyRegistered = NotifyClientConnected(clientId);
                         if (!clientSuccessfulyRegistered)
                         {
-                                this.connectedClients.RemoveAll(sc => sc.id.Equals(clientId));
+                                lock (connectedClientsLock)
+                                {
+                                        this.connectedClients.Where(sc => sc.id.Equals(clientId)).ToList().ForEach(sc => sc.Dispose());
+                                        this.connectedClients.RemoveAll(sc => sc.id.Equals(clientId));
+                                }
                         }
                         return clientSuccessfulyRegistered;
                 }
@@ -109,6 +113,7 @@ namespace AgentFramework
                                 ConnectedClient client = this.connectedClients[index];
                                 this.connectedClients.RemoveAt(index);
                                 NotifyClientDisconnected(client.id);
+                                client.Dispose();
                         }
                         this.log.Info("Remove connected client {0} <<", clientId);
                 }
@@ -152,6 +157,7 @@ namespace AgentFramework
                                 foreach (var disconnectedClient in disconnectedClients)
                                 {
                                         NotifyClientDisconnected(disconnectedClient.id);
+                                        disconnectedClient.Dispose();
                                 }
 
                                 if (stopClientChecking.WaitOne(nextClientCheckingTimeoutMilisec))
