@@ -61,7 +61,7 @@ namespace AgentFramework
                         {
                                 if (disposing)
                                 {
-                                        if (this.server != null)
+                                        if (this.server != null && this.server.IsListening)
                                         {
                                                 this.Close();
                                         }
@@ -221,6 +221,10 @@ namespace AgentFramework
                                 {
                                         host.ProcessServerDownload(ctx);
                                 }
+                                else
+                                {
+                                        ctx.Response.Close();
+                                }
                         }
                         catch (Exception ex)
                         {
@@ -268,6 +272,7 @@ namespace AgentFramework
                                 return;
                         }
 
+                        ctx.Response.ContentType = "application/octet-stream";
                         if (onStreamDownload != null)
                         {
                                 using (Stream sourceStream = onStreamDownload(message))
@@ -280,7 +285,6 @@ namespace AgentFramework
                                 }
                         }
 
-                        ctx.Response.ContentType = "application/octet-stream";
                         ctx.Response.Close();
                         log.Info("Responded.");
                 }
@@ -409,9 +413,9 @@ namespace AgentFramework
                                         {
                                                 if (cre(response))
                                                 {
+                                                        anyTargetProceed = true;
                                                         break;
                                                 }
-                                                anyTargetProceed = true;
                                         }
                                         catch (System.Exception ex)
                                         {
