@@ -33,7 +33,14 @@ namespace AgentFramework
         {
             if (value != null)
             {
-                return DecryptData(keyStr, Convert.FromBase64String(value));
+                try
+                {
+                    return DecryptData(keyStr, Convert.FromBase64String(value));
+                }
+                catch (FormatException)
+                {
+                    return "";
+                }
             }
 
             return "";
