@@ -43,7 +43,7 @@ namespace AgentFramework
 
         private static int GenerateUniqueId()
         {
-            return ++uniqueId;
+            return System.Threading.Interlocked.Increment(ref uniqueId);
         }
     }
 }
