@@ -40,6 +40,7 @@ namespace LANDETRO.SEP.Provisioning
         const string suGrpDisplay = "Super Users";
         const string ADMIN_PW = "<ADMIN_PASSWORD>";
         EventWaitHandle dirtyFlag;
+        DateTime loadedWriteTime;
         readonly string TENANT_FILENAME = "Tenants.xml";
         IDirectoryHelper directoryHelper;
 
@@ -74,6 +75,9 @@ namespace LANDETRO.SEP.Provisioning
 
             }
 
+            // the file is found by the same path, and its write time compared, whatever the working folder is later
+            TENANT_FILENAME = Path.GetFullPath(TENANT_FILENAME);
+
             // make sure that the dirty flag has been instantiated
             if (dirtyFlag == null)
             {
@@ -95,7 +99,7 @@ namespace LANDETRO.SEP.Provisioning
             get
             {
                 // verify that the tenants has been changed by some other process
-                if (dirtyFlag.WaitOne(0))
+                if (dirtyFlag.WaitOne(0) || File.GetLastWriteTimeUtc(TENANT_FILENAME) != loadedWriteTime)
                 {
                     LoadXml();
                 }
@@ -119,6 +123,9 @@ namespace LANDETRO.SEP.Provisioning
 
             // reset the tenants
             tenants = null;
+
+            // remember which version of the file is loaded
+            loadedWriteTime = File.GetLastWriteTimeUtc(TENANT_FILENAME);
 
             // declare the XML document
             XmlDocument tenantsFile = new XmlDocument();
@@ -201,14 +208,18 @@ namespace LANDETRO.SEP.Provisioning
                     d.Save(writer);
                 }
 
+                // remember which version of the file is loaded
+                loadedWriteTime = File.GetLastWriteTimeUtc(TENANT_FILENAME);
+
                 // set the dirty flag
                 dirtyFlag.Set();
             }
             catch (Exception ex)
             {
-                // Save failures are only logged, never thrown, so callers that add or remove a
-                // tenant report success even when the change never reached disk.
+                // Save failures are logged and thrown again, so callers that add or remove a
+                // tenant see that the change never reached disk.
                 Logger.Error("SaveXml: Could not save tenant changes to file: {0}", CAT, ex.Message);
+                throw;
             }
         }
 
@@ -277,8 +288,11 @@ namespace LANDETRO.SEP.Provisioning
 
                     RegistryKey regKey = null;
 
-                    DirectoryEntry rootAD = new DirectoryEntry("LDAP://RootDSE");
-                    string data = rootAD.Properties["defaultNamingContext"].Value.ToString();
+                    string data;
+                    using (DirectoryEntry rootAD = new DirectoryEntry("LDAP://RootDSE"))
+                    {
+                        data = rootAD.Properties["defaultNamingContext"].Value.ToString();
+                    }
 
                     tenant.LdapUrl = "LDAP://" + string.Join(".", data.Split(new string[] { "DC=", ",DC=" }, StringSplitOptions.RemoveEmptyEntries));
 
@@ -414,7 +428,7 @@ namespace LANDETRO.SEP.Provisioning
                         // failure.
                         string errorCode = RetrieveLDAPErrorCodeFromMessage(dirEx.ExtendedErrorMessage);
 
-                        if (errorCode.Equals("0x52D", StringComparison.InvariantCultureIgnoreCase))
+                        if (errorCode.Equals("52D", StringComparison.InvariantCultureIgnoreCase))
                         {
                             Logger.Error("The supplied password is incorrect: {0}", CAT, "Unable to update the password. The value provided for the new password does notmeet the length, complexity, or history requirements of the domain.");
                             throw new FaultException<SEPProvisioningException>(new SEPProvisioningException(SEPProvisioningErrorType.PasswordComplexityFailure));
@@ -606,9 +620,9 @@ namespace LANDETRO.SEP.Provisioning
             {
                 try
                 {
-                    // Select is lazy. The names are read after the lock is released, so a failure
-                    // during enumeration is not caught here.
-                    return ProvisioningData.Tenants.Select(t => t.TenantName);
+                    // The names are copied while the lock is held, so a failure during enumeration
+                    // is caught here.
+                    return ProvisioningData.Tenants.Select(t => t.TenantName).ToList();
                 }
                 catch (Exception ex)
                 {
@@ -739,9 +753,18 @@ namespace LANDETRO.SEP.Provisioning
         /// </summary>
         public void SwitchToMspEnvironment()
         {
-            // Throws if there are no tenants. The first tenant in file order becomes the master.
-            ProvisioningData.MasterTenant = ProvisioningData.Tenants[0].TenantName;
-            SaveXml();
+            using (CrossProcessLockFactory.CreateCrossProcessLock(MutexName))
+            {
+                // Does nothing if there are no tenants. The first tenant in file order becomes the master.
+                if (ProvisioningData.Tenants.Count == 0)
+                {
+                    Logger.Warn("SwitchToMspEnvironment: No tenants exist.", CAT);
+                    return;
+                }
+
+                ProvisioningData.MasterTenant = ProvisioningData.Tenants[0].TenantName;
+                SaveXml();
+            }
         }
 
         public void Dispose()
@@ -902,6 +925,11 @@ namespace LANDETRO.SEP.Provisioning
                         Logger.Error("Could not add user to administrators group", CAT);
                     }
                 }
+            }
+            else
+            {
+                Logger.Error("CreateDirectoryStructure: Could not create Administrator for tenant {0}.", CAT, target.TenantName);
+                return false;
             }
 
             // check if this is hosting only or hosting with support
