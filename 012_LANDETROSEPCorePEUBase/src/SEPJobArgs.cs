@@ -235,7 +235,7 @@ namespace LANDETRO.SEP.Core.PEU.Base
             StringBuilder sb = new StringBuilder();
             // The service list order affects the hash. A null ServicesTypes throws here.
             sb.Append(string.Join(string.Empty, ServicesTypes.Select(sat => sat.ToString()))).
-                Append(TenantName).Append(DeviceName);
+                Append(TenantName).Append(DeviceName).Append(Install.ToString());
 
             return GenerateHash(outputLength, sb);
         }
@@ -266,10 +266,9 @@ namespace LANDETRO.SEP.Core.PEU.Base
         public override string GetArgumentsHash(int outputLength)
         {
             StringBuilder sb = new StringBuilder();
-            // PatchDate.ToString() follows the current culture, so the same date can hash
-            // differently on machines with different locales.
+            // PatchDate uses a fixed invariant format, so the hash is independent of locale.
             sb.Append(PatchDigest).Append(TenantName).Append(DeviceName).Append(PatchTitle).
-                Append(PatchDate.ToString()).Append(Install.ToString());
+                Append(PatchDate.ToString("HH:mm:ss dd-MM-yyyy", CultureInfo.InvariantCulture)).Append(Install.ToString());
 
             return GenerateHash(outputLength, sb);
         }
@@ -614,7 +613,7 @@ namespace LANDETRO.SEP.Core.PEU.Base
         {
             StringBuilder sb = new StringBuilder();
             sb.Append(DeviceName ?? String.Empty).Append(Identifier ?? String.Empty).
-                Append(Owner ?? String.Empty).Append(Action.ToString());
+                Append(Owner ?? String.Empty).Append(Action.ToString()).Append(TenantName ?? String.Empty);
 
             return GenerateHash(outputLength, sb);
         }
