@@ -45,7 +45,7 @@ namespace LANDETRO.SEP.Store.Repo.Migrations.Notifications
 
                 IF OBJECT_ID(N'[dbo].[__MigrationHistory]') IS NOT NULL
                 BEGIN
-                    IF NOT EXISTS (SELECT * FROM [dbo].[__MigrationHistory] WHERE [MigrationId] = N'201708131509153_InitialCreate')
+                    IF NOT EXISTS (SELECT * FROM [dbo].[__MigrationHistory])
                     BEGIN
                         DROP TABLE [dbo].[__MigrationHistory]
                 
