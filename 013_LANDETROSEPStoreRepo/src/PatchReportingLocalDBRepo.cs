@@ -115,11 +115,11 @@ namespace LANDETRO.SEP.Store.Repo
                                       patchInfo.Status == patchStatus);
 
                     case PatchStatus.Installed:
-                        return this.Count(patchInfo => patchInfo.InstalledDate > startScanDate && patchInfo.InstalledDate <= endScanDate && 
+                        return this.Count(patchInfo => patchInfo.InstalledDate >= startScanDate && patchInfo.InstalledDate <= endScanDate && 
                                       patchInfo.Status == patchStatus);
 
                     case PatchStatus.Failed:
-                        return this.Count(patchInfo => patchInfo.FailedDate > startScanDate && patchInfo.FailedDate <= endScanDate &&
+                        return this.Count(patchInfo => patchInfo.FailedDate >= startScanDate && patchInfo.FailedDate <= endScanDate &&
                                       patchInfo.Status == patchStatus);
                 }
             }
