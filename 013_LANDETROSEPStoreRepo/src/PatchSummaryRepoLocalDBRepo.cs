@@ -104,13 +104,13 @@ namespace LANDETRO.SEP.Store.Repo
             PatchDeviceSummary summary = null;
             try
             {
-                // Any exception from the lookup is treated as "not found", so the caller falls
-                // through to inserting a new row.
+                // Any exception from the lookup is passed on to the caller, so a failed lookup
+                // never falls through to inserting a new row.
                 summary = Find(item => item.Date == patchSummary.Date && item.DeviceName == patchSummary.DeviceName);
             }
             catch (Exception)
             {
-                summary = null;
+                throw;
             }
 
             if (summary == null)
