@@ -163,7 +163,13 @@ namespace LANDETRO.SEP.Store.Repo
                 // AntivirusMetadata for the same tenant both use tenant + "ANTIVIRUS".
                 string key = tenantName + databaseType.ToString();
 
-                if ( connectionStringCache.TryGetValue(key, out config) == false )
+                bool found;
+                lock (lockObject)
+                {
+                    found = connectionStringCache.TryGetValue(key, out config);
+                }
+
+                if ( found == false )
                 {
                     Logger.Info( "Create: Retrieving configuration from CS for {0}. ", Category, agentType );
                     using ( var client = new CsClient( tenantName, true ) )
