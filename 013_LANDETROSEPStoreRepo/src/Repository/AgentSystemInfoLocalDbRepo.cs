@@ -212,7 +212,7 @@ namespace LANDETRO.SEP.Store.Repo.Repository
                 // One parameter expression is shared by every filter so the lambdas can be joined
                 // into a single predicate.
                 var param = Expression.Parameter(typeof(AgentSystemInfo), "agentSysInfo");
-                List<string> hostnames = deviceHostNames.ToList();
+                List<string> hostnames = deviceHostNames != null ? deviceHostNames.ToList() : null;
                 SearchDateFilter firstDate = dateFilters.ElementAt(0);
                 Expression<Func<AgentSystemInfo, bool>> query = Expression.Lambda<Func<AgentSystemInfo, bool>>(ConstructAgentSystemInfoQuery(param, firstDate, hostnames).Body, param);
 
