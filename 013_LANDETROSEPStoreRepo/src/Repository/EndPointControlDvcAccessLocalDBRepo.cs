@@ -130,7 +130,7 @@ namespace LANDETRO.SEP.Store.Repo.Repository
                 return null;
             }
 
-            return queryResult.GroupBy(p => p.Timestamp.Date).Select(c => new DeviceAlertSummary()
+            return queryResult.Where(p => p.Timestamp.Date >= fromDate.Date && p.Timestamp.Date <= toDate.Date).GroupBy(p => p.Timestamp.Date).Select(c => new DeviceAlertSummary()
             {
                 Date = c.Key,
                 TotalAllowed = c.Where(s => s.Status == AccessStatus.Allow).Count(),
