@@ -103,7 +103,10 @@ namespace LANDETRO.SEP.Core.NotificationServices
                 {
                     foreach (string ownerGuid in (superUsers[tenantName]).Select(user => user.ObjectGuid))
                     {
-                        notification.Owners.Add(new NotificationDetails { IsDeleted = false, IsRead = false, OwnerGuid = ownerGuid });
+                        if (!notification.Owners.Any(owner => string.Equals(owner.OwnerGuid, ownerGuid, StringComparison.Ordinal)))
+                        {
+                            notification.Owners.Add(new NotificationDetails { IsDeleted = false, IsRead = false, OwnerGuid = ownerGuid });
+                        }
                     }
                 }
             }
