@@ -179,7 +179,7 @@ namespace LANDETRO.SEP.Store.Maintenance
                         // for each supported database..
                         foreach (var kvp in cleanupConfig)
                         {
-                            string type = string.Format("{0}.{1}", kvp, tenant);
+                            string type = string.Format("{0}.{1}", kvp.Key, tenant);
                             int maxRecords = kvp.Value.Item1;
                             int retainLastXDays = kvp.Value.Item2;
 
