@@ -114,10 +114,13 @@ namespace LANDETRO.SEP.Core.Reporting
 
                         foreach (var device in devices.GetDevicesForGroup(group.Guid))
                         {
-                            // Add throws if a device name is already mapped, so a device in two
-                            // permitted groups, or two devices with one friendly name, fails the
-                            // whole report.
-                            deviceNameToGroups.Add(device.FriendlyName, group.DisplayName);
+                            // A device name already mapped keeps its first group, so a device in two
+                            // permitted groups, or two devices with one friendly name, is grouped
+                            // once.
+                            if (!deviceNameToGroups.ContainsKey(device.FriendlyName))
+                            {
+                                deviceNameToGroups.Add(device.FriendlyName, group.DisplayName);
+                            }
                         }
                     }
                 }
