@@ -61,9 +61,12 @@ namespace LANDETRO.SEP.Core.Reporting
 
                         foreach (var device in devices.GetDevicesForGroup(group.Guid))
                         {
-                            // Add throws on a friendly name already mapped, so one device in two
-                            // permitted groups aborts the report.
-                            deviceNameToGroups.Add(device.FriendlyName, group.DisplayName);
+                            // A friendly name already mapped keeps its first group, so one name in two
+                            // permitted groups is reported once.
+                            if (!deviceNameToGroups.ContainsKey(device.FriendlyName))
+                            {
+                                deviceNameToGroups.Add(device.FriendlyName, group.DisplayName);
+                            }
                         }
                     }
                 }
