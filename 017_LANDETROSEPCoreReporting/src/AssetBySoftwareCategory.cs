@@ -54,16 +54,18 @@ namespace LANDETRO.SEP.Core.Reporting
                             results.Add(group.DisplayName, new List<SoftwareByCategoryResult<T>>());
 
                         foreach (var device in csDevices.GetDevicesForGroup(group.Guid))
-                            devicesGroups.Add(device.FriendlyName, group.DisplayName);
+                            if (!devicesGroups.ContainsKey(device.FriendlyName))
+                                devicesGroups.Add(device.FriendlyName, group.DisplayName);
                     }
                 }
 
                 //foreach result get the categroy by the device name
                 foreach (var result in hardware)
                 {
-                    // The indexer throws KeyNotFoundException when a host is not a member of any
-                    // selected group, so every host in the list must map to one.
-                    var category = devicesGroups[result.HostName];
+                    // Hosts that are not a member of any selected group are skipped.
+                    string category;
+                    if (!devicesGroups.TryGetValue(result.HostName, out category))
+                        continue;
                     if (results.ContainsKey(category))
                         results[category].Add(result);
                 }
