@@ -66,14 +66,15 @@ namespace LANDETRO.SEP.Core.Reporting
                 foreach (var group in groups.Groups)
                 {
                     foreach (var device in devices.GetDevicesForGroup(group.Guid))
-                        devicesGroups.Add(device.FriendlyName, group.DisplayName);
+                        devicesGroups[device.FriendlyName] = group.DisplayName;
                 }
 
                 foreach (var agentSystemInfo in systemInfo)
                 {
-                    // Every returned host must be a device in some group; otherwise the indexer
-                    // throws KeyNotFoundException and the whole report fails.
-                    var category = devicesGroups[agentSystemInfo.HostName];
+                    // Hosts that are not a device in any group are skipped.
+                    string category;
+                    if (!devicesGroups.TryGetValue(agentSystemInfo.HostName, out category))
+                        continue;
                     // Keys are created only when a host lands in a group, so groups without
                     // returned hosts are absent from the result.
                     if (!results.ContainsKey(category))
