@@ -48,7 +48,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
             if (designer == null)
             {
                 Logger.Error(string.Format("Designer for report id {0} could not be cast", configData.ReportTypeId), LoggingCategory);
-                throw new SEPReportingServiceException(ReportingServiceErrorType.ReportTypeResolverFailedGeneratingReport);
+                throw new SEPReportingServiceException(ReportingServiceErrorType.ReportTypeResovererFailedResovingReportDetail);
             }
             try
             {
