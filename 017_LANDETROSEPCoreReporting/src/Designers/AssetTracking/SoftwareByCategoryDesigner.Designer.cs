@@ -84,7 +84,7 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.AssetTracking
             this.xrLabelCategory2.LocationFloat = new DevExpress.Utils.PointFloat(134.9999F, 52.91678F);
             this.xrLabelCategory2.Name = "xrLabelCategory2";
             this.xrLabelCategory2.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 0, 0, 0, 100F);
-            this.xrLabelCategory2.SizeF = new System.Drawing.SizeF(765.0001f, 22F);
+            this.xrLabelCategory2.SizeF = new System.Drawing.SizeF(514.9778f, 22F);
             this.xrLabelCategory2.StylePriority.UseFont = false;
             this.xrLabelCategory2.StylePriority.UseForeColor = false;
             this.xrLabelCategory2.StylePriority.UsePadding = false;
