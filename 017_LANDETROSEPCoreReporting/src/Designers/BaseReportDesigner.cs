@@ -1236,7 +1236,7 @@ namespace LANDETRO.SEP.Core.Reporting.Designers
                         // groups. The first group in which a host appears owns its row, and later
                         // occurrences, even in other groups, are ignored. A null HostName never
                         // matches, so each such entry produces a new row.
-                        rowData = hardwareRowTable.FirstOrDefault(rowTableModel => rowTableModel.DeviceName.Equals(row.HostName, StringComparison.InvariantCultureIgnoreCase));
+                        rowData = hardwareRowTable.FirstOrDefault(rowTableModel => row.HostName != null && string.Equals(rowTableModel.DeviceName, row.HostName, StringComparison.InvariantCultureIgnoreCase));
                         if (rowData == null)
                         {
                             rowData = new HardwareRowTableModel()
