@@ -107,22 +107,19 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.EndPointControl
                 foreach (var  grpResults in reportData)
                 {
                     // This is declared outside the lambda but reassigned for every alert row, so
-                    // it only holds the row last looked up or created.
+                    // it only holds the row last created.
                     EncryptionAlertsRowTableModel rowData = null;
 
                     grpResults.Value.ForEach(row =>
                     {
-                        // A computer appears only once in the whole report. The lookup compares
-                        // DeviceName, which holds the computer name, and EncryptionAlertsTable is
-                        // shared across all groups. The first alert met for a computer wins, even
-                        // if that computer shows up again later in another group.
-                        rowData = model.EncryptionAlertsTable.FirstOrDefault(serRow => serRow.DeviceName == row.ComputerName);
+                        // Every alert gets its own row, under the group it came from, so a computer
+                        // may appear several times and in more than one group.
+                        rowData = null;
 
                         if (rowData == null)
                         {
-                            // DeviceName and ComputerName both take row.ComputerName. DeviceName
-                            // is the key the duplicate check above relies on. Group records the
-                            // dictionary key the alert came from.
+                            // DeviceName and ComputerName both take row.ComputerName. Group records
+                            // the dictionary key the alert came from.
                             rowData = new EncryptionAlertsRowTableModel
                             {
                                 Group = grpResults.Key,
