@@ -186,6 +186,8 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.EndPointControl
             // 
             this.GroupHeaderDevice.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] {
             this.xrLabelDeviceName});
+            this.GroupHeaderDevice.GroupFields.AddRange(new DevExpress.XtraReports.UI.GroupField[] {
+            new DevExpress.XtraReports.UI.GroupField("DeviceName", DevExpress.XtraReports.UI.XRColumnSortOrder.Ascending)});
             resources.ApplyResources(this.GroupHeaderDevice, "GroupHeaderDevice");
             this.GroupHeaderDevice.Name = "GroupHeaderDevice";
             // 
