@@ -50,6 +50,7 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.EndPointControl
             var model = Model as EncryptionAlertsByDeviceModel;
             // Replaced on every call so names from an earlier run do not carry over.
             model.DeviceNames = new List<String>();
+            model.EncryptionAlertsTable.Clear();
 
             if (result != null)
             {
