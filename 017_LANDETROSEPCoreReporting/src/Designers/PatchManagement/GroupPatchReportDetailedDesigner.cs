@@ -85,12 +85,13 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.PatchManagement
                     {
                         groupResults.Value.ForEach(patchInfo =>
                         {
-                            // Rows are matched on title (ignoring case) and date only, not on
-                            // group, so the same patch found in any later group adds to the row
-                            // first created. Example: "KB1" and "kb1" with equal dates in groups A
-                            // and B give one row with Group A and AffectedDevCount 2.
+                            // Rows are matched on group, title (ignoring case) and date, so the
+                            // same patch found in another group gets its own row. Example: "KB1"
+                            // and "kb1" with equal dates in groups A and B give one row per group,
+                            // each with AffectedDevCount 1.
                             detailRow = castedModel.DetailPatchTable.FirstOrDefault(
-                                detPathRow => detPathRow.PatchTitle.Equals(patchInfo.Title, StringComparison.InvariantCultureIgnoreCase) 
+                                detPathRow => detPathRow.Group == groupResults.Key
+                                    && detPathRow.PatchTitle.Equals(patchInfo.Title, StringComparison.InvariantCultureIgnoreCase) 
                                     && detPathRow.Date == patchInfo.Date);
 
                             // A new title/date pair starts its count at 1 for this device entry;
