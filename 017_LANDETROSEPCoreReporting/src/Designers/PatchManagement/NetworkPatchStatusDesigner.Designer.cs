@@ -538,6 +538,7 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.PatchManagement
                             }
 
                             // need to look for impact of patch
+                            if (patchInfo.Status == PatchStatus.Missing || patchInfo.Status == PatchStatus.Approved)
                             switch (patchInfo.Impact)
                             {
                                 case PatchImpact.Critical:
