@@ -108,8 +108,11 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.Shared.Models
                 case Location.SharePoint:
                         inclusionFilter.Add(StorageLocation.SharePoint);
                     break;
-                // EndpointEmailExchange, the result of mapping LocalExchange, is not handled here
-                // and throws, so that location cannot be filtered on alone.
+                // EndpointEmailExchange, the result of mapping LocalExchange, filters on the local
+                // exchange store location alone.
+                case Location.EndpointEmailExchange:
+                        inclusionFilter.Add(StorageLocation.LocalExchange);
+                    break;
                 default:
                     throw new ArgumentOutOfRangeException("location", location, null);
             }
