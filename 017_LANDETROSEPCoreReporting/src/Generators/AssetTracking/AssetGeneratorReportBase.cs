@@ -103,9 +103,9 @@ namespace LANDETRO.SEP.Core.Reporting.Generators.AssetTracking
 
                         foreach (var gd in devices.GetDevicesForGroup(group.Guid))
                         {
-                            // Add throws if one friendly name appears twice, for example a device
-                            // listed in two visible groups, or two devices with the same name.
-                            hostNameGroup.Add(gd.FriendlyName,group.DisplayName);
+                            // If one friendly name appears twice, for example a device listed in
+                            // two visible groups, or two devices with the same name, the last group wins.
+                            hostNameGroup[gd.FriendlyName] = group.DisplayName;
                         }
                     }
                 }
