@@ -29,9 +29,8 @@ namespace LANDETRO.SEP.Core.Reporting.Generators.EndPointControl
             {
                 throw new SEPReportingServiceException(ReportingServiceErrorType.ReportGeneratorFailedInitializingExpectedReportConfigurationNotPassed, new ArgumentException("Unable to cast the filter provided to the one required."));
             }
-            // devices stays null when the filter has no host names; the filter below then throws
-            // once any alerts are returned.
-            this.devices = filter.DeviceHostNames?.ToList();
+            // devices is empty when the filter has no host names, so no alerts are kept.
+            this.devices = filter.DeviceHostNames?.ToList() ?? new List<string>();
             this.fromDate = filter.FromDate;
             this.toDate = filter.ToDate;
         }
