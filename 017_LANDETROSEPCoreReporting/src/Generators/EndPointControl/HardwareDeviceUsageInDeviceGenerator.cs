@@ -36,9 +36,9 @@ namespace LANDETRO.SEP.Core.Reporting.Generators.EndPointControl
                 throw new SEPReportingServiceException(ReportingServiceErrorType.ReportGeneratorFailedInitializingExpectedReportConfigurationNotPassed,
                     new ArgumentException("Unable to cast the filter provided to the one required."));
             }
-            // Throws ArgumentNullException if the filter carries no host names, before the empty
-            // check in GenerateReportInfo can run.
-            DeviceNames = filter.DeviceHostNames.ToList();
+            // A filter that carries no host names leaves DeviceNames null, so the empty
+            // check in GenerateReportInfo can report it.
+            DeviceNames = filter.DeviceHostNames == null ? null : filter.DeviceHostNames.ToList();
             AccessType = filter.AccessControlType;
             DeviceCategory = filter.DeviceCategory;
             FromDate = filter.FromDate;
