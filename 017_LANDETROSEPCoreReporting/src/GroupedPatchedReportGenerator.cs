@@ -106,9 +106,12 @@ namespace LANDETRO.SEP.Core.Reporting
                         }
                         foreach (var device in csDevices.GetDevicesForGroup(group.Guid))
                         {
-                            // Add throws if a device belongs to more than one selected group,
-                            // because the friendly name would be added twice.
-                            devicesToGroups.Add(device.FriendlyName, group.DisplayName);
+                            // A device that belongs to more than one selected group is mapped
+                            // to the first of those groups only.
+                            if (!devicesToGroups.ContainsKey(device.FriendlyName))
+                            {
+                                devicesToGroups.Add(device.FriendlyName, group.DisplayName);
+                            }
                         }
                     }
                 }
