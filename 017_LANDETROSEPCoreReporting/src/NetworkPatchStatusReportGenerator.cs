@@ -91,17 +91,23 @@ namespace LANDETRO.SEP.Core.Reporting
                 {
                     foreach (var device in csDevices.GetDevicesForGroup(group.Guid))
                     {
-                        // Add throws when a device belongs to two groups, because the friendly
-                        // name would already be a key.
-                        devicesToGroups.Add(device.FriendlyName, group.DisplayName);
+                        // A device that belongs to two groups is reported under the first group
+                        // found, because the friendly name would already be a key.
+                        if (!devicesToGroups.ContainsKey(device.FriendlyName))
+                        {
+                            devicesToGroups.Add(device.FriendlyName, group.DisplayName);
+                        }
                     }
                 }
 
                 foreach (var patchInfo in patchInfos)
                 {
-                    // The indexer throws KeyNotFoundException for a patch whose host is in no
-                    // group.
-                    var group = devicesToGroups[patchInfo.Hostname];
+                    // A patch whose host is in no group is skipped.
+                    string group;
+                    if (!devicesToGroups.TryGetValue(patchInfo.Hostname, out group))
+                    {
+                        continue;
+                    }
                     if (!toReturn.ContainsKey(group))
                     {
                         toReturn.Add(group, new List<PatchInfo>());
