@@ -86,9 +86,12 @@ namespace LANDETRO.SEP.Core.Reporting
                     {
                         foreach (var device in csDevices.GetDevicesForGroup(group.Guid))
                         {
-                            // Add throws if a device belongs to two selected groups, since its
+                            // A device in two selected groups keeps the first group, since its
                             // friendly name would repeat.
-                            devicesToGroups.Add(device.FriendlyName, group.DisplayName);
+                            if (!devicesToGroups.ContainsKey(device.FriendlyName))
+                            {
+                                devicesToGroups.Add(device.FriendlyName, group.DisplayName);
+                            }
                         }
                     }
                 }
