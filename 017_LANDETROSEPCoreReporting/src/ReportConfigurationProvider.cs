@@ -43,8 +43,8 @@ namespace LANDETRO.SEP.Core.Reporting
         #region Report Configuration 
 
         /// <summary>
-        /// Validation failures throw, but any failure inside the repository call is only logged and
-        /// the caller sees a normal return.
+        /// Validation failures throw, and any failure inside the repository call is logged and
+        /// then rethrown to the caller.
         /// </summary>
         public void AddCustomReportConfiguration(CustomReportConfigData reportConfigData, string tenantName)
         {
@@ -57,8 +57,8 @@ namespace LANDETRO.SEP.Core.Reporting
                 throw new SEPReportingServiceException(ReportingServiceErrorType.ReportConfigDataNullException);
             }
 
-            // Everything thrown by the factory, the repository or its disposal is caught here and
-            // logged, never rethrown.
+            // Everything thrown by the factory, the repository or its disposal is caught here,
+            // logged and rethrown.
             try
             {
                 using (ReportingLocalDbRepo repo = RepoFactory.GetRepoForTenant(tenantName))
@@ -69,6 +69,7 @@ namespace LANDETRO.SEP.Core.Reporting
             catch (Exception ex)
             {
                 LANDETRO.Common.Utilities.Logger.Error("AddReportConfiguration: {0}", CAT, ex.ToString());
+                throw;
             }
         }
 
