@@ -1467,6 +1467,11 @@ namespace LANDETRO.SEP.Core.Reporting
                     telemetryClient.Dispose();
                 }
 
+                ReportConfigurationProvider.Instance.ReportAdded -= new EventHandler<ReportingEventArgs>(OnReportAdded);
+                ReportConfigurationProvider.Instance.ScheduledReportUpdated -= new EventHandler<ReportingEventArgs>(OnReportScheduleConfigurationUpdated);
+                ReportConfigurationProvider.Instance.ScheduledReportDeleted -= new EventHandler<ReportingEventArgs>(OnReportScheduleConfigurationRemoved);
+                ReportConfigurationProvider.Instance.ScheduledReportAdded -= new EventHandler<ReportingEventArgs>(OnReportScheduleConfigurationAdded);
+
                 base.UnInit();
             }
             catch (Exception ex)
@@ -1484,7 +1489,7 @@ namespace LANDETRO.SEP.Core.Reporting
         {
             if (startDate > endDate)
             {
-                throw new FaultException<SEPReportingServiceException>(new SEPReportingServiceException(ReportingServiceErrorType.EndDateAfterStartDate));
+                throw new FaultException<SEPReportingServiceException>(new SEPReportingServiceException(ReportingServiceErrorType.StartDateAfterEndDate));
             }
         }
 
