@@ -27,15 +27,14 @@ namespace UserSearcher
             int userMax = maxResults;
 
             users.AddRange(GetAllUsers(searchPattern, userMax));
-            // For a negative limit userMax stays negative, so groups are skipped unless the limit
-            // is exactly zero.
+            // For a limit of zero or less userMax is not reduced, as there is no quota to share.
             if (maxResults > 0)
             {
                 userMax = userMax - users.Count;
             }
 
-            // Zero means unlimited, so groups are searched even though userMax is not positive.
-            if (userMax > 0 || maxResults == 0)
+            // Zero or less means unlimited, so groups are searched even though userMax is not positive.
+            if (userMax > 0 || maxResults <= 0)
             {
                 users.AddRange(GetAllGroups(searchPattern, userMax));
             }
@@ -79,9 +78,12 @@ namespace UserSearcher
                                 {
                                     // Throws if the conversion returns null, but that is caught by
                                     // the outer handler.
-                                    UserInfo user = result.GetDirectoryEntry().ConvertToLocalUser();
-                                    user.Domain = DomainName;
-                                    users.Add(user);
+                                    using (DirectoryEntry entry = result.GetDirectoryEntry())
+                                    {
+                                        UserInfo user = entry.ConvertToLocalUser();
+                                        user.Domain = DomainName;
+                                        users.Add(user);
+                                    }
                                 }
                             }
                         }
@@ -128,9 +130,12 @@ namespace UserSearcher
                             {
                                 foreach (SearchResult result in searchResult.Cast<SearchResult>())
                                 {
-                                    UserInfo user = result.GetDirectoryEntry().ConvertToLocalGroup();
-                                    user.Domain = DomainName; 
-                                    groups.Add(user);       
+                                    using (DirectoryEntry entry = result.GetDirectoryEntry())
+                                    {
+                                        UserInfo user = entry.ConvertToLocalGroup();
+                                        user.Domain = DomainName; 
+                                        groups.Add(user);       
+                                    }
                                 }
                             }
                         }
