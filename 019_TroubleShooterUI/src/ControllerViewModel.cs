@@ -103,9 +103,12 @@ namespace TroubleShooter.UI
 
                 // Each fetch returns a new list, and the default view belongs to that list
                 // instance, so the filter has to be attached again every time.
-                devicesView = CollectionViewSource.GetDefaultView(this.Devices);
-                // Subscribe to the filter events
-                devicesView.Filter = DeviceFilter;
+                Application.Current.Dispatcher.Invoke(new Action(() =>
+                {
+                    devicesView = CollectionViewSource.GetDefaultView(this.Devices);
+                    // Subscribe to the filter events
+                    devicesView.Filter = DeviceFilter;
+                }));
 
                 OnPropertyChanged("SelectedTenantIndex");
                 OnPropertyChanged("Devices");
