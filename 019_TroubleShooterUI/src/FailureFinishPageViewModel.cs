@@ -49,6 +49,10 @@ namespace TroubleShooter.UI
             {
                 TargetFolder = WizardStatics.GENERATOR.ProductModel.TargetFolder;
             }
+            else
+            {
+                return;
+            }
 
             // Path.GetFileName drops the directory, so C:\Logs\Out\case.zip becomes case.zip, the
             // name of the file to send.
