@@ -9,7 +9,7 @@ namespace LANDETRO.Common.EmailCreator
     public class EmailCreatorService
     {
         static object _lock = new object();
-        static EmailCreatorService notificationServicesInstance;
+        static volatile EmailCreatorService notificationServicesInstance;
         internal static string _sSkipMe = "skip-b2b5bce4-6a79-4ec2-a38d-130b5abf61cc-";
         protected TemplateEmailSubsystem notificationSubsystemInstance;
         protected EmailMessagingSubsystem messageSubsystem;
@@ -80,13 +80,13 @@ namespace LANDETRO.Common.EmailCreator
 
                 MIMEFactory.InitW(System.IO.Path.GetFullPath(EmailCreatorSettings.TempFolderPath), out mimeContext);
 
-                notificationServicesInstance = this;
-
                 Logger.Info("Initializing subsystems...", LoggingCategory);
                 messageSubsystem = new EmailMessagingSubsystem(this);
                 Logger.Info("Messaging subsystem...ok", LoggingCategory);
                 notificationSubsystemInstance = new TemplateEmailSubsystem(this);
                 Logger.Info("Email Creator Services subsystem...ok", LoggingCategory);
+
+                notificationServicesInstance = this;
 
                 Logger.Info("Initializing subsystems...ok", LoggingCategory);
                 Logger.Info("Email Creator Service initializing...ok", LoggingCategory);
