@@ -67,7 +67,7 @@ namespace LANDETRO.Common.EmailCreator
 
             if (host == null)
             {
-                throw new EmailCreatorException(EmailError.EmailCreatorNotInitialized, new ArgumentNullException("host cannot be null!", "host"));
+                throw new EmailCreatorException(EmailError.EmailCreatorNotInitialized, new ArgumentNullException("host", "host cannot be null!"));
             }
 
             notificationServiceHost = host;
@@ -372,7 +372,7 @@ namespace LANDETRO.Common.EmailCreator
 
                 Hashtable hRegistered = new Hashtable();
 
-                Regex regex = new Regex("<.* src=\"(.*?)\".*>", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+                Regex regex = new Regex("<[^>]* src=\"(.*?)\"[^>]*>", RegexOptions.IgnoreCase | RegexOptions.Compiled);
                 Match m = regex.Match(htmlTextBody.ToString());
 
                 while (m.Success)
