@@ -21,7 +21,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
         {
             get
             {
-                return tenantConfigs;
+                return tenantConfigs ?? (tenantConfigs = new List<TenantConfig>());
             }
             set
             {
@@ -40,7 +40,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
         }
 
         /// <summary>
-        /// Passing null here leaves tenantConfigs null, because the setter ignores null.
+        /// Passing null here leaves the list empty, because the setter ignores null.
         /// </summary>
         public CSDatabaseConfig(List<TenantConfig> tenantConfigs)
         {
