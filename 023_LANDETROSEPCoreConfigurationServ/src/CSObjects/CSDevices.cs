@@ -110,7 +110,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
                         });
                     }
 
-                    if (existingDev.PatchApprovals != null)
+                    if (existingDev.PatchApprovals != null && device.PatchApprovals != null)
                     {
                         existingDev.PatchApprovals.ForEach(pa =>
                         {
@@ -316,7 +316,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
 
             // Matching is case-sensitive here, unlike AddDevice, and the replacement goes to the
             // end of the list.
-            var existingDevice = Devices.FirstOrDefault(d => d.FriendlyName.Equals(device.FriendlyName));
+            var existingDevice = Devices.FirstOrDefault(d => d.FriendlyName != null && d.FriendlyName.Equals(device.FriendlyName));
             if (existingDevice != null)
             {
                 this.Devices.Remove(existingDevice);
