@@ -27,7 +27,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
         {
             get
             {
-                return groups;
+                return groups ?? (groups = new List<Group>());
             }
             set
             {
@@ -52,8 +52,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
         }
 
         /// <summary>
-        /// This constructor skips the default empty list, so passing null leaves Groups null and
-        /// every later lookup would throw.
+        /// This constructor skips the default empty list; passing null leaves an empty list to be
+        /// created when Groups is first read.
         /// </summary>
         public CSGroups(List<Group> groups)
         {
@@ -176,7 +176,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
             else
             {
                 // Find the group with the specified GUID
-                var oldGroup = Groups.FirstOrDefault(g => g.Guid.Equals(group.Guid, StringComparison.InvariantCultureIgnoreCase));
+                var oldGroup = Groups.FirstOrDefault(g => !string.IsNullOrEmpty(g.Guid) && g.Guid.Equals(group.Guid, StringComparison.InvariantCultureIgnoreCase));
                 if (oldGroup != null)
                 {
                     // The replacement goes to the end of the list, so a group's position changes
@@ -293,7 +293,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
             }
 
             // Find the group with the specified GUID
-            var group = Groups.FirstOrDefault(g => g.Guid.Equals(groupGuid, StringComparison.InvariantCultureIgnoreCase));
+            var group = Groups.FirstOrDefault(g => groupGuid.Equals(g.Guid, StringComparison.InvariantCultureIgnoreCase));
             if (group == null)
             {
                 Logger.Warn(SIGNATURE + ": group with GUID [{0}] was not found", CAT, groupGuid);
