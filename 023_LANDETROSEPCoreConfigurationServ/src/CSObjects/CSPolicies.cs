@@ -110,9 +110,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
                 return;
             }
 
-            // This group lookup is case-sensitive, unlike the relation lookup above, so a Guid
-            // that differs only in case can find a relation but no group.
-            Group grp = Groups.FirstOrDefault(g => g.Guid.Equals(groupGuid));
+            // This group lookup ignores case, like the relation lookup above.
+            Group grp = Groups.FirstOrDefault(g => g.Guid.Equals(groupGuid, StringComparison.InvariantCultureIgnoreCase));
             if (grp == null)
             {
                 Logger.Warn("AddPolicy: Group with GUID [{0}] was not found", CAT, groupGuid);
@@ -360,7 +359,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
                 Policy tobeUpdatedPolicy = null;
                 foreach (Policy p in relation.Policies)
                 {
-                    if (p.Guid.Equals(policy.Guid, StringComparison.InvariantCultureIgnoreCase))
+                    if (!String.IsNullOrEmpty(p.Guid) && p.Guid.Equals(policy.Guid, StringComparison.InvariantCultureIgnoreCase))
                         tobeUpdatedPolicy = p;
                 }
 
