@@ -148,10 +148,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
                 return;
             }
 
-            // Unlike AddRole, this lookup is case-sensitive and throws if a stored role has a null
-            // Guid. A missed match ends in AddRole, which may then treat the role as already
-            // present and skip it.
-            Role existingRole = Roles.FirstOrDefault(r => r.Guid.Equals(role.Guid));
+            // Like AddRole, this lookup ignores case and skips stored roles without a Guid. A
+            // missed match ends in AddRole.
+            Role existingRole = Roles.FirstOrDefault(r => !String.IsNullOrEmpty(r.Guid) && r.Guid.Equals(role.Guid, StringComparison.InvariantCultureIgnoreCase));
             if (existingRole != null)
             {
                 Roles.Remove(existingRole);
@@ -364,11 +363,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
                 newAssignment.AdObjectType = objectType;
                 newAssignment.ObjectGuid = objectGuid;
                 newAssignment.GroupRoleRelations = new List<GroupRoleRelation>();
-                // Priority counts only group-type assignments, so it runs 1, 2, 3 across groups.
-                // GetGroupsWithRoleAssignments keys its dictionary by Priority and throws if two
-                // group assignments share a value. Removing a group assignment and then adding
-                // another can reuse a priority that is still held.
-                newAssignment.Priority = RoleAssignments.Count(ra => ra.AdObjectType == ADObjectType.Group) + 1;
+                // Priority is one above the highest priority of the group-type assignments, so it
+                // stays unique across groups. GetGroupsWithRoleAssignments keys its dictionary by
+                // Priority and throws if two group assignments share a value.
+                newAssignment.Priority = RoleAssignments.Where(ra => ra.AdObjectType == ADObjectType.Group).Select(ra => ra.Priority).DefaultIfEmpty(0).Max() + 1;
                 foreach (GroupRef groupGuid in groupGuids)
                 {
                     GroupRoleRelation relation = new GroupRoleRelation()
