@@ -87,8 +87,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
                         decrypted = System.Text.Encoding.Unicode.GetString(decryptedPassword);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    LANDETRO.Common.Utilities.Logger.Error("DecryptPassword: unable to decrypt the stored password: {0}", "Crypto", ex.ToString());
                 }
                 finally
                 {
