@@ -161,6 +161,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
             DeviceModel = deviceModel;
             OS = os;
             OsVersion = osVersion;
+            FreeSpace = freeSpace;
+            UsedSpace = usedSpace;
             LastReboot = lastReboot;
             this.AgentStatus = agentStatus;
             UtcDiscoveryTime = utcDiscoveryTime;
@@ -721,11 +723,11 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
             // A null status list always counts as changed. Each local status must equal the
             // database entry for the same service; entries that exist only in the database are not
             // detected.
-            if (ServiceStatuses == null || ServiceStatuses.Any(ss => !ss.Equals(inDatabase.ServiceStatuses.FirstOrDefault(ss2 => ss2.Service == ss.Service)))) return true;
+            if (ServiceStatuses == null || ServiceStatuses.Any(ss => !ss.Equals(inDatabase.ServiceStatuses?.FirstOrDefault(ss2 => ss2.Service == ss.Service)))) return true;
             // Compared as sets, so order and duplicates do not matter; this depends on how
             // PatchApproval defines equality.
-            if (PatchApprovals == null || !new HashSet<PatchApproval>(PatchApprovals).SetEquals(inDatabase.PatchApprovals)) return true;
-            if (AvExclusionEntries == null || !new HashSet<AntivirusExclusionEntry>(AvExclusionEntries).SetEquals(inDatabase.AvExclusionEntries)) return true;
+            if (PatchApprovals == null || !new HashSet<PatchApproval>(PatchApprovals).SetEquals(inDatabase.PatchApprovals ?? new List<PatchApproval>())) return true;
+            if (!new HashSet<AntivirusExclusionEntry>(AvExclusionEntries ?? new List<AntivirusExclusionEntry>()).SetEquals(inDatabase.AvExclusionEntries ?? new List<AntivirusExclusionEntry>())) return true;
             if (StringChanged(UserName, inDatabase.UserName)) return true;
             // Compares decrypted passwords, so two different ciphertexts of the same password
             // count as unchanged.
