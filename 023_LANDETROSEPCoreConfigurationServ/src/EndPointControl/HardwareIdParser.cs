@@ -282,9 +282,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.EndPointControl
 
                 if (iBeginPosition > 0)
                 {
-                    // Starts at "SUBCLASS_" itself, so productId becomes "SU" rather than the
-                    // subclass digits.
-                    productId = szPossibleIdentification.Substring(iBeginPosition, 2);
+                    // Starts just past "SUBCLASS_", so productId holds the two subclass
+                    // digits.
+                    productId = szPossibleIdentification.Substring(iBeginPosition + 9, 2);
                 }
             }
             else
@@ -450,7 +450,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.EndPointControl
                 {
                     if (iBeginPositionVendor != -1)
                     {
-                        vendorId = szPossibleIdentification.Substring(4, iBeginPositionVendor - 4);
+                        vendorId = szPossibleIdentification.Substring(4, iBeginPositionVendor - 5);
                         int iEndPosition = szPossibleIdentification.IndexOf('&', iBeginPositionVendor + 1);
 
                         if (iEndPosition != -1)
