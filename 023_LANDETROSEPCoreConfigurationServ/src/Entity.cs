@@ -38,6 +38,11 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
 
         public virtual bool Equals(Entity other)
         {
+            if (ReferenceEquals(this, other))
+            {
+                return true;
+            }
+
             if (other == null || string.IsNullOrEmpty(other.Guid) || string.IsNullOrEmpty(Guid))
             {
                 return false;
@@ -58,7 +63,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
                 return 0;
             }
 
-            return Guid.GetHashCode();
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(Guid);
         }
     }
 }
