@@ -41,6 +41,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base
             this.Guid = source.Guid;
             this.ParentGuid = source.ParentGuid;
             this.OrderId = source.OrderId;
+            if (source.PatchApprovals != null)
+            {
+                this.PatchApprovals = new List<PatchApproval>(source.PatchApprovals);
+            }
             InitializeEntityChanged();
         }
 
