@@ -68,8 +68,13 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		public string Name
 		{
 			get { return name; }
-			// Setting Name never marks the application as changed.
-			set { name = value; }
+			// Setting a different Name marks the application as changed.
+			set
+			{
+				if (name != value)
+					EntityChanged = true;
+				name = value;
+			}
 		}
 
 		/// <summary>
