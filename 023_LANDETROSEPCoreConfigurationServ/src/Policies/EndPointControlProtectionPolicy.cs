@@ -12,8 +12,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
     public class EndPointControlProtectionPolicy: Policy
     {
         /// <summary>
-        /// Rules are serialized through this field; the PolicyRules setter below does no change
-        /// tracking, so swapping the rule list is not reported by itself.
+        /// Rules are serialized through this field; the PolicyRules setter below marks the policy
+        /// changed when a different rule list is assigned.
         /// </summary>
         [DataMember]
         private List<EndPointControlPolicyRule> _policyRules;
@@ -39,9 +39,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
         private string _pathToUIContentTemplateXml;
         public EndPointControlProtectionPolicy()
         {
-            // The constructor sets the property, so new policies start with an empty rule list; a
+            // The constructor sets the field, so new policies start with an empty rule list; a
             // deserialized policy does not run this and may hold null.
-            this.PolicyRules = new List<EndPointControlPolicyRule>();
+            this._policyRules = new List<EndPointControlPolicyRule>();
             // Fixes the service type for this policy kind; the base Policy type uses it to tell
             // policy kinds apart.
             this.ServiceType = Service.EndPointControl;
@@ -49,9 +49,16 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
         public List<EndPointControlPolicyRule> PolicyRules
         {
             get { return _policyRules; }
-            // Unlike the path properties, assigning a new list here does not set EntityChanged;
-            // only changes inside the rules are seen, through the getter below.
-            set { _policyRules = value; }
+            // Like the path properties, assigning a different list here sets EntityChanged;
+            // changes inside the rules are seen through the getter below.
+            set
+            {
+                if (value != _policyRules)
+                {
+                    this.EntityChanged = true;
+                }
+                _policyRules = value;
+            }
         }
 
         public string PathToProgramDataDictionaries
