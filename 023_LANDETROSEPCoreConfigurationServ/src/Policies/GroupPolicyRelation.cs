@@ -135,7 +135,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 
 		public override int GetHashCode()
 		{
-			return Guid.GetHashCode();
+			return StringComparer.InvariantCultureIgnoreCase.GetHashCode(Guid);
 		}
 
 		/// <summary>
