@@ -178,7 +178,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		/// </returns>
 		public override int GetHashCode()
 		{
-			return Guid.GetHashCode();
+			return StringComparer.InvariantCultureIgnoreCase.GetHashCode(Guid);
 		}
 
 		#region Static Members
