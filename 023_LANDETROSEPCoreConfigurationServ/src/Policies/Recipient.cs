@@ -46,13 +46,14 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		#region IEquatable<Recipient> Members
 
 		/// <summary>
-		/// Compares Data ignoring case. A recipient with null or empty Data never equals anything,
-		/// not even an identical one.
+		/// Compares Data ignoring case. A recipient with null or empty Data equals only itself.
 		/// </summary>
 		public bool Equals(Recipient other)
 		{
 			if ((other != null))
 			{
+				if (ReferenceEquals(this, other))
+					return true;
 				if (String.IsNullOrEmpty(Data))
 					return false;
 
@@ -81,7 +82,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 			if (String.IsNullOrEmpty(Data))
 				return 0;
 
-			return Data.GetHashCode();
+			return StringComparer.InvariantCultureIgnoreCase.GetHashCode(Data);
 		}
 		#endregion
 	}
