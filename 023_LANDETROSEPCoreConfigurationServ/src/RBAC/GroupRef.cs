@@ -10,8 +10,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.RBAC
     public class GroupRef : Entity, IEquatable<GroupRef>
     {
         /// <summary>
-        /// Not reported through EntityChanged because the setter below never marks the entity
-        /// changed.
+        /// Reported through EntityChanged because the setter below marks the entity changed
+        /// when the value differs.
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute()]
         private string groupGuid;
@@ -31,7 +31,11 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.RBAC
             }
             set
             {
-                this.groupGuid = value;
+                if (this.groupGuid != value)
+                {
+                    this.groupGuid = value;
+                    this.EntityChanged = true;
+                }
             }
         }
 
