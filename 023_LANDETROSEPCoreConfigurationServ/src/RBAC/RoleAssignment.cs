@@ -56,6 +56,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.RBAC
         public RoleAssignment(int priority)
         {
             this.Priority = priority;
+            this.GroupRoleRelations = new List<GroupRoleRelation>();
             InitializeEntityChanged();
         }
 
@@ -225,7 +226,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.RBAC
             if (string.IsNullOrEmpty(Guid))
                 return 0;
 
-            return Guid.GetHashCode();
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(Guid);
         }
 
         /// <inheritdoc />
