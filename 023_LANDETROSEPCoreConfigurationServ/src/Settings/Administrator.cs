@@ -71,9 +71,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Settings
         public override int GetHashCode()
         {
             if (string.IsNullOrEmpty(ObjectGuid)) return 0;
-            // This hash is case-sensitive while Equals ignores case, so ObjectGuids that differ
-            // only in case can hash differently.
-            return ObjectGuid.GetHashCode();
+            // This hash ignores case, as Equals does, so ObjectGuids that differ
+            // only in case hash the same.
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(ObjectGuid);
         }
         #endregion
     }
