@@ -153,9 +153,10 @@ namespace LANDETRO.SEP.Core.PostInstall
                                     // just login rights. If CREATE succeeds but DROP fails, the
                                     // result is still AlterSchemaAccessDenied and the table is left
                                     // behind.
-                                    command.CommandText = "CREATE TABLE AlraDexAlterSchemaTable (col1 int NULL);";
+                                    string probeTable = "AlraDexAlterSchemaTable_" + Guid.NewGuid().ToString("N");
+                                    command.CommandText = $"CREATE TABLE [{probeTable}] (col1 int NULL);";
                                     command.ExecuteNonQuery();
-                                    command.CommandText = "DROP TABLE AlraDexAlterSchemaTable";
+                                    command.CommandText = $"DROP TABLE [{probeTable}]";
                                     command.ExecuteNonQuery();
                                 }
                             }
@@ -380,7 +381,7 @@ namespace LANDETRO.SEP.Core.PostInstall
                     int index = 0;
                     // Only the output of "start" is checked at first. The polling below mirrors
                     // SetupLocalDb, with the same limit of localDbWaitStateSeconds + 1 polls. A
-                    // timeout still returns true.
+                    // timeout returns false.
                     while (!temp.Contains("Running"))
                     {
                         System.Threading.Thread.Sleep(1000);
@@ -393,7 +394,7 @@ namespace LANDETRO.SEP.Core.PostInstall
                         if (index > localDbWaitStateSeconds)
                         {
                             Logger.Info("SetupLocalDb: Failed to start LocalDb instance. ", TraceCategory);
-                            break;
+                            return false;
                         }
                     }
                 }
