@@ -63,9 +63,13 @@ namespace LANDETRO.SEP.Core.Reporting.Dal
 
             try
             {
-                // The cache is read outside the lock while other threads may add to it under the
-                // lock; only the write path is serialized.
-                if (!RepoFactory.connectionStringCache.TryGetValue(tenantName, out connectionString))
+                // The cache is read under the same lock that serializes the write path.
+                bool found;
+                lock (lck)
+                {
+                    found = RepoFactory.connectionStringCache.TryGetValue(tenantName, out connectionString);
+                }
+                if (!found)
                 {
                     // Get connection from Configuration Service
                     using (var csClient = new CsClient(tenantName, true))
