@@ -250,7 +250,7 @@ namespace LANDETRO.SEP.Core.Reporting.Dal
                     , ReportOccurrence
                     , NextGenerationTime
                     , LastGenerationTime
-                    , schedules) { OnTime = this.OnTime };
+                    , schedules) { OnTime = this.OnTime, FirstOrLast = this.FirstOrLast };
         }
         
         #endregion 
