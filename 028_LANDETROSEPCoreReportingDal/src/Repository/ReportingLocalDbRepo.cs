@@ -453,14 +453,15 @@ namespace LANDETRO.SEP.Core.Reporting.Dal.Repository
             }
             catch (Exception ex)
             {
-                // Errors here are logged and swallowed after the added configuration is detached,
-                // so callers, including the batch method, get no exception from this path.
+                // Errors here are logged and rethrown after the added configuration is detached,
+                // so callers, including the batch method, receive the exception from this path.
                 Logger.Error(LogError, LoggingCategory, ex);
                 // The save did not succeeded, delete the inserted report
                 if (reportAdded)
                 {
                     Context.CustomConfigurations.Remove(reportConfig);
                 }
+                throw;
             }
         }
 
@@ -630,6 +631,7 @@ namespace LANDETRO.SEP.Core.Reporting.Dal.Repository
             else
             {
                 Logger.Warn("Report configuration data with GUID {0} does not exist. No updates will take place.", LoggingCategory, updated.ReportConfiguration.Guid);
+                return null;
             }
 
             return foundReportCongif.AsCustomReportConfigData();
