@@ -220,9 +220,9 @@ namespace LANDETRO.SEP.UI.Helpers
                 Dictionary<Store.Base.StorageLocation, int> statusCount = RemoteAvReporting.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).GetThreatStatus();
 
 
-                // This severity bucketing differs from Convert(ObjectStatus): Severe, CoreTrojan,
-                // Security, Backdoor and LowThreat all add to TotalLow, and statuses not listed
-                // are dropped.
+                // This severity bucketing matches Convert(ObjectStatus): Severe, CoreTrojan,
+                // Security, Backdoor and LowThreat all add to TotalLow, but statuses not listed
+                // are dropped rather than counted as Unknown.
                 foreach (var sev in severityCount)
                 {
                     switch (sev.Key)
@@ -399,8 +399,7 @@ namespace LANDETRO.SEP.UI.Helpers
         }
 
         /// <summary>
-        /// Statuses not listed, including LowThreat, map to Unknown, while the severity donut
-        /// counts LowThreat as low.
+        /// Statuses not listed map to Unknown; LowThreat maps to Low, as in the severity donut.
         /// </summary>
         public static ThreatSeverityEnumModel Convert(Store.Base.ObjectStatus objectStatus)
         {
@@ -420,6 +419,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 case Store.Base.ObjectStatus.CoreTrojan:
                 case Store.Base.ObjectStatus.Security:
                 case Store.Base.ObjectStatus.Backdoor:
+                case Store.Base.ObjectStatus.LowThreat:
                     return ThreatSeverityEnumModel.Low;
             }
             return ThreatSeverityEnumModel.Unknown;
