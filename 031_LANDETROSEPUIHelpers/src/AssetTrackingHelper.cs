@@ -341,9 +341,9 @@ namespace LANDETRO.SEP.UI.Helpers
                 {
                     var relation = csPolicies.GetAssetTrackingRelationForGroup(csGroup.Guid);
                     var csGroupAssigned = relation.Group;
-                    // Takes the first policy of the relation. Its schedule is only changed in the
-                    // update branch below, where the relation belongs to this group.
-                    var csCurrPolicy = relation.Policies[0] as AssetTrackingPolicy;
+                    // Takes the last policy of the relation, as the reads do. Its schedule is only
+                    // changed in the update branch below, where the relation belongs to this group.
+                    var csCurrPolicy = relation.Policies.LastOrDefault() as AssetTrackingPolicy;
                     // Permission to disable is checked only when the enabled state actually
                     // changes. Saving other settings without toggling it needs no such permission.
                     if (relation.Enabled != updatedModel.Enabled)
@@ -361,7 +361,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     csPolicies.EnablePolicies(groupGuid, updatedModel.Enabled, Service.AssetTracking);
                     // The root group has no parent, so it is always saved as not inheriting,
                     // whatever the model says.
-                    if (groupGuid.Equals(GroupsHelper.RootGroupID))
+                    if (groupGuid.Equals(GroupsHelper.RootGroupID, StringComparison.InvariantCultureIgnoreCase))
                     {
                         csPolicies.InheritPolicies(groupGuid, false, Service.AssetTracking);
                     }
@@ -379,9 +379,9 @@ namespace LANDETRO.SEP.UI.Helpers
                         // When the relation's group is not the group being saved, the policy in
                         // effect came from another group. That means this group has no policy of
                         // its own yet, so a default policy is created, given the model's schedule,
-                        // and added for this group. Otherwise the group's existing policy is
-                        // updated.
-                        if (!csGroupAssigned.Guid.Equals(groupGuid, StringComparison.InvariantCultureIgnoreCase))
+                        // and added for this group, as it is when the relation holds no asset
+                        // tracking policy. Otherwise the group's existing policy is updated.
+                        if (csCurrPolicy == null || !csGroupAssigned.Guid.Equals(groupGuid, StringComparison.InvariantCultureIgnoreCase))
                         {
                             LogInfo(string.Format("Adding policy for group {0} since no policy was specified for the group",
                                 groupGuid));
