@@ -418,8 +418,11 @@ namespace LANDETRO.SEP.UI.Helpers
             string handshakeKey = Guid.NewGuid().ToString();
             RegistryKey registryKey = null;
             IEnumerable<string> tenantNames = RemoteProvisioning.Singleton.GetTenantNames();
-            DirectoryEntry rootDSE = new DirectoryEntry("LDAP://RootDSE");
-            string ldapPath = rootDSE.Properties["defaultNamingContext"].Value.ToString();
+            string ldapPath;
+            using (DirectoryEntry rootDSE = new DirectoryEntry("LDAP://RootDSE"))
+            {
+                ldapPath = rootDSE.Properties["defaultNamingContext"].Value.ToString();
+            }
             string ldap = "LDAP://" + string.Join(".", ldapPath.Split(new string[] { "DC=", ",DC=" }, StringSplitOptions.RemoveEmptyEntries));
 
             string name = tenantDisplayName.Trim().Replace(" ", "_");
@@ -431,7 +434,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\LANDETRO\\ALRADEX");
                     if (registryKey != null)
                     {
-                        handshakeKey = ((string)registryKey.GetValue("HandshakeKey"));
+                        handshakeKey = ((string)registryKey.GetValue("HandshakeKey")) ?? handshakeKey;
                     }
                 }
                 catch
