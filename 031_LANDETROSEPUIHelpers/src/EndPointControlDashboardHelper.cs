@@ -101,7 +101,7 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 var cr = new ECAlertsTableInfoModel();
 
-                var alerts = RemoteEndpointControlReporting.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).GetAllAlerts().ToList();
+                var alerts = (RemoteEndpointControlReporting.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).GetAllAlerts() ?? Enumerable.Empty<DeviceAccessAlert>()).ToList();
                 // Keeps only alerts whose ComputerName exactly equals deviceName, using ordinal,
                 // case-sensitive comparison. No match gives an empty list.
                 cr.AccessAlerts = alerts?.Where(da => da.ComputerName == deviceName).ToList().ConvertAll(ConvertDeviceAlertToAccessModel);
