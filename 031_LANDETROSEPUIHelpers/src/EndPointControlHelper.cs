@@ -572,6 +572,7 @@ namespace LANDETRO.SEP.UI.Helpers
             ecPolicyRule.FileTypes = updatedEcRuleModel.FileTypes.ConvertAll(ConvertFileType);
 
             ecPolicyRule.EnableContentAwareness = updatedEcRuleModel.EnableContentAwareness;
+            ecPolicyRule.SearchArchives = updatedEcRuleModel.SearchArchives;
             ecPolicyRule.ContentTemplates =
                 updatedEcRuleModel.ContentTemplates.ConvertAll(ConvertContentTemplates);
 
@@ -657,7 +658,7 @@ namespace LANDETRO.SEP.UI.Helpers
         /// </summary>
         public static string CheckAppliedPolicyToUser(string userName, string groupGuid)
         {
-            var grpPolRel = RemoteConfiguration.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).CSPolicies.FindGroupPolicyRelation(groupGuid, Service.EndPointControl);
+            var grpPolRel = RemoteConfiguration.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).CSPolicies.GetEndPointControlRelationForGroup(groupGuid);
             var policyRuleName = string.Empty;
             if (grpPolRel != null && grpPolRel.Policies != null && grpPolRel.Policies.Count > 0)
             {
