@@ -51,6 +51,11 @@ namespace LANDETRO.SEP.UI.Helpers.EndPointControlInfrastructure
         private static bool _notLoaded;
 
         /// <summary>
+        /// Synchronizes loading of the templates
+        /// </summary>
+        private static readonly object _loadLock = new object();
+
+        /// <summary>
         /// Logs the error message
         /// </summary>
         /// <param name="msg">The MSG.</param>
@@ -139,6 +144,7 @@ namespace LANDETRO.SEP.UI.Helpers.EndPointControlInfrastructure
         /// </summary>
         public static void Load()
         {
+            lock (_loadLock)
             if (_notLoaded)
             {
                 try
