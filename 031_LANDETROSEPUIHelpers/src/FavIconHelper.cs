@@ -35,7 +35,7 @@ namespace LANDETRO.SEP.UI.Helpers
                               new{src = VirtualPathUtility.ToAbsolute("~/images/favicon/android-icon-144x144.png"),
                                     sizes= "144x144", type= "image/png", density= "3.0"},
                               new{src = VirtualPathUtility.ToAbsolute("~/images/favicon/android-icon-192x192.png"),
-                                    sizes= "192x192", type= "image/png", density= "4.30"}
+                                    sizes= "192x192", type= "image/png", density= "4.0"}
                              }
             };
             return IconsJson;
