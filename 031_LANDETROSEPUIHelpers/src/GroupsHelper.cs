@@ -545,13 +545,18 @@ namespace LANDETRO.SEP.UI.Helpers
 
             try
             {
-                // Any exception during the lookup is swallowed, so an unknown GUID reaches the
-                // return statement with a null group.
+                // Any exception during the lookup is swallowed, so an unknown GUID leaves the
+                // group null.
                 csGrp = csGrps.Groups.Where(g => g.Guid.Equals(grpGuid, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
             }
             catch
             {
                 csGrp = null;
+            }
+
+            if (null == csGrp)
+            {
+                throw new UIInternalException("GroupNOTFound");
             }
 
             return csGrp.DisplayName;
