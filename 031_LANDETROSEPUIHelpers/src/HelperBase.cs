@@ -121,22 +121,26 @@ namespace LANDETRO.SEP.UI.Helpers
         }
 
         /// <summary>
-        /// Lazily created on first use; the check is not locked, so two threads can each build and
-        /// init a provider at the same time.
+        /// Lazily created on first use; the check is locked, so only one provider is built and
+        /// initialised.
         /// </summary>
         static StringsProvider _strProvider = null;
+        static readonly object _strProviderLock = new object();
         public static StringsProvider StringProvider
         {
             get
             {
-                if (_strProvider == null)
+                lock (_strProviderLock)
                 {
-                    _strProvider = new StringsProvider();
-                    // BeginInit runs before the provider is handed out, so every caller sees a
-                    // started provider.
-                    _strProvider.BeginInit();
+                    if (_strProvider == null)
+                    {
+                        _strProvider = new StringsProvider();
+                        // BeginInit runs before the provider is handed out, so every caller sees a
+                        // started provider.
+                        _strProvider.BeginInit();
+                    }
+                    return _strProvider;
                 }
-                return _strProvider;
             }
         }
 
