@@ -406,6 +406,10 @@ namespace LANDETRO.SEP.UI.Helpers
                     return SEPJobStatus.WaitingForPMInstallComplete;
                 case Activity.ActivityJobStatusModel.WaitingForPMInstallAfterFailedPush:
                     return SEPJobStatus.WaitingForPMInstallAfterFailedPush;
+                case Activity.ActivityJobStatusModel.WaitingForPMPatchCopyComplete:
+                    return SEPJobStatus.WaitingForPMPatchCopyComplete;
+                case Activity.ActivityJobStatusModel.WaitingForPMPatchInstallComplete:
+                    return SEPJobStatus.WaitingForPMPatchInstallComplete;
                 default:
                     return SEPJobStatus.Completed;
             }
@@ -929,6 +933,7 @@ namespace LANDETRO.SEP.UI.Helpers
                         case SEPJobStatus.ProcessingAVPresFixFull:
                         case SEPJobStatus.ProcessingAVPresFixUpdate:
                         case SEPJobStatus.ProcessingAVPresStart:
+                        case SEPJobStatus.ProcessingAVPresUpdate:
                             return true;
                         default:
                             return false;
@@ -1224,10 +1229,11 @@ namespace LANDETRO.SEP.UI.Helpers
                     {
 
                         PatchUpdateTableRowModel currentPatch = null;
+                        List<string> patchHostNames = deviceHostNames;
                         // if no device is available, we install the patch on all devices that don't have it installed.
                         if (deviceHostNames == null || deviceHostNames.Count == 0) {
-                            currentPatch = PatchManagementDashboardHelper.GetPatchByIdAndHostNames(PatchAction.Install, encodedPid, language, status, out deviceHostNames);
-                            result.DevicesCount += deviceHostNames.Count;
+                            currentPatch = PatchManagementDashboardHelper.GetPatchByIdAndHostNames(PatchAction.Install, encodedPid, language, status, out patchHostNames);
+                            result.DevicesCount += patchHostNames.Count;
                         } else {
                             currentPatch = PatchManagementDashboardHelper.GetPatchById(encodedPid, language);
                             result.DevicesCount += deviceHostNames.Count;
@@ -1236,7 +1242,7 @@ namespace LANDETRO.SEP.UI.Helpers
                         // adding the name of the patch to the result
                         result.PatchTitles.Add(currentPatch.Title);
                         // sending the installation order to each device.
-                        deviceHostNames.ForEach(deviceName =>
+                        patchHostNames.ForEach(deviceName =>
                         {
                             if (PermissionsHelper.IsUserAllowedToManagePM(devices.FindDeviceByName(deviceName).ParentGuid))
                             {
@@ -1253,7 +1259,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 {
                     throw new UIInternalException("NoPatches");
                 }
-                if (totalGroupAllowed == 0 && deviceHostNames.Count > 0)
+                if (totalGroupAllowed == 0 && (result.DevicesCount > 0 || (deviceHostNames != null && deviceHostNames.Count > 0)))
                 {
                     throw new UIInternalException("AccessDenied");
                 }
