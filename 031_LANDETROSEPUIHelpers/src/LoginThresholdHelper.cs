@@ -33,14 +33,14 @@ namespace LANDETRO.SEP.UI.Helpers
         public static bool AddAndCheckInValidValidRequest(string userName, string ipAddress)
         {
             // A user name and an address share one dictionary, so equal strings share one count.
-            requestStoreage.AddOrUpdate(userName, 1, (k, v) => v + 1);
-            requestStoreage.AddOrUpdate(ipAddress, 1, (k, v) => v + 1);
+            int userNameCount = requestStoreage.AddOrUpdate(userName, 1, (k, v) => v + 1);
+            int ipAddressCount = requestStoreage.AddOrUpdate(ipAddress, 1, (k, v) => v + 1);
 
-            requestStoreage.AddOrUpdate(TotalCountString, 1, (k, v) => v + 1);
+            int totalCount = requestStoreage.AddOrUpdate(TotalCountString, 1, (k, v) => v + 1);
 
-            return requestStoreage[userName] > UserNameRequestCount ||
-                requestStoreage[ipAddress] > IPAdddressRequestCount ||
-                requestStoreage[TotalCountString] > TotalRequestCount;
+            return userNameCount > UserNameRequestCount ||
+                ipAddressCount > IPAdddressRequestCount ||
+                totalCount > TotalRequestCount;
 
         }
     }
