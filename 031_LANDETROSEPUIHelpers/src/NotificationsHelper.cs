@@ -487,7 +487,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 var devices = RemoteConfiguration.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).CSDevices.Devices;
                 // Devices whose parent is the unclassified group are left out. Names are matched
                 // by prefix ignoring case, and blank names are dropped after the match.
-                devices.Where(x => x.FriendlyName.StartsWith(startsWith, StringComparison.InvariantCultureIgnoreCase) && !x.ParentGuid.Equals(Group.UNCLASSIFIED_GRP_GUID)).Select(x => x.FriendlyName).ToList()
+                devices.Where(x => x.FriendlyName != null && x.FriendlyName.StartsWith(startsWith, StringComparison.InvariantCultureIgnoreCase) && !x.ParentGuid.Equals(Group.UNCLASSIFIED_GRP_GUID)).Select(x => x.FriendlyName).ToList()
                     .ForEach(device =>
                     {
                         if (!string.IsNullOrWhiteSpace(device))
