@@ -58,7 +58,7 @@ namespace LANDETRO.SEP.UI.Helpers
             {
                 List<PatchInfo> piInfo = piDb.Item2;
                 PatchInfo matchedPatchInfo = null;
-                if (piInfo != null)
+                if (piInfo != null && piInfo.Count > 0)
                 {
 
                     // The return statements only leave the lambda for the current item, not the
@@ -94,7 +94,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     return result;
                 }
                 // Null is returned both when the service answers nothing and when it has no
-                // PatchInfo list.
+                // PatchInfo records.
                 return null;
             }
             else return null;
@@ -276,9 +276,10 @@ namespace LANDETRO.SEP.UI.Helpers
 
             patchDeviceModel.UserSettingsModel = ProfileBagHelper.GetPMDashUserSettings();
 
-            // The permission check runs on the device's parent group. FindDeviceByName is not
-            // null-checked, so an unknown hostname throws instead of returning AccessDenied.
-            if (PermissionsHelper.IsUserAllowedToManagePM(_devices.FindDeviceByName(hostname).ParentGuid))
+            // The permission check runs on the device's parent group. An unknown hostname
+            // results in AccessDenied.
+            Device device = _devices.FindDeviceByName(hostname);
+            if (device != null && PermissionsHelper.IsUserAllowedToManagePM(device.ParentGuid))
             {
                 List<PatchInfo> patchInfoLst = RemotePatchReporting.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).GetPatchesInfoForDevice(hostname);
 
@@ -361,7 +362,9 @@ namespace LANDETRO.SEP.UI.Helpers
 
             // A null deviceGuid means the tenant-wide view, which skips the per-group permission
             // check.
-            string deviceGuid = deviceName == null ? null : _devices.FindDeviceByName(deviceName).ParentGuid;
+            Device device = deviceName == null ? null : _devices.FindDeviceByName(deviceName);
+            if (deviceName != null && device == null) throw new UIInternalException("AccessDenied");
+            string deviceGuid = device == null ? null : device.ParentGuid;
 
             if (deviceGuid == null || PermissionsHelper.IsUserAllowedToManagePM(deviceGuid))
             {
