@@ -182,7 +182,7 @@ namespace LANDETRO.SEP.UI.Helpers
         }
 
         /// <summary>
-        /// Returns true when the user is a superuser, or when exactly one claim both contains the
+        /// Returns true when the user is a superuser, or when at least one claim both contains the
         /// group guid and has the permission name as its second tab-separated field. A null grpGuid
         /// throws once the superuser check has passed.
         /// </summary>
@@ -206,9 +206,9 @@ namespace LANDETRO.SEP.UI.Helpers
 
                 SEPPrincipal mainThreadPrincipal = Thread.CurrentPrincipal as SEPPrincipal;
                 // A claim value with no tab throws IndexOutOfRangeException once it matches the
-                // guid. If two claims match the same group and permission, SingleOrDefault throws
-                // InvalidOperationException, which is logged and rethrown.
-                if (mainThreadPrincipal != null && mainThreadPrincipal.Claims.ToList().Where(c => c.Value.ToLower().Contains(grpGuid.ToLower())).SingleOrDefault(c => c.Value.Split('\t')[1].ToLower().Equals(PermissionType.ToString().ToLower())) != null)
+                // guid. If several claims match the same group and permission, any one of them
+                // grants access.
+                if (mainThreadPrincipal != null && mainThreadPrincipal.Claims.ToList().Where(c => c.Value.ToLower().Contains(grpGuid.ToLower())).FirstOrDefault(c => c.Value.Split('\t')[1].ToLower().Equals(PermissionType.ToString().ToLower())) != null)
                 {
                     return true;
                 }
