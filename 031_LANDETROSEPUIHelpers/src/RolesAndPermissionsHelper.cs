@@ -399,7 +399,9 @@ namespace LANDETRO.SEP.UI.Helpers
                 .Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).CSRoleAccess;
 
             //keep the same priority for user update
-            roleAssignmentUpdated.Priority = assignments.RoleAssignments.FirstOrDefault(ra => ra.ObjectGuid.Equals(roleAssignmentUpdated.ObjectGuid, StringComparison.InvariantCultureIgnoreCase)).Priority;
+            var existingAssignment = assignments.RoleAssignments.FirstOrDefault(ra => string.Equals(ra.Guid, roleAssignmentUpdated.Guid, StringComparison.InvariantCultureIgnoreCase))
+                ?? assignments.RoleAssignments.FirstOrDefault(ra => ra.ObjectGuid.Equals(roleAssignmentUpdated.ObjectGuid, StringComparison.InvariantCultureIgnoreCase));
+            roleAssignmentUpdated.Priority = existingAssignment.Priority;
 
             // Another assignment, with a different Guid, for the same user or group blocks the
             // edit. This comparison is case-sensitive, unlike the priority lookup above.
