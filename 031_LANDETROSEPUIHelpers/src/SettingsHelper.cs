@@ -311,7 +311,7 @@ namespace LANDETRO.SEP.UI.Helpers
             var csSettings = RemoteConfiguration.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).CSSettings;
 
             //If user submits password blank over UI, working around it by replacing it with what's currently saved
-            if (csSettings != null && string.IsNullOrEmpty(smtpSettingsModel.Password))
+            if (csSettings != null && csSettings.Settings != null && string.IsNullOrEmpty(smtpSettingsModel.Password))
             {
                 smtpSettingsModel.Password = csSettings.Settings.SmtpPassword;
             }
@@ -408,7 +408,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 newCsSettings.Settings = new Core.ConfigurationService.Base.Settings.Settings();
 
                 //If user submits password blank over UI, working around it by replacing it with what's currently saved
-                if (csSettings != null && string.IsNullOrEmpty(proxySettingsModel.Password))
+                if (csSettings != null && csSettings.Settings != null && string.IsNullOrEmpty(proxySettingsModel.Password))
                 {
                     proxySettingsModel.Password = csSettings.Settings.ProxyPassword;
                 }
@@ -514,7 +514,10 @@ namespace LANDETRO.SEP.UI.Helpers
                             {
                                 controller.UseDefaultCredentials = controllerModel.UseDefaultCredentials;
                                 controller.ControllerUserName = controllerModel.Username;
-                                controller.ControllerPassword = controllerModel.Password;
+                                if (!string.IsNullOrEmpty(controllerModel.Password))
+                                {
+                                    controller.ControllerPassword = controllerModel.Password;
+                                }
                             }
                         }
                     }
@@ -579,7 +582,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     LastSeen = a.LastSeen,
                     UseDefaultCredentials = a.UseDefaultCredentials,
                     Username = a.ControllerUserName,
-                    Password = a.ControllerPassword
+                    Password = null
                 }));
 
             return controllers;
