@@ -28,12 +28,13 @@ namespace LANDETRO.SEP.UI.Helpers
                 string path = Path.Combine(settingsDir, "ThirdPartyLibraries.xml");
 
                 var serializer = new XmlSerializer(typeof(ThirdPartyComponents));
-                var streamReader = new StreamReader(path);
-
-                // If Deserialize throws, Close is skipped and the cache stays null, so the next
-                // access retries the read.
-                _thirdPartyLibraries = (ThirdPartyComponents)serializer.Deserialize(streamReader);
-                streamReader.Close();
+                using (var streamReader = new StreamReader(path))
+                {
+                    // If Deserialize throws, the reader is still disposed and the cache stays null,
+                    // so the next access retries the read.
+                    _thirdPartyLibraries = (ThirdPartyComponents)serializer.Deserialize(streamReader);
+                    streamReader.Close();
+                }
                 return _thirdPartyLibraries;
             }
         }
