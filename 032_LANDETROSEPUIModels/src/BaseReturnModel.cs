@@ -147,8 +147,7 @@ namespace LANDETRO.SEP.UI.Models
 
         /// <summary>
         /// Divides by 1024 until the value is below 1024 or TB is reached, for example 1536 gives
-        /// "1.5 KB". The loop's i &lt; suffix.Length test can let i reach 5, which is past the last
-        /// suffix.
+        /// "1.5 KB". The loop stops at the last suffix, so i never passes TB.
         /// </summary>
         public static string FormatBytes(long bytes)
         {
@@ -157,7 +156,7 @@ namespace LANDETRO.SEP.UI.Models
             double dblSByte = bytes;
             // The long bytes is divided with integer division each step, while dblSByte keeps the
             // fraction for the last step only.
-            for (i = 0; i < suffix.Length && bytes >= 1024; i++, bytes /= 1024)
+            for (i = 0; i < suffix.Length - 1 && bytes >= 1024; i++, bytes /= 1024)
             {
                 dblSByte = bytes / 1024.0;
             }
