@@ -24,10 +24,10 @@ namespace LANDETRO.SEP.UI.Models.Dashboard.PatchManagement
         public DateTime ScanDate { get; set; }
 
         /// <summary>
-        /// Formats Date from the base row, not ScanDate, with the current culture's short date
+        /// Formats ScanDate with the current culture's short date
         /// pattern.
         /// </summary>
-        public string ScanDate_Str { get { return Date.ToString("d"); } }
+        public string ScanDate_Str { get { return ScanDate.ToString("d"); } }
         /// <summary>
         /// Created up front so the card can read the donut counts even when none were filled in.
         /// </summary>
