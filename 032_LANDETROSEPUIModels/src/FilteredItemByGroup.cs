@@ -15,5 +15,10 @@ namespace LANDETRO.SEP.UI.Models
         {
             return this.GroupGuid == other.GroupGuid;
         }
+
+        public override int GetHashCode()
+        {
+            return this.GroupGuid == null ? 0 : this.GroupGuid.GetHashCode();
+        }
     }
 }
