@@ -91,17 +91,19 @@ namespace LANDETRO.SEP.WCF.Client
             {
                 // Uses the process or impersonated Windows account, not Thread.CurrentPrincipal,
                 // so the forms re-wrap above has no effect in this mode.
-                var windowsIdentity = WindowsIdentity.GetCurrent();
-                Logger.Info("BeforeSendRequest: System selected", Category);
-                if (windowsIdentity.IsAuthenticated)
+                using (var windowsIdentity = WindowsIdentity.GetCurrent())
                 {
-                    request.Headers.Add(MessageHeader.CreateHeader("System", "http://www.vendor.example", windowsIdentity.Name));
-                }
-                else
-                {
-                    // Nothing is thrown here: the request goes out with only the AuthMethod
-                    // header, the same as Guest mode.
-                    Logger.Warn("BeforeSendRequest: Attempted System authentication but user is not a valid WindowsIdentity or not authenticated. Using GuestIdentity", Category);
+                    Logger.Info("BeforeSendRequest: System selected", Category);
+                    if (windowsIdentity.IsAuthenticated)
+                    {
+                        request.Headers.Add(MessageHeader.CreateHeader("System", "http://www.vendor.example", windowsIdentity.Name));
+                    }
+                    else
+                    {
+                        // Nothing is thrown here: the request goes out with only the AuthMethod
+                        // header, the same as Guest mode.
+                        Logger.Warn("BeforeSendRequest: Attempted System authentication but user is not a valid WindowsIdentity or not authenticated. Using GuestIdentity", Category);
+                    }
                 }
             }
             else if (AuthenticationMode == Authentication.Administrator)
