@@ -538,7 +538,7 @@ namespace LANDETRO.SEP.Store.Core
 
                 {
 
-                    systemInfo = RepoFactory.GetRepoForTenant<IAgentSystemInfoRepo>(tenantName).GetAgentSystemInfo(hostName);
+                    systemInfo = repo.GetAgentSystemInfo(hostName);
 
                 }
 
@@ -582,7 +582,7 @@ namespace LANDETRO.SEP.Store.Core
 
                 {
 
-                    results = RepoFactory.GetRepoForTenant<IAgentSystemInfoRepo>(tenantName).GetAllAgentSystemInfo();
+                    results = agentSysInfoRepo.GetAllAgentSystemInfo();
 
                 }
 
@@ -669,7 +669,7 @@ namespace LANDETRO.SEP.Store.Core
 
                 {
 
-                    results = RepoFactory.GetRepoForTenant<IAgentSystemInfoRepo>(tenantName).GetAllAgentSystemInfo();
+                    results = agentSysInfoRepo.GetAllAgentSystemInfo();
 
                 }
 
@@ -777,7 +777,7 @@ namespace LANDETRO.SEP.Store.Core
 
                 {
 
-                    results = RepoFactory.GetRepoForTenant<IAgentSystemInfoRepo>(tenantName).GetAllLogicalDisks();
+                    results = agentSysInfoRepo.GetAllLogicalDisks();
 
                 }
 
@@ -929,7 +929,7 @@ namespace LANDETRO.SEP.Store.Core
 
                 {
 
-                    inStoreSystemInfo = RepoFactory.GetRepoForTenant<IAgentSystemInfoRepo>(tenantName).GetAgentSystemInfo(hostName);
+                    inStoreSystemInfo = repo.GetAgentSystemInfo(hostName);
 
                 }
 
