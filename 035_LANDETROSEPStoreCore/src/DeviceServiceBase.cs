@@ -102,12 +102,13 @@ namespace LANDETRO.SEP.Store.Core
             }
             catch (Exception e)
             {
-                // Any error is logged at Info and swallowed. The devices gathered before the
-                // failure are still returned, so the list can be partial.
+                // Any error is logged at Info and rethrown to the caller, so a partial list is
+                // never returned.
                 Logger.Info(LogFailed, TraceCategory, e.ToString());
+                throw;
             }
           
-            // Never null; empty when the user has no groups or an early failure occurs.
+            // Never null; empty when the user has no groups.
             return deviceIds;
         }
         #endregion
