@@ -287,7 +287,7 @@ namespace LANDETRO.SEP.Store.Core
                             }
                         }
                         // verify that there are no data missing for the most recent day
-                        else if (retVal[index].Date != DateTime.Now.Date)
+                        else if (retVal[index].Date < DateTime.Now.Date)
                         {
                             PatchSummary current = new PatchSummary(retVal[index]);
                             
