@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ServiceModel;
 using LANDETRO.Common.Utilities;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Store.API;
@@ -32,6 +33,7 @@ namespace LANDETRO.SEP.Store.Core
         public void DeleteAllStoresForTenant(string tenantName)
         {
             Logger.Info(System.Reflection.MethodInfo.GetCurrentMethod().Name + ": >>", TraceCategory);
+            var failures = new List<Exception>();
             foreach (var configData in GetStoreConfiguration(tenantName))
             {
                 try
@@ -51,13 +53,18 @@ namespace LANDETRO.SEP.Store.Core
                 }
                 catch (Exception e)
                 {
-                    // Failures are logged and swallowed, so callers never see an exception from a
-                    // failed drop.
+                    // Failures are logged and collected, and reported to the caller once all
+                    // entries have been tried.
                     Logger.Error(System.Reflection.MethodInfo.GetCurrentMethod().Name + ": Failed for databases for tenant [{0}] with [{1}] <<",
                         TraceCategory, tenantName, e.ToString());
+                    failures.Add(e);
                 }
             }
             Logger.Info(System.Reflection.MethodInfo.GetCurrentMethod().Name + ": <<", TraceCategory);
+            if (failures.Count > 0)
+            {
+                throw new FaultException<SEPStoreException>(new SEPStoreException(SEPStoreErrorType.ErrorDeletingStore), failures[0].Message);
+            }
         }
 
         /// <summary>
@@ -65,8 +72,7 @@ namespace LANDETRO.SEP.Store.Core
         /// </summary>
         public async System.Threading.Tasks.Task DeleteAllStoresForTenantAsync(string tenantName)
         {
-            // Runs the synchronous delete on a pool task. It cannot fault from a failed drop,
-            // because those errors are caught inside.
+            // Runs the synchronous delete on a pool task. It faults if any drop failed.
             await System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 DeleteAllStoresForTenant(tenantName);
