@@ -284,9 +284,11 @@ namespace LANDETRO.SEP.Installation.UI.Helpers
                                     {
                                         strVersion = sb.ToString();
                                         keyIndex = -1;
+                                        RegCloseKey(subKey);
                                         break;
                                     }
                                 }
+                                RegCloseKey(subKey);
                             }
 
                             // The index moves on after every enumerated subkey, whether or not it
@@ -369,9 +371,11 @@ namespace LANDETRO.SEP.Installation.UI.Helpers
                                     {
                                         strVersion = sb.ToString();
                                         keyIndex = -1;
+                                        RegCloseKey(subKey);
                                         break;
                                     }
                                 }
+                                RegCloseKey(subKey);
                             }
 
                             keyIndex++;
@@ -416,6 +420,7 @@ namespace LANDETRO.SEP.Installation.UI.Helpers
 
                 if (hResult == RegistryConstants.ERROR_SUCCESS)
                 {
+                    RegCloseKey(reg);
                     return true;
                 }
 
@@ -526,8 +531,9 @@ namespace LANDETRO.SEP.Installation.UI.Helpers
 
         /// <summary>
         /// A Present package state counts as the same version without touching the registry.
-        /// Otherwise the version found under Uninstall is compared, as a number from
-        /// GetLongFromVersion, with the bundle variable PlatformVersion or ControllerVersion.
+        /// Otherwise the version found under Uninstall is compared part by part, or as a number
+        /// from GetLongFromVersion when either can't be parsed, with the bundle variable
+        /// PlatformVersion or ControllerVersion.
         /// </summary>
         UpgradingAction GetUpgradeAction(bool platform)
         {
@@ -572,9 +578,15 @@ namespace LANDETRO.SEP.Installation.UI.Helpers
                         platformVersion = GetInstallProperty("ControllerVersion");
                     }
                     long platformVersionIntVal = GetLongFromVersion(platformVersion);
+                    Version installedVer, bundleVer;
+                    if (Version.TryParse(installedVersion, out installedVer) && Version.TryParse(platformVersion, out bundleVer))
+                    {
+                        installedVersionIntVal = installedVer.CompareTo(bundleVer);
+                        platformVersionIntVal = 0;
+                    }
 
-                    // Example: installed "1.2.0" gives 120 and bundle "1.3.0" gives 130, so 120 <
-                    // 130 yields Upgrade. An empty bundle variable gives -1, so any installed
+                    // Example: installed "1.2.0" is below bundle "1.3.0", so it yields
+                    // Upgrade. An empty bundle variable gives -1, so any installed
                     // version then counts as DownGrade.
                     if (platformVersionIntVal == installedVersionIntVal)
                     {
@@ -653,7 +665,7 @@ namespace LANDETRO.SEP.Installation.UI.Helpers
                 if (!_controllerIsInstalled.HasValue)
                 {
 
-                    if (!ReadRegKeyExists(RegistryConstants.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + GetInstallProperty("ControllerInstallID"), true))
+                    if (ReadRegKeyExists(RegistryConstants.HKEY_LOCAL_MACHINE, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + GetInstallProperty("ControllerInstallID"), true))
                     {
                         _controllerIsInstalled = true;
                     }
