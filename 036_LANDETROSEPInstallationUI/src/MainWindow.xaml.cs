@@ -1052,6 +1052,8 @@ namespace LANDETRO.SEP.Installation.UI
                         "httpErrors"
                     };
 
+                    try
+                    {
                     if (InstallationHelper.Wow64DisableWow64FsRedirection(ref ptr))
                     {
 
@@ -1093,7 +1095,11 @@ namespace LANDETRO.SEP.Installation.UI
                         }
                     }
 
+                    }
+                    finally
+                    {
                     InstallationHelper.Wow64RevertWow64FsRedirection(ref ptr);
+                    }
                 }
             }
             catch (Exception ex)
@@ -1110,11 +1116,11 @@ namespace LANDETRO.SEP.Installation.UI
             var upgradeCode = InstallationHelper.GetInstallProperty("BUNDLEUPGRADECODE");
 
             const string uninstallKeyName = @"Software\Microsoft\Windows\CurrentVersion\Uninstall";
-            var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(uninstallKeyName);
+            using (var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(uninstallKeyName))
 
             foreach (string subKeyName in key.GetSubKeyNames())
             {
-                var key2 = key.OpenSubKey(subKeyName);
+                using (var key2 = key.OpenSubKey(subKeyName))
                 if (key2 != null && key2.GetValue("BundleUpgradeCode") != null && string.Join("", (string[])key2.GetValue("BundleUpgradeCode")).Equals(upgradeCode.ToUpper(), StringComparison.InvariantCultureIgnoreCase))
                 {
                     Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(uninstallKeyName + @"\" + subKeyName);
