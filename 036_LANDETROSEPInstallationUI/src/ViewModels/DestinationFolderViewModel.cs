@@ -28,7 +28,7 @@ namespace LANDETRO.SEP.Installation.UI.ViewModels
 
                 // Runs after the change notification. ValidatePath itself sets InvalidPathText,
                 // which switches the warning on, so this assignment decides the final state. A
-                // path that passes ends with the warning hidden but the message already preset.
+                // path that passes ends with the warning hidden.
                 ShowInvalidPathWarning = !ValidatePath(_destinationFolder);
             }
         }
@@ -55,6 +55,7 @@ namespace LANDETRO.SEP.Installation.UI.ViewModels
         {
             if (path.Any(ch => (ch > 255)))
             {
+                InvalidPathText = "Installation path contains invalid characters";
                 return false;
             }
 
@@ -62,15 +63,17 @@ namespace LANDETRO.SEP.Installation.UI.ViewModels
             {
                 var dirInfo = new DirectoryInfo(path);
 
-                if (dirInfo != null)
+                if (dirInfo == null)
                 {
                     InvalidPathText = "Installation path contains invalid characters";
+                    return false;
                 }
 
                 return true;
             }
             catch (Exception)
             {
+                InvalidPathText = "Installation path contains invalid characters";
                 return false;
             }
         }
