@@ -44,9 +44,8 @@ namespace LANDETRO.SEP.Installation.UI.ViewModels
 
         public bool ShowAspNetWarning
         {
-            // Reads SelectedWebsite, so with an empty site list it dereferences null and throws
-            // NullReferenceException.
-            get { return !SelectedWebsite.ASPNetInstalled; }
+            // Reads SelectedWebsite; with an empty site list there is no site, so no warning is shown.
+            get { return SelectedWebsite != null && !SelectedWebsite.ASPNetInstalled; }
         }
     }
 
