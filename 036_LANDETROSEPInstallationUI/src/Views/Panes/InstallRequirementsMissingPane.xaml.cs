@@ -318,11 +318,18 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
                 IntPtr pVoid = IntPtr.Zero;
                 // A 32-bit installer on 64-bit Windows is redirected from System32 to SysWOW64,
                 // where dism.exe may be absent or may not see 64-bit features. Redirection is
-                // turned off before the launch. On this path it is not turned back on, so it stays
-                // off for this worker thread.
-                if (Wow64DisableWow64FsRedirection(ref pVoid))
+                // turned off before the launch and turned back on once the listing ends.
+                bool redirectionDisabled = Wow64DisableWow64FsRedirection(ref pVoid);
+                try
                 {
                     useNewListOfMissingComponents = InstallMissingWebServerFeatures();
+                }
+                finally
+                {
+                    if (redirectionDisabled)
+                    {
+                        Wow64RevertWow64FsRedirection(ref pVoid);
+                    }
                 }
             }
             else
@@ -445,9 +452,9 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
             InstallRequirementsMissingViewModel mdl = Model as InstallRequirementsMissingViewModel;
             mdl.MissingRequirements = asynListModel;
 
-            // When nothing is missing, the pane advances on its own through FireForceNext.
-            // Otherwise the list is shown and the user may choose to install.
-            if (mdl.MissingRequirements.Count == 0)
+            // When the listing succeeded and nothing is missing, the pane advances on its own
+            // through FireForceNext. Otherwise the list is shown and the user may choose to install.
+            if (e.Error == null && mdl.MissingRequirements.Count == 0)
             {
                 this.FireEnableNext();
                 this.FireEnableBack();
@@ -488,7 +495,8 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
                 // the Count check guards the launch.
                 string GetArguments = " /online /enable-feature /norestart /all " + "/featurename:" + string.Join(" /featurename:", MissingComponents.ToArray());
                 IntPtr pVoid = IntPtr.Zero;
-                if (Wow64DisableWow64FsRedirection(ref pVoid) && MissingComponents.Count > 0)
+                Wow64DisableWow64FsRedirection(ref pVoid);
+                if (MissingComponents.Count > 0)
                 {
                     using (Process middleInstallP = new Process())
                     {
@@ -527,7 +535,8 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
                 IntPtr pVoid = IntPtr.Zero;
                 try
                 {
-                    if (Wow64DisableWow64FsRedirection(ref pVoid) && MissingComponents.Count > 0)
+                    Wow64DisableWow64FsRedirection(ref pVoid);
+                    if (MissingComponents.Count > 0)
                     {
                         using (Process middleInstallP = new Process())
                         {
@@ -668,7 +677,8 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
                 // are enabled with them in one call.
                 string GetArguments = " /online /enable-feature /norestart " + "/featurename:" + string.Join(" /featurename:", MissingComponents.ToArray());
                 IntPtr pVoid = IntPtr.Zero;
-                if (Wow64DisableWow64FsRedirection(ref pVoid) && MissingComponents.Count > 0)
+                Wow64DisableWow64FsRedirection(ref pVoid);
+                if (MissingComponents.Count > 0)
                 {
                     using (Process middleInstallP = new Process())
                     {
@@ -699,7 +709,8 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
                 IntPtr pVoid = IntPtr.Zero;
                 try
                 {
-                    if (Wow64DisableWow64FsRedirection(ref pVoid) && MissingComponents.Count > 0)
+                    Wow64DisableWow64FsRedirection(ref pVoid);
+                    if (MissingComponents.Count > 0)
                     {
                         using (Process middleInstallP = new Process())
                         {
