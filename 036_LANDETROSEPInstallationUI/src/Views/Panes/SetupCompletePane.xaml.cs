@@ -31,9 +31,10 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
             : base(mainUIHanlders)
         {
             WebsiteURL = websiteURL;
-            // Rewrites the Program Files segment to the 32-bit folder, so "C:\Program
+            // Rewrites the Program Files segment to the 32-bit folder when the rewritten file exists, so "C:\Program
             // Files\X\a.exe" becomes "C:\Program Files (x86)\X\a.exe". Throws if the path is null.
-            PathToControllerStatusExe = pathToControllerStatusExe.Replace(@"\Program Files\", @"\Program Files (x86)\");
+            string rewrittenPath = pathToControllerStatusExe.Replace(@"\Program Files\", @"\Program Files (x86)\");
+            PathToControllerStatusExe = System.IO.File.Exists(rewrittenPath) ? rewrittenPath : pathToControllerStatusExe;
             ShowLaunchUI = showLaunchUI;
             ShowRebootWarning = showRebootWarning;
 
