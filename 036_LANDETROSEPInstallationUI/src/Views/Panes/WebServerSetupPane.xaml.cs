@@ -39,8 +39,8 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
 
         /// <summary>
         /// Fills WebSites from the local IIS metabase through ADSI, with Back and Next disabled
-        /// while the sites are read. The list is only ever appended to, so each call adds every
-        /// site again.
+        /// while the sites are read. The list is cleared first, so each call lists every site
+        /// once.
         /// </summary>
         public void InitialiseWizardPane()
         {
@@ -50,9 +50,11 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
                 FireDisableBack();
                 FireDisableNext();
 
+                webServerSetupViewModel.WebSites.Clear();
                 using (var siteRoot = new DirectoryEntry("IIS://localhost/W3SVC"))
                 {
                     foreach (DirectoryEntry child in siteRoot.Children)
+                    using (child)
                     {
                         if (child.SchemaClassName == "IIsWebServer")
                         {
