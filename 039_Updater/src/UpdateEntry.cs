@@ -192,9 +192,10 @@ namespace Updater
         public static long ToUnixTime(DateTime time)
         {
             var basePoint = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            // A Local or Unspecified time is subtracted as if it were UTC, with no offset
-            // adjustment. Fractional seconds are rounded by Convert.ToInt64.
-            return Convert.ToInt64((time - basePoint).TotalSeconds);
+            // A Local time is converted to UTC first; an Unspecified time is subtracted as if it
+            // were UTC. Fractional seconds are rounded by Convert.ToInt64.
+            var utcTime = time.Kind == DateTimeKind.Local ? time.ToUniversalTime() : time;
+            return Convert.ToInt64((utcTime - basePoint).TotalSeconds);
         }
     }
 }
