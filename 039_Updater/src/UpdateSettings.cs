@@ -749,8 +749,9 @@ namespace Updater
 
                     if (GetBinariesUpdateSection(nativeSection.id, out updateSectionPtr) != 0)
                     {
-                        // Throwing here leaves the outer list allocated from GetUpdateSections
-                        // unfreed.
+                        // The outer list allocated from GetUpdateSections is freed before
+                        // throwing.
+                        FreeUpdateSectionsMemory(updateSectionsPtr, count);
                         throw new Exception("Failed to get the update sections!");
                     }
 
@@ -779,6 +780,7 @@ namespace Updater
 
                     if (GetDataUpdateSection(nativeSection.id, out updateSectionPtr) != 0)
                     {
+                        FreeUpdateSectionsMemory(updateSectionsPtr, count);
                         throw new Exception("Failed to get the update sections!");
                     }
 
