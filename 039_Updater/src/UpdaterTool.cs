@@ -46,8 +46,9 @@ namespace Updater
         public UpdaterTool(ProgressCallback func)
         {
             progressCallback = func;
-            // The bool result is not checked, so a failed start raises nothing here.
-            StartUpdater(progressCallback);
+            // A failed start raises an exception here.
+            if (!StartUpdater(progressCallback))
+                throw new InvalidOperationException("The native updater could not be started.");
         }
 
         public void Dispose()
