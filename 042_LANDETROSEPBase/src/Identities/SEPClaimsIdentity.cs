@@ -60,7 +60,11 @@ namespace LANDETRO.SEP.Base.Identities
 
         public override void AddClaim(Claim claim)
         {
-            claim = new Claim(claim.Type, claim.Value, claim.ValueType, WindowsIdentity.GetCurrent().Name);
+            using (WindowsIdentity windowsIdentity = WindowsIdentity.GetCurrent())
+            {
+                claim = new Claim(claim.Type, claim.Value, claim.ValueType, windowsIdentity.Name);
+            }
+
             base.AddClaim(claim);
         }
     }
