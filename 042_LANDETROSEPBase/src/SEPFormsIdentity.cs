@@ -187,6 +187,8 @@ namespace LANDETRO.SEP.Base
 
         public SEPFormsIdentity(string name, string password, string companyName, IError error) : base(error)
         {
+            this.name = name;
+            this.password = password;
             this.companyName = companyName;
         }
 
@@ -242,11 +244,13 @@ namespace LANDETRO.SEP.Base
             Logger.Info("IsLocalAdmin(): Localized administrator account name: {0}",Category ,localizedAccountName);
             Logger.Info("IsLocalAdmin(): username: {0}", Category, userName);
 
-            GroupPrincipal pc = GroupPrincipal.FindByIdentity(new PrincipalContext(ContextType.Machine, Environment.MachineName), localizedAccountName);
-
+            using (PrincipalContext context = new PrincipalContext(ContextType.Machine, Environment.MachineName))
+            using (GroupPrincipal pc = GroupPrincipal.FindByIdentity(context, localizedAccountName))
+            {
             if (pc != null)
             {
-                foreach (Principal p in pc.GetMembers())
+                using (PrincipalSearchResult<Principal> members = pc.GetMembers())
+                foreach (Principal p in members)
                 {
                     Logger.Info("IsLocalAdmin(): SamAccountName: {0}", Category, p.SamAccountName);
                     if (p.SamAccountName == userName)
@@ -256,7 +260,7 @@ namespace LANDETRO.SEP.Base
                         {
                             Logger.Info("IsLocalAdmin(): trying domain part: {0}",Category, part);
 
-                            if (p.DistinguishedName == null || !p.DistinguishedName.Contains("DC=" + part))
+                            if (p.DistinguishedName == null || !p.DistinguishedName.Split(',').Any(c => string.Equals(c.Trim(), "DC=" + part, StringComparison.OrdinalIgnoreCase)))
                             {
                                 Logger.Info("IsLocalAdmin(): trying domain part: {0} - does not match", Category, part);
                                 isUserMember = false;
@@ -275,6 +279,7 @@ namespace LANDETRO.SEP.Base
             else
             {
                 Logger.Info("IsLocalAdmin(): GroupPrincipal not found", Category);
+            }
             }
 
             Logger.Info("IsLocalAdmin(): return false", Category);

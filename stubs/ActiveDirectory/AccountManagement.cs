@@ -65,18 +65,43 @@ namespace System.DirectoryServices.AccountManagement
             }
         }
 
-        public IEnumerable<Principal> GetMembers()
+        public PrincipalSearchResult<Principal> GetMembers()
         {
             using (var group = new DirectoryEntry("LDAP://" + LdapPath.DefaultServer + "/" + DistinguishedName))
             {
-                return group.Properties["member"].Cast<object>().Select(member =>
+                return new PrincipalSearchResult<Principal>(group.Properties["member"].Cast<object>().Select(member =>
                 {
                     using (var searcher = new DirectorySearcher(new DirectoryEntry("LDAP://" + LdapPath.DefaultServer + "/" + member), null) { SearchScope = SearchScope.Base })
                     {
                         return From<Principal>(searcher.FindOne());
                     }
-                }).ToList();
+                }).ToList());
             }
+        }
+    }
+
+    /// <summary>The principals a search found; disposing it releases nothing here.</summary>
+    public class PrincipalSearchResult<T> : IEnumerable<T>, IDisposable
+    {
+        private readonly List<T> items;
+
+        internal PrincipalSearchResult(List<T> items)
+        {
+            this.items = items;
+        }
+
+        public IEnumerator<T> GetEnumerator()
+        {
+            return items.GetEnumerator();
+        }
+
+        Collections.IEnumerator Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        public void Dispose()
+        {
         }
     }
 }
