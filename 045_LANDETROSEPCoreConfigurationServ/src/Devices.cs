@@ -214,9 +214,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Business
             }
             catch (Exception e)
             {
-                // Only the message is logged and the exception is swallowed, so a caller cannot
+                // Only the message is logged here, and the exception is rethrown so a caller can
                 // tell a failed move from a successful one.
                 Logger.Error("MoveDevicesFromGroupToGroup error {0}", CAT, e.Message);
+                throw;
             }
         }
 
