@@ -48,10 +48,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Business
         {
             // Serializing this object calls the repository, so the data member reflects the stored
             // settings at serialization time.
-            get { return settingsRepository.GetSettings(); }
-            // Setting this property, including during deserialization, writes straight to the
-            // repository with no null check.
-            set { settingsRepository.UpdateSettings(value); }
+            get { return settingsRepository != null ? settingsRepository.GetSettings() : null; }
+            // Setting this property writes straight to the repository; a deserialized instance has
+            // no repository, so the value is not written.
+            set { if (settingsRepository != null) settingsRepository.UpdateSettings(value); }
         }
 
         /// <summary>
