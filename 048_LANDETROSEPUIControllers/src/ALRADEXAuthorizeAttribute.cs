@@ -45,8 +45,8 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <param name="listPermissionOrType">UIPermissionType[] or</param>
         public ALRADEXAuthorizeAttribute(UIPermissionType[] listPermissionAndType, UIPermissionType[] listPermissionOrType)
         {
-            // When both lists are set, AuthorizeCore checks only PermissionList; PermissionOrList
-            // is consulted only when PermissionList is null.
+            // When both lists are set, AuthorizeCore grants access if PermissionList is fully granted
+            // or, failing that, if PermissionOrList grants at least one permission.
             PermissionList = listPermissionAndType;
             PermissionOrList = listPermissionOrType;
         }
@@ -77,19 +77,25 @@ namespace LANDETRO.SEP.UI.Controllers
                 throw new ArgumentNullException("httpContext");
             }
 
+            bool AndPermitted = PermissionList != null;
             if (PermissionList != null)
             {
-                // Every listed permission must be granted; the first one missing throws instead of
-                // returning false, so MVC's unauthorized result is never used.
+                // Every listed permission must be granted; without an OR list the first one missing
+                // throws instead of returning false, so MVC's unauthorized result is never used.
                 for (int i = 0; i < PermissionList.Length; i++)
                 {
                     if (!PermissionsHelper.IsUserAllowedPermissionType(PermissionList[i]))
                     {
-                        throw new Exception("Access to the this control is denied");
+                        if (PermissionOrList == null)
+                        {
+                            throw new Exception("Access to the this control is denied");
+                        }
+                        AndPermitted = false;
+                        break;
                     }
                 }
             }
-            else if (PermissionOrList != null)
+            if (!AndPermitted && PermissionOrList != null)
             {
                 // At least one listed permission must be granted. An empty OR list grants none and
                 // so throws.
