@@ -283,7 +283,7 @@ namespace LANDETRO.SEP.UI.Controllers
             // ToAbsolute turns the ~ path into an app-rooted path; for example
             // "~/Acme/Account/Logon" under root "/" becomes "/Acme/Account/Logon".
             string fullPath = VirtualPathUtility.ToAbsolute(url); // \Company\Account\Logon
-            return JavaScript(string.Format("window.location.href = '{0}'", fullPath));
+            return JavaScript(string.Format("window.location.href = '{0}'", HttpUtility.JavaScriptStringEncode(fullPath)));
         }
     }
 }
