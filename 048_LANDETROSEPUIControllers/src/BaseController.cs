@@ -99,7 +99,7 @@ namespace LANDETRO.SEP.UI.Controllers
 
             if (filterContext.HttpContext.Request.Params["jsonresult"] != null || filterContext.HttpContext.Request.QueryString["jsonresult"] != null)
             {
-                filterContext.Result = Json(new { error = JSON_FAILED, message = filterContext.Exception.Message });
+                filterContext.Result = Json(new { error = JSON_FAILED, message = filterContext.Exception.Message }, JsonRequestBehavior.AllowGet);
             }
             else
             {
