@@ -301,7 +301,7 @@ namespace LANDETRO.SEP.UI.Controllers
             {
                 // With one device counted, the host name comes from the request list;
                 // FirstOrDefault yields null rather than throwing when no names were sent.
-                message = string.Format(StringProvider.GetString("PatchMgmt_Action_IgnoreForDevice"), res.PatchTitles.FirstOrDefault(), deviceHostNames.FirstOrDefault());
+                message = string.Format(StringProvider.GetString("PatchMgmt_Action_IgnoreForDevice"), res.PatchTitles.FirstOrDefault(), deviceHostNames != null ? deviceHostNames.FirstOrDefault() : null);
             }
             else if (patchesAffected == 1 && devicesAffected > 1)
             {
