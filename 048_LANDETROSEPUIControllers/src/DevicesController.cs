@@ -151,7 +151,7 @@ namespace LANDETRO.SEP.UI.Controllers
                     {
                         return Json(new { JSON_FAILED, Error = JSON_ACCESS_DENIED }, JsonRequestBehavior.AllowGet);
                     }
-                } else if (groupGuid.Equals(GroupsHelper.UnClassifiedGroupID, StringComparison.InvariantCultureIgnoreCase) ||
+                } else if ((groupGuid.Equals(GroupsHelper.UnClassifiedGroupID, StringComparison.InvariantCultureIgnoreCase) && PermissionsHelper.IsUserAllowedToAnyMoveDevices()) ||
                     PermissionsHelper.IsUserAllowedToMoveDevices(groupGuid))
                 {
                     DevicesHelper.MoveDevicesToGroup(deviceGuid, groupGuid);
@@ -279,6 +279,9 @@ namespace LANDETRO.SEP.UI.Controllers
         {
             return CallHandlingJsonException(() =>
             {
+                //NOTE! Small gotcha, if user has an old url with a session open someone can call Run or other actions on it if it is present in the url
+                ValidateToken();
+
                 bool deviceNameValid = DiscoverAllDevices(ref groupGuid, ref deviceName);
                 JobManagerHelper.ShutdownDevice(deviceName, time, deviceNameValid);                
                 return Json(new { JSON_OK }, JsonRequestBehavior.AllowGet);
