@@ -33,6 +33,7 @@ namespace LANDETRO.SEP.UI.Controllers
             });
         }
 
+        [HttpPost]
         public ActionResult DeleteLocalDb()
         {
             return CallHandlingJsonException(() =>
