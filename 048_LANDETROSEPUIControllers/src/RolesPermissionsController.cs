@@ -100,6 +100,7 @@ namespace LANDETRO.SEP.UI.Controllers
             });
         }
 
+        [ALRADEXAuthorize(UIPermissionType.ConfigureRolesAndPermissions)]
         [OutputCache(VaryByParam = "*", Duration = 0, NoStore = true)]
         public ActionResult GetPermissionForGroup(string grpGuid)
         {
