@@ -63,6 +63,8 @@ namespace LANDETRO.SEP.UI.Controllers
             return PartialView("Licensing/_LicensingSettings", model);
         }
 
+        [Authorize]
+        [ALRADEXAuthorize(UIPermissionType.ConfigureSettings)]
         [OutputCache(NoStore = true, Duration = 0)]
         public ActionResult ProxySettings(bool partial = false)
         {
