@@ -211,7 +211,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal
                 return;
             }
             //shallow copy of patch approvals list
-            List<PatchApproval> approvals = new List<PatchApproval>(group.PatchApprovals);
+            List<PatchApproval> approvals = new List<PatchApproval>(group.PatchApprovals ?? Enumerable.Empty<PatchApproval>());
             // Each approval is deleted by GUID match, so items with no matching row are skipped
             // silently.
             approvals.ForEach(pa => context.RemoveEntity(pa));
