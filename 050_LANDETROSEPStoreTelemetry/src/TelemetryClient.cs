@@ -420,6 +420,7 @@ namespace LANDETRO.SEP.Store.Telemetry
                 if (this.collectorTimer != null)
                 {
                     this.collectorTimer.Dispose();
+                    this.collectorTimer = null;
                     Logger.Info("Telemetry client disposed.", LoggingCategory);
                 }
             }
