@@ -46,7 +46,7 @@ namespace LANDETRO.SEP.Core.DirectoryManagement.Base.Utility
                 else
                 {
                     Logger.Info("Using entry with default credentials and SSL port", Category);
-                    entry = new DirectoryEntry(server, username, password, AuthenticationTypes.Secure);
+                    entry = new DirectoryEntry(server, username, password, AuthenticationTypes.Secure | AuthenticationTypes.SecureSocketsLayer);
                 }
             }
             else
