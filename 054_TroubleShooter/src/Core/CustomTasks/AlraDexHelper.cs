@@ -50,6 +50,7 @@ namespace TroubleShooter.Core.CustomTasks
         private ClientCredentials authCredentials;
         private int collectionTimeout;
         private ControllerCallback controllerCallback = new ControllerCallback(null, null, null);
+        private readonly object messageLock = new object();
         #endregion Data
 
         #region Properties
@@ -185,6 +186,7 @@ namespace TroubleShooter.Core.CustomTasks
                 Component component = Component.VizualAgent;
                 try
                 {
+                    ct.ThrowIfCancellationRequested();
                     if (device.IsSelected)
                     {
                         Log.Info(String.Format("CollectAgentDebugLogs >> device={0}", device.DeviceText));
@@ -193,6 +195,7 @@ namespace TroubleShooter.Core.CustomTasks
 
                         for (int i = 0; i < device.ServiceStatuses.Count; ++i)
                         {
+                            ct.ThrowIfCancellationRequested();
                             Log.Info(String.Format("CollectAgentDebugLogs >> device={0}, Service={1} - SubagentStatus={2}",
                                 device.DeviceText, device.ServiceStatuses[i].Service, device.ServiceStatuses[i].SubagentStatus));
                             if (device.ServiceStatuses[i].SubagentStatus == AgentStatus.Installed)
@@ -320,6 +323,7 @@ namespace TroubleShooter.Core.CustomTasks
             {
                 try
                 {
+                    ct.ThrowIfCancellationRequested();
                     Log.Info(String.Format("CollectControllerDebugLogs >> controller={0}", controllerId.ToString()));
                     CollectControllerDebugLogs(controllerId, targetPath);
                 }
@@ -416,6 +420,7 @@ namespace TroubleShooter.Core.CustomTasks
         private void AddMessage(CustomTask custom, Component component, string deviceName)
         {
             if ((custom != null) && !string.IsNullOrEmpty(deviceName))
+            lock (messageLock)
             {
                 if (string.IsNullOrEmpty(custom.Message))
                 {
