@@ -260,8 +260,11 @@ namespace DebugLogsTool
                     Console.WriteLine(Properties.Resources.common_StartingService);
                     helper.StartServices(silentMode);
 
-                    Console.WriteLine(Properties.Resources.common_ExitEnabled);
-                    Console.ReadLine();                
+                    if (silentMode && !this.SilentMode)
+                    {
+                        Console.WriteLine(Properties.Resources.common_ExitEnabled);
+                        Console.ReadLine();
+                    }
                 }
                 else
                 {
@@ -328,8 +331,11 @@ namespace DebugLogsTool
                     Console.WriteLine(Properties.Resources.common_StartingService);
                     helper.StartServices(silentMode);
 
-                    Console.WriteLine(Properties.Resources.common_ExitDisabled);
-                    Console.ReadLine();       
+                    if (silentMode && !this.SilentMode)
+                    {
+                        Console.WriteLine(Properties.Resources.common_ExitDisabled);
+                        Console.ReadLine();
+                    }
                 }              
                 else
                 {
