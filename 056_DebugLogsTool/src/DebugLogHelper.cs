@@ -26,6 +26,7 @@ namespace DebugLogsTool
 		private static string installationLanguage = string.Empty;
 		private static string culture = "";
 		private string time = ConfigurationManager.AppSettings["ServiceTimeout"];
+		private bool copyFailed = false;
 		
 		/// <summary>
 		/// The main registry key (32-bit node).
@@ -399,11 +400,11 @@ namespace DebugLogsTool
                         continue;
                     }
                     XmlNode listener = doc.SelectSingleNode("/configuration/system.diagnostics/trace/listeners");
-                    // Only the last child of the listeners node is examined. If it is not an "add"
-                    // element, the tracing listener is appended, so repeat calls do not add
-                    // duplicates. A missing listeners node or an empty one gives a
+                    // Only the last child of the listeners node is examined. If it is not the
+                    // tracing listener's "add" element, the tracing listener is appended, so repeat
+                    // calls do not add duplicates. A missing listeners node or an empty one gives a
                     // NullReferenceException.
-                    if (listener.LastChild.Name != "add")
+                    if (listener.LastChild.Name != "add" || ((XmlElement)listener.LastChild).GetAttribute("name") != "TextListener")
                     {
                         XmlElement add = doc.CreateElement("add");
                         listener.AppendChild(add);
@@ -450,10 +451,9 @@ namespace DebugLogsTool
                         continue;
                     }
                     XmlNode listener = doc.SelectSingleNode("/configuration/system.diagnostics/trace/listeners");
-                    // Removes whatever "add" element is last, which is assumed to be the one
-                    // AddTraceListeners appended, even if the file originally ended with a
-                    // different "add" element.
-                    if (listener.LastChild.Name == "add")
+                    // Removes the last element only when it is the "add" element that
+                    // AddTraceListeners appends.
+                    if (listener.LastChild.Name == "add" && ((XmlElement)listener.LastChild).GetAttribute("name") == "TextListener")
                     {
                         listener.RemoveChild(listener.LastChild);
                         doc.Save(filePath);
@@ -715,13 +715,14 @@ namespace DebugLogsTool
                         {
                             logFolder = logFolder.Replace(Path.DirectorySeparatorChar.ToString(), "_");
                         }
-                        // Each file's copy or zip failure is only traced, so one bad file does not
-                        // stop the rest.
+                        // Each file's copy or zip failure is traced and flagged, so one bad file
+                        // does not stop the rest.
                         BackFileToZip(Path.Combine(new string[] { Path.Combine(backupPath, logFolder + ".zip") }), destination);
                     }
                     catch (Exception e)
                     {
                         Trace.WriteLine(e, CAT);
+                        this.copyFailed = true;
                     }
                 }
             }
@@ -1104,13 +1105,14 @@ namespace DebugLogsTool
                 {
                     if (System.IO.Directory.Exists(pair.Value))
                     {
+                        this.copyFailed = false;
                         this.CopyFiles(targetPath, pair.Value, pair.Key, setDate);
-                    }
-                    // Deletion runs even when the source folder is missing, and DeleteLogs throws
-                    // on a missing directory.
-                    if (delete)
-                    {
-                        this.DeleteLogs(pair.Value);
+                        // Deletion runs only for an existing source folder whose files were all
+                        // backed up.
+                        if (delete && !this.copyFailed)
+                        {
+                            this.DeleteLogs(pair.Value);
+                        }
                     }
                 }
                 // Removes the per-folder plain copies inside the timestamped folder, leaving only
