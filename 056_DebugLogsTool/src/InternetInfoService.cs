@@ -51,7 +51,7 @@ namespace DebugLogsTool
 
         public void ActionApplicationPool(string applicationPoolName, AppoolAction action)
         {
-            DirectoryEntry entry = GetDirectoryEntry(applicationPoolName);
+            using (DirectoryEntry entry = GetDirectoryEntry(applicationPoolName))
             switch (action)
             {
                 case AppoolAction.Start:
