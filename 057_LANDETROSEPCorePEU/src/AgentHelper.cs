@@ -233,20 +233,21 @@ namespace LANDETRO.SEP.Core.PEU
         //CHECK if agent service is installed
         public static async Task<Version> IsAgentServiceInstalled(Subagents subagent, string tenantName, string deviceName)
         {
-            // 0.0 is returned when the query faults, so callers read 0.0 as not installed or
-            // unknown.
+            // 0.0 is returned when the query faults with an allowed communication error, so
+            // callers read 0.0 as not installed or unknown.
             Version version = new Version(0, 0);
             using (SEPClient<IControllerManager, SEPFormsInspector> controller = new SEPClient<IControllerManager, SEPFormsInspector>(controllerCallback))
             {
                 //note: the task is async!
                 await controller.Client.GetSubagentInfo(subagent, tenantName, deviceName).ContinueWith(task =>
                 {
-                    // Faults are never thrown here; the IsAllowedException result is discarded, so
-                    // any error leaves version at 0.0.
+                    // Allowed faults leave version at 0.0; any other fault is rethrown.
                     if (task.IsFaulted)
                     {
                         if (task.Exception != null)
-                            IsAllowedException(task.Exception);
+                        {
+                            if (!IsAllowedException(task.Exception)) task.GetAwaiter().GetResult();
+                        }
                         else
                             System.Diagnostics.Trace.WriteLine("Error: IsAgentServiceInstalled, task is faulted without exception!", "PlatformHelper");
                     }
