@@ -247,9 +247,9 @@ namespace LANDETRO.SEP.Core.PEU
                         else
                         {
                             Logger.Info("GatherAgentSystemInfo: Could not retrieve devices", CAT);
-                            // A tenant whose device list cannot be read ends the whole pass, so
-                            // tenants after it are not processed until the next tick.
-                            return;
+                            // A tenant whose device list cannot be read is skipped, and the pass
+                            // goes on with the tenants after it.
+                            continue;
                         }
 
                         bool anyDevices = false;
