@@ -194,12 +194,13 @@ namespace LANDETRO.SEP.Core.PEU
 
                     // FolderPath is set only after both nodes are selected, so a malformed XML
                     // file leaves every field at its default.
-                    manualMajorUpgrade.FolderPath = upgradeDirPath;
                     // If either node is missing, the null throws here and the catch logs it;
-                    // FolderPath has already been set by then, while Version and Info keep their
-                    // defaults.
-                    manualMajorUpgrade.Version = versionNode.InnerText;
-                    manualMajorUpgrade.Info = infoNode.InnerText;
+                    // FolderPath has not been set by then and keeps its default.
+                    string version = versionNode.InnerText;
+                    string info = infoNode.InnerText;
+                    manualMajorUpgrade.Version = version;
+                    manualMajorUpgrade.Info = info;
+                    manualMajorUpgrade.FolderPath = upgradeDirPath;
 
                     Logger.Info("GetManualMajorUpgrade() - FolderPath: {0}, Version: {1}, Info: {2}",
                                 category, manualMajorUpgrade.FolderPath, manualMajorUpgrade.Version, manualMajorUpgrade.Info);
