@@ -206,14 +206,15 @@ namespace LANDETRO.SEP.Core.PEU.Facade
     {
       Logger.Info("SubmitTestEmail: For [{0}] >>", Category, originator);
 
-      // The closing log line is written before the result is read, so it appears even when the
-      // send faulted.
+      // The closing log line is written only when the send did not fault.
       var o = await NotificationServiceHelper.SubmitTestEmail(originator, recipient, smtpHost, smtpPort, useSsl, smtpUserName, smtpPassword, useAuthentication).ContinueWith(task =>
       {
-        Logger.Info("SubmitTestEmail: Notification created for [{0}] <<", Category, originator);
-        // If the task faulted, reading Result throws an AggregateException wrapping the original
-        // error.
-        return task.Result;
+        if (!task.IsFaulted)
+        {
+          Logger.Info("SubmitTestEmail: Notification created for [{0}] <<", Category, originator);
+        }
+        // If the task faulted, the original error is rethrown to the caller.
+        return task.GetAwaiter().GetResult();
       });
 
       return o;
@@ -244,11 +245,13 @@ namespace LANDETRO.SEP.Core.PEU.Facade
           tenantName
         ).ContinueWith(task =>
         {
-          // This log line is written even when retrieval faulted, because it comes before the
-          // result is read.
-          Logger.Info("RetrieveNotifications: Notifications retrieved for [{0}] <<", Category, owner);
-          // A fault shows up here as an AggregateException.
-          return task.Result;
+          // This log line is written only when retrieval did not fault.
+          if (!task.IsFaulted)
+          {
+            Logger.Info("RetrieveNotifications: Notifications retrieved for [{0}] <<", Category, owner);
+          }
+          // A fault is rethrown here as the original exception.
+          return task.GetAwaiter().GetResult();
         });
 
       return f;
