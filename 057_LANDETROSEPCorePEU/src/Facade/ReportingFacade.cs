@@ -103,8 +103,13 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                                 string tempStringAddress1;
 
                                                 tempStringAddress = (string)key.GetValue("WebsiteAddress");
+                                                key.Close();
                                                 temp = tempStringAddress.IndexOf("://") + "://".Length;
                                                 temp1 = tempStringAddress.IndexOf("/", temp); 
+                                                if (temp1 < 0)
+                                                {
+                                                    temp1 = tempStringAddress.Length;
+                                                }
                                                 tempStringAddress1 = tempStringAddress.Substring(0, temp);
                                                 tempStringAddress1 = tempStringAddress1 + "[HOSTNAME_PLACEHOLDER]" + tempStringAddress.Substring(temp1);
 
