@@ -594,6 +594,14 @@ namespace LANDETRO.SEP.Core.PEU
             try
             {
                 job = JobManager.GetJob(ticket);
+
+                // A user may only read the jobs of the tenant he is logged on to
+                SEPFormsIdentity identity = Thread.CurrentPrincipal.Identity as SEPFormsIdentity;
+                if (job != null && identity != null && !Thread.CurrentPrincipal.IsInRole("System") && !identity.CompanyName.Equals(ticket.TenantName, StringComparison.InvariantCultureIgnoreCase))
+                {
+                    Logger.Warn("GetJob: User does not have access to [{0}]. User is logged on [{1}].", Category, ticket.TenantName, identity.CompanyName);
+                    throw new FaultException<SEPPEUException>(new SEPPEUException(SEPPEUErrorType.JobTenantAccessDenied), "User does not have access to this job");
+                }
             }
             catch (FaultException ex)
             {
