@@ -708,10 +708,10 @@ namespace LANDETRO.SEP.Core.PEU
 
 			EndPointSecurityError endpointsecurityError = (EndPointSecurityError)controllerException.GetMessageEventLogID();
 			// Both codes trigger a reinstall unless the job is an uninstall job. Here
-			// IsUninstallJob covers 9201 as well, and sub-agent uninstall jobs are not checked.
+			// IsUninstallJob covers 9201 as well, and sub-agent uninstall jobs are accepted for 9201.
 			if ((int)endpointsecurityError == 9101 || (int)endpointsecurityError == 9201)
 			{
-				if (job.IsUninstallJob())
+				if (job.IsUninstallJob() || (((int)endpointsecurityError == 9201) && job.IsUninstallSubAgentJob()))
 				{
 					//Agent/Service not installed - but this is not a problem if we are uninstalling
 					return true;
@@ -781,8 +781,8 @@ namespace LANDETRO.SEP.Core.PEU
 				case AntivirusError.AgentNotFound:
 					return SEPJobFailureType.AgentNotFound;
 
-				// AgentNotInstalled and PEUSubAgentServiceNotInstalledOrInvaliddata reinstall the
-				// agent with the AV service. PEUSubAgentNotInstalledOrInvaliddata does not.
+				// AgentNotInstalled and PEUSubAgentNotInstalledOrInvaliddata reinstall the
+				// agent with the AV service. PEUSubAgentServiceNotInstalledOrInvaliddata does not.
 				case AntivirusError.AgentNotInstalled:
 					// install agent
 					InstallAgentAndService(job, "daldario", SEPPEUServiceType.AVService);
@@ -805,13 +805,13 @@ namespace LANDETRO.SEP.Core.PEU
 					return SEPJobFailureType.InvalidConfiguration;
 
 				case AntivirusError.PEUSubAgentNotInstalledOrInvaliddata:
-					return SEPJobFailureType.SubAgentServiceNotInstalledOrInvalidData;
-
-				case AntivirusError.PEUSubAgentServiceNotInstalledOrInvaliddata:
 					// install agent
 					InstallAgentAndService(job, "daldario", SEPPEUServiceType.AVService);
 
 					return SEPJobFailureType.SubAgentNotInstalled;
+
+				case AntivirusError.PEUSubAgentServiceNotInstalledOrInvaliddata:
+					return SEPJobFailureType.SubAgentServiceNotInstalledOrInvalidData;
 
 				case AntivirusError.None:
 					return SEPJobFailureType.NoFailure;
