@@ -280,14 +280,13 @@ namespace LANDETRO.SEP.Core.PEU {
                 IList<SEPJobTicket> failedJobs = this.jobManager.Client.GetAllJobs(SEPJobStatus.Failed);
 
                 if (failedJobs != null && failedJobs.Count > 0) {
-                    // This try surrounds the whole loop, so an exception on one job ends the pass
-                    // for every job after it. The remaining jobs wait for the next timer tick.
-                    try {
-
-                        foreach (var failedJob in failedJobs) {
+                    // Each job has its own try, so an exception on one job skips only that job
+                    // and the remaining jobs are still processed in this pass.
+                    foreach (var failedJob in failedJobs) {
+                        try {
 
                             // The job is used below without a null check. A null here throws and
-                            // ends the pass through the catch below.
+                            // skips this job through the catch below.
                             var job = this.jobManager.Client.GetJob(failedJob);
 
                             DL.Info("ProcessFailed: Found failed job with id [{0}]", Category, failedJob.Id);
@@ -335,11 +334,11 @@ namespace LANDETRO.SEP.Core.PEU {
                                     ResubmitFailedJobWithDelay(this.jobManager, job);
                                 }
                             }
-                        } // next job
-                    }
-                    catch (Exception ex) {
-                        DL.Info("ProcessFailed: Failed during failed job processing with [{0}]", Category, ex.ToString());
-                    } // end of failed
+                        }
+                        catch (Exception ex) {
+                            DL.Info("ProcessFailed: Failed during failed job processing with [{0}]", Category, ex.ToString());
+                        }
+                    } // next job
                 }
                 else {
                     DL.Info("ProcessFailed: No failed jobs found", Category);
@@ -535,6 +534,9 @@ namespace LANDETRO.SEP.Core.PEU {
 
                 if(this.idleJobsTimer != null)
                     this.idleJobsTimer.Dispose();
+
+                if(this.jobManager != null)
+                    this.jobManager.Dispose();
             }
         }
 
