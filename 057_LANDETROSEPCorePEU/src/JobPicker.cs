@@ -213,6 +213,7 @@ namespace LANDETRO.SEP.Core.PEU
                 // Each tick only tops the pool back up to numOfThreads. Slots still held by
                 // earlier ticks are not started again, so each tick starts at most numOfThreads
                 // tasks.
+                lock (runningThreads)
                 if (runningThreads.Count < numOfThreads)
                 {
                     int threadsAvailable = numOfThreads - runningThreads.Count;
@@ -229,17 +230,18 @@ namespace LANDETRO.SEP.Core.PEU
 
                         Logger.Info("Process: Task added with current count [{0}]", JobPicker.Category, runningThreads.Count.ToString());
 
-                        // The continuation frees the slot once ProcessNextJob returns, not when
-                        // the facade task finishes. ProcessJob only chains a continuation and
-                        // returns, so a slot can be reused while the job it fetched is still
-                        // running.
+                        // The continuation frees the slot once ProcessNextJob returns. ProcessJob
+                        // waits for the job's status continuation, so a slot stays held while the
+                        // job it fetched is still running.
                         nextTask.ContinueWith(cTask =>
                         {
                             // Continuations run on pool threads while Process may be adding to the
-                            // same List<Task>. The list is not locked here, so Count and the
-                            // contents can change between these reads.
-                            runningThreads.Remove(cTask);
-                            Logger.Info("Process: Task removed with current count [{0}]", JobPicker.Category, runningThreads.Count.ToString());
+                            // same List<Task>, so the list is locked here.
+                            lock (runningThreads)
+                            {
+                                runningThreads.Remove(cTask);
+                                Logger.Info("Process: Task removed with current count [{0}]", JobPicker.Category, runningThreads.Count.ToString());
+                            }
                         }
                         );
                     }
@@ -356,6 +358,7 @@ namespace LANDETRO.SEP.Core.PEU
 
 
                 Logger.Info("ProcessJob: Starting {0} job. DeviceName: {1} >>", JobPicker.Category, job.JobType.ToString(), job.JobArguments.DeviceName);
+                Task dispatched = null;
                 try
                 {
                     // Job types whose facade was null at startup have no entry. Those jobs fail
@@ -368,13 +371,17 @@ namespace LANDETRO.SEP.Core.PEU
                     // Both success and failure are recorded in the continuation, not here. If the
                     // worker throws synchronously, or returns no task, control goes to the catch
                     // below instead.
-                    facadeWorkers[job.JobType](job).ContinueWith(exceptionHandler);
+                    dispatched = facadeWorkers[job.JobType](job).ContinueWith(exceptionHandler);
                 }
                 catch (Exception ex)
                 {
                     Logger.Error("ProcessJob: Failed {0} job with [{1}]", JobPicker.Category, job.JobType.ToString(), ex.ToString());
                     job.JobFailure = new SEPJobFailure(SEPJobFailureType.GeneralFailure, SEPJobFailureSource.Unknown, ex.ToString());
                     job.UpdateFileJobStatus(SEPJobStatus.Failed);
+                }
+                if (dispatched != null)
+                {
+                    Task.WaitAny(dispatched);
                 }
             }
             else
@@ -391,6 +398,11 @@ namespace LANDETRO.SEP.Core.PEU
         public void Stop()
         {
             Logger.Info("Stop: >>", JobPicker.Category);
+
+            if (jobTimer != null)
+            {
+                jobTimer.Dispose();
+            }
 
             if (agentFacade != null)
             {
