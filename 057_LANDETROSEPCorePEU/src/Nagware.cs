@@ -48,11 +48,36 @@ namespace LANDETRO.SEP.Core.PEU
         {
             TraceCategory = NAGWARE_CATEGORY;
 
+            lock (schedulerLock)
+            {
+                schedulerStopped = false;
+            }
+
             // Required so that the service starts immediately without waiting for the scheduler to be created
             Task.Factory.StartNew(() =>
             {
                 Logger.Info("Starting the custom message scheduler on a separate thread.", TraceCategory);
-                messageUpdater = new CustomMessageScheduler();
+                CustomMessageScheduler scheduler;
+                try
+                {
+                    scheduler = new CustomMessageScheduler();
+                }
+                catch (Exception ex)
+                {
+                    Logger.Error("Init: Failed to start the custom message scheduler:  {0}", TraceCategory, ex.ToString());
+                    return;
+                }
+
+                lock (schedulerLock)
+                {
+                    if (!schedulerStopped)
+                    {
+                        messageUpdater = scheduler;
+                        return;
+                    }
+                }
+
+                scheduler.Dispose();
                 return;
             }, TaskCreationOptions.LongRunning);
             
@@ -66,6 +91,11 @@ namespace LANDETRO.SEP.Core.PEU
         {
             try
             {
+                lock (schedulerLock)
+                {
+                    schedulerStopped = true;
+                }
+
                 if (messageUpdater != null)
                 {
                     messageUpdater.Dispose();
@@ -124,6 +154,16 @@ namespace LANDETRO.SEP.Core.PEU
         /// Instance of the <see cref="CustomMessageScheduler"/>.
         /// </summary>
         private CustomMessageScheduler messageUpdater;
+
+        /// <summary>
+        /// Guards the scheduler assignment against a concurrent stop.
+        /// </summary>
+        private readonly object schedulerLock = new object();
+
+        /// <summary>
+        /// Indicates whether the service has been stopped.
+        /// </summary>
+        private bool schedulerStopped;
 
         #endregion
     }
