@@ -246,7 +246,13 @@ namespace LANDETRO.SEP.Core.PEU
             // A check time already in the past fires at once. The cast to int limits the delay to
             // about 24.8 days of milliseconds.
             int to = nextCheckTime <= now ? 0 : (int)(nextCheckTime - now).TotalMilliseconds;
-            timer = new Timer(CheckForUpdates, null, to, Timeout.Infinite);
+            Timer previousTimer = timer;
+            timer = new Timer(CheckForUpdates, null, Timeout.Infinite, Timeout.Infinite);
+            if (previousTimer != null)
+            {
+                previousTimer.Dispose();
+            }
+            timer.Change(to, Timeout.Infinite);
         }        
 
         private void CheckForUpdates(object state)
@@ -313,7 +319,13 @@ namespace LANDETRO.SEP.Core.PEU
             DateTime now = DateTime.Now;
             // An install time already passed starts the installation immediately.
             int to = nextInstallTime < now ? 0 : (int)(nextInstallTime - now).TotalMilliseconds;
-            updatingTimer = new Timer(InstallUpdates, null, to, Timeout.Infinite);
+            Timer previousUpdatingTimer = updatingTimer;
+            updatingTimer = new Timer(InstallUpdates, null, Timeout.Infinite, Timeout.Infinite);
+            if (previousUpdatingTimer != null)
+            {
+                previousUpdatingTimer.Dispose();
+            }
+            updatingTimer.Change(to, Timeout.Infinite);
         }
 
         private void InstallUpdates(object state)
@@ -328,7 +340,7 @@ namespace LANDETRO.SEP.Core.PEU
                 SetUpdatingInProgress();
                 // The finish check is armed before the install call, so completion is polled even
                 // if the call below throws.
-                StartUpdatingDoneTimer(0);
+                StartUpdatingDoneTimer(updateTimeout);
                 try
                 {
                     // Failures here are ignored on purpose; the outcome is judged only by
@@ -352,7 +364,8 @@ namespace LANDETRO.SEP.Core.PEU
         {
             if(!stopping)
             {
-                updatingDoneTimer = new Timer(WaitForUpdatingToFinish, null, dueTime, Timeout.Infinite);
+                updatingDoneTimer = new Timer(WaitForUpdatingToFinish, null, Timeout.Infinite, Timeout.Infinite);
+                updatingDoneTimer.Change(dueTime, Timeout.Infinite);
             }
         }
 
