@@ -859,11 +859,12 @@ namespace LANDETRO.SEP.Core.DirectoryManagement
                             {
                                 foreach (SearchResult userObject in allUsers)
                                 {
-                                    var child = userObject.GetDirectoryEntry();
+                                    using (var child = userObject.GetDirectoryEntry())
+                                    {
+                                        Group group = (child.GetType() == typeof(DirectoryEntry)) ? child.ConvertToLocalGroup() : new Group();
 
-                                    Group group = (child.GetType() == typeof(DirectoryEntry)) ? child.ConvertToLocalGroup() : new Group();
-
-                                    result.Add(group);
+                                        result.Add(group);
+                                    }
                                 }
                             }
                             else
