@@ -202,7 +202,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Base.Xml
         private static void ProcessExistingRoot(PropertyBagItem entry, XElement rootElement, string[] hierarchy)
         {
             string rootXPathPath = Dot + XPathSeperatorString + hierarchy[0];
-            if (entry.Item.StartsWith(InitialXmlCharacter, StringComparison.OrdinalIgnoreCase))
+            if (entry.Item != null && entry.Item.StartsWith(InitialXmlCharacter, StringComparison.OrdinalIgnoreCase))
             {
                 try
                 {
@@ -244,7 +244,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Base.Xml
                         hierarchyTree.Append(XPathSeperatorString).Append(hierarchy[index]);
                         XElement leafElement = rootElement.XPathSelectElement(hierarchyTree.ToString());
                         leafElement = ProcessHierarchyNoLeaf(hierarchy, leafElement, index, ref leafIsNull);
-                        if (entry.Item.StartsWith(InitialXmlCharacter, StringComparison.OrdinalIgnoreCase))
+                        if (entry.Item != null && entry.Item.StartsWith(InitialXmlCharacter, StringComparison.OrdinalIgnoreCase))
                         {
                             ProcessHierarchyAddTextBlock(entry, leafElement);
                         }
