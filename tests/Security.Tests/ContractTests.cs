@@ -30,6 +30,18 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void TelemetryBlockWritesANullValueAsAnEmptyElement()
+        {
+            var block = new TelemetryBlock(InfoType.Daily, '.');
+            block.PropertyBag.Add("Version", (string)null);
+
+            XElement version = block.AsXml().Single();
+
+            Assert.Equal("Version", version.Name.LocalName);
+            Assert.Equal(string.Empty, version.Value);
+        }
+
+        [Fact]
         public void TelemetryBlockRefusesAnAlphanumericSeparator()
         {
             var error = Assert.Throws<SEPTelemetryException>(() => new TelemetryBlock(InfoType.Daily, 'x'));
