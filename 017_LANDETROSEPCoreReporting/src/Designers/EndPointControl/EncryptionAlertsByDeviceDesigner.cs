@@ -57,14 +57,13 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.EndPointControl
                 foreach (var grpResults in result)
                     grpResults.Value.ForEach((DeviceAccessAlert row) =>
                     {
-                        // Only the first alert seen per computer name becomes a row; later alerts
-                        // for the same device, even from another group, are dropped, so the row
-                        // keeps the first date, user and status.
-                        rowData = model.EncryptionAlertsTable.FirstOrDefault(serRow => serRow.DeviceName == row.ComputerName);
+                        // Every alert gets its own row, so a computer with several alerts, even
+                        // from another group, appears once per alert under its device.
+                        rowData = null;
                         if (rowData == null)
                         {
-                            // DeviceName keeps the raw name for matching and grouping, while
-                            // ComputerName goes through CheckIfValueIsNull for display.
+                            // DeviceName keeps the raw name for grouping, while ComputerName goes
+                            // through CheckIfValueIsNull for display.
                             rowData = new EncryptionAlertsRowTableModel()
                             { 
                                 Group = grpResults.Key,
@@ -76,8 +75,7 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.EndPointControl
                                 Encrypted = (row.Status == AccessStatus.Allow)
                             };
 
-                            // A name is added only with a new row, so the list lists each device
-                            // once in the order first seen.
+                            // The list lists each device once, in the order first seen.
                             if (!model.DeviceNames.Contains(row.ComputerName))
                             {
                                 model.DeviceNames.Add(row.ComputerName);
