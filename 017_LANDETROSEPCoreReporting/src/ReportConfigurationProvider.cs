@@ -75,7 +75,7 @@ namespace LANDETRO.SEP.Core.Reporting
 
         /// <summary>
         /// Same contract as the add method: argument errors throw, storage errors are logged and
-        /// swallowed.
+        /// rethrown.
         /// </summary>
         public void UpdateCustomReportConfiguration(CustomReportConfigData newData, string tenantName)
         {
@@ -98,6 +98,7 @@ namespace LANDETRO.SEP.Core.Reporting
             catch (Exception ex)
             {
                 LANDETRO.Common.Utilities.Logger.Error("UpdateReportConfiguration: {0}", CAT, ex.ToString());
+                throw;
             }
         }
 
