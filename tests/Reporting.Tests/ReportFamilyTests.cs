@@ -128,5 +128,29 @@ namespace Reporting.Tests
             Assert.Contains(user, text);
             Assert.Contains("CDDVD", text);
         }
+
+        [Fact]
+        public void Encryption_alerts_report_lists_every_stored_alert_of_a_computer()
+        {
+            string first = "user-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string second = "user-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var store = new SEPClient<IEndpointControlStore, SEPFormsInspector>(Authentication.System))
+            {
+                foreach (string user in new[] { first, second })
+                {
+                    store.Client.AddDeviceAccessAlert(new DeviceAccessAlert
+                    {
+                        ComputerName = host.DeviceName, UserName = user, Date = DateTime.UtcNow, Status = AccessStatus.Encrypted,
+                        Device = LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.StorageDevices, Description = "USB drive"
+                    }, ReportingHost.Tenant);
+                }
+            }
+
+            string text = Generate(Config(ReportType.EncryptionAlertsAttachedToGroup, new EncryptionAlertsAttachedToGroupFilter { Groups = new List<string> { host.GroupGuid } }));
+
+            Assert.StartsWith("%PDF", text);
+            Assert.Contains(first, text);
+            Assert.Contains(second, text);
+        }
     }
 }
