@@ -75,7 +75,7 @@ namespace LANDETRO.Common.EmailCreator
             {
                 // Both checks run before any native message is created, so a failed check leaves
                 // nothing to release.
-                throw new EmailCreatorException(EmailError.EmailCreatorNotInitialized, new ArgumentNullException("host cannot be null!", "host"));
+                throw new EmailCreatorException(EmailError.EmailCreatorNotInitialized, new ArgumentNullException("host", "host cannot be null!"));
             }
             if (string.IsNullOrEmpty(tenantName))
             {
