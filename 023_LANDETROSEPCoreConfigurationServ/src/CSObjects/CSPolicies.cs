@@ -178,7 +178,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
 
                 if (result == null)
                 {
-                    Group gr = Groups.FirstOrDefault(g => g.Guid.Equals(groupGuid));
+                    Group gr = Groups.FirstOrDefault(g => g.Guid.Equals(groupGuid, StringComparison.InvariantCultureIgnoreCase));
                     if (gr == null)
                     {
                         Logger.Warn("AddManyPolicies: Group with GUID [{0}] was not found", CAT, groupGuid);
