@@ -202,7 +202,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.RBAC
             if (string.IsNullOrEmpty(Guid))
                 return 0;
 
-            return Guid.GetHashCode();
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(Guid);
         }
 
         /// <inheritdoc />
