@@ -528,7 +528,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 grp = csGrps.Groups.Where(g => g.Guid.Equals(grpGuid, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
                 GroupPolicyRelation avRel = csPolicies.GetAntivirusRelationForGroup(grp.Guid);
                 Group grpAVPol = avRel.Group;
-                var csAVPolicy = avRel.Policies[0] as AntivirusPolicy;
+                var csAVPolicy = avRel.Policies.LastOrDefault() as AntivirusPolicy;
                 bool isRefreshCacheSetAtTheEnd = false;
 
                 // Disable/Enable
@@ -550,7 +550,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 }
 
                 // Inherit
-                if (grpGuid.Equals(GroupsHelper.RootGroupID))
+                if (grpGuid.Equals(GroupsHelper.RootGroupID, StringComparison.InvariantCultureIgnoreCase))
                 {
                     csPolicies.InheritPolicies(grpGuid, false, LANDETRO.SEP.Core.ConfigurationService.Base.Service.AntiVirus);
                 }
@@ -563,7 +563,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 if (!updatedPolicyModel.InheritFromParent)
                 {
                     AntivirusPolicy csAVPolNew = null;
-                    if (!grpAVPol.Guid.Equals(grpGuid, StringComparison.InvariantCultureIgnoreCase))
+                    if (csAVPolicy == null || !grpAVPol.Guid.Equals(grpGuid, StringComparison.InvariantCultureIgnoreCase))
                     {
                         LogInfo(string.Format("Adding policy for group {0} since no policy was specified for the group", grpGuid));
                         csAVPolNew = AVHelper.GetDefaultAVPolicy( );
