@@ -284,10 +284,10 @@ namespace LANDETRO.SEP.UI.Helpers
                 relation = CSPolicies.GetPatchManagementRelationForGroup(currGroup.Guid);
                 parentGroup = relation.Group;
 
-                // The first policy of that relation is the one updated when the group keeps its
-                // own policy.
+                // The last policy of that relation, as the reads take it, is the one updated when
+                // the group keeps its own policy.
                 CSPolicies.PatchManagementPolicy csPmPolicy
-                    = relation.Policies[0] as CSPolicies.PatchManagementPolicy;
+                    = relation.Policies.LastOrDefault() as CSPolicies.PatchManagementPolicy;
 
                 bool diskLicenseStatusModified = false;
 
@@ -331,7 +331,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 }
 
                 // The root group is always stored as not inheriting, whatever the model says.
-                if (grpGuid.Equals(GroupsHelper.RootGroupID))
+                if (grpGuid.Equals(GroupsHelper.RootGroupID, StringComparison.InvariantCultureIgnoreCase))
                 {
                     CSPolicies.InheritPolicies(grpGuid, false, CSCommon.Service.PatchManagement);
                 }
@@ -345,8 +345,9 @@ namespace LANDETRO.SEP.UI.Helpers
                     CSPolicies.PatchManagementPolicy patchMgmtPolicy = null;
                     // When the applying policy belongs to another group, this group was inheriting
                     // until now. It gets a new default policy, overlaid with the model's values
-                    // and added under its own Guid.
-                    if (!parentGroup.Guid.Equals(grpGuid, StringComparison.InvariantCultureIgnoreCase))
+                    // and added under its own Guid, as it is when the relation holds no patch
+                    // management policy.
+                    if (csPmPolicy == null || !parentGroup.Guid.Equals(grpGuid, StringComparison.InvariantCultureIgnoreCase))
                     {
                         LogInfo(string.Format("Adding policy for group {0} since no policy was specified for the group", grpGuid));
                         patchMgmtPolicy = GetDefaultPMPolicy();
