@@ -362,8 +362,8 @@ namespace LANDETRO.SEP.UI.Helpers
                     var selGrpPolRel = csPolicies.GetEndPointControlRelationForGroup(selGrp.Guid);
 
                     var updatedSelGrp = selGrpPolRel.Group;
-                    // The first policy of that relation is taken as the one to update.
-                    var selGrpECPolicy = selGrpPolRel.Policies[0] as EndPointControlProtectionPolicy;
+                    // The last policy of that relation, as the reads take it, is the one to update.
+                    var selGrpECPolicy = selGrpPolRel.Policies.LastOrDefault() as EndPointControlProtectionPolicy;
 
                     // Check if the user modified the enabled settings
                     var licenseStatusUpdate = false;
@@ -395,7 +395,7 @@ namespace LANDETRO.SEP.UI.Helpers
 
 
                     // Root is always saved as not inheriting, whatever the model says.
-                    if (grpGuid.Equals(GroupsHelper.RootGroupID))
+                    if (grpGuid.Equals(GroupsHelper.RootGroupID, StringComparison.InvariantCultureIgnoreCase))
                     {
                         csPolicies.InheritPolicies(grpGuid, false, Service.EndPointControl);
                     }
@@ -409,8 +409,9 @@ namespace LANDETRO.SEP.UI.Helpers
                     {
                         // If the supplying relation belongs to another group, this group had been
                         // inheriting. Turning inheritance off then needs a new policy for this
-                        // group, built from the defaults and overlaid with the model.
-                        if (!updatedSelGrp.Guid.Equals(grpGuid, StringComparison.InvariantCultureIgnoreCase))
+                        // group, built from the defaults and overlaid with the model, as does a
+                        // relation that holds no EndPointControl policy.
+                        if (selGrpECPolicy == null || !updatedSelGrp.Guid.Equals(grpGuid, StringComparison.InvariantCultureIgnoreCase))
                         {
                             // The saved policy model does not have an eC Policy associated with this group
                             // so create one for the group
