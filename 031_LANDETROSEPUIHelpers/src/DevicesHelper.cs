@@ -994,10 +994,11 @@ namespace LANDETRO.SEP.UI.Helpers
                 encodedPids.ForEach(encodedPid =>
                 {
                     PatchUpdateTableRowModel currentPatch = null;
+                    List<string> patchHostNames = deviceHostNames;
                     if (deviceHostNames == null || deviceHostNames.Count == 0)
                     {
-                        currentPatch = PatchManagementDashboardHelper.GetPatchByIdAndHostNames(PatchAction.Approve, encodedPid, language, status, out deviceHostNames);
-                        result.DevicesCount += deviceHostNames.Count;
+                        currentPatch = PatchManagementDashboardHelper.GetPatchByIdAndHostNames(PatchAction.Approve, encodedPid, language, status, out patchHostNames);
+                        result.DevicesCount += patchHostNames.Count;
                     }
                     else
                     {
@@ -1008,7 +1009,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     result.PatchTitles.Add(currentPatch.Title);
 
                     bool atLeastAProcessWasAllowed = false;
-                    deviceHostNames.ForEach(deviceName =>
+                    patchHostNames.ForEach(deviceName =>
                     {
                         Device dev = devices.FindDeviceByName(deviceName);
                         if (PermissionsHelper.IsUserAllowedToManagePM(dev.ParentGuid))
@@ -1049,10 +1050,11 @@ namespace LANDETRO.SEP.UI.Helpers
                 encodedPids.ForEach(encodedPid =>
                 {
                     PatchUpdateTableRowModel currentPatch = null;
+                    List<string> patchHostNames = deviceHostNames;
                     if (deviceHostNames == null || deviceHostNames.Count == 0)
                     {
-                        currentPatch = PatchManagementDashboardHelper.GetPatchByIdAndHostNames(PatchAction.Ignore, encodedPid, language, status, out deviceHostNames);
-                        result.DevicesCount += deviceHostNames.Count;
+                        currentPatch = PatchManagementDashboardHelper.GetPatchByIdAndHostNames(PatchAction.Ignore, encodedPid, language, status, out patchHostNames);
+                        result.DevicesCount += patchHostNames.Count;
                     }
                     else
                     {
@@ -1063,7 +1065,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     result.PatchTitles.Add(currentPatch.Title);
 
                     bool atLeastAProcessWasAllowed = false;
-                    deviceHostNames.ForEach(deviceName =>
+                    patchHostNames.ForEach(deviceName =>
                     {
                         Device dev = devices.FindDeviceByName(deviceName);
                         if (PermissionsHelper.IsUserAllowedToManagePM(dev.ParentGuid))
