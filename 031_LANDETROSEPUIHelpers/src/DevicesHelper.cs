@@ -1236,7 +1236,7 @@ namespace LANDETRO.SEP.UI.Helpers
 
                 Gateway.Communication.RemoteConfiguration.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).CSDevices.Devices.ForEach(dev =>
                 {
-                    if (dev.FriendlyName.StartsWith(startsWith, StringComparison.InvariantCultureIgnoreCase) && dev.ParentGuid != GroupsHelper.UnClassifiedGroupID)
+                    if (dev.FriendlyName != null && dev.FriendlyName.StartsWith(startsWith, StringComparison.InvariantCultureIgnoreCase) && dev.ParentGuid != GroupsHelper.UnClassifiedGroupID)
                     {
                         dirEntryList.Add(new AutoCompleteModel { label = dev.FriendlyName, value = (dev.FriendlyName) });
                     }
