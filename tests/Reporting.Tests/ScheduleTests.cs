@@ -134,5 +134,19 @@ namespace Reporting.Tests
             Assert.Equal(schedule.NextGenerationTime, back.NextGenerationTime);
             Assert.Equal(DayOfWeek.Friday, back.DailySchedules.Single().DayOfWeek);
         }
+
+        [Fact]
+        public void Stored_monthly_schedule_keeps_its_day_criteria()
+        {
+            var schedule = Schedule(ReportOccurrence.MonthlyEnding);
+            schedule.FirstOrLast = DaysCriteria.WeekendDay;
+            schedule.OnTime = new DateTime(2000, 1, 1, 7, 0, 0);
+
+            var back = new ReportScheduleConfiguration(schedule).AsScheduledReportConfigData();
+            back.CalculateNextGenerationDate(new DateTime(2024, 3, 1));
+
+            Assert.Equal(DaysCriteria.WeekendDay, back.FirstOrLast);
+            Assert.Equal(new DateTime(2024, 3, 31, 7, 0, 0), back.NextGenerationTime);
+        }
     }
 }
