@@ -668,6 +668,12 @@ namespace LANDETRO.SEP.Installation.UI
                 var iBuild = InstallationHelper.GetLongFromVersion(buildNo);
                 
                 var latestVersion = GetLatestBuildInfo(culture);
+                Version latestBuild, bundleBuild;
+                if (Version.TryParse(latestVersion.build, out latestBuild) && Version.TryParse(buildNo, out bundleBuild))
+                {
+                    latestVersion.buildNumber = latestBuild.CompareTo(bundleBuild);
+                    iBuild = 0;
+                }
                 var buildUpgradePlatform = _installationHelper.PlatformUpgradeAction;
                 var buildUpgradeController = _installationHelper.ControllerUpgradeAction;
                 if (latestVersion.buildNumber > iBuild)
@@ -689,6 +695,7 @@ namespace LANDETRO.SEP.Installation.UI
         private class BuildInfo
         {
             public Int64 buildNumber;
+            public string build;
             public string downloadLink;
             public string moreInfoLink;
         }
@@ -717,6 +724,7 @@ namespace LANDETRO.SEP.Installation.UI
                 var strVersion = doc.DocumentElement.SelectSingleNode("/ONGData/Release/Build").FirstChild.Value;
 
                 retVal.buildNumber = InstallationHelper.GetLongFromVersion(strVersion);
+                retVal.build = strVersion;
                 return retVal;
             }
             catch (Exception)
