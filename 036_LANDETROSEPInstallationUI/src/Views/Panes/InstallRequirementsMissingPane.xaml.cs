@@ -632,7 +632,7 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
             {
                 mdl.MissingRequirements = asynListModel;
 
-                if (mdl.MissingRequirements.Count == 0)
+                if (e.Error == null && mdl.MissingRequirements.Count == 0)
                 {
                     this.FireEnableNext();
                     this.FireEnableBack();
@@ -795,7 +795,7 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
 
             mdl.MissingRequirements = asynListModel;
 
-            if (mdl.MissingRequirements.Count == 0)
+            if (e.Error == null && mdl.MissingRequirements.Count == 0)
             {
                 this.FireEnableNext();
                 this.FireEnableBack();
