@@ -208,6 +208,7 @@ namespace LANDETRO.SEP.Core.Reporting.Telemetry
                 if (this.collectorTimer != null)
                 {
                     this.collectorTimer.Dispose();
+                    this.collectorTimer = null;
 
                     Logger.Info("Telemetry client disposed.", LoggingCategory);
                 }
