@@ -290,6 +290,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Telemetry
             if (disposing && collectorTimer != null)
             {
                 collectorTimer.Dispose();
+                collectorTimer = null;
                 Logger.Info("Telemetry client disposed.", LoggingCategory);
             }
         }
