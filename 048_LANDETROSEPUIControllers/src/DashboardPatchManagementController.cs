@@ -310,7 +310,7 @@ namespace LANDETRO.SEP.UI.Controllers
             }
             else if (patchesAffected > 1 && devicesAffected == 1)
             {
-                message = string.Format(StringProvider.GetString("PatchMgmt_Action_IgnorePatchesForDevice"), patchesAffected, deviceHostNames.FirstOrDefault());
+                message = string.Format(StringProvider.GetString("PatchMgmt_Action_IgnorePatchesForDevice"), patchesAffected, deviceHostNames != null ? deviceHostNames.FirstOrDefault() : null);
             }
             else
             {
