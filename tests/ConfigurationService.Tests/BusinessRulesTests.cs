@@ -50,11 +50,11 @@ namespace ConfigurationService.Tests
         }
 
         [Fact]
-        public void A_failed_move_is_swallowed_and_a_failed_lookup_gives_null_not_an_empty_list()
+        public void A_failed_move_is_reported_and_a_failed_lookup_gives_null_not_an_empty_list()
         {
             using (var devices = new Devices(NoStore))
             {
-                devices.MoveDevicesFromGroupToGroup(new[] { Guid.NewGuid().ToString() }, Group.ROOT_GRP_GUID);
+                Assert.ThrowsAny<Exception>(() => devices.MoveDevicesFromGroupToGroup(new[] { Guid.NewGuid().ToString() }, Group.ROOT_GRP_GUID));
                 Assert.Null(devices.GetDevicesGuidByGroup(Group.ROOT_GRP_GUID));
             }
 
