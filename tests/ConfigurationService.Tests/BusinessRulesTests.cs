@@ -107,5 +107,14 @@ namespace ConfigurationService.Tests
                 Assert.NotNull(policies.FindPolicyByGuid(policyGuid));
             }
         }
+
+        [Fact]
+        public void A_group_without_patch_approvals_has_none_to_remove()
+        {
+            using (var groups = new Groups(fixture.Database.ConnectionString))
+            {
+                groups.RemovePatchApprovalsForGroup(new Group("No approvals", string.Empty, string.Empty, Guid.NewGuid().ToString(), Group.ROOT_GRP_GUID, 0));
+            }
+        }
     }
 }
