@@ -42,7 +42,7 @@ namespace WebConsole.Tests
                         Assert.Equal("/Account/Logon", setup.Headers["Location"]);
                     }
 
-                    Assert.Equal("{\"result\":true}", Site.Read(site.Send("PostInstall/DeleteLocalDb")));
+                    Assert.Equal("{\"result\":true}", Site.Read(site.Send("PostInstall/DeleteLocalDb", string.Empty)));
                     Assert.Equal(new[] { "/C sqllocaldb", "/C sqllocaldb stop LANDETROAlraDex", "/C sqllocaldb delete LANDETROAlraDex" },
                         File.ReadAllLines(Path.Combine(shell, "calls")));
 
