@@ -263,13 +263,13 @@ namespace LANDETRO.SEP.Store.Maintenance
                                     default:
                                         // Names that match none of the cases are logged on every
                                         // run for every tenant.
-                                        Logger.Warn("RunMaintenance: Unsupported database {0}", CAT, kvp);
+                                        Logger.Warn("RunMaintenance: Unsupported database {0}", CAT, kvp.Key);
                                         break;
                                 }
                             }
                             catch (Exception ex)
                             {
-                                Logger.Error("RunMaintenance: Cleanup of type {0} failed: {1}", CAT, kvp, ex.ToString());
+                                Logger.Error("RunMaintenance: Cleanup of type {0} failed: {1}", CAT, kvp.Key, ex.ToString());
                             }
                         }
                     }
