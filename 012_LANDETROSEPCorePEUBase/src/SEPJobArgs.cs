@@ -334,7 +334,7 @@ namespace LANDETRO.SEP.Core.PEU.Base
         public StringBuilder AsString()
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(this.Notification.Category.ToString()).Append(Notification.Date.ToString()).
+            sb.Append(this.Notification.Category.ToString()).Append(Notification.Date.ToString("HH:mm:ss dd-MM-yyyy", CultureInfo.InvariantCulture)).
                 Append(Notification.DeviceGroupGuid ?? String.Empty).Append(Notification.DeviceName ?? String.Empty).
                 Append(Notification.Reason.ToString()).Append(Notification.Source.ToString());
 
