@@ -282,8 +282,8 @@ namespace LANDETRO.SEP.Provisioning
                 // set the ldap path
                 try
                 {
-                    // A fresh GUID is the fallback, used when the registry key is absent or cannot
-                    // be read. A key that exists but has no HandshakeKey value leaves null.
+                    // A fresh GUID is the fallback, used when the registry key is absent, cannot be
+                    // read or has no HandshakeKey value.
                     var handshakeKey = Guid.NewGuid().ToString();
 
                     RegistryKey regKey = null;
@@ -302,7 +302,7 @@ namespace LANDETRO.SEP.Provisioning
 
                         if (regKey != null)
                         {
-                            handshakeKey = (String)regKey.GetValue("HandshakeKey");
+                            handshakeKey = (String)regKey.GetValue("HandshakeKey") ?? handshakeKey;
                         }
                     }
                     catch (Exception ex)
