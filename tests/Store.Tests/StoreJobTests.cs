@@ -8,6 +8,7 @@ namespace Store.Tests
     using LANDETRO.SEP.Store.Base.Data;
     using LANDETRO.SEP.Store.Base.Data.Antivirus.Filters;
     using LANDETRO.SEP.Store.Base.Data.EndpointControl;
+    using LANDETRO.SEP.Store.Base.Utility;
     using LANDETRO.SEP.Store.Repo;
     using LANDETRO.SEP.Store.Repo.Interfaces.Notifications;
     using Xunit;
@@ -66,6 +67,24 @@ namespace Store.Tests
                 var info = repo.GetAgentSystemInfo(host.ToUpperInvariant());
                 Assert.Equal(new int?[] { 2000, 2000 }, info.Processors.Select(p => p.MaxClockSpeed).ToArray());
                 Assert.Single(repo.GetAllAgentSystemInfo(), i => i.HostName == host);
+            }
+        }
+
+        [Fact]
+        public void AgentSystemInfoForReportingWithoutHostNamesTakesEveryHost()
+        {
+            string host = "asi-" + Guid.NewGuid().ToString("N");
+
+            using (var repo = db.Repo<IAgentSystemInfoRepo>())
+            {
+                repo.StoreAgentSystemInfo(new AgentSystemInfo { HostName = host, OperatingSystem = new OperatingSystem(), Bios = new BIOS() });
+            }
+
+            using (var repo = db.Repo<IAgentSystemInfoRepo>())
+            {
+                // The host names are optional: none given, every host in the date range is reported.
+                var today = new SearchDateFilter(SearchDateField.TimeStamp, DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(1));
+                Assert.Contains(repo.GetAgentSystemInfoForReporting(new[] { today }, null), i => i.HostName == host);
             }
         }
 
