@@ -72,6 +72,17 @@ namespace PEU.Tests
         }
 
         [Fact]
+        public void InstallAndRemoveOfTheSameServiceAreTwoJobs()
+        {
+            var manager = new JobManager();
+            var services = new System.Collections.Generic.List<SEPPEUServiceType> { SEPPEUServiceType.Antivirus };
+            manager.EnqueueJob(new SEPJob(SEPJobType.SubAgentChange, new SEPJobChangeServiceArgs(services, "tenantA", "pc1", true)));
+
+            Assert.NotNull(manager.EnqueueJob(new SEPJob(SEPJobType.SubAgentChange, new SEPJobChangeServiceArgs(services, "tenantA", "pc1", false))));
+            Assert.Equal(2, manager.GetAllJobs(SEPJobStatus.New).Count);
+        }
+
+        [Fact]
         public void EnqueueRejectsMissingJobOrTenant()
         {
             var manager = new JobManager();
