@@ -392,7 +392,7 @@ namespace DebugLogsTool
                     Console.WriteLine(Properties.Resources.common_StartingService);
                     helper.StartServices(false);
                     
-                    if (clean)
+                    if (silentMode && !this.SilentMode)
                     {
                         Console.WriteLine(Properties.Resources.common_ExitDelete);
                         Console.ReadLine();
