@@ -514,12 +514,13 @@ namespace DebugLogsTool
                     XmlDocument doc = new XmlDocument();
                     doc.XmlResolver = null;
                     // Missing config files are skipped, so they count as having a listener.
-                    // Listeners are reported present only if every existing file ends with an
-                    // "add" element.
+                    // Listeners are reported present only if every existing file ends with the
+                    // tracing listener's "add" element.
                     if (File.Exists(filePath))
                     {
                         doc.Load(filePath);
-                        if (doc.SelectSingleNode("/configuration/system.diagnostics/trace/listeners").LastChild.Name != "add")
+                        XmlNode last = doc.SelectSingleNode("/configuration/system.diagnostics/trace/listeners").LastChild;
+                        if (last.Name != "add" || ((XmlElement)last).GetAttribute("name") != "TextListener")
                         {
                             return false;
                         }
