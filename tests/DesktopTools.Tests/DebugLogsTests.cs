@@ -117,6 +117,23 @@ namespace DesktopTools.Tests
         }
 
         [Fact]
+        public void ListenersEndingWithTheHostsOwnAdd_GetTheListenerAndKeepTheirOwn()
+        {
+            var doc = new XmlDocument();
+            doc.Load(hostConfig);
+            XmlNode listeners = doc.SelectSingleNode("/configuration/system.diagnostics/trace/listeners");
+            listeners.AppendChild(listeners.SelectSingleNode("add"));
+            doc.Save(hostConfig);
+
+            var helper = new DebugLogHelper();
+            Assert.Empty(helper.AddTraceListeners());
+            Assert.Equal("TextListener", Listeners(hostConfig).Last().GetAttribute("name"));
+
+            Assert.Empty(helper.RemoveTraceListeners());
+            Assert.Equal(new[] { "remove:Default", "add:hostLog" }, Listeners(hostConfig).Select(e => e.Name + ":" + e.GetAttribute("name")));
+        }
+
+        [Fact]
         public void MissingConfigFile_IsReportedAndNothingIsWritten()
         {
             File.Delete(hostConfig);
