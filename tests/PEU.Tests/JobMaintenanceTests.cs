@@ -175,6 +175,20 @@ namespace PEU.Tests
         }
 
         [Fact]
+        public void AFailedJobThatCannotBeReadDoesNotHoldBackTheOthers()
+        {
+            // Listed first (oldest), a failed job whose file holds no job.
+            string dir = Path.Combine(folder.Root, Tenant);
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, string.Format("{0}_{1}_{2}.json", (int)SEPJobType.SendMessage, "unreadable", (int)SEPJobStatus.Failed)), "not a job");
+            Thread.Sleep(1100);
+            string firstFailure = Put(Message("first-failure", 2, 0, DateTime.Now), SEPJobStatus.Failed);
+
+            Start();
+            WaitUntil(() => StatusOf(firstFailure) == SEPJobStatus.New, "failed job behind an unreadable one not resubmitted");
+        }
+
+        [Fact]
         public void FinishedJobsArePurgedAfterTheRetentionPeriod()
         {
             long retention = long.Parse(System.Configuration.ConfigurationManager.AppSettings["CompletedRetentionPeriod"]);
