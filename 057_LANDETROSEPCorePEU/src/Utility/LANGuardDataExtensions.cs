@@ -362,8 +362,8 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                             return hotfix.ConvertToPatchInfo(hostname, ipAddress, version, os, startDate);
                         }));
             }
-            // Distinct here uses PatchInfo equality. Unlike ConvertToPatchesInfo on a host, this
-            // does not compare Hash.
+            // Distinct here uses PatchInfo equality, which compares Hash, as ConvertToPatchesInfo
+            // on a host does.
             return ToReturn.Distinct().ToList();
         }
 
