@@ -134,8 +134,8 @@ namespace TroubleShooter.Core
         {
             if (running && !cancellation.IsCancellationRequested)
             {
-                cancellation.Cancel();
                 Raise(ProcessCancelled);
+                cancellation.Cancel();
             }
         }
 
