@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using AgentFramework;
@@ -23,10 +21,7 @@ namespace AgentFramework.Tests
 
         public AgentHostFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = global::Tests.Shared.TestEnvironment.FreePort();
 
             string url = string.Format("http://127.0.0.1:{0}/AlraDexServer/", port);
             ControllerId = Guid.NewGuid();

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
@@ -33,10 +31,7 @@ namespace AgentFramework.Tests
 
         public WrapperFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = global::Tests.Shared.TestEnvironment.FreePort();
 
             ControllerId = Guid.NewGuid();
             var connected = new ManualResetEventSlim();

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Xml.Linq;
 using System.Xml.Serialization;
@@ -271,10 +269,7 @@ namespace ConfigurationService.Tests
                 var clients = new XElement("WCFClientSettings");
                 foreach (var published in new[] { Tuple.Create(typeof(XmlProvisioningBackend), typeof(IProvisioning)), Tuple.Create(typeof(ConfigurationManager), typeof(IConfigurationManager)) })
                 {
-                    var listener = new TcpListener(IPAddress.Loopback, 0);
-                    listener.Start();
-                    string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", ((IPEndPoint)listener.LocalEndpoint).Port, published.Item1.Name);
-                    listener.Stop();
+                    string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", global::Tests.Shared.TestEnvironment.FreePort(), published.Item1.Name);
                     services.Add(new XElement("Service", new XAttribute("Assembly", published.Item1.Assembly.Location), new XAttribute("Type", published.Item1.FullName),
                         new XAttribute("Contract", published.Item2.FullName), new XAttribute("Address", address)));
                     clients.Add(new XElement("Endpoint", new XAttribute("Contract", published.Item2.FullName), new XAttribute("Address", address)));

@@ -4,8 +4,6 @@ namespace Plugins.Tests
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.IO;
-    using System.Net;
-    using System.Net.Sockets;
     using System.Security.Principal;
     using System.Threading;
     using System.Xml.Linq;
@@ -191,11 +189,7 @@ namespace Plugins.Tests
 
         private static string Address(string name)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return string.Format("net.tcp://127.0.0.1:{0}/{1}", port, name);
+            return string.Format("net.tcp://127.0.0.1:{0}/{1}", global::Tests.Shared.TestEnvironment.FreePort(), name);
         }
 
         /// <summary>

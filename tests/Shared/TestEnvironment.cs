@@ -1,6 +1,7 @@
 namespace Tests.Shared
 {
     using System;
+    using System.Collections.Generic;
     using System.Diagnostics;
     using System.IO;
     using System.Net;
@@ -21,16 +22,37 @@ namespace Tests.Shared
             return string.IsNullOrEmpty(value) ? fallback : value;
         }
 
+        private static readonly Random Ports = new Random();
+        private static readonly HashSet<int> Given = new HashSet<int>();
+
         /// <summary>
-        /// A port of 127.0.0.1 that nothing listens on.
+        /// A port of 127.0.0.1 that nothing listens on and this process has not handed out, below Linux's
+        /// range for the local ports of outgoing connections (32768 on), so no connection takes it before
+        /// its server binds it.
         /// </summary>
         public static int FreePort()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            lock (Ports)
+            {
+                while (true)
+                {
+                    int port = Ports.Next(20000, 32768);
+                    var listener = new TcpListener(IPAddress.Loopback, port);
+                    try
+                    {
+                        listener.Start();
+                        listener.Stop();
+                        if (Given.Add(port))
+                        {
+                            return port;
+                        }
+                    }
+                    catch (SocketException)
+                    {
+                        // Taken: another port.
+                    }
+                }
+            }
         }
 
         /// <summary>

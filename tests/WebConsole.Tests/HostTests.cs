@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Web.Script.Serialization;
 using System.Xml.Linq;
 using Xunit;
@@ -20,10 +19,7 @@ namespace WebConsole.Tests
         public HostTests()
         {
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", ".."));
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            address = "http://127.0.0.1:" + global::Tests.Shared.TestEnvironment.FreePort() + "/";
 
             var start = new ProcessStartInfo("mono",
                 "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WebHost.exe") + "\" \"" + Path.Combine(root, "LANDETRO.SEP.UI.Web") + "\" " + address)

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Principal;
 using System.Threading;
 using System.Xml.Linq;
@@ -56,7 +54,7 @@ namespace WebConsole.Tests
 
         private void Publish(Type service, Type contract)
         {
-            string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", FreePort(), service.Name);
+            string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", global::Tests.Shared.TestEnvironment.FreePort(), service.Name);
             new XDocument(new XElement("WCFServices",
                 new XElement("Authentication",
                     new XAttribute("ApplicationName", "WebConsoleTests"),
@@ -73,15 +71,6 @@ namespace WebConsole.Tests
                 .Save(Path.Combine(folder, WCFEnvironment.ClientSettingsFileName));
             WCFEnvironment.ClientSettingsPath = folder;
             Assert.True(publisher.Init(this) && publisher.Start());
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         public void Dispose()

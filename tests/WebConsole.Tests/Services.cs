@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.ServiceModel;
 using System.Xml.Linq;
 using LANDETRO.Common.WCF.Base;
@@ -45,7 +43,7 @@ namespace WebConsole.Tests
             {
                 Type[] contracts = service.GetInterfaces().Where(i => i.IsDefined(typeof(ServiceContractAttribute), false)).ToArray();
                 Type contract = contracts.FirstOrDefault(i => i.Name == "I" + service.Name) ?? contracts.First();
-                string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", FreePort(), service.Name);
+                string address = string.Format("net.tcp://127.0.0.1:{0}/{1}", global::Tests.Shared.TestEnvironment.FreePort(), service.Name);
                 root.Add(new XElement("Service",
                     new XAttribute("Assembly", service.Assembly.Location),
                     new XAttribute("Type", service.FullName),
@@ -84,14 +82,5 @@ namespace WebConsole.Tests
         public void LogException(IServicePlugin plugin, Exception exception) { }
         public void LogException(string pluginName, Exception exception) { }
         public string GetConfigDir() { return Folder; }
-
-        internal static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
     }
 }

@@ -29,7 +29,7 @@ namespace WebConsole.Tests
             folder = Path.Combine(Path.GetTempPath(), "webconsole-site-" + Guid.NewGuid().ToString("N"));
             Copy(Path.Combine(root, "LANDETRO.SEP.UI.Web"), folder);
             File.Copy(Path.Combine(clientSettingsFolder, "WCFClientSettings.xml"), Path.Combine(folder, "Settings", "WCFClientSettings.xml"), true);
-            Address = "http://127.0.0.1:" + Services.FreePort() + "/";
+            Address = "http://127.0.0.1:" + global::Tests.Shared.TestEnvironment.FreePort() + "/";
 
             var start = new ProcessStartInfo("mono",
                 "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WebHost.exe") + "\" \"" + folder + "\" " + Address)
