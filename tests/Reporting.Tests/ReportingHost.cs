@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Security.Principal;
+using System.Text.RegularExpressions;
 using System.Threading;
 using LANDETRO.Common.WCF.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
@@ -19,8 +20,8 @@ namespace Reporting.Tests
     /// <summary>
     /// The built plug-in host (058_MLSvc/bin/Debug) run from a copy of its folder, each published endpoint moved to
     /// a free port of 127.0.0.1, with its stores, configuration and directory services and the reporting service:
-    /// the designers of this process read the stores and the configuration service through it. The reporting
-    /// schema is loaded by ReportingDatabase; the directory (scripts/ldap.sh) is started when it does not answer.
+    /// the designers of this process read the stores and the configuration service through it. The stores and the
+    /// configuration are ReportingDatabase's; the directory (scripts/ldap.sh) is started when it does not answer.
     /// The host's tenant gets a group with one device; reports are written under the copy's Reports folder.
     /// </summary>
     public sealed class ReportingHost : IDisposable
@@ -45,6 +46,8 @@ namespace Reporting.Tests
 
                 Folder = Path.Combine(Path.GetTempPath(), "reporting-tests-" + Guid.NewGuid().ToString("N"));
                 string settings = HostCopy.Make(Folder, "Reports");
+                string csConfig = Path.Combine(settings, "CsConfig.xml");
+                File.WriteAllText(csConfig, Regex.Replace(File.ReadAllText(csConfig), "database=[^;<]*", "database=" + ReportingDatabase.DatabaseName));
 
                 // The group and its device go into the configuration database before the host loads it, through a
                 // configuration service of this process on the host's settings.
