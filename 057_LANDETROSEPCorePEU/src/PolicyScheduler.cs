@@ -30,6 +30,7 @@ namespace LANDETRO.SEP.Core.PEU
         private Dictionary<string, Timer> allSchedules;
         private Dictionary<string, List<string>> schedulesPerPolicy;
         private IPolicyCache policyCache;
+        private readonly object schedulesLock = new object();
 
         #region Constructors
         /// <summary>
@@ -93,9 +94,20 @@ namespace LANDETRO.SEP.Core.PEU
         {
             Logger.Info("Stop: PolicyScheduler >>", Category);
 
-            // Only the cache is disposed here. A Stop that happens before background
-            // initialization has assigned a cache depends on a constructor-supplied instance.
-            policyCache.Dispose();
+            // The change handler is detached and all timers are disposed. The cache is disposed
+            // only when one has been assigned.
+            var csPolicyCache = policyCache as CSPolicyCache;
+            if (csPolicyCache != null)
+            {
+                csPolicyCache.PoliciesChangedGrouped -= RecalculateSchedules;
+            }
+
+            DisposeAllSchedules();
+
+            if (policyCache != null)
+            {
+                policyCache.Dispose();
+            }
 
             Logger.Info("Stop: PolicyScheduler <<", Category);
         }
@@ -136,7 +148,11 @@ namespace LANDETRO.SEP.Core.PEU
                         // This replaces any cache that was passed to the constructor, so the
                         // injected instance is used only until the first background attempt runs.
                         policyCache = CSPolicyCache.CreateInstance();
-                        StartAllPolicySchedules();
+                        lock (schedulesLock)
+                        {
+                            DisposeAllSchedules();
+                            StartAllPolicySchedules();
+                        }
                         ((CSPolicyCache)policyCache).PoliciesChangedGrouped += RecalculateSchedules;
                         run = false;
                     }
@@ -235,13 +251,17 @@ namespace LANDETRO.SEP.Core.PEU
             {
                 var eventID = ex.GetMessageEventLogID();
 
-                // Only event ID 1001 is logged here. Any other SEPPEUException falls through
-                // without a log entry, and rescheduling still happens in finally.
+                // Event ID 1001 is logged as a warning and any other SEPPEUException as an
+                // error. Rescheduling still happens in finally.
                 if (eventID == 1001)
                 {
                     // This is a case where a previous job is still running under the same policy
                     // We cannot execute a job while there is one already running
                     Logger.Warn("RunPolicy: Job has already been submitted", Category);
+                }
+                else
+                {
+                    Logger.Error("RunPolicy: Failed with [{0}]", Category, ex.ToString());
                 }
             }
             catch (Exception ex)
@@ -491,6 +511,7 @@ namespace LANDETRO.SEP.Core.PEU
         /// <param name="peArgs">Policies</param>
         private void RecalculateSchedules(object obj, PolicyEventArgs peArgs)
         {
+            lock (schedulesLock)
             try
             {
                 if (peArgs != null)
@@ -633,20 +654,18 @@ namespace LANDETRO.SEP.Core.PEU
                 {
                     foreach(var removedPolicy in removedPolicies.Value)
                     {
-                        foreach (var allScheduleKey in allSchedules.Keys)
+                        var removedKey = GetGroupPolicyIdentifier(removedPolicy, removedPolicies.Key, string.Empty);
+                        foreach (var allScheduleKey in allSchedules.Keys.ToList())
                         {
-                            // A timer key starts with the policy guid, so an ordinal prefix match
-                            // on the removed value selects timers of that policy in any group and
-                            // with any schedule.
-                            if (allScheduleKey.StartsWith(removedPolicy, StringComparison.Ordinal))
+                            // A timer key starts with "policy|group|", so this prefix selects every
+                            // schedule of the removed policy in the group of this entry.
+                            if (allScheduleKey.StartsWith(removedKey, StringComparison.OrdinalIgnoreCase))
                             {
                                 allSchedules[allScheduleKey].Change(Timeout.Infinite, Timeout.Infinite);
                                 allSchedules[allScheduleKey].Dispose();
-                                // Removal during enumeration of Keys ends the loop at once with
-                                // break. Because of this, only the first matching key is disposed
-                                // for each removed entry.
+                                // The keys are enumerated from a copy, so every matching key is
+                                // disposed and removed for each removed entry.
                                 allSchedules.Remove(allScheduleKey);
-                                break;
                             }
                         }
                     }
@@ -662,25 +681,27 @@ namespace LANDETRO.SEP.Core.PEU
         /// <param name="modifiedPolicy">Policy that has changed</param>
         private void RecalculateScheduleForPolicy(string groupGuid, Schedule schedule, Policy modifiedPolicy)
         {
+            lock (schedulesLock)
             try
             {
                 Timer recalculatedTimer;
                 var policyIdentifier = GetGroupPolicyIdentifier(modifiedPolicy.Guid, groupGuid, schedule.Guid);
-                // Change only moves the due time of the existing timer. The state object handed to
-                // RunPolicy is still the TimerObject given when the timer was created, and Change
-                // does not replace it.
+                // The existing timer is replaced by a new one, so the TimerObject handed to
+                // RunPolicy carries the current policy and schedule.
                 if (allSchedules.TryGetValue(policyIdentifier, out recalculatedTimer))
                 {
                     var dueTime = schedule.CalculateDueTime();
-                    recalculatedTimer.Change(dueTime, Timeout.Infinite);
+                    recalculatedTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                    recalculatedTimer.Dispose();
+                    allSchedules[policyIdentifier] = CreateScheduleTimer(groupGuid, schedule, modifiedPolicy);
                     Logger.Info("RecalculateScheduleForPolicy: Modified policy with guid [{0}], for tenant [{1}] due in [{2}]",
                         Category, policyIdentifier, schedule.TenantName, dueTime.ToString());
                 }
                 else
                 {
                     // No timer exists under the full key, for example because the schedule guid
-                    // changed. At most one timer for the same policy and group is stopped and
-                    // replaced by a new one under the new key.
+                    // changed. At most one timer for the same policy and group whose schedule no
+                    // longer belongs to the policy is stopped, and a new one is added under the new key.
                     Logger.Warn("RecalculateScheduleForPolicy: Could not find policy to modify with identifier [{0}]. Removing all related policy schedules and creating new one",
                         Category, policyIdentifier);
                     if (allSchedules != null && allSchedules.Count > 0)
@@ -688,11 +709,13 @@ namespace LANDETRO.SEP.Core.PEU
                         // This is the "policy|group|" prefix with an empty schedule guid, used to
                         // match any earlier schedule of this policy in this group.
                         var partialKey = GetGroupPolicyIdentifier(modifiedPolicy.Guid, groupGuid, string.Empty); 
+                        var avPolicy = modifiedPolicy as AntivirusPolicy;
                         Logger.Warn("RecalculateScheduleForPolicy: Attempting to find policy without schedule guid in local cache using [{0}]",
                                 Category, partialKey);
                         foreach (var schedulesKeys in allSchedules)
                         {
-                            if (schedulesKeys.Key.Contains(partialKey))
+                            if (schedulesKeys.Key.Contains(partialKey) &&
+                                (avPolicy == null || !avPolicy.Schedules.Any(s => schedulesKeys.Key == partialKey + s.Schedule.Guid)))
                             {
                                 Logger.Warn("RecalculateScheduleForPolicy: Found, removing timer for [{0}]",
                                 Category, schedulesKeys.Key);
@@ -722,6 +745,28 @@ namespace LANDETRO.SEP.Core.PEU
                 // Failures are logged and not rethrown, so one bad policy does not stop the other
                 // recalculations or the finally block in RunPolicy.
                 Logger.Error("RecalculateScheduleForPolicy: Failed to recalculate schedule with [{0}]", Category, ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Stops and disposes every timer and empties the local cache of schedules
+        /// </summary>
+        private void DisposeAllSchedules()
+        {
+            lock (schedulesLock)
+            {
+                if (allSchedules == null)
+                {
+                    return;
+                }
+
+                foreach (var schedule in allSchedules.Values)
+                {
+                    schedule.Change(Timeout.Infinite, Timeout.Infinite);
+                    schedule.Dispose();
+                }
+
+                allSchedules.Clear();
             }
         }
 
