@@ -47,14 +47,14 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         {
             lock (_lock)
             {
-                // The filter is deferred, so it runs when the caller enumerates, after the lock is
-                // released. Version "0" matches every platform. Otherwise the platform version is
+                // The filter runs inside the lock and the result is copied to a list. Version "0"
+                // matches every platform. Otherwise the platform version is
                 // cut to the message version's length and compared: message "5" matches platform
                 // "5.2", message "5.2" matches only "5.2". With no registry version the platform
                 // string is empty, so only "0" messages match.
                 return nagwareMessages.Where(message => (message.StartingDate <= DateTime.Now &&
                                                                  message.Language == language &&
-                                                                 (message.Version == "0" || (message.Version == GetPlatformVersion().Substring(0, Math.Min(message.Version.Length, GetPlatformVersion().Length))))));
+                                                                 (message.Version == "0" || (message.Version == GetPlatformVersion().Substring(0, Math.Min(message.Version.Length, GetPlatformVersion().Length)))))).ToList();
             }
         }
 
@@ -107,13 +107,13 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             }
 
             // With no file created today, the run is picked at a random moment before roughly the
-            // end of today. Example at 22:30:10: 2 h plus 31 min plus 51 s of padding, so up to
-            // about 9,111 seconds; the padding can push the run slightly past midnight.
+            // end of today. Example at 22:30:10: 1 h plus 31 min plus 51 s of padding, so up to
+            // about 5,511 seconds; the padding can push the run slightly past midnight.
             if (IsMessageExpired())
             {
                 Logger.Info("No message files generated today where found. Calculating a time to run the schedule today...", LoggingCategory);
                 var localTime = DateTime.Now;
-                var localTimeToEndOfDay = TimeSpan.FromHours(24 - localTime.Hour)
+                var localTimeToEndOfDay = TimeSpan.FromHours(23 - localTime.Hour)
                                             .Add(TimeSpan.FromMinutes(60 - localTime.Minute + 1));
                 var localTimeToEndOfDayInSeconds = localTimeToEndOfDay
                                                         .Add(TimeSpan.FromSeconds(60 - localTime.Second + 1));
@@ -143,8 +143,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         #region Private Methods
         /// <summary>
         /// Treats the cache as expired when no XML file anywhere under the directory was created
-        /// today. Only day-of-year is compared, so a file from an earlier year with a later day
-        /// number also counts as fresh.
+        /// today. Creation dates are compared as full calendar dates, including the year.
         /// </summary>
         private static bool IsMessageExpired()
         {
@@ -158,11 +157,11 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             }
 
             bool isExpired = true;
-            var dayOfYear = DateTime.Now.DayOfYear;
+            var today = DateTime.Now.Date;
             var dirInfo = new DirectoryInfo(path);
             foreach (FileInfo file in dirInfo.GetFiles("*.xml", SearchOption.AllDirectories))
             {
-                if (file.CreationTime.DayOfYear >= dayOfYear)
+                if (file.CreationTime.Date >= today)
                 {
                     isExpired = false;
                 }
