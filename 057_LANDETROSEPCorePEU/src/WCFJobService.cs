@@ -128,11 +128,12 @@ namespace LANDETRO.SEP.Core.PEU
 		const string CAT = "CSPolicyCache";
 
 		/// <summary>
-		/// PublicationOnly lets concurrent first callers each run the constructor, but only one
-		/// instance is published and every caller of CreateInstance receives that same one.
+		/// CreateInstance lets one caller at a time run the constructor, so no second client and timer
+		/// are made. PublicationOnly keeps no exception, so a failed first connection is tried again.
 		/// </summary>
 		private static readonly Lazy<CSPolicyCache> csPolicyCache =
 			new Lazy<CSPolicyCache>(() => new CSPolicyCache(), System.Threading.LazyThreadSafetyMode.PublicationOnly);
+		private static readonly object createLock = new object();
 
 		private CsClient csClient;
 		private Timer pollingTimer;
@@ -164,7 +165,10 @@ namespace LANDETRO.SEP.Core.PEU
 
 		public static CSPolicyCache CreateInstance()
 		{
-			return csPolicyCache.Value;
+			lock (createLock)
+			{
+				return csPolicyCache.Value;
+			}
 		}
 
 		#endregion
@@ -286,12 +290,13 @@ namespace LANDETRO.SEP.Core.PEU
 			// time they are retrieved.
 			// Also will cause any subscribed listeners to be notified
 
-			if (PoliciesChangedGrouped != null)
+			var handler = PoliciesChangedGrouped;
+			if (handler != null)
 			{
 				// The hourly refresh passes a null sender, sets ClearExistingPolicies to true and
 				// leaves ListOfModifiedPolicies null, so handlers must check the flag before
 				// reading the list.
-				PoliciesChangedGrouped(null, new PolicyEventArgs { ClearExistingPolicies = true });
+				handler(null, new PolicyEventArgs { ClearExistingPolicies = true });
 			}
 		}
 
@@ -346,7 +351,12 @@ namespace LANDETRO.SEP.Core.PEU
 
 		public string GetControllerGuidForDevice(string device, string tenantName)
 		{
-			return csClient.GetDevices(tenantName).FindDeviceByName(device).ControllerGuid;
+			var found = csClient.GetDevices(tenantName).FindDeviceByName(device);
+			if (found == null)
+			{
+				throw new SEPPEUException(SEPPEUErrorType.DeviceNotManaged);
+			}
+			return found.ControllerGuid;
 		}
 
 		public ConfigurationService.Base.Policies.Policy GetPolicy(string policyGuid, string tenantName)
