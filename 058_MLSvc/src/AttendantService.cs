@@ -273,7 +273,7 @@ namespace ML.Svc
         {
             // Thread aborts are not treated as plugin failures, so aborting threads during an
             // appdomain unload produces no log entry and no reload or restart.
-            if (exception.InnerException is ThreadAbortException || (exception.InnerException != null && exception.InnerException is ThreadAbortException))
+            if (exception is ThreadAbortException || (exception.InnerException != null && exception.InnerException is ThreadAbortException))
             {
                 return;
             }
@@ -298,8 +298,9 @@ namespace ML.Svc
                     string msg = string.Format(simpleStrings.GetString("ERROR.PluginException"), Plugin.GetPluginName(), level);
                     LogError(msg, eventId);
 
-                    // A critical error raised during OnStart is only logged, because the plugin
-                    // table and the restart machinery are not ready until OnStart finishes.
+                    // A critical error raised before OnStart finishes, or once OnStop has begun, is
+                    // only logged, because the plugin table and the restart machinery are not ready
+                    // or are being shut down.
                     if (!started)
                     {
                         Trace.WriteLine("Error: cannot restart until the service is started", _cat);
@@ -346,7 +347,7 @@ namespace ML.Svc
                 // critical errors at the same time.
                 lock (this)
                 {
-                    if (arrPlugins != null && arrPlugins.ContainsKey(Plugin))
+                    if (started && arrPlugins != null && arrPlugins.ContainsKey(Plugin))
                     {
                         // logout and close the existing plugin's appdomain:
 
@@ -379,11 +380,12 @@ namespace ML.Svc
                         IServicePlugin newPlugin = newDomain.CreateInstanceFromAndUnwrap(type.Assembly.CodeBase, type.FullName) as IServicePlugin;
                         Trace.WriteLine("Restart. Initialize plugin: " + newPlugin.GetPluginName(), _cat);
 
-                        // When Init or Start fails, the new domain stays loaded but is not
-                        // recorded, so OnStop will not unload it.
+                        // When Init or Start fails, the new domain is unloaded here, because it is
+                        // not recorded and OnStop would not unload it.
                         if (!newPlugin.Init(this))
                         {
                             Trace.WriteLine("Warning: Restart. Cannot initialize: " + newPlugin.GetPluginName(), _cat);
+                            AppDomain.Unload(newDomain);
                             return;
                         }
 
@@ -392,6 +394,7 @@ namespace ML.Svc
                         if (!newPlugin.Start())
                         {
                             Trace.WriteLine("Warning: Restart. Cannot start: " + newPlugin.GetPluginName(), _cat);
+                            AppDomain.Unload(newDomain);
                             return;
                         }
 
@@ -953,8 +956,12 @@ namespace ML.Svc
 
                                 LogWarning(log, (int)RegisteredEvents.StartErrorInitPlugin);
 
-                                // The created domain stays loaded and is not recorded, so OnStop
-                                // will not unload it.
+                                // The created domain is unloaded here, because it is not recorded
+                                // and OnStop would not unload it.
+                                if (!noAppDomains)
+                                {
+                                    AppDomain.Unload(sDomain);
+                                }
                                 continue;
                             }
 
@@ -967,6 +974,11 @@ namespace ML.Svc
                                 log = string.Format(simpleStrings.GetString("Error.StartPlugin"), sPlugin.GetPluginName());
 
                                 LogWarning(log, (int)RegisteredEvents.StartErrorStartPlugin);
+
+                                if (!noAppDomains)
+                                {
+                                    AppDomain.Unload(sDomain);
+                                }
 
                                 continue;
                             }
@@ -1057,17 +1069,6 @@ namespace ML.Svc
 
             try
             {
-                // At this point only a few milliseconds have passed, so the extra stop time
-                // request is reached only when a stop takes very long to begin.
-                if (isService && (DateTime.Now - startTime >= maxStopDelay))
-                {
-                    TimeSpan additionalStopTime = TimeSpan.FromSeconds(30);
-                    this.RequestAdditionalTime((int)additionalStopTime.TotalMilliseconds);
-
-                    maxStopDelay = maxStopDelay + additionalStopTime;
-                    Trace.WriteLine("Warning: Extra stop time requested", _cat);
-                }
-
                 IServicePlugin plugin = null;
 
                 if (arrPlugins != null)
@@ -1075,16 +1076,34 @@ namespace ML.Svc
 
                     // stop all the plugins, in reverse order:
 
-                    List<IServicePlugin> plugins = new List<IServicePlugin>(arrPlugins.Keys);
+                    List<IServicePlugin> plugins;
+                    lock (this)
+                    {
+                        started = false;
+                        plugins = new List<IServicePlugin>(arrPlugins.Keys);
+                    }
                     // Reverse order assumes the dictionary keeps insertion order when nothing has
                     // been removed. After a reload, the reloaded plugin is re-added at the end or
                     // fills a freed slot.
                     for (int i = plugins.Count - 1; i >= 0; i--)
                     {
+                        // The check runs before each plugin is stopped, so extra stop time is
+                        // requested while the stop is still in progress.
+                        if (isService && (DateTime.Now - startTime >= maxStopDelay))
+                        {
+                            TimeSpan additionalStopTime = TimeSpan.FromSeconds(30);
+                            this.RequestAdditionalTime((int)additionalStopTime.TotalMilliseconds);
+
+                            maxStopDelay = maxStopDelay + additionalStopTime;
+                            Trace.WriteLine("Warning: Extra stop time requested", _cat);
+                        }
+
+                        string pluginName = null;
                         try
                         {
                             plugin = plugins[i];
-                            Trace.WriteLine("Stopping plugin: " + plugin.GetPluginName(), _cat);
+                            pluginName = plugin.GetPluginName();
+                            Trace.WriteLine("Stopping plugin: " + pluginName, _cat);
                             plugin.Stop();
 
                             // Dispose the plugin if its disposable
@@ -1093,11 +1112,11 @@ namespace ML.Svc
                         }
                         catch (Exception e)
                         {
-                            // If the list copy itself throws, plugin is still null here. The outer
-                            // handler then catches the null reference.
-                            Trace.WriteLine("OnStop. Cannot stop plugin: " + plugin.GetPluginName() + " error: " + e.Message, _cat);
+                            // If the name could not be read, pluginName is still null here and
+                            // the messages show no name.
+                            Trace.WriteLine("OnStop. Cannot stop plugin: " + pluginName + " error: " + e.Message, _cat);
 
-                            log = string.Format(simpleStrings.GetString("Error.StopPlugin"), plugin.GetPluginName());
+                            log = string.Format(simpleStrings.GetString("Error.StopPlugin"), pluginName);
 
                             LogWarning(log, (int)RegisteredEvents.StopErrorStopPlugin);
                         }
