@@ -194,6 +194,10 @@ namespace ML.Svc
                 : RpcImpLevel.RpcCImpLevel_Identify;
 
             EoAuthnCap capabilities = EoAuthnCap.RpcCAuthnCap_None; 
+            if (!allowCustomMarshalers)
+                capabilities |= EoAuthnCap.RpcCAuthnCap_NoCustomMarshal;
+            if (!allowAsActivatorActivation)
+                capabilities |= EoAuthnCap.RpcCAuthnCap_DisableAAA;
             // COM allows this call only once per process, and it must come before any interface is
             // marshaled; a later call fails and the error is thrown below. Passing -1 for the
             // service count lets COM pick the authentication services.
