@@ -77,8 +77,8 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
             if (!int.TryParse(ConfigurationManager.AppSettings["LastLogonDays"],
                 out LAST_LOGON_START))
             {
-                // A value of -1 is handled in ConfigureSettingsForDeviceDiscovery to mean no logon
-                // cutoff.
+                // A value of -1 is handled in ConfigureSettingsForDeviceDiscovery and in the
+                // cleanup of old devices to mean no logon cutoff.
                 LAST_LOGON_START = 60; // 60 days
             }
 
@@ -276,11 +276,12 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
                 // A device is removed once it has gone unseen for at least LAST_LOGON_START whole
                 // days. With 60, a device last discovered 61.5 days ago goes and one seen 59 days
                 // ago stays. UtcDiscoveryTime is stamped on every rediscovery, so only devices no
-                // controller reports any more age out.
+                // controller reports any more age out. With -1 no device is removed.
                 IEnumerable<Device> devicesToBeRemoved =
                     existingDevices.Devices.Where(
                         device =>
-                            (currentDateTime.Subtract(device.UtcDiscoveryTime).TotalDays >= LAST_LOGON_START)
+                            LAST_LOGON_START != -1
+                            && (currentDateTime.Subtract(device.UtcDiscoveryTime).TotalDays >= LAST_LOGON_START)
                             && (CLEANUP_MANAGED_DEVICES ||
                                 device.ParentGuid.Equals(Group.UNCLASSIFIED_GRP_GUID,
                                     StringComparison.InvariantCultureIgnoreCase)));
@@ -440,9 +441,11 @@ namespace LANDETRO.SEP.Core.NetworkDiscovery
                 // One last check if Removed, as we don't want to re-add them and waste resources during this thread
                 // (or restore deleted controllers etc)
                 Logger.Info("Run: calling FindController", CAT);
-                // This uses the freshly read settings. It needs no null check on settingsObj like
-                // the one above, so a missing settings record fails here.
-                Controller controller = settings.Settings.FindController(controllerInfo.Guid);
+                // This uses the freshly read settings, checked for null like settingsObj above,
+                // so a missing settings record skips the update.
+                Controller controller = settings != null && settings.Settings != null
+                    ? settings.Settings.FindController(controllerInfo.Guid)
+                    : null;
                 Logger.Info("Run: done FindController", CAT);
                 if (controller != null)
                 {
