@@ -180,9 +180,9 @@ namespace LANDETRO.SEP.Core.Telemetry.FileIO
             string contents = string.Empty;
 
             ReaderWriterLock readerWriterLock = lockMap.GetOrAdd(filePath, new ReaderWriterLock());
-            // A reader lock allows two readers on the same path at once. In that case
-            // FileShare.None makes the second open fail with an IOException.
-            readerWriterLock.AcquireReaderLock(10000);
+            // A writer lock is taken because the file is opened with FileShare.None and may be
+            // truncated, so only one reader may hold it at a time.
+            readerWriterLock.AcquireWriterLock(10000);
 
             try
             {
@@ -212,7 +212,7 @@ namespace LANDETRO.SEP.Core.Telemetry.FileIO
             }
             finally
             {
-                readerWriterLock.ReleaseReaderLock();
+                readerWriterLock.ReleaseWriterLock();
             }
 
             if (string.IsNullOrEmpty(contents))
