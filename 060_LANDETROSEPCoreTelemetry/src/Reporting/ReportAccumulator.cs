@@ -25,14 +25,14 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
         {
             //attempt to parse the current and toAdd parameters.
             double parsedCurrent;
-            // Parsing uses the current culture but the sum is written invariantly, so "1,5" may be
-            // read differently on another machine locale.
+            // Parsing and the written sum both use the invariant culture, so a stored sum reads
+            // back the same on any machine locale.
             var parsedToAdd = 0.00;
 
             //Both resulting values will be stored under double TryParse(string,out double)
             //then added together.
-            if (double.TryParse(current, out parsedCurrent) &&
-                double.TryParse(toAdd, out parsedToAdd))
+            if (double.TryParse(current, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedCurrent) &&
+                double.TryParse(toAdd, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parsedToAdd))
             {
                 // Invariant output keeps a sum readable by a later invariant merge, such as "7.5"
                 // with a dot.
