@@ -233,9 +233,9 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
                     else if ((storedTelemetryInfo.InformationType == InfoType.Daily && item.InformationType == InfoType.Daily) &&
                         storedTelemetryInfo.Timestamp == item.Timestamp)
                     {
-                        // With equal timestamps the stored entry is appended again, so that entry
-                        // appears twice in the report.
-                        tenantDictionary[telemetryField].Add(storedTelemetryInfo);
+                        // With equal timestamps the new entry is appended alongside the stored one,
+                        // so both values appear in the report.
+                        tenantDictionary[telemetryField].Add(item);
                     }
                     else if (storedTelemetryInfo.InformationType == InfoType.Accumulative)
                     {
@@ -309,8 +309,8 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
                         {
                             foreach (var element in tenantData[tenantField])
                             {
-                            // Every entry in that field's list is written, so a field appended
-                            // twice produces two elements with the same value.
+                            // Every entry in that field's list is written, so a field holding
+                            // two entries produces two elements.
                             tenantBlock.PropertyBag.Add(path + reportElement, element.Value);
                         }
                         break;
