@@ -296,10 +296,11 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
                             StringContent httpContent = new StringContent(payload, Encoding.ASCII, "application/x-www-form-urlencoded");
 
                             Logger.Info("Transmitting report to {0}", LoggingCategory, address);
-                            // .Result blocks this thread until the response arrives. Any status
-                            // code counts as success, because only exceptions lead to a retry.
+                            // .Result blocks this thread until the response arrives. A status
+                            // code outside the success range throws, so the caller retries.
                             HttpResponseMessage response = client.PostAsync(address, httpContent).Result;
                             Logger.Info("Report transmission ended. Response status code is '{0}' and content header is '{1}'", LoggingCategory, response.StatusCode, response.Content.Headers.ToString()); ;
+                            response.EnsureSuccessStatusCode();
 
                             return response.StatusCode.ToString();
                         }
