@@ -23,6 +23,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
         private const string CAT = "ControllerWrapper";
         private Agent agent = null;
         private AntivirusAgent avAgent = null;
+        private readonly object commandLock = new object();
 
         public delegate Agent.AgentLicense<AntivirusLicense> GetAntivirusLicenseCallback(Guid controller, string agentId, string agentKnownName);
         public GetAntivirusLicenseCallback OnGetAntivirusLicense;
@@ -98,6 +99,24 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
         }
 
         /// <summary>
+        /// Sets Destination and agentDestinations on the shared avAgent and starts the command.
+        /// commandLock keeps other commands from changing them until the request has read them,
+        /// which it does before it first waits.
+        /// </summary>
+        private Task<T> SendTo<T>(Guid controller, string deviceName, Func<Task<T>> command)
+        {
+            lock (commandLock)
+            {
+                avAgent.Destination = controller;
+                // The list is cleared first, so a target left over from an earlier command is
+                // never included.
+                this.avAgent.agentDestinations.Clear();
+                this.avAgent.agentDestinations.Add(deviceName);
+                return command();
+            }
+        }
+
+        /// <summary>
         /// Notify agents about the setting changes.
         /// </summary>
         /// <param name="policyGuid">The policy update notification.</param>
@@ -108,18 +127,11 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                // Destination and agentDestinations are set on the shared avAgent right before the
-                // request. Every command method repeats this so the request reaches only this
-                // controller and device.
-                avAgent.Destination = controller;
-                // The list is cleared first, so a target left over from an earlier command is
-                // never included.
-                this.avAgent.agentDestinations.Clear();
-                this.avAgent.agentDestinations.Add(deviceName);
-
+                // Every command goes through SendTo, so the request reaches only this controller
+                // and device.
                 // The call honours the controller-wide cancellation token, so shutting the
                 // controller down cancels pending notifications.
-                results = await this.avAgent.NewSettings(policyGuid, this.CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.avAgent.NewSettings(policyGuid, this.CancellationToken.Token));
             }
             catch (Exception ex)
             {
@@ -161,9 +173,12 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             try
             {
                 Logger.Info("EnableProtection for '{0}' - {1}", CAT, deviceName, enableValue);
-                avAgent.Destination = controller;
-                this.avAgent.agentDestinations.Clear();
-                this.avAgent.agentDestinations.Add(deviceName);
+                lock (commandLock)
+                {
+                    avAgent.Destination = controller;
+                    this.avAgent.agentDestinations.Clear();
+                    this.avAgent.agentDestinations.Add(deviceName);
+                }
 
                 // This method only sets the target and completes. The delay just makes it
                 // awaitable, and the enableValue is only logged.
@@ -189,11 +204,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                avAgent.Destination = controller;
-                this.avAgent.agentDestinations.Clear();
-                this.avAgent.agentDestinations.Add(deviceName);
-
-                results = await this.avAgent.GetDebugLevel(this.CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.avAgent.GetDebugLevel(this.CancellationToken.Token));
             }
             catch (Exception ex)
             {
@@ -238,13 +249,9 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                avAgent.Destination = controller;
-                this.avAgent.agentDestinations.Clear();
-                this.avAgent.agentDestinations.Add(deviceName);
-
                 // Results are read the same way as in NotifyPolicyChange: the first failed result
                 // throws, and the others are echoed back as strings.
-                results = await this.avAgent.SetDebugLevel(level, this.CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.avAgent.SetDebugLevel(level, this.CancellationToken.Token));
             }
             catch (Exception ex)
             {
@@ -282,11 +289,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                avAgent.Destination = controller;
-                this.avAgent.agentDestinations.Clear();
-                this.avAgent.agentDestinations.Add(deviceName);
-
-                results = await this.avAgent.CollectDebugLogs(this.CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.avAgent.CollectDebugLogs(this.CancellationToken.Token));
             }
             catch (Exception ex)
             {
@@ -327,11 +330,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                avAgent.Destination = controller;
-                this.avAgent.agentDestinations.Clear();
-                this.avAgent.agentDestinations.Add(deviceName);
-
-                results = await this.avAgent.Update(this.CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.avAgent.Update(this.CancellationToken.Token));
 
                 // Results are processed inside the try here, so the fault thrown for a failed
                 // result also goes through the catch clauses below.
@@ -381,12 +380,8 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                avAgent.Destination = controller;
-                this.avAgent.agentDestinations.Clear();
-                this.avAgent.agentDestinations.Add(deviceName);
-
                 // This call does not log on failure. Errors surface only through the caller.
-                results = await this.avAgent.QuickScan(this.CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.avAgent.QuickScan(this.CancellationToken.Token));
             }
             catch (Exception ex)
             {
@@ -425,11 +420,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                avAgent.Destination = controller;
-                this.avAgent.agentDestinations.Clear();
-                this.avAgent.agentDestinations.Add(deviceName);
-
-                results = await this.avAgent.QuickScan(this.CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.avAgent.QuickScan(this.CancellationToken.Token));
             }
             catch (Exception ex)
             {
@@ -469,11 +460,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                avAgent.Destination = controller;
-                this.avAgent.agentDestinations.Clear();
-                this.avAgent.agentDestinations.Add(deviceName);
-
-                results = await this.avAgent.FullScan(this.CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.avAgent.FullScan(this.CancellationToken.Token));
             }
             catch (Exception ex)
             {
@@ -513,11 +500,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                avAgent.Destination = controller;
-                this.avAgent.agentDestinations.Clear();
-                this.avAgent.agentDestinations.Add(deviceName);
-
-                results = await this.avAgent.FullScan(this.CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.avAgent.FullScan(this.CancellationToken.Token));
             }
             catch (Exception ex)
             {
@@ -561,13 +544,9 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                avAgent.Destination = controller;
-                this.avAgent.agentDestinations.Clear();
-                this.avAgent.agentDestinations.Add(deviceName);
-
                 // The device name goes both into agentDestinations and as an explicit argument.
                 // The item is identified by daldarioId within the given listType.
-                retVal = await this.avAgent.QuarantineOperation(deviceName, operation, listType, daldarioId, this.CancellationToken.Token);
+                retVal = await SendTo(controller, deviceName, () => this.avAgent.QuarantineOperation(deviceName, operation, listType, daldarioId, this.CancellationToken.Token));
             }
             catch (Exception ex)
             {
