@@ -208,6 +208,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (Exception ex)
             {
                 Logger.Error("CollectEndPointSecurityDebugLogs: {0}", CAT, ex.ToString());
+                throw ex;
             }
 
             if (results != null)
