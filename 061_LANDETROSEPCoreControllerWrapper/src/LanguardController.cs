@@ -309,9 +309,9 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             }
             catch (Exception ex)
             {
-                // Here the exception is logged but not rethrown, so results stay null and the
-                // caller receives an empty list instead of an error.
+                // Here the exception is logged and then rethrown, so the caller receives the error.
                 Logger.Error("CollectLanguardDebugLogs: {0}", CAT, ex.ToString());
+                throw ex;
             }
 
             if (results != null)
