@@ -157,6 +157,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
         private void OnClientDisconnected(Guid clientId)
         {
             Logger.Info(">> OnClientDisconnected", CAT);
+            bool removeUnknown = false;
             lock (concentratorsLock)
             {
                 bool processed = false;
@@ -195,6 +196,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                         catch (Exception)
                         {
                             //Exception when accessing dictionaries.
+                            break;
                         }
                     }
                 }
@@ -211,13 +213,11 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                 }
                 else
                 {
-                    lock (unknownLock)
-                    {
-                        // A controller with no provisioned info is dropped from the retry queue.
-                        // This way the background loop stops querying a controller that is no
-                        // longer connected.
-                        unknownConcentrators.RemoveAll(element => element.Id == clientId);
-                    }
+                    // A controller with no provisioned info is dropped from the retry queue
+                    // once concentratorsLock is released.
+                    // This way the background loop stops querying a controller that is no
+                    // longer connected.
+                    removeUnknown = true;
                     Logger.Warn("Configuration Service update in progress ...", CAT);
                 }
 
@@ -225,6 +225,14 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                 {
                     Logger.Warn("OnClientDisconnected: Concentrator [{0}] was not registered",
                         CAT, clientId.ToString());
+                }
+            }
+
+            if (removeUnknown)
+            {
+                lock (unknownLock)
+                {
+                    unknownConcentrators.RemoveAll(element => element.Id == clientId);
                 }
             }
 
@@ -464,7 +472,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                                 item.Info.TenantKey = controllerInfo.tenantID;
                                 Logger.Info(
                                     "ProcessFromList(). ControllerId: {0}. Info from Controller: Address: [{1}], Id: [{2}], TenantID: [{3}], HostName: [{4}]",
-                                    CAT, item.Id.ToString(), controllerInfo.address.ToString(), controllerInfo.ID, controllerInfo.tenantID, controllerInfo.hostName);
+                                    CAT, item.Id.ToString(), (controllerInfo.address == null ? "null" : controllerInfo.address.ToString()), controllerInfo.ID, controllerInfo.tenantID, controllerInfo.hostName);
 
 
                                 // 3. Determine if we have to take action.
@@ -627,6 +635,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                         {
                             ConfigurationService.Base.Settings.Controller controller = cfgSettings.Settings.FindController(info.CtrlId);
                             bool isGuidUpdated = false;
+                            string previousGuid = null;
                             // If not found, check by IP address.
                             if (controller == null)
                             {
@@ -653,7 +662,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                                 // overwritten with the reported values even when they differ, and
                                 // a difference is only logged.
                                 controller.LastSeen = DateTime.UtcNow;
-                                if (isGuidUpdated) controller.Guid = info.CtrlId;
+                                if (isGuidUpdated) { previousGuid = controller.Guid; controller.Guid = info.CtrlId; }
 
                                 if (controller.HostName != info.HostName)
                                 {
@@ -675,11 +684,11 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                             // false, and the devices still reference the old one.
                             if (isGuidUpdated)
                             {
-                                Logger.Info("Updating new controller guid for all the devices, id {0}, tenant name {1}", CAT, info.CtrlId, tenantName);
+                                Logger.Info("Updating new controller guid for the devices of the old guid, id {0}, tenant name {1}", CAT, info.CtrlId, tenantName);
                                 CSDevices devices = ccfg.GetDevices(tenantName);
                                 if (devices != null && devices.Devices != null)
                                 {
-                                    devices.Devices.ForEach(d => d.ControllerGuid = info.CtrlId);
+                                    devices.Devices.ForEach(d => { if (string.Equals(d.ControllerGuid, previousGuid, StringComparison.InvariantCultureIgnoreCase)) d.ControllerGuid = info.CtrlId; });
 
                                     ccfg.SetDevices(tenantName, devices);
                                 }
@@ -724,7 +733,11 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                         GetControllerKey(clientId);
 
                         // After key is updated, we should already have tenant info on concentratorsInfo
-                        ConcentratorInfo info = concentratorsInfo.Values.FirstOrDefault(cinfo => cinfo.CtrlId == clientId.ToString());
+                        ConcentratorInfo info;
+                        lock (concentratorsLock)
+                        {
+                            info = concentratorsInfo.Values.FirstOrDefault(cinfo => cinfo.CtrlId == clientId.ToString());
+                        }
                         if (info != null)
                         {
                             UpdateToConfigurationService(info.Tenant, info);
@@ -765,12 +778,15 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
         public List<String> GetActiveControllerIds(string tenant)
         {
             List<String> concentrators = new List<string>();
-            if (activeTenants.ContainsKey(tenant))
+            lock (concentratorsLock)
             {
-                // Assumes every active tenant name still has a list under its key. The disconnect
-                // path removes both entries together to keep this true.
-                concentrators = connectedConcentrators[activeTenants[tenant]]
-                    .Select(controller => controller.Guid).ToList();
+                if (activeTenants.ContainsKey(tenant))
+                {
+                    // Assumes every active tenant name still has a list under its key. The disconnect
+                    // path removes both entries together to keep this true.
+                    concentrators = connectedConcentrators[activeTenants[tenant]]
+                        .Select(controller => controller.Guid).ToList();
+                }
             }
             return concentrators;
         }
@@ -919,6 +935,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                         Logger.Info("Unsubscribing from OnClientConnected", CAT, new object[0]);
                         server.onClientConnected -= OnClientConnected;
                         server.onClientDisconnected -= OnClientDisconnected;
+                        enrollmentService.Enroll -= OnEnrollmentRequest;
                     }
 
                     Service?.Dispose();
