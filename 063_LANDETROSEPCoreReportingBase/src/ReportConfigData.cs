@@ -101,6 +101,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
                                                                         reportConfigData.IsFavourite,
                                                                         reportConfigData.SendNotification)
         {
+            this.TenantName = reportConfigData.TenantName;
         }
 
         /// <summary>
