@@ -44,8 +44,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         }
 
         /// <summary>
-        /// PatchStatus is not copied from the XML, so after loading it keeps the value already on
-        /// this object.
+        /// PatchStatus is copied from the XML along with the other fields.
         /// </summary>
         public override void LoadFromXmlString( string xmlSource )
         {
@@ -54,6 +53,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
             UpdatesByDeviceFilter filter = Utilities.ReadObjectFromXmlString<UpdatesByDeviceFilter>( xmlSource );
             if ( filter != null )
             {
+                this.PatchStatus = filter.PatchStatus;
                 this.FromDate = filter.FromDate;
                 this.ToDate = filter.ToDate;
                 this.DeviceHostNames = filter.DeviceHostNames;
@@ -124,8 +124,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         protected InstalledUpdatesBySeverityFilter() { }
 
         /// <summary>
-        /// This override is the only severity loader that also copies DeviceHostNames and
-        /// PatchStatus.
+        /// This override also copies DeviceHostNames and PatchStatus.
         /// </summary>
         public override void LoadFromXmlString( string xmlSource )
         {
@@ -166,13 +165,14 @@ namespace LANDETRO.SEP.Core.Reporting.Base
         protected MissingUpdatesBySeverityFilter() { }
 
         /// <summary>
-        /// PatchStatus is not restored here, so it keeps whatever value the object already had.
+        /// PatchStatus is restored here along with the other fields.
         /// </summary>
         public override void LoadFromXmlString( string xmlSource )
         {
             MissingUpdatesBySeverityFilter filter = Utilities.ReadObjectFromXmlString<MissingUpdatesBySeverityFilter>( xmlSource );
             if ( filter != null )
             {
+                this.PatchStatus = filter.PatchStatus;
                 this.FromDate = filter.FromDate;
                 this.ToDate = filter.ToDate;
                 this.DeviceHostNames = filter.DeviceHostNames;
