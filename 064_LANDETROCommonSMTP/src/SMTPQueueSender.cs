@@ -76,9 +76,8 @@ namespace LANDETRO.Common.SMTP
             {
                 //start main thread
                 mainThread = (new Thread(new ThreadStart(QueueSender)));
-                // Threads are started before the watcher exists. The first poll therefore depends
-                // on the watcher having been created before its interval elapses, because
-                // QueueSender touches fsw.
+                // Threads are started before the watcher exists. QueueSender skips the watcher
+                // until it has been created.
                 mainThread.Start();
             }
             catch (Exception e)
@@ -262,17 +261,23 @@ namespace LANDETRO.Common.SMTP
             if (smtpSettings.UseAuthentication)
             {
                 // LOGIN authentication is used only when UseAuthentication is set. Otherwise the
-                // user and password left from an earlier call stay on the client.
+                // user and password are cleared from the client.
                 smtpClient.AuthMechanism = SmtpsAuthMechanisms.amLogin;
                 smtpClient.User = smtpSettings.SmtpUserName;
                 smtpClient.Password = smtpSettings.SmtpPassword;
             }
+            else
+            {
+                smtpClient.AuthMechanism = SmtpsAuthMechanisms.amUserPassword;
+                smtpClient.User = "";
+                smtpClient.Password = "";
+            }
             // TLS is negotiated with STARTTLS on the configured port, never as implicit SSL.
             smtpClient.SSLStartMode = smtpSettings.IsSslEnabled ? SmtpsSSLStartModes.sslStartTLS : SmtpsSSLStartModes.sslNone;
 
-            // The error handler is attached on every call. Process detaches one copy after each
-            // run, but a call made from UpdateSMTPSettings adds an extra copy that is never
-            // removed, and each copy logs every error.
+            // The error handler is attached on every call, after any earlier copy is detached,
+            // so at most one copy is ever attached. Process detaches it after each run.
+            smtpClient.OnError -= new Smtps.OnErrorHandler(smtpClient_OnError);
             smtpClient.OnError += new Smtps.OnErrorHandler(smtpClient_OnError);
             Logger.Info("Process: SMTP server[{0}], port[{1}]", LoggingCategory, smtpSettings.SmtpHostName, smtpSettings.SmtpPort.ToString(CultureInfo.InvariantCulture));
         }//end SetSMTPSettings
@@ -290,10 +295,13 @@ namespace LANDETRO.Common.SMTP
         {
             if (settings != null)
             {
-                // The new object replaces the reference without taking _lock, so a running pass
-                // can read a mix of old and new fields.
-                this.smtpSettings = settings;
-                SetSMTPSettings();
+                // The new object replaces the reference under _lock, so a running pass finishes
+                // with the settings it started with.
+                lock (_lock)
+                {
+                    this.smtpSettings = settings;
+                    SetSMTPSettings();
+                }
             }
 
             else
@@ -351,6 +359,7 @@ namespace LANDETRO.Common.SMTP
                     // Every file gets the .queued extension in the flat queue folder. Two pickup
                     // files with the same base name collide, and the second move fails.
                     string targetFileName = Path.ChangeExtension(Path.Combine(targetPath, file.Name), ".queued");
+                    bool targetExisted = File.Exists(targetFileName);
                     try
                     {
                         File.Move(file.FullName, targetFileName);
@@ -358,10 +367,9 @@ namespace LANDETRO.Common.SMTP
                     catch (Exception moveErr)
                     {
                         Logger.Error("Failed to pre process file[{0}], err[{1}]", LoggingCategory, file.FullName, moveErr.ToString());
-                        // Removes a partial target when the move fails. If the failure came from
-                        // an existing target, this deletes a message already queued under that
-                        // name.
-                        File.Delete(targetFileName);
+                        // Removes a partial target when the move fails. A target that existed
+                        // before the move is a message already queued and is kept.
+                        if (!targetExisted) File.Delete(targetFileName);
                     }
                 }
             }
@@ -391,7 +399,7 @@ namespace LANDETRO.Common.SMTP
                         Monitor.Enter(_lock);
                         // Watcher events are turned off while this thread moves files itself, so
                         // its own moves do not trigger the handler.
-                        fsw.EnableRaisingEvents = false;
+                        if (fsw != null) fsw.EnableRaisingEvents = false;
 
                         string[] dirs = Directory.GetDirectories(smtpSettings.EmailTransmissionPickupPath);
                         foreach (var dir in dirs)
@@ -418,7 +426,7 @@ namespace LANDETRO.Common.SMTP
                         // watcher was disposed during Stop, the second call throws out of the
                         // finally block and ends this thread.
                         Monitor.Exit(_lock);
-                        fsw.EnableRaisingEvents = true;
+                        if (fsw != null) fsw.EnableRaisingEvents = true;
                     }
                 }
                 Logger.Info("Process: stopping thread...", LoggingCategory);
@@ -649,12 +657,13 @@ namespace LANDETRO.Common.SMTP
         /// </summary>
         void fsw_Changed(object sender, FileSystemEventArgs e)
         {
+            bool lockTaken = false;
             try
             {
                 // Runs before the lock is taken, so a burst of events queues several handlers.
                 // Each one waits five seconds and then runs a full pass in turn.
                 fswDelay.WaitOne(TimeSpan.FromSeconds(5), false);
-                Monitor.Enter(_lock);
+                Monitor.Enter(_lock, ref lockTaken);
                 fsw.EnableRaisingEvents = false;
 
                 string[] dirs = Directory.GetDirectories(smtpSettings.EmailTransmissionPickupPath);
@@ -686,10 +695,9 @@ namespace LANDETRO.Common.SMTP
                     Logger.Warn("The file system watcher has already been disposed!", LoggingCategory);
                 }
 
-                // Exit runs even when Enter was never reached, for example when the wait throws
-                // because the event was disposed. In that case Exit throws
-                // SynchronizationLockException.
-                Monitor.Exit(_lock);
+                // Exit runs only when Enter took the lock, so a wait that throws because the
+                // event was disposed leaves the lock alone.
+                if (lockTaken) Monitor.Exit(_lock);
             }
         }
 

@@ -6,7 +6,12 @@ namespace nsoftware.IPWorksSSL
     /// </summary>
     public enum SmtpsAuthMechanisms
     {
-        amLogin
+        amLogin,
+
+        /// <summary>
+        /// User and password; no authentication is made while no user is set.
+        /// </summary>
+        amUserPassword
     }
 
     public enum SmtpsSSLStartModes
