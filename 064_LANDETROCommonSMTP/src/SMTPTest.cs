@@ -42,6 +42,10 @@ namespace LANDETRO.Common.SMTP
         /// one instance overwrite each other's callback.
         /// </summary>
         private SMTPTestCallback callback;
+        /// <summary>
+        /// Set once a failure has been reported for the current send, so it is reported only once.
+        /// </summary>
+        private bool failureReported;
 
         public void SendTestEmail(MailMessage testMail, SMTPTestCallback pCallback, string smtpHost, int smtpPort, bool useSsl, bool useAuthentication, string smtpUserName, string smtpPassword)
         {
@@ -52,6 +56,7 @@ namespace LANDETRO.Common.SMTP
             if (testMail.To.Count < 1) throw new SMTPException(SmtpError.MissingTestMailRecipients, new ArgumentException("No recipients found!", "testMail"));
             if (pCallback == null) throw new SMTPException(SmtpError.NullCallback, new ArgumentNullException("pCallback", "Call back cannot be null!"));
             this.callback = pCallback;
+            this.failureReported = false;
 
             try
             {
@@ -71,27 +76,34 @@ namespace LANDETRO.Common.SMTP
                     smtpClient.Connect();
                     Logger.Info("Sending message...", LoggingCategory);
                     // On success, the callback is invoked by OnEndTransfer during Send, not after
-                    // it returns. A component error can report Fail twice: once from OnError and
-                    // once from the exception caught below.
+                    // it returns. A component error reports Fail once, from OnError or from the
+                    // exception caught below, whichever comes first.
                     smtpClient.Send();
                 }
             }
             catch (IPWorksSSLSmtpsException e)
             {
                 Logger.Error("Test email transmission failed: {0}", LoggingCategory, e.ToString());
-                this.callback(SMTPTestResult.Fail, new SMTPException(SmtpError.ConnectFailed, e));
+                this.ReportFail(new SMTPException(SmtpError.ConnectFailed, e));
             }
             catch (SMTPException e)
             {
                 Logger.Error("Test email transmission failed: {0}", LoggingCategory, e.ToString());
-                this.callback(SMTPTestResult.Fail, e);
+                this.ReportFail(e);
             }
             catch (Exception e)
             {
                 Logger.Error("Test email transmission failed: {0}", LoggingCategory, e.ToString());
-                this.callback(SMTPTestResult.Fail, new SMTPException(SmtpError.General, e));
+                this.ReportFail(new SMTPException(SmtpError.General, e));
             }
         }//end SendTestEmail
+
+        private void ReportFail(SMTPException ex)
+        {
+            if (this.failureReported) return;
+            this.failureReported = true;
+            this.callback(SMTPTestResult.Fail, ex);
+        }
 
         /// <summary>
         /// Same validation and setup rules as SMTPQueueSender.SetSMTPSettings, applied to a new
@@ -133,7 +145,7 @@ namespace LANDETRO.Common.SMTP
         void smtpClient_OnError(object sender, SmtpsErrorEventArgs e)
         {
             Logger.Error("An error has occured during transfer... Description: {0}, Error Code: {1}", LoggingCategory, e.Description, e.ErrorCode);
-            this.callback(SMTPTestResult.Fail, new SMTPException(SmtpError.General, new SMTPException(string.Format(CultureInfo.InvariantCulture, "An error has occurred: {0}, ID: {1}", e.Description, e.ErrorCode))));
+            this.ReportFail(new SMTPException(SmtpError.General, new SMTPException(string.Format(CultureInfo.InvariantCulture, "An error has occurred: {0}, ID: {1}", e.Description, e.ErrorCode))));
         }
 
         void smtpClient_OnSSLServerAuthentication(object sender, SmtpsSSLServerAuthenticationEventArgs e)
