@@ -42,6 +42,10 @@ namespace LANDETRO.SEP.WCF
         // ObjectGuid, <claims_hash, date_added_to_cache>
         private static ConcurrentDictionary<string, Tuple<string, DateTime>> claimsHashCache = new ConcurrentDictionary<string, Tuple<string, DateTime>>();
 
+        // Set by ResolveClaimsForUser on the calling thread when permission resolution failed.
+        [ThreadStatic]
+        private static bool claimsResolutionFailed;
+
         /// <summary>
         /// Every change notification from the configuration client clears the whole hash cache,
         /// forcing all users to resolve claims again on their next request.
@@ -198,12 +202,15 @@ namespace LANDETRO.SEP.WCF
                     // The hash is taken over the identity's claims after removal and addition,
                     // which is the same list AreClaimsValidForUser hashes on the next request.
                     var claimsHash = GetClaimsHash(((ClaimsIdentity)formsIdentity).Claims.ToList());
-                    claimsHashCache.AddOrUpdate(formsIdentity.ObjectGuid,
-                        new Tuple<string, DateTime>(claimsHash, DateTime.Now),
-                        (key, value) =>
-                        {
-                            return new Tuple<string, DateTime>(claimsHash, DateTime.Now);
-                        });
+                    if (!claimsResolutionFailed)
+                    {
+                        claimsHashCache.AddOrUpdate(formsIdentity.ObjectGuid,
+                            new Tuple<string, DateTime>(claimsHash, DateTime.Now),
+                            (key, value) =>
+                            {
+                                return new Tuple<string, DateTime>(claimsHash, DateTime.Now);
+                            });
+                    }
 
                     if (((ClaimsIdentity)formsIdentity).Claims != null)
                     {
@@ -368,6 +375,7 @@ namespace LANDETRO.SEP.WCF
             Logger.Info("ResolveClaimsForUser: >>", Category);
 
             List<Claim> claimsToAdd = new List<Claim>();
+            claimsResolutionFailed = false;
             try
             {
                 var tenantName = formsIdentity.CompanyName;
@@ -464,6 +472,7 @@ namespace LANDETRO.SEP.WCF
             }
             catch (Exception ex)
             {
+                claimsResolutionFailed = true;
                 Logger.Error("ResolveClaimsForUser: Failed with [{0}]", Category, ex.ToString());
             }
 
