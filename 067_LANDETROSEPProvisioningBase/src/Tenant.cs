@@ -123,20 +123,12 @@ namespace LANDETRO.SEP.Provisioning.Base
         {
             DataContractSerializer serializer = new DataContractSerializer(typeof(Tenant));
 
-            // The XML is written out as UTF-8 bytes and the stream is rewound before ReadObject,
-            // which otherwise would read from the end and find nothing.
-            using (System.IO.Stream stream = new System.IO.MemoryStream())
+            // The XML is read from the string itself, so the encoding named in its declaration
+            // (UTF-16 from SerializeToXml) is not matched against any byte encoding.
+            using (XmlReader reader = XmlReader.Create(new System.IO.StringReader(xml)))
             {
-                using (System.IO.StreamWriter writer = new System.IO.StreamWriter(stream, System.Text.Encoding.UTF8))
-                {
-                    //write string to stream
-                    writer.Write(xml);
-                    writer.Flush();
-                    // Without the rewind the reader starts past the written bytes.
-                    stream.Position = 0;
-                    //return the de-serialized object
-                    return (Tenant)serializer.ReadObject(stream);
-                }
+                //return the de-serialized object
+                return (Tenant)serializer.ReadObject(reader);
             }
         }
 
@@ -146,10 +138,10 @@ namespace LANDETRO.SEP.Provisioning.Base
         /// <returns></returns>
         public Tenant Clone()
         {
-            // The clone goes through the full constructor, so it gets a new HandshakeKey and does
-            // not copy the original's; it still equals the original because equality uses only
-            // TenantName.
+            // The clone goes through the full constructor and then takes the original's
+            // HandshakeKey; it equals the original because equality uses only TenantName.
             Tenant clone = new Tenant(TenantName, DisplayName, LdapUrl, this.DirectoryMode);
+            clone.HandshakeKey = HandshakeKey;
             clone.MachineName = MachineName;
             clone.Port = Port;
             return clone;
@@ -178,7 +170,7 @@ namespace LANDETRO.SEP.Provisioning.Base
         #endregion
 
         /// <summary>
-        /// GetHashCode is not overridden, so hashed collections may not treat two equal tenants as
+        /// GetHashCode is overridden to match, so hashed collections treat two equal tenants as
         /// the same key.
         /// </summary>
         public override bool Equals(object obj)
@@ -188,6 +180,11 @@ namespace LANDETRO.SEP.Provisioning.Base
                 return false;
 
             return this.Equals(t);
+        }
+
+        public override int GetHashCode()
+        {
+            return TenantName == null ? 0 : TenantName.GetHashCode();
         }
     }
 }
