@@ -335,9 +335,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService {
                             });
                         }).ToList();
 
-                    // The change args are created once outside the loop, so they accumulate across
-                    // groups. Each notification sent inside the loop includes the changes of all
-                    // groups processed so far.
+                    // The change args are created afresh for each group, so each notification sent
+                    // inside the loop includes only the changes of the current group.
+                    groupRoleRelationChanges = new ConfigurationServiceEventArgs<GroupRoleRelation>();
+                    assignmentChanges = new ConfigurationServiceEventArgs<RoleAssignment>();
                     assignmentChanges.Changes.Modified.AddRange(assignmentsToUpdate);
 
                     List<GroupRoleRelation> newGroupRoleRelation = new List<GroupRoleRelation>();
@@ -346,8 +347,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService {
                     //each group-role relation will be attached to the assignment
                     foreach (RoleAssignment assignment in assignmentsToUpdate) {
                         // The list is reused for every assignment. After the loop it holds only
-                        // the relations created for the last assignment, and only those are
-                        // prepared for the tenant on line 305.
+                        // the relations created for the last assignment, so the relations are
+                        // prepared for the tenant from the change args instead.
                         newGroupRoleRelation.Clear();
 
                         foreach (GroupRoleRelation groupRoleRelation in assignment.GroupRoleRelations.Where(
@@ -371,7 +372,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService {
                     // state is taken before the tenant-specific preparation.
                     tenantRoleBasedAccessConnection.UpdateRoleAssignments(assignmentsToUpdate);
                    
-                    newGroupRoleRelation.ForEach((newRelation) => newRelation.PrepareForConsumption(tenantName));
+                    groupRoleRelationChanges.Changes.Added.ForEach((newRelation) => newRelation.PrepareForConsumption(tenantName));
                     assignmentsToUpdate.ForEach((assignment) => assignment.PrepareForConsumption(tenantName));
 
                     if (groupRoleRelationChanges.Changes.Added.Any() ||
