@@ -315,9 +315,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService
           {
             if (device.EntityChanged)
             {
-              // Devices are matched against the store by friendly name, not by GUID, so two
-              // submitted devices sharing a friendly name resolve to the same stored row.
-              Device connDevice = connectorDevices.FindDevice(device.FriendlyName);
+              // Devices are matched against the store by GUID, so a device whose friendly name
+              // was edited still resolves to its stored row. A device with a new GUID is still
+              // matched by friendly name, so a name already stored is not added twice.
+              Device connDevice = connectorDevices.FindDevicesByGuids(new[] { device.Guid }).FirstOrDefault() ?? connectorDevices.FindDevice(device.FriendlyName);
               if (connDevice != null)
               {
                 // A stored match with Id 0 is logged as a duplicate and is neither added nor
