@@ -43,11 +43,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService
 
             List<Role> rolesToAdd = new List<Role>();
             List<Role> rolesToUpdate = new List<Role>();
-            // Deferred LINQ query over the stored roles: it is only evaluated later, when
-            // SetupRelationChanges walks it and when the Removed list is built. Role removal
-            // mutates the stored collections in between, so the Removed guids are read from the
-            // state after removal, not a snapshot taken here.
-            IEnumerable<Role> rolesToDelete = roleBasedAccess.Roles.Where(r => !crRoleBasedAccess.Roles.Contains(r));
+            // Snapshot of the stored roles to delete, taken here: SetupRelationChanges walks it and
+            // the Removed list is built from it later. Role removal mutates the stored collections
+            // in between, so the Removed guids come from this snapshot taken before removal.
+            IEnumerable<Role> rolesToDelete = roleBasedAccess.Roles.Where(r => !crRoleBasedAccess.Roles.Contains(r)).ToList();
 
 
             // Relations and assignments must be settled before roles are added or updated, because
@@ -348,7 +347,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             }
 
             // Role assignments that no longer exist
-            IEnumerable<RoleAssignment> assignmentsToDelete = roleBasedAccess.RoleAssignments.Where(ra => !csRoleBasedAccess.RoleAssignments.Contains(ra));
+            IEnumerable<RoleAssignment> assignmentsToDelete = roleBasedAccess.RoleAssignments.Where(ra => !csRoleBasedAccess.RoleAssignments.Contains(ra)).ToList();
 
             foreach (RoleAssignment assignment in assignmentsToDelete)
             {
