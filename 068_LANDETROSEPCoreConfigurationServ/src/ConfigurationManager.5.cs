@@ -48,9 +48,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             }
 
             // Removed permissions are those the role holds that are missing from allPermissions.
-            // This query is lazy, so it is evaluated again at the end; the role must allow
-            // RemovePermission while its own Permissions is being enumerated.
-            var removedPermissions = roleBasedAccess.Permissions.Where(p => allPermissions.Contains(p) == false);
+            // The list is taken once, before any RemovePermission call changes the role.
+            var removedPermissions = roleBasedAccess.Permissions.Where(p => allPermissions.Contains(p) == false).ToList();
 
             foreach (var r in removedPermissions)
             {
@@ -93,9 +92,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
 
             permissionChanges.Changes.Added = added;
             permissionChanges.Changes.Modified = modified;
-            // The lazy query runs a second time here, after RemovePermission has already been
-            // applied to the role. What it yields now depends on whether Permissions reflects
-            // those removals.
+            // The list taken before RemovePermission was applied to the role is published here.
             permissionChanges.Changes.Removed = removedPermissions.Select(r => r.Guid).ToList();
         }
 
@@ -264,18 +261,16 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                     foreach (var gpr in relationList)
                     {
                         // Only patch-management policies older than the template version are
-                        // upgraded. If the template failed to load, pmpTemplate is null and this
-                        // throws, and the catch below turns that into E_DB.
-                        pmpToUpgrade.AddRange(gpr.Policies.OfType<PatchManagementPolicy>().Where(pmp => pmp.Version < pmpTemplate.Version).ToList());
+                        // upgraded. If the template failed to load, pmpTemplate is null and no
+                        // policy is upgraded.
+                        pmpToUpgrade.AddRange(gpr.Policies.OfType<PatchManagementPolicy>().Where(pmp => pmpTemplate != null && pmp.Version < pmpTemplate.Version).ToList());
                     }
 
                     foreach (PatchManagementPolicy pmp in pmpToUpgrade)
                     {
                         foreach (var vendor in pmpTemplate.Vendors) //upgrade vendors
                         {
-                            // Vendors are matched by name ignoring case, but applications further
-                            // down are matched with ordinal, case-sensitive Equals. An application
-                            // whose name differs only by case is added again.
+                            // Vendors and applications are both matched by name ignoring case.
                             var tempVendor = pmp.VendorApprovals.FirstOrDefault(v => v.Name.Equals(vendor.Name, StringComparison.InvariantCultureIgnoreCase));
                             if (tempVendor == null)
                             {
@@ -288,7 +283,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                             {
                                 foreach (var app in vendor.Applications)//upgrade applications
                                 {
-                                    var tempApplication = tempVendor.Applications.FirstOrDefault(a=>a.Name.Equals(app.Name));
+                                    var tempApplication = tempVendor.Applications.FirstOrDefault(a=>a.Name.Equals(app.Name, StringComparison.InvariantCultureIgnoreCase));
                                     if (tempApplication == null)
                                     {
                                         tempVendor.Applications.Add(new Application(app));
