@@ -261,6 +261,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                             if (newGroup.Guid.Equals(Group.UNCLASSIFIED_GRP_GUID, StringComparison.InvariantCultureIgnoreCase))
                                 continue;
 
+                            roleChanges           = new ConfigurationServiceEventArgs<GroupRoleRelation>();
+                            roleAssignmentChanges = new ConfigurationServiceEventArgs<RoleAssignment>();
+
                             // Find the role assignments on old parent
                             var roleAssignments = rbaConnection.RoleAssignments.Where
                                                     (
