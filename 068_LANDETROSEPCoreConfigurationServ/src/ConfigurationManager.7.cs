@@ -60,7 +60,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                     // the policies of the original group. A descendant is reached only through a
                     // chain of relations that all inherit. A non-inheriting relation stops that
                     // branch, so no group below it is visited through it.
-                    ProcessEventsForInheritingChildren(policies, group, policies.Relations.Where(r => r.Group.ParentGuid.Equals(childRelation.Group.Guid, StringComparison.InvariantCultureIgnoreCase)), resultant);
+                    ProcessEventsForInheritingChildren(policies, group, policies.Relations.Where(r => r.ServiceType == childRelation.ServiceType && r.Group.ParentGuid.Equals(childRelation.Group.Guid, StringComparison.InvariantCultureIgnoreCase)), resultant);
                 }
             }
         }
