@@ -59,7 +59,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                             }
                         }
                     }
-                    else if (services.EndPointControlSettings == null)
+                    if (services.EndPointControlSettings == null)
                     {
                         var endPointControlSettings = sBusiness.EndPointControlSettings;
                         sBusiness.RemoveEndPointControlSettings();
@@ -79,12 +79,12 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                             }
                         }
                     }
-                    else
+                    if (services.AntivirusSettings != null || services.EndPointControlSettings != null)
                     {
 
 
                         //AntivirusScanner
-                        if (services.AntivirusSettings.EntityChanged)
+                        if (services.AntivirusSettings != null && services.AntivirusSettings.EntityChanged)
                         {
                             if (sBusiness.AntivirusSettings == null)
                             {
@@ -126,7 +126,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                         }
 
                         //EndPointControl
-                        if (services.EndPointControlSettings.EntityChanged)
+                        if (services.EndPointControlSettings != null && services.EndPointControlSettings.EntityChanged)
                         {
                             if (sBusiness.EndPointControlSettings == null)
                             {
@@ -197,6 +197,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                     {
                         if (platformSettings == null)
                         {
+                            CSPlatform loadedSettings;
                             if (File.Exists(platformSettingsFile))
                             {
                                 xmlDoc.Load(platformSettingsFile);
@@ -205,17 +206,18 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                                     using (var xmlReader = new XmlNodeReader(xmlDoc))
                                     {
                                         XmlSerializer xmlSerializer = new XmlSerializer(typeof(CSPlatform));
-                                        platformSettings = (CSPlatform)xmlSerializer.Deserialize(xmlReader);
+                                        loadedSettings = (CSPlatform)xmlSerializer.Deserialize(xmlReader);
                                     }
                                 }
                             }
                             else
                             {
-                                platformSettings = new CSPlatform();
+                                loadedSettings = new CSPlatform();
                             }
 
                             //decrypt the WCF password
-                            platformSettings.ControllerEndpoint.Password = Crypto.DecryptPassword(platformSettings.ControllerEndpoint.Password);
+                            loadedSettings.ControllerEndpoint.Password = Crypto.DecryptPassword(loadedSettings.ControllerEndpoint.Password);
+                            platformSettings = loadedSettings;
                         }
                     }
                 }
