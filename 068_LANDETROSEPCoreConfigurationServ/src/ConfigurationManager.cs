@@ -195,7 +195,11 @@ namespace LANDETRO.SEP.Core.ConfigurationService
 
         private bool IsLocalAdministrator
         {
-            get { return (Thread.CurrentPrincipal.Identity as SEPFormsIdentity).IsLocalAdministrator; }
+            get
+            {
+                SEPFormsIdentity identity = Thread.CurrentPrincipal.Identity as SEPFormsIdentity;
+                return identity != null && identity.IsLocalAdministrator;
+            }
         }
 
         /// <summary>
@@ -362,6 +366,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             catch (Exception e)
             {
                 Logger.Error("SaveXml: Could not save tenant configuration changes to file: {0}", TraceCategory, e.Message);
+                throw;
             }
 
             Logger.Info("<< SaveXml", TraceCategory);
