@@ -137,9 +137,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             {
                 if (tenant.TenantName.Equals(tenantName, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    // This appends rather than replaces. If the tenant already has an entry of
-                    // this type, lookups still return the first one, so the new string is never
-                    // read.
+                    // Any existing entries of this type are removed first, so lookups return the
+                    // new one.
+                    foreach (var existing in tenant.DatabaseConfigurations.Where(db => db.DatabaseType == databaseType).ToList())
+                        tenant.DatabaseConfigurations.Remove(existing);
                     tenant.DatabaseConfigurations.Add(new SqlConfig(databaseType, connectionString, false));
                     succeeded = true;
                     break;
