@@ -208,11 +208,12 @@ namespace LANDETRO.SEP.Core.PEU
 		public void OnPoliciesChangedGrouped(object sender,
 			ConfigurationServiceEventArgs<KeyValuePair<string, List<ConfigurationService.Base.Policies.Policy>>> policyChanges)
 		{
-			if (PoliciesChangedGrouped != null)
+			var handler = PoliciesChangedGrouped;
+			if (handler != null)
 			{
 				// ClearExistingPolicies is false here, which marks an incremental change carrying
 				// its list; only the timer path sends true.
-				PoliciesChangedGrouped(sender, new PolicyEventArgs
+				handler(sender, new PolicyEventArgs
 				{
 					ClearExistingPolicies = false,
 					ListOfModifiedPolicies = policyChanges,
