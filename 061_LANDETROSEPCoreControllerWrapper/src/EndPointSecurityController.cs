@@ -20,6 +20,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
         private const string CAT = "ControllerWrapper";
         private Agent agent;
         private EndPointSecurityAgent epsAgent;
+        private readonly object commandLock = new object();
         private bool disposed;
 
         public delegate Agent.AgentLicense<EndPointSecurityLicense> GetEndPointSecurityLicenseCallback(Guid controller, string agentId, string agentKnownName);
@@ -71,6 +72,23 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
         }
         #endregion
 
+        /// <summary>
+        /// Sets the destination and device list on the shared epsAgent and starts the command.
+        /// commandLock keeps other commands from changing them until the request has read them,
+        /// which it does before it first waits. Clearing the list first means the command goes
+        /// only to deviceName.
+        /// </summary>
+        private Task<T> SendTo<T>(Guid controller, string deviceName, Func<Task<T>> command)
+        {
+            lock (commandLock)
+            {
+                this.epsAgent.Destination = controller;
+                this.epsAgent.agentDestinations.Clear();
+                this.epsAgent.agentDestinations.Add(deviceName);
+                return command();
+            }
+        }
+
         #region IEndPointSecurityController
         public async Task<List<string>> NotifyPolicyChange(string policyGuid, Guid controller, string deviceName)
         {
@@ -79,13 +97,9 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                // The epsAgent instance is shared by every command method, so its destination and
-                // device list are overwritten on each call. Clearing the list first means the
-                // command goes only to deviceName.
-                this.epsAgent.Destination = controller;
-                this.epsAgent.agentDestinations.Clear();
-                this.epsAgent.agentDestinations.Add(deviceName);
-                results = await this.epsAgent.NewSettings(policyGuid, CancellationToken.Token);
+                // The epsAgent instance is shared by every command method, so each one sets its
+                // destination and device list through SendTo.
+                results = await SendTo(controller, deviceName, () => this.epsAgent.NewSettings(policyGuid, CancellationToken.Token));
             }
             catch (Exception ex)
             {
@@ -123,10 +137,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                this.epsAgent.Destination = controller;
-                this.epsAgent.agentDestinations.Clear();
-                this.epsAgent.agentDestinations.Add(deviceName);
-                results = await this.epsAgent.GetDebugLevel(CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.epsAgent.GetDebugLevel(CancellationToken.Token));
             }
             catch (Exception ex)
             {
@@ -163,10 +174,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                this.epsAgent.Destination = controller;
-                this.epsAgent.agentDestinations.Clear();
-                this.epsAgent.agentDestinations.Add(deviceName);
-                results = await this.epsAgent.SetDebugLevel(level, CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.epsAgent.SetDebugLevel(level, CancellationToken.Token));
             }
             catch (Exception ex)
             {
@@ -200,10 +208,7 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
 
             try
             {
-                this.epsAgent.Destination = controller;
-                this.epsAgent.agentDestinations.Clear();
-                this.epsAgent.agentDestinations.Add(deviceName);
-                results = await this.epsAgent.CollectDebugLogs(CancellationToken.Token);
+                results = await SendTo(controller, deviceName, () => this.epsAgent.CollectDebugLogs(CancellationToken.Token));
             }
             catch (Exception ex)
             {
