@@ -293,9 +293,9 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             }
             catch (Exception ex)
             {
-                // Unlike the other commands, this handler logs and continues. With results still
-                // null, the method then returns an empty list.
+                // The exception is logged and then rethrown, so the caller receives the error.
                 Logger.Error("CollectDaldarioDebugLogs: {0}", CAT, ex.ToString());
+                throw ex;
             }
 
             if (results != null)
