@@ -794,11 +794,14 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
         public List<ControllerManager.Base.ControllerInfo> GetActiveControllersInfo(string tenant)
         {
             List<ControllerManager.Base.ControllerInfo> controllersInfo = new List<ControllerManager.Base.ControllerInfo>();
-            if (activeTenants.ContainsKey(tenant) && connectedConcentrators.ContainsKey(activeTenants[tenant]))
+            lock (concentratorsLock)
             {
-                // The live list is returned, not a copy, so it changes as controllers connect and
-                // disconnect.
-                controllersInfo = connectedConcentrators[activeTenants[tenant]];
+                if (activeTenants.ContainsKey(tenant) && connectedConcentrators.ContainsKey(activeTenants[tenant]))
+                {
+                    // A copy is returned, so the caller can enumerate it while controllers connect
+                    // and disconnect.
+                    controllersInfo = connectedConcentrators[activeTenants[tenant]].ToList();
+                }
             }
             return controllersInfo;
         }
