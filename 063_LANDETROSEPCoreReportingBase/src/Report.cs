@@ -804,7 +804,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
 
 
         /// <summary>
-        /// Reads the XML as InstalledUpdatesByDeviceFilter; only these six shared fields are copied
+        /// Reads the XML as InstalledUpdatesByDeviceFilter; only these seven shared fields are copied
         /// across.
         /// </summary>
         public override void LoadFromXmlString(string xmlSource)
@@ -812,6 +812,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
             InstalledUpdatesByDeviceFilter IncomingDataContract = Utilities.ReadObjectFromXmlString<InstalledUpdatesByDeviceFilter>(xmlSource);
             if (IncomingDataContract != null)
             {
+                PatchStatus = IncomingDataContract.PatchStatus;
                 FromDate = IncomingDataContract.FromDate;
                 ToDate = IncomingDataContract.ToDate;
                 DeviceHostNames = IncomingDataContract.DeviceHostNames;
