@@ -96,12 +96,13 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                     // Take into consideration vendors changes for PatchManagementPolicy until legacy servers call this function
                     var pmPolicies = new List<PatchManagementPolicy>();
                     // Only patch policies older than pmpTemplate are brought up to date. Once
-                    // Version is raised, a repeat call leaves the same policy alone.
+                    // Version is raised, a repeat call leaves the same policy alone. A missing
+                    // template (null) upgrades nothing.
                     foreach( GroupPolicyRelation relation in policies.Relations)
                     {
                         pmPolicies.AddRange(
                             relation.Policies.OfType<PatchManagementPolicy>()
-                                             .Where(pmp => pmp.Version < pmpTemplate.Version).ToList() );
+                                             .Where(pmp => pmpTemplate != null && pmp.Version < pmpTemplate.Version).ToList() );
                     }
                     foreach (PatchManagementPolicy policy in pmPolicies)
                     {
