@@ -133,9 +133,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                                 }
                                 foreach (Application application in vendor.Applications)
                                 {
-                                    // Applications are matched by plain Equals on the name, which
-                                    // is case-sensitive, unlike the vendor match above.
-                                    if (currentVendor.Applications.FirstOrDefault(a => a.Name.Equals(application.Name)) == null)
+                                    // Applications are matched by name ignoring case, like the
+                                    // vendor match above.
+                                    if (currentVendor.Applications.FirstOrDefault(a => a.Name.Equals(application.Name, StringComparison.InvariantCultureIgnoreCase)) == null)
                                     {
                                         currentVendor.Applications.Add(new Application(application));
                                     }
