@@ -77,7 +77,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                     resultant.Add(new KeyValuePair<string, List<string>>(childRelation.Group.Guid, group.Value));
                     // Same walk as in ProcessEventsForInheritingChildren: it descends only while
                     // each relation on the path inherits.
-                    ProcessGroupedEventsForInheritingChildren(policies, group, policies.Relations.Where(r => r.Group.ParentGuid.Equals(childRelation.Group.Guid, StringComparison.InvariantCultureIgnoreCase)), resultant);
+                    ProcessGroupedEventsForInheritingChildren(policies, group, policies.Relations.Where(r => r.ServiceType == childRelation.ServiceType && r.Group.ParentGuid.Equals(childRelation.Group.Guid, StringComparison.InvariantCultureIgnoreCase)), resultant);
                 }
             }
         }
