@@ -21,6 +21,14 @@ namespace PEU.Tests
         }
 
         [Fact]
+        public void SchedulerStoppedBeforeItsFirstReadOfPoliciesStopsCleanly()
+        {
+            var scheduler = new PolicyScheduler();
+            Assert.True(scheduler.Init(null));
+            scheduler.Stop();
+        }
+
+        [Fact]
         public void NeverScheduledPolicyHasNoDueTime()
         {
             Assert.Equal(-1, Make(ScanOccurrence.Never, Midnight).CalculateDueTime());
