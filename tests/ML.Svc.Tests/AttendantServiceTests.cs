@@ -187,6 +187,16 @@ namespace ML.Svc.Tests
         }
 
         [Fact]
+        public void APluginThatFailsItsStopAndThenItsNameLeavesTheOthersToStop()
+        {
+            WriteSettings(Row<FirstPlugin>(), Row<VanishingPlugin>());
+
+            RunHost();
+
+            AssertBefore("Warning message id:5302 : Cannot stop plug-in: ", "Message id:2 : test stop FirstPlugin");
+        }
+
+        [Fact]
         public void ASettingsFileThatCannotBeReadIsReportedAndNothingStarts()
         {
             string[] output = RunHost();

@@ -59,6 +59,30 @@ namespace ML.Svc.Tests
     }
 
     /// <summary>
+    /// Fails its stop and can't be asked its name after that, as a plug-in whose domain is gone.
+    /// </summary>
+    public class VanishingPlugin : TestPlugin
+    {
+        private bool stopped;
+
+        public override string GetPluginName()
+        {
+            if (stopped)
+            {
+                throw new InvalidOperationException("gone");
+            }
+
+            return base.GetPluginName();
+        }
+
+        public override void Stop()
+        {
+            stopped = true;
+            throw new InvalidOperationException("stop failed");
+        }
+    }
+
+    /// <summary>
     /// Reports a critical error (event 9999) once the host has started, from a thread of its own;
     /// reloaded into a new domain by the host, it runs quietly.
     /// </summary>
