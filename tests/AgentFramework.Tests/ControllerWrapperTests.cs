@@ -102,6 +102,17 @@ namespace AgentFramework.Tests
             Assert.Equal((int)ControllerError.ControllerNotAvailable, ex.Detail.GetMessageEventLogID());
         }
 
+        [Theory]
+        [InlineData(Component.LanguardSubagent)]
+        [InlineData(Component.AntivirusSubagent)]
+        [InlineData(Component.EndPointSecuritySubagent)]
+        public async Task Subagent_logs_from_a_controller_that_is_not_connected_fault_with_ControllerNotAvailable(Component target)
+        {
+            var ex = await Assert.ThrowsAsync<FaultException<WrapperControllerException>>(
+                () => fx.Wrapper.CollectDebugLogs(target, Guid.NewGuid(), WrapperFixture.AgentName));
+            Assert.Equal((int)ControllerError.ControllerNotAvailable, ex.Detail.GetMessageEventLogID());
+        }
+
         /// <summary>
         /// The concentrator's settings for its agents and the agent installer it hands out.
         /// </summary>
