@@ -68,6 +68,11 @@ namespace Directory.Tests
                 () => backend.AddTenant(new Tenant(name.ToLowerInvariant(), "Again", Directory.LdapUrl), superUser, "Passw0rd!", false));
             Assert.Equal((int)SEPProvisioningErrorType.TenantAlreadyExists, duplicate.Detail.GetMessageEventLogID());
 
+            // A new display name keeps the handshake key the tenant's gateway is known by.
+            string key = backend.GetTenant(name).HandshakeKey;
+            Assert.True(backend.EditTenantDisplayName(name, "Renamed tenant"));
+            Assert.Equal(key, backend.GetTenant(name).HandshakeKey);
+
             Assert.True(backend.DeleteTenant(name));
             Assert.DoesNotContain(name, backend.GetTenantNames());
             Assert.False(DirectoryEntry.Exists(Directory.Path(tenantOu)));
