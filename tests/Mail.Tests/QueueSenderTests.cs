@@ -48,6 +48,67 @@ namespace Mail.Tests
             }
         }
 
+        private static void Pickup(SMTPSettings settings, string subject)
+        {
+            string folder = Path.Combine(settings.EmailTransmissionPickupPath, Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "mail.eml"),
+                "MAIL FROM: <notify@test.local>\r\nRCPT TO: <admin@test.local>\r\nDATA\r\n" +
+                "From: notify@test.local\r\nTo: admin@test.local\r\nSubject: " + subject + "\r\n\r\nBody.\r\n\r\n.\r\n");
+        }
+
+        [Fact]
+        public void MailIsSentWithoutLoginOnceAuthenticationIsTurnedOff()
+        {
+            using (SmtpListener listener = new SmtpListener())
+            {
+                SMTPSettings settings = MailFolder.Settings("tenantAuth", listener.Port);
+                SMTPSettings withLogin = MailFolder.Settings("tenantAuth", listener.Port);
+                withLogin.UseAuthentication = true;
+                withLogin.SmtpUserName = "notify";
+                withLogin.SmtpPassword = "secret";
+                SMTPQueueSender sender = new SMTPQueueSender(settings);
+                try
+                {
+                    // The listener offers no login, so a client that still holds the user fails.
+                    sender.UpdateSMTPSettings(withLogin);
+                    sender.UpdateSMTPSettings(settings);
+                    Pickup(settings, "No login");
+                    Assert.Equal("No login", MailFolder.Parse(Assert.Single(listener.WaitForMessages(1, TimeSpan.FromSeconds(30)))).Subject);
+                }
+                finally
+                {
+                    sender.Stop();
+                }
+            }
+        }
+
+        [Fact]
+        public void AMailAlreadyQueuedUnderTheSameNameIsNotLost()
+        {
+            using (SmtpListener listener = new SmtpListener())
+            {
+                SMTPSettings settings = MailFolder.Settings("tenantQ", listener.Port);
+                Directory.CreateDirectory(settings.EmailTransmissionQueuePath);
+                File.WriteAllText(Path.Combine(settings.EmailTransmissionQueuePath, "mail.queued"),
+                    "MAIL FROM: <notify@test.local>\r\nRCPT TO: <admin@test.local>\r\nDATA\r\n" +
+                    "From: notify@test.local\r\nTo: admin@test.local\r\nSubject: Queued\r\n\r\nBody.\r\n\r\n.\r\n");
+                Pickup(settings, "Picked up");
+
+                SMTPQueueSender sender = new SMTPQueueSender(settings);
+                try
+                {
+                    var subjects = listener.WaitForMessages(2, TimeSpan.FromSeconds(30)).ConvertAll(m => MailFolder.Parse(m).Subject);
+                    Assert.Contains("Queued", subjects);
+                    Assert.Contains("Picked up", subjects);
+                }
+                finally
+                {
+                    sender.Stop();
+                }
+            }
+        }
+
         [Fact]
         public void TestEmailReportsARefusedConnection()
         {
