@@ -4,6 +4,7 @@ using System.ServiceModel;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
+using LANDETRO.SEP.Core.ConfigurationService.Base.Store;
 using Xunit;
 
 namespace ConfigurationService.Tests
@@ -88,6 +89,35 @@ namespace ConfigurationService.Tests
             Assert.Equal(new[] { moving.Guid }, fixture.Service.GetDevicesGuidByGroup(to.Guid).ToArray());
             Assert.Equal(new[] { staying.Guid }, fixture.Service.GetDevicesGuidByGroup(from.Guid).ToArray());
             Assert.Equal(to.Guid, fixture.Service.GetDevicesForTenant(Tenant).FindDeviceByGuid(moving.Guid).ParentGuid);
+        }
+
+        [Fact]
+        public void A_renamed_device_is_stored_once()
+        {
+            Device device = NewDevice("ws-" + Guid.NewGuid().ToString("N").Substring(0, 8), Group.ROOT_GRP_GUID);
+            CSDevices devices = fixture.Service.GetDevicesForTenant(Tenant);
+            devices.AddDevice(device);
+            fixture.Service.SetDevicesForTenant(Tenant, devices);
+
+            // A name is set once on a device object, so the renamed device comes as a new object
+            // with the same guid, as a controller reports it.
+            devices = fixture.Service.GetDevicesForTenant(Tenant);
+            devices.Devices.Remove(devices.FindDeviceByGuid(device.Guid));
+            Device renaming = NewDevice(device.FriendlyName + "-renamed", Group.ROOT_GRP_GUID);
+            renaming.Guid = device.Guid;
+            devices.Devices.Add(renaming);
+            fixture.Service.SetDevicesForTenant(Tenant, devices);
+
+            Assert.Single(fixture.Service.GetDevicesForTenant(Tenant).Devices, d => d.Guid == device.Guid);
+        }
+
+        [Fact]
+        public void A_database_connection_string_set_again_replaces_the_earlier_one()
+        {
+            fixture.Service.SetConnectionString(Tenant, DatabaseType.Reporting, "server=127.0.0.1;database=first");
+            fixture.Service.SetConnectionString(Tenant, DatabaseType.Reporting, "server=127.0.0.1;database=second");
+
+            Assert.Equal("server=127.0.0.1;database=second", fixture.Service.GetConnectionString(Tenant, DatabaseType.Reporting));
         }
 
         [Fact]
