@@ -48,13 +48,17 @@ namespace Mail.Tests
             }
         }
 
+        private static string Mail(string subject)
+        {
+            return "MAIL FROM: <notify@test.local>\r\nRCPT TO: <admin@test.local>\r\nDATA\r\n" +
+                "From: notify@test.local\r\nTo: admin@test.local\r\nSubject: " + subject + "\r\n\r\nBody.\r\n\r\n.\r\n";
+        }
+
         private static void Pickup(SMTPSettings settings, string subject)
         {
             string folder = Path.Combine(settings.EmailTransmissionPickupPath, Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "mail.eml"),
-                "MAIL FROM: <notify@test.local>\r\nRCPT TO: <admin@test.local>\r\nDATA\r\n" +
-                "From: notify@test.local\r\nTo: admin@test.local\r\nSubject: " + subject + "\r\n\r\nBody.\r\n\r\n.\r\n");
+            File.WriteAllText(Path.Combine(folder, "mail.eml"), Mail(subject));
         }
 
         [Fact]
@@ -90,9 +94,7 @@ namespace Mail.Tests
             {
                 SMTPSettings settings = MailFolder.Settings("tenantQ", listener.Port);
                 Directory.CreateDirectory(settings.EmailTransmissionQueuePath);
-                File.WriteAllText(Path.Combine(settings.EmailTransmissionQueuePath, "mail.queued"),
-                    "MAIL FROM: <notify@test.local>\r\nRCPT TO: <admin@test.local>\r\nDATA\r\n" +
-                    "From: notify@test.local\r\nTo: admin@test.local\r\nSubject: Queued\r\n\r\nBody.\r\n\r\n.\r\n");
+                File.WriteAllText(Path.Combine(settings.EmailTransmissionQueuePath, "mail.queued"), Mail("Queued"));
                 Pickup(settings, "Picked up");
 
                 SMTPQueueSender sender = new SMTPQueueSender(settings);
