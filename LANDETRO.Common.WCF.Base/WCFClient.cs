@@ -590,8 +590,7 @@ namespace LANDETRO.Common.WCF.Base
                 object[] args = call.Args;
                 try
                 {
-                    object result = owner.Invoke(call.MethodBase, args);
-                    return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+                    return new ReturnMessage(owner.Invoke(call.MethodBase, args), args, args.Length, call.LogicalCallContext, call);
                 }
                 catch (Exception ex)
                 {

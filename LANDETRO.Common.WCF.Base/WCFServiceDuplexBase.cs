@@ -57,8 +57,7 @@ namespace LANDETRO.Common.WCF.Base
                 return;
             }
 
-            var context = OperationContext.Current;
-            T callback = context.GetCallbackChannel<T>();
+            T callback = OperationContext.Current.GetCallbackChannel<T>();
             var principal = Thread.CurrentPrincipal;
             var subscriber = new Subscriber
             {

@@ -23,12 +23,11 @@ namespace LANDETRO.SEP.UI.Web.Controllers
         [HttpGet]
         public ActionResult Logon()
         {
-            var model = new LogonModel
+            return View("Logon", new LogonModel
             {
                 FromPostInstall = "true".Equals(Session["FromPostInstall"] as string),
                 FromUpgrade = "true".Equals(Session["FromUpgrade"] as string)
-            };
-            return View("Logon", model);
+            });
         }
 
         [HttpPost]

@@ -32,8 +32,7 @@ namespace TroubleShooter.Core
             {
                 throw new DirectoryNotFoundException(source);
             }
-            var option = Recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
-            foreach (string file in Directory.GetFiles(source, Pattern, option))
+            foreach (string file in Directory.GetFiles(source, Pattern, Recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
             {
                 ct.ThrowIfCancellationRequested();
                 string destination = Path.Combine(targetPath, file.Substring(source.TrimEnd(Path.DirectorySeparatorChar).Length + 1));
