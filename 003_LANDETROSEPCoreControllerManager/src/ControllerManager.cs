@@ -1095,7 +1095,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
             TimedSettings<AntivirusSettingsPolicy> timedSettings = null;
             try
             {
-                using (CsClient cs = new CsClient((string)null, true))
+                using (CsClient cs = new CsClient(null, true))
                 {
                     string tenantName = null;
                     // Find tenant this device belongs to
@@ -1204,7 +1204,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
             Logger.Info("OnAntivirusItemsAdded: For device [{0}] >>", CAT, agentHostName);
             try
             {
-                using (CsClient cs = new CsClient((string)null, true))
+                using (CsClient cs = new CsClient(null, true))
                 {
                     string tenantName = null;
                     // Find tenant this device belongs to
@@ -1339,7 +1339,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
 
             try
             {
-                using (var cs = new CsClient((string)null, true))
+                using (var cs = new CsClient(null, true))
                 {
                     string tenantName = null;
                     // Find tenant this device belongs to
@@ -1543,7 +1543,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
             TimedSettings<EndPointSecuritySettingsPolicy> timedSettings = null;
             try
             {
-                using (CsClient cs = new CsClient((string)null, true))
+                using (CsClient cs = new CsClient(null, true))
                 {
                     string tenantName = null;
                     // Find tenant this device belongs to
@@ -1620,7 +1620,7 @@ namespace LANDETRO.SEP.Core.ControllerManager
 
             try
             {
-                using (CsClient cs = new CsClient((string)null, true))
+                using (CsClient cs = new CsClient(null, true))
                 {
                     string tenantName = null;
                     // Find tenant this device belongs to

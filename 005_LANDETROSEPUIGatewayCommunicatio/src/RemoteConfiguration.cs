@@ -66,7 +66,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         public long Lock(string context)
         {
             // Any mock disables locking, even one whose properties are all null.
-            if (_mockObj != null) return (long)0;
+            if (_mockObj != null) return 0;
 
             return SingletonManagement.RemoteFuncCall(() =>
                 {

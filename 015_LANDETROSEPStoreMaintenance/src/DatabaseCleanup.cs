@@ -324,7 +324,7 @@ namespace LANDETRO.SEP.Store.Maintenance
                 // Only devices that the configuration service still knows and that sit under the
                 // unclassified group are returned. Host names the service does not find at all are
                 // never added, so their store data is kept.
-                if ((object)csDevice != null && csDevice.ParentGuid.Equals(Group.UNCLASSIFIED_GRP_GUID))
+                if (csDevice != null && csDevice.ParentGuid.Equals(Group.UNCLASSIFIED_GRP_GUID))
                     unmanagedDevices.Add(storeDevice);
             }
 
