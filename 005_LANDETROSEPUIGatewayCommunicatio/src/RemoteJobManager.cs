@@ -88,9 +88,9 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
                 // The ticket list is sent as given. Empty or null lists are left to the remote
                 // service.
                 SingletonManagement.RemoteActionCall(delegate () {
-                    using (LANDETRO.SEP.WCF.Client.SEPClient<IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId2 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                    using (LANDETRO.SEP.WCF.Client.SEPClient<IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                     {
-                        expressionId2.Client.DeleteJobs(ticket);
+                        client.Client.DeleteJobs(ticket);
                     }
                 }, this.AuthenticateCallback);
             }
@@ -105,9 +105,9 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
             // The trailing 1 is passed through to SingletonManagement on every remote call in this
             // file. Its meaning is decided there.
             return SingletonManagement.RemoteFuncCall<Dictionary<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket, LANDETRO.SEP.Core.PEU.Base.SEPJob>>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    Dictionary<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket, LANDETRO.SEP.Core.PEU.Base.SEPJob> dataFromCurrentSession = expressionId1.Client.GetAllDetailedJobs(ExcludedJobTypes);
+                    Dictionary<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket, LANDETRO.SEP.Core.PEU.Base.SEPJob> dataFromCurrentSession = client.Client.GetAllDetailedJobs(ExcludedJobTypes);
                     return dataFromCurrentSession;
                 }
             }, this.AuthenticateCallback, 1);
@@ -120,9 +120,9 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
                 return _mockObj.MockGetAllJobs();
             }
             return SingletonManagement.RemoteFuncCall<List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IJob, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket> dataFromCurrentSession = expressionId1.Client.GetAllJobs(ExcludedJobTypes);
+                    List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket> dataFromCurrentSession = client.Client.GetAllJobs(ExcludedJobTypes);
                     return dataFromCurrentSession;
                 }
             }, this.AuthenticateCallback, 1);
@@ -136,13 +136,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockUninstallPatch != null))
             {
-                LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = _mockObj.MockUninstallPatch();
-                return ticket;
+                return _mockObj.MockUninstallPatch();
             }
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = expressionId1.Client.UninstallPatch(patchDigest, patchTitle, patchDate, device, tenantName);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = client.Client.UninstallPatch(patchDigest, patchTitle, patchDate, device, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -156,13 +155,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockUninstallPatchForGroup != null))
             {
-                List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket> ticket = _mockObj.MockUninstallPatchForGroup();
-                return ticket;
+                return _mockObj.MockUninstallPatchForGroup();
             }
             return SingletonManagement.RemoteFuncCall<List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket> ticket2 = expressionId1.Client.UninstallPatchForGroup(patchDigest, patchTitle, patchDate, groupGuid, tenantName);
+                    List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket> ticket2 = client.Client.UninstallPatchForGroup(patchDigest, patchTitle, patchDate, groupGuid, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -172,13 +170,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockInstallPatch != null))
             {
-                LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = _mockObj.MockInstallPatch();
-                return ticket;
+                return _mockObj.MockInstallPatch();
             }
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = expressionId1.Client.InstallPatch(patchDigest, patchTitle, patchDate, device, tenantName);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = client.Client.InstallPatch(patchDigest, patchTitle, patchDate, device, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -188,13 +185,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockInstallPatchForGroup != null))
             {
-                List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket> ticket = _mockObj.MockInstallPatchForGroup();
-                return ticket;
+                return _mockObj.MockInstallPatchForGroup();
             }
             return SingletonManagement.RemoteFuncCall<List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket> ticket2 = expressionId1.Client.InstallPatchForGroup(patchDigest, patchTitle, patchDate, groupGuid, tenantName);
+                    List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket> ticket2 = client.Client.InstallPatchForGroup(patchDigest, patchTitle, patchDate, groupGuid, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -208,13 +204,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockStartScan != null))
             {
-                LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = _mockObj.MockStartScan();
-                return ticket;
+                return _mockObj.MockStartScan();
             }
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = expressionId1.Client.StartScan(device, tenantName);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = client.Client.StartScan(device, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -224,13 +219,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockStartGroupScan != null))
             {
-                List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket> ticket = _mockObj.MockStartGroupScan();
-                return ticket;
+                return _mockObj.MockStartGroupScan();
             }
             return SingletonManagement.RemoteFuncCall<List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IPatchManagement, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket> ticket2 = expressionId1.Client.StartGroupScanMissingPatches(groupGuid, tenantName);
+                    List<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket> ticket2 = client.Client.StartGroupScanMissingPatches(groupGuid, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -244,13 +238,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockRebootDevice != null))
             {
-                LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = _mockObj.MockRebootDevice();
-                return ticket;
+                return _mockObj.MockRebootDevice();
             }
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = expressionId1.Client.RebootDevice(deviceName, forced, minutes, headerText, messageText, tenantName);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = client.Client.RebootDevice(deviceName, forced, minutes, headerText, messageText, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -260,13 +253,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockShutdownDevice != null))
             {
-                LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = _mockObj.MockShutdownDevice();
-                return ticket;
+                return _mockObj.MockShutdownDevice();
             }
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = expressionId1.Client.ShutdownDevice(deviceName, forced, minutes, headerText, messageText, tenantName);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = client.Client.ShutdownDevice(deviceName, forced, minutes, headerText, messageText, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -276,13 +268,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockCheckAgent != null))
             {
-                LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = _mockObj.MockCheckAgent();
-                return ticket;
+                return _mockObj.MockCheckAgent();
             }
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = expressionId1.Client.CheckAgent(deviceName, tenantName);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = client.Client.CheckAgent(deviceName, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -292,8 +283,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockSendMessageToDevice != null))
             {
-                LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = _mockObj.MockSendMessageToDevice();
-                return ticket;
+                return _mockObj.MockSendMessageToDevice();
             }
             // This is the only job call that converts the service's typed fault into
             // SEPGWException. Other faults, and faults from the other methods, propagate
@@ -301,9 +291,9 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
                 try
                 {
-                    using (LANDETRO.SEP.WCF.Client.SEPClient<IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                    using (LANDETRO.SEP.WCF.Client.SEPClient<IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAgent, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                     {
-                        LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = expressionId1.Client.SendMessage(deviceName, messageText, tenantName);
+                        LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = client.Client.SendMessage(deviceName, messageText, tenantName);
                         return ticket2;
                     }
                 }
@@ -320,13 +310,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockStartAvFullScan != null))
             {
-                LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = _mockObj.MockStartAvFullScan();
-                return ticket;
+                return _mockObj.MockStartAvFullScan();
             }
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = expressionId1.Client.FullScan(device, tenantName);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = client.Client.FullScan(device, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -336,13 +325,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockStartAvQuickScan != null))
             {
-                LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = _mockObj.MockStartAvQuickScan();
-                return ticket;
+                return _mockObj.MockStartAvQuickScan();
             }
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = expressionId1.Client.QuickScan(device, tenantName);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = client.Client.QuickScan(device, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -352,13 +340,12 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         {
             if ((_mockObj != null) && (_mockObj.MockAvUpdateDefinitions != null))
             {
-                LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = _mockObj.MockAvUpdateDefinitions();
-                return ticket;
+                return _mockObj.MockAvUpdateDefinitions();
             }
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = expressionId1.Client.UpdateDefinitions(device, tenantName);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket2 = client.Client.UpdateDefinitions(device, tenantName);
                     return ticket2;
                 }
             }, this.AuthenticateCallback, 1);
@@ -372,9 +359,9 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         public LANDETRO.SEP.Core.PEU.Base.SEPJobTicket AvDelete(string deviceName, string daldarioId, AVType avListType, string tenantName)
         {
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = expressionId1.Client.Delete(deviceName, tenantName, daldarioId, avListType);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = client.Client.Delete(deviceName, tenantName, daldarioId, avListType);
                     return ticket;
                 }
             }, this.AuthenticateCallback, 1);
@@ -383,9 +370,9 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         public LANDETRO.SEP.Core.PEU.Base.SEPJobTicket AvRescan(string deviceName, string daldarioId, AVType avListType, string tenantName)
         {
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = expressionId1.Client.Rescan(deviceName, tenantName, daldarioId, avListType);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = client.Client.Rescan(deviceName, tenantName, daldarioId, avListType);
                     return ticket;
                 }
             }, this.AuthenticateCallback, 1);
@@ -394,9 +381,9 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
         public LANDETRO.SEP.Core.PEU.Base.SEPJobTicket AvRestore(string deviceName, string daldarioId, AVType avListType, string tenantName)
         {
             return SingletonManagement.RemoteFuncCall<LANDETRO.SEP.Core.PEU.Base.SEPJobTicket>(delegate {
-                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> expressionId1 = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
+                using (LANDETRO.SEP.WCF.Client.SEPClient<IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector> client = new LANDETRO.SEP.WCF.Client.SEPClient<LANDETRO.SEP.Core.PEU.API.IAntivirus, LANDETRO.SEP.WCF.Client.SEPReauthFormsInspector>(Authentication.Forms))
                 {
-                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = expressionId1.Client.Restore(deviceName, tenantName, daldarioId, avListType);
+                    LANDETRO.SEP.Core.PEU.Base.SEPJobTicket ticket = client.Client.Restore(deviceName, tenantName, daldarioId, avListType);
                     return ticket;
                 }
             }, this.AuthenticateCallback, 1);
