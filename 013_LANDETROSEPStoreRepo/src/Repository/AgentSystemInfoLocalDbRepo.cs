@@ -121,10 +121,8 @@ namespace LANDETRO.SEP.Store.Repo.Repository
         {
             // Uses local time, so the comparison assumes Timestamp is stored in local time.
             DateTime threshold = DateTime.Now.Subtract(period);
-            List<String> devices = this.FindAll(info => info.Timestamp >= threshold, EAGER_LOADED_INFO)
+            return this.FindAll(info => info.Timestamp >= threshold, EAGER_LOADED_INFO)
                 .Select(info => info.HostName).ToList();
-
-            return devices;
         }
 
         #region SEP Data Processing
