@@ -396,7 +396,7 @@ namespace AgentFramework
                         if (internalError == 0) // No exception from clients side
                         {
                         this.log.Error("Client request (id={0}, serviceId={1}, methodId={2}) was not handled.");
-                                internalError = unchecked((int)0x80070057);
+                                internalError = (int)HResult.E_INVALIDARG;
                         }
                         return MessageHelper.CreateExceptionMessage(request.id, ResultTypes.outcome_reject, internalError);
 

@@ -29,7 +29,7 @@ namespace LANDETRO.SEP.Core.PEU.Base
         {
             //Create localized id
             strLocalizedID = LocalizedPrefix + "."+ SEPPEUErrorType.Unknown.ToString();
-            iEventID = 1000;
+            iEventID = (int)SEPPEUErrorType.Unknown;
         }
 
         public SEPPEUException(SEPPEUErrorType error)
@@ -45,7 +45,7 @@ namespace LANDETRO.SEP.Core.PEU.Base
             : base(error.ToString())
         {
             strLocalizedID = LocalizedPrefix + "." + error;
-            iEventID = 1000;
+            iEventID = (int)SEPPEUErrorType.Unknown;
         }
 
         public SEPPEUException(SEPPEUErrorType error, Exception inner)
@@ -60,7 +60,7 @@ namespace LANDETRO.SEP.Core.PEU.Base
             : base(error.ToString(), inner)
         {
             strLocalizedID = LocalizedPrefix + "." + error;
-            iEventID = 1000;
+            iEventID = (int)SEPPEUErrorType.Unknown;
         }
 
         /// <summary>

@@ -1364,23 +1364,23 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             switch (smtpException.GetMessageEventLogID())
             {
-                case 6702:
+                case (int)SmtpError.HostNameEmpty:
                 {
                     return new SEPNotificationServiceException(NotificationServiceErrorType.HostNameEmpty);
                 }
-                case 6703:
+                case (int)SmtpError.HostPortOutOfRange:
                 {
                     return new SEPNotificationServiceException(NotificationServiceErrorType.HostPortOutOfRange);
                 }
-                case 6705:
+                case (int)SmtpError.SmtpPasswordEmpty:
                 {
                     return new SEPNotificationServiceException(NotificationServiceErrorType.SmtpPasswordEmpty);
                 }
-                case 6704:
+                case (int)SmtpError.SmtpUserEmpty:
                 {
                     return new SEPNotificationServiceException(NotificationServiceErrorType.SmtpUserEmpty);
                 }
-                case 6706:
+                case (int)SmtpError.ConnectFailed:
                 {
                     return new SEPNotificationServiceException(NotificationServiceErrorType.ConnectFailed);
                 }

@@ -59,7 +59,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
         {
             // Key example: ERROR.GFISEPCONTROLLER.UnknownError.
             strLocalizedID = string.Format("{0}.{1}", LocalizedPrefix, GeneralError.UnknownError.ToString());
-            iEventID = 9001; //unknown error
+            iEventID = (int)GeneralError.UnknownError;
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Base
             : base(error)
         {
             strLocalizedID = string.Format("{0}.{1}", LocalizedPrefix, error);
-            iEventID = 9001;  //unknown error
+            iEventID = (int)GeneralError.UnknownError;
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Base.Exceptions
             // The parameterless exception maps to UnknownError, giving a localization ID of
             // "ERROR.GFISEPTELEMETRY.UnknownError" and event ID 1000.
             strLocalizedID = string.Format(CultureInfo.InvariantCulture, "{0}.{1}", LocalizedPrefix, TelemetryErrorType.UnknownError.ToString());
-            iEventID = 1000;
+            iEventID = (int)TelemetryErrorType.UnknownError;
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Base.Exceptions
             TelemetryErrorType errorEnum;
             // Enum.TryParse also accepts numeric strings, so "1004" gives event 1004 while the
             // localization ID keeps "1004"; unknown names fall back to 1000.
-            iEventID = Enum.TryParse(error, out errorEnum) ? (int) errorEnum : 1000;
+            iEventID = Enum.TryParse(error, out errorEnum) ? (int) errorEnum : (int)TelemetryErrorType.UnknownError;
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Base.Exceptions
             TelemetryErrorType errorEnum;
             // The same mapping as the single-argument string constructor, so both overloads
             // produce identical IDs for the same text.
-            iEventID = Enum.TryParse(error, out errorEnum) ? (int)errorEnum : 1000;
+            iEventID = Enum.TryParse(error, out errorEnum) ? (int)errorEnum : (int)TelemetryErrorType.UnknownError;
         }
 
         /// <summary>
