@@ -68,18 +68,18 @@ namespace LANDETRO.SEP.Core.Reporting.Generators.EndPointControl
                 return new Dictionary<string, List<DeviceAccessAlert>>();
             }
             //  group alerts by device
-            Dictionary<string, List<DeviceAccessAlert>> devices2 = new Dictionary<string, List<DeviceAccessAlert>>();
+            Dictionary<string, List<DeviceAccessAlert>> alertsByDevice = new Dictionary<string, List<DeviceAccessAlert>>();
             foreach (var alert in rows)
             {
                 // Computer names are keys with default case-sensitive comparison, so "PC1" and
                 // "pc1" form separate entries.
-                if (!devices2.ContainsKey(alert.ComputerName))
+                if (!alertsByDevice.ContainsKey(alert.ComputerName))
                 {
-                    devices2.Add(alert.ComputerName, new List<DeviceAccessAlert>());
+                    alertsByDevice.Add(alert.ComputerName, new List<DeviceAccessAlert>());
                 }
-                devices2[alert.ComputerName].Add(alert);
+                alertsByDevice[alert.ComputerName].Add(alert);
             }
-            return devices2;
+            return alertsByDevice;
         }
     }
     /// <summary>
@@ -134,19 +134,19 @@ namespace LANDETRO.SEP.Core.Reporting.Generators.EndPointControl
             }
 
             //  group alerts by device
-            Dictionary<string, List<DeviceAccessAlert>> devices2 = new Dictionary<string, List<DeviceAccessAlert>>();
+            Dictionary<string, List<DeviceAccessAlert>> alertsByDevice = new Dictionary<string, List<DeviceAccessAlert>>();
             // Each computer name becomes one key holding all its alerts in the order the store
             // returned them.
             foreach (var alert in rows)
             {
-                if (!devices2.ContainsKey(alert.ComputerName))
+                if (!alertsByDevice.ContainsKey(alert.ComputerName))
                 {
-                    devices2.Add(alert.ComputerName, new List<DeviceAccessAlert>());
+                    alertsByDevice.Add(alert.ComputerName, new List<DeviceAccessAlert>());
                 }
-                devices2[alert.ComputerName].Add(alert);
+                alertsByDevice[alert.ComputerName].Add(alert);
             }
 
-            return devices2;
+            return alertsByDevice;
 
         }
 
