@@ -23,7 +23,7 @@ namespace LANDETRO.SEP.UI.Helpers
             var registry = RemoteRegistry.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen());
             try
             {
-                //this is not supposely the version of the messages, but refactoring is not a part of this issue, only logs
+                //this is not really the version of the messages; the registry message value is logged and returned as the version
                 var msgVersion = registry.GetRegistryMessages();
                 HelperBase.LogInfo(String.Format("RegistryMessages version: {0}", msgVersion.Value), _cat);
                 version = msgVersion.Value;

@@ -43,8 +43,8 @@ namespace LANDETRO.SEP.Core.PEU
                 // channel is shared between jobs.
                 using (var controller = new SEPClient<IControllerManager, SEPFormsInspector>(callback: controllerCallback, authentication: LANDETRO.Common.WCF.Base.Authentication.Credentials))
                 {
-                    // SEP20-2682: [win11-TFS19-21] Scanning is not working after downgrading patch scan agent from 2020.10 to 2020.0
-                    //                             (The server is busy handling other tasks - please try again in a few minutes)
+                    // Scanning is not working after downgrading patch scan agent from 2020.10 to 2020.0
+                    // (The server is busy handling other tasks - please try again in a few minutes)
                     Logger.Info("Scan: Updating LANGuard Definitions for [{0}]....", Category, deviceName);
                     // The status is set before the blocking call so the job reports the definition
                     // update while it runs.

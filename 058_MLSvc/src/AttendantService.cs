@@ -181,7 +181,7 @@ namespace ML.Svc
                 {
                     Trace.WriteLine("CoInitializeSecurity", _cat);
 
-                    // ATT-8233 Set up security for both COM And .NET
+                    // Set up security for both COM And .NET
                     Interop.CallCoInitializeSecurity();
                 }
                 catch (Exception e)
