@@ -821,7 +821,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 DeviceHardwareType = HardwareType.Processors,
                 Manufacturer = processor.Vendor,
                 Vendor = processor.Vendor,
-                Speed = (long)processor.Speed,
+                Speed = processor.Speed,
                 Name = processor.Model,
                 Detail = processor.Description
             };
@@ -835,10 +835,10 @@ namespace LANDETRO.SEP.UI.Helpers
                 Manufacturer = string.Empty,
                 Name = string.Empty,
                 Detail = string.Empty,
-                MemoryFree = (long)memory.FreePhysicalMemory,
-                MemoryTotal = (long)memory.PhysicalMemory,
-                VMemoryFree = (long)memory.FreeVirtualMemory,
-                VMemoryTotal = (long)memory.VirtualMemory,
+                MemoryFree = memory.FreePhysicalMemory,
+                MemoryTotal = memory.PhysicalMemory,
+                VMemoryFree = memory.FreeVirtualMemory,
+                VMemoryTotal = memory.VirtualMemory,
             };
         }
 

@@ -236,11 +236,9 @@ namespace LANDETRO.SEP.UI.Controllers
                 // Only notifications dated within the last 24 hours in UTC are counted, so Date is
                 // compared as a UTC value.
                 DateTime last24hr = DateTime.UtcNow.AddDays(-1);
-                // Every table row is cast to NotificationsRowModel; a row of any other type
-                // makes the cast throw, and the wrapper turns that into an error reply.
-                int totalNotif = info.TableRows.Where(n => ((NotificationsRowModel)n).NotType == NotificationTypeModel.AVNotification && ((NotificationsRowModel)n).Date > last24hr).Count();
-                int totalWarnings = info.TableRows.Where(n => ((NotificationsRowModel)n).NotType == NotificationTypeModel.PatchStatusNotification && ((NotificationsRowModel)n).Date > last24hr).Count();
-                int totalErrors = info.TableRows.Where(n => ((NotificationsRowModel)n).NotType == NotificationTypeModel.OtherNotification && ((NotificationsRowModel)n).Date > last24hr).Count();
+                int totalNotif = info.TableRows.Where(n => n.NotType == NotificationTypeModel.AVNotification && n.Date > last24hr).Count();
+                int totalWarnings = info.TableRows.Where(n => n.NotType == NotificationTypeModel.PatchStatusNotification && n.Date > last24hr).Count();
+                int totalErrors = info.TableRows.Where(n => n.NotType == NotificationTypeModel.OtherNotification && n.Date > last24hr).Count();
 
                 return Json(new { result = JSON_OK, notif = totalNotif, warnings = totalWarnings, errors = totalErrors }, JsonRequestBehavior.AllowGet);
             });

@@ -83,7 +83,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal
                 Logger.Warn("FindDeviceByName: deviceName must not be null or empty", CAT);
                 return null;
             }
-            return QueryDevice().FirstOrDefault(d => deviceName.Equals(d.FriendlyName, StringComparison.InvariantCultureIgnoreCase)) as Device;
+            return QueryDevice().FirstOrDefault(d => deviceName.Equals(d.FriendlyName, StringComparison.InvariantCultureIgnoreCase));
         }
 
         /// <summary>

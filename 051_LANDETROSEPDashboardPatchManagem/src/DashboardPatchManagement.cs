@@ -212,10 +212,10 @@ namespace LANDETRO.SEP.Dashboard.PatchManagement
                 // counts only Installed rows whose InstalledDate falls on the scan day, and a row
                 // without an InstalledDate is not counted.
                 summaries = contents.GroupBy(item => new { item.Hostname, item.ScanDate.Date })
-                                         .Select(grp => new PatchDeviceSummary((long)grp.Count(a => (a.Status == PatchStatus.Missing || a.Status == PatchStatus.Approved
-                                                                                                             || a.Status == PatchStatus.Failed) && a.ScanDate.Date == grp.Key.Date),
-                                                                               (long)grp.Count(a => (a.Status == PatchStatus.Installed)),
-                                                                               (long)grp.Count(a => a.Status == PatchStatus.Installed && a.InstalledDate.HasValue ? a.InstalledDate.Value.Date == grp.Key.Date : false),
+                                         .Select(grp => new PatchDeviceSummary(grp.Count(a => (a.Status == PatchStatus.Missing || a.Status == PatchStatus.Approved
+                                                                                                       || a.Status == PatchStatus.Failed) && a.ScanDate.Date == grp.Key.Date),
+                                                                               grp.Count(a => (a.Status == PatchStatus.Installed)),
+                                                                               grp.Count(a => a.Status == PatchStatus.Installed && a.InstalledDate.HasValue ? a.InstalledDate.Value.Date == grp.Key.Date : false),
                                                                                grp.Key.Hostname, grp.Key.Date))
                                          .ToList();
             }

@@ -198,7 +198,7 @@ namespace DebugLogsTool
         void bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {           
             this.progBar.Value = e.ProgressPercentage;
-            this.TaskbarItemInfo.ProgressValue = (double)(e.ProgressPercentage / 100f);
+            this.TaskbarItemInfo.ProgressValue = e.ProgressPercentage / 100f;
             this.lblStatus.Content = (string)e.UserState;
         }
 

@@ -619,7 +619,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
         {
             try
             {
-                CSPolicies policies = (CSPolicies)this.GetPoliciesForTenant(tenantName);
+                CSPolicies policies = this.GetPoliciesForTenant(tenantName);
 
                 grpRelList.ForEach(grpRel => policies.SetupPoliciesForGroup(grpRel.Group, grpRel.Inherited, grpRel.Enabled, grpRel.ServiceType));
                 SetPoliciesForTenant(tenantName, policies);

@@ -379,7 +379,7 @@ namespace AgentFramework
                     res.settings = result.settings;
                     // The timestamp is sent as Windows FILETIME in UTC, which counts
                     // 100-nanosecond ticks since 1601.
-                    res.timestamp = (long?)result.timestamp.ToFileTimeUtc();
+                    res.timestamp = result.timestamp.ToFileTimeUtc();
                 }
 
                 return ServiceResponse.Create(request, res);

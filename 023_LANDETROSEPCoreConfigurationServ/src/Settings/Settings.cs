@@ -550,9 +550,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Settings
             get { return schedule; }
             set
             {
-                // The casts force a reference comparison, so assigning a different Schedule with
+                // This is a reference comparison, so assigning a different Schedule with
                 // equal contents still counts as a change.
-                if ((object)schedule != (object)value)
+                if (schedule != value)
                     this.EntityChanged = true;
                 schedule = value;
             }

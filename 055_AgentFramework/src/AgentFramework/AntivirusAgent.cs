@@ -193,7 +193,7 @@ namespace AgentFramework
             try
             {
                 var results = await Call<IntegratorController.ResultsList, IntegratorAntivirus.NoParams>(
-                            (ushort)1, new IntegratorAntivirus.NoParams(), ct);
+                            1, new IntegratorAntivirus.NoParams(), ct);
                 ct.ThrowIfCancellationRequested();
 
                 var agentResults = new List<AgentResult>();
@@ -233,7 +233,7 @@ namespace AgentFramework
             try
             {
                 var results = await Call<IntegratorController.ResultsList, IntegratorController.DebugSeverityLevel>(
-                            (ushort)2, param, ct);
+                            2, param, ct);
                 ct.ThrowIfCancellationRequested();
 
                 var agentResults = new List<AgentResult>();
@@ -272,7 +272,7 @@ namespace AgentFramework
             try
             {
                 var results = await Call<IntegratorController.ResultsList, IntegratorAntivirus.NoParams>(
-                            (ushort)3, new IntegratorAntivirus.NoParams(), ct);
+                            3, new IntegratorAntivirus.NoParams(), ct);
                 ct.ThrowIfCancellationRequested();
                 log.Info("CollectDebugLogs finished.");
                 var agentResults = new List<AgentResult>();
@@ -310,7 +310,7 @@ namespace AgentFramework
             try
             {
                 var results = await Call<IntegratorController.ResultsList, IntegratorAntivirus.NoParams>(
-                            (ushort)4, new IntegratorAntivirus.NoParams(), ct);
+                            4, new IntegratorAntivirus.NoParams(), ct);
                 ct.ThrowIfCancellationRequested();
 
                 var agentResults = new List<AgentResult>();
@@ -345,7 +345,7 @@ namespace AgentFramework
             try
             {
                 var results = await Call<IntegratorController.ResultsList, IntegratorAntivirus.NoParams>(
-                            (ushort)5, new IntegratorAntivirus.NoParams(), ct);
+                            5, new IntegratorAntivirus.NoParams(), ct);
                 ct.ThrowIfCancellationRequested();
 
                 var agentResults = new List<AgentResult>();
@@ -380,7 +380,7 @@ namespace AgentFramework
             try
             {
                 var results = await Call<IntegratorController.ResultsList, IntegratorAntivirus.NoParams>(
-                            (ushort)6, new IntegratorAntivirus.NoParams(), ct);
+                            6, new IntegratorAntivirus.NoParams(), ct);
                 ct.ThrowIfCancellationRequested();
 
                 var agentResults = new List<AgentResult>();
@@ -417,7 +417,7 @@ namespace AgentFramework
                     id = id
                 };
                 var results = await Call<IntegratorController.ResultsList, IntegratorAntivirus.QuarantineParams>(
-                            (ushort)7, param, ct);
+                            7, param, ct);
                 ct.ThrowIfCancellationRequested();
 
                 // Assumes at least one result; an empty list throws ArgumentOutOfRangeException,

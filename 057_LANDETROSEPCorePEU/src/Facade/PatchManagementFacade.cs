@@ -135,7 +135,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                             // First throws if the group policy holds no PatchManagementPolicy. A
                             // null device or policy also throws here, before any reboot is
                             // requested.
-                            var patchPolicy = (PatchManagementPolicy) policy.Policies.OfType<PatchManagementPolicy>().First();
+                            var patchPolicy = policy.Policies.OfType<PatchManagementPolicy>().First();
                             // AutoReboot is passed as the third argument of RebootDevice. The last
                             // argument is the same in both branches.
                             if (patchPolicy.AutoReboot)

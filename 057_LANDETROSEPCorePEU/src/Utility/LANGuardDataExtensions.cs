@@ -843,7 +843,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 Name = device.Name,
                 PartitionsCount = device.PartitionsCount,
                 SerialNumber = device.SerialNumber,
-                Size = (long)device.Size,
+                Size = device.Size,
             };
 
             return d;

@@ -43,7 +43,7 @@ namespace LANDETRO.SEP.Core.Telemetry.Reporting
                 {
                     // Values below one second are rejected, and the exception is caught below, so
                     // no timer is created.
-                    if (sendInXSeconds < (double)1)
+                    if (sendInXSeconds < 1)
                     {
                         throw new SEPTelemetryException(TelemetryErrorType.InvalidSendInXSecondsValue);
                     }

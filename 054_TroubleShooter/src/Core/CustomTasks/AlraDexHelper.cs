@@ -117,7 +117,7 @@ namespace TroubleShooter.Core.CustomTasks
         {
             var list = new List<string>();
 
-            Thread.CurrentPrincipal = (IPrincipal)this.Principal;
+            Thread.CurrentPrincipal = this.Principal;
             var identity = Thread.CurrentPrincipal.Identity as SEPFormsIdentity;
 
             if (identity.IsSuperUser)
@@ -134,7 +134,7 @@ namespace TroubleShooter.Core.CustomTasks
 
         public void SetActiveTenant(string tenant)
         {
-            Thread.CurrentPrincipal = (IPrincipal)this.Principal;
+            Thread.CurrentPrincipal = this.Principal;
             var identity = Thread.CurrentPrincipal.Identity as SEPFormsIdentity;
 
             identity.SetActiveCompany(tenant);
@@ -147,7 +147,7 @@ namespace TroubleShooter.Core.CustomTasks
             var devices = new List<DeviceStatus>();
             try
             {
-                Thread.CurrentPrincipal = (IPrincipal)this.Principal;
+                Thread.CurrentPrincipal = this.Principal;
                 var cs = new CsClient(this.ActiveTenant, false);
                 foreach (var device in cs.GetDevices(this.ActiveTenant).Devices)
                 {
