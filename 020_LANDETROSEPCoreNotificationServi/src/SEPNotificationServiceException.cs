@@ -40,7 +40,7 @@ namespace LANDETRO.SEP.Core.NotificationServices.Base
                                            "{0}.{1}",
                                            LocalizedPrefix,
                                            NotificationServiceErrorType.UnknownError.ToString());
-            iEventID = 0;
+            iEventID = (int)NotificationServiceErrorType.UnknownError;
         }
 
         /// <summary>

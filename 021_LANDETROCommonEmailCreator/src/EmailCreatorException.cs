@@ -19,7 +19,7 @@ namespace LANDETRO.Common.EmailCreator
             : base(EmailError.Unknown.ToString())
         {
             this.strLocalizedID = this.LocalizedPrefix + "." + EmailError.Unknown.ToString();
-            this.iEventID = 0;
+            this.iEventID = (int)EmailError.Unknown;
         }
 
         public EmailCreatorException(EmailError error)

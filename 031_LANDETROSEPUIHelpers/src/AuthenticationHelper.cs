@@ -381,7 +381,7 @@ namespace LANDETRO.SEP.UI.Helpers
         /// </summary>
         public static bool EndPointControlDatabaseStatusOK(bool authenticatedUser, HttpRequestBase request, HttpResponseBase response)
         {
-            var endpointControlDBSetupCookie = request.Cookies["upgrade-info"];
+            var endpointControlDBSetupCookie = request.Cookies[EndPointControlHelper.UpgradeInfoCookie];
             // check the persistence cookie as primary source of truth
             if (endpointControlDBSetupCookie != null)
             {

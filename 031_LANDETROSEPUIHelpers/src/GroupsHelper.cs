@@ -170,7 +170,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     DisplayName = "Discovered Devices",
                     Description = "A list of devices discovered in your network",
                     Notes = "",
-                    ParentGuid = "26AC4382-696A-4C03-A8D1-284DF0303D3B"
+                    ParentGuid = Group.MASTER_GUID
                 },
                 Inherited = false,
                 Enabled = false,
@@ -198,7 +198,7 @@ namespace LANDETRO.SEP.UI.Helpers
                     DisplayName = AuthenticationHelper.ActiveTenant + " Network",
                     Description = string.Empty,
                     Notes = "",
-                    ParentGuid = "26AC4382-696A-4C03-A8D1-284DF0303D3B"
+                    ParentGuid = Group.MASTER_GUID
                 },
                 Inherited = false,
                 Enabled = svcEnabledByDefault,

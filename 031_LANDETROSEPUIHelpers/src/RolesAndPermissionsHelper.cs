@@ -81,7 +81,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 lstGrpRel.Add(new cs_rbac_model.GroupRoleRelation()
                 {
                     Role = ConvertModel(role),
-                    Group = new cs_rbac_model.GroupRef("163f1dad-b95c-4d16-bcf6-79253101d5cd")
+                    Group = new cs_rbac_model.GroupRef(cs_model.CSObjects.CSRoleBasedAccess.PLATFORM_ROLE_DUMMY_GROUP_GUID)
                 });
             });
 

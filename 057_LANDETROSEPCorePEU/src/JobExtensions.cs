@@ -383,7 +383,7 @@ namespace LANDETRO.SEP.Core.PEU
 			ControllerError controllerError = (ControllerError)controllerException.GetMessageEventLogID();
 
 			//Agent not installed - but this is not a problem if we are uninstalling
-			if (((int)controllerError == 9101) && job.IsUninstallJob())
+			if ((controllerError == ControllerError.AgentNotInstalled) && job.IsUninstallJob())
 			{
 				return true;
 			}
@@ -502,7 +502,7 @@ namespace LANDETRO.SEP.Core.PEU
 			AgentError agentError = (AgentError)controllerException.GetMessageEventLogID();
 
 			//Agent not installed - but this is not a problem if we are uninstalling
-			if (((int)agentError == 9101) && job.IsUninstallJob())
+			if ((agentError == AgentError.AgentNotInstalled) && job.IsUninstallJob())
 			{
 				return true;
 			}
@@ -585,7 +585,7 @@ namespace LANDETRO.SEP.Core.PEU
 			LanGuardError lanGuardError = (LanGuardError)controllerException.GetMessageEventLogID();
 
 			//Agent not installed - but this is not a problem if we are uninstalling
-			if (((((int)lanGuardError == 9101) && job.IsUninstallJob())) || (((int)lanGuardError == 9201) && job.IsUninstallSubAgentJob()))
+			if ((((lanGuardError == LanGuardError.AgentNotInstalled) && job.IsUninstallJob())) || ((lanGuardError == LanGuardError.SubAgentNotInstalled) && job.IsUninstallSubAgentJob()))
 			{
 				return true;
 			}
@@ -709,9 +709,9 @@ namespace LANDETRO.SEP.Core.PEU
 			EndPointSecurityError endpointsecurityError = (EndPointSecurityError)controllerException.GetMessageEventLogID();
 			// Both codes trigger a reinstall unless the job is an uninstall job. Here
 			// IsUninstallJob covers 9201 as well, and sub-agent uninstall jobs are accepted for 9201.
-			if ((int)endpointsecurityError == 9101 || (int)endpointsecurityError == 9201)
+			if (endpointsecurityError == EndPointSecurityError.AgentNotInstalled || endpointsecurityError == EndPointSecurityError.SubagentNotInstalled)
 			{
-				if (job.IsUninstallJob() || (((int)endpointsecurityError == 9201) && job.IsUninstallSubAgentJob()))
+				if (job.IsUninstallJob() || ((endpointsecurityError == EndPointSecurityError.SubagentNotInstalled) && job.IsUninstallSubAgentJob()))
 				{
 					//Agent/Service not installed - but this is not a problem if we are uninstalling
 					return true;
@@ -721,7 +721,7 @@ namespace LANDETRO.SEP.Core.PEU
 				InstallAgentAndService(job, "endpoint", SEPPEUServiceType.EndPointSecurityService);
 
 				// 9101 maps to AgentNotInstalled and 9201 maps to SubAgentNotInstalled.
-				jobFailure = (int)endpointsecurityError == 9101 ? SEPJobFailureType.AgentNotInstalled : SEPJobFailureType.SubAgentNotInstalled;
+				jobFailure = endpointsecurityError == EndPointSecurityError.AgentNotInstalled ? SEPJobFailureType.AgentNotInstalled : SEPJobFailureType.SubAgentNotInstalled;
 			}
 			else
 			{
@@ -752,7 +752,7 @@ namespace LANDETRO.SEP.Core.PEU
 			AntivirusError antivirusError = (AntivirusError)controllerException.GetMessageEventLogID();
 
 			//Agent not installed - but this is not a problem if we are uninstalling
-			if (((((int)antivirusError == 9101) && job.IsUninstallJob())) || (((int)antivirusError == 9201) && job.IsUninstallSubAgentJob()))
+			if ((((antivirusError == AntivirusError.AgentNotInstalled) && job.IsUninstallJob())) || ((antivirusError == AntivirusError.SubagentNotInstalled) && job.IsUninstallSubAgentJob()))
 			{
 				return true;
 			}

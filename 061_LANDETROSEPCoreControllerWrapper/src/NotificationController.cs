@@ -885,12 +885,12 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
             catch (FaultException<SEPWCFException> f) //thrown by SEPClient. Could be credential violation, etc.
             {
                 Logger.Error("OnEnrollmentRequest: Failed with [{0}]", NotificationController.CAT, f.ToString());
-                throw new ControllerEnrollmentException(AgentFramework.PlatformErrorCode.AccessDenied, unchecked((int)0x80004005));
+                throw new ControllerEnrollmentException(AgentFramework.PlatformErrorCode.AccessDenied, (int)AgentFramework.HResult.E_FAIL);
             }
             catch (Exception ex)
             {
                 Logger.Error("OnEnrollmentRequest: Failed with [{0}]", NotificationController.CAT, ex.ToString());
-                throw new ControllerEnrollmentException(AgentFramework.PlatformErrorCode.AccessDenied, unchecked((int)0x80004005));
+                throw new ControllerEnrollmentException(AgentFramework.PlatformErrorCode.AccessDenied, (int)AgentFramework.HResult.E_FAIL);
             }
         }
 

@@ -67,7 +67,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
             // policy's enabled default is, so new devices are not picked up automatically.
             GroupPolicyRelation ret = new GroupPolicyRelation
             {
-                Group = new Group { DisplayName = "Discovered Devices", Description = "A list of devices discovered in your network", Guid = Group.UNCLASSIFIED_GRP_GUID, Notes = "", ParentGuid = "26AC4382-696A-4C03-A8D1-284DF0303D3B" },
+                Group = new Group { DisplayName = "Discovered Devices", Description = "A list of devices discovered in your network", Guid = Group.UNCLASSIFIED_GRP_GUID, Notes = "", ParentGuid = Group.MASTER_GUID },
                 Inherited = false,
                 Enabled = false,
                 ServiceType = svcType
@@ -84,7 +84,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                 new GroupPolicyRelation {Group = new Group {DisplayName = tenantName + " Network",
                                                       Description = string.Empty,
                                                       Guid = Group.ROOT_GRP_GUID,
-                                                      Notes = "", ParentGuid = "26AC4382-696A-4C03-A8D1-284DF0303D3B" },
+                                                      Notes = "", ParentGuid = Group.MASTER_GUID },
                                     Inherited = false,
                                     Enabled = svcEnabledByDefault,
                                     ServiceType = policy.ServiceType,

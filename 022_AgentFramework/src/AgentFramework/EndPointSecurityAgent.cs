@@ -481,7 +481,7 @@ namespace AgentFramework
                 default:
                     // The HRESULT used here is the generic unspecified-failure code E_FAIL.
                     throw new EndPointSecurityAgentException(EndPointSecurityErrorCode.UnknownError,
-                        unchecked((int)0x80004005), String.Format("Invalid method id:{0}.", serviceCallback.ToString()));
+                        (int)HResult.E_FAIL, String.Format("Invalid method id:{0}.", serviceCallback.ToString()));
             }
         }
 

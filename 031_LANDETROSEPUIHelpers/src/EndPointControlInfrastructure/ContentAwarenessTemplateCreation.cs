@@ -80,8 +80,7 @@ namespace LANDETRO.SEP.UI.Helpers.EndPointControlInfrastructure
                         }
                         else
                         {
-                            string dictionaryFilename = templateModel.DictionaryName + ".dct";
-                            newTemplate.Value = dictionaryFilename;
+                            newTemplate.Value = templateModel.DictionaryName + ContentTemplates.DictionaryFileExtension;
                         }
                         break;
                     }

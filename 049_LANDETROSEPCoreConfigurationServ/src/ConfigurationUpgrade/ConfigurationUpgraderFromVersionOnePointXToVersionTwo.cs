@@ -234,7 +234,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.ConfigurationUpgrade
             Group rootGroup = groups.FirstOrDefault(
                 g => g.Guid.Equals(Group.ROOT_GRP_GUID, StringComparison.InvariantCultureIgnoreCase)
                      && g.ParentGuid.Equals(
-                         "26AC4382-696A-4C03-A8D1-284DF0303D3B",
+                         Group.MASTER_GUID,
                          StringComparison.InvariantCultureIgnoreCase));
 
             // Throws if no group matches both the root guid and that parent guid, since rootGroup

@@ -620,7 +620,7 @@ namespace AgentFramework
 
                 default:
                     throw new AntivirusAgentException(AntivirusErrorCode.UnknownError,
-                             unchecked((int)0x80004005), string.Format("Invalid method id:{0}.", method.ToString()));
+                             (int)HResult.E_FAIL, string.Format("Invalid method id:{0}.", method.ToString()));
             }
         }
 

@@ -217,7 +217,7 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
                 }
 
                 UIntPtr hKey;
-                if (RegOpenKeyExW(rootKey, keyPath, 0, readOptions, out hKey) == 0)
+                if (RegOpenKeyExW(rootKey, keyPath, 0, readOptions, out hKey) == Success)
                 {
                     uint pType;
                     // pLength is in bytes, and 1024 bytes fit the 1024-char buffer with room to
@@ -227,7 +227,7 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
                     string keyValue = null;
                     StringBuilder ValueBuffer = new StringBuilder((int)pLength);
 
-                    if (RegQueryValueEx(hKey, valueName, 0, out pType, ValueBuffer, ref pLength) == 0)
+                    if (RegQueryValueEx(hKey, valueName, 0, out pType, ValueBuffer, ref pLength) == Success)
                     {
                         // Type 4 is REG_DWORD, but the value was read into a Unicode
                         // StringBuilder. The buffer's characters are folded back into bytes to
@@ -276,7 +276,7 @@ namespace LANDETRO.SEP.Installation.UI.Views.Panes
                 }
 
                 UIntPtr hKey;
-                if (RegOpenKeyExW(rootKey, keyPath, 0, readOptions, out hKey) == 0)
+                if (RegOpenKeyExW(rootKey, keyPath, 0, readOptions, out hKey) == Success)
                 {
                     RegCloseKey(hKey);
                     return true;
