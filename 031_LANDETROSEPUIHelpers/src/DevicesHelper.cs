@@ -1128,8 +1128,7 @@ namespace LANDETRO.SEP.UI.Helpers
             Device dev = Gateway.Communication.RemoteConfiguration.Singleton(AuthenticationHelper.AutoAuthUserWithCurrContextActTen()).CSDevices.FindDeviceByName(deviceName);
             if (dev != null && dev.ServiceStatuses != null)
             {
-                ServiceStatus svrStatus = dev.ServiceStatuses.FirstOrDefault(service => service.Service == ServiceType);
-                return svrStatus;
+                return dev.ServiceStatuses.FirstOrDefault(service => service.Service == ServiceType);
             }
             return null;
         }

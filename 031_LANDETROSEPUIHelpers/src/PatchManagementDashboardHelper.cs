@@ -188,8 +188,7 @@ namespace LANDETRO.SEP.UI.Helpers
                 PatchInfo piInfo = piDb.Item2.FirstOrDefault();
                 if (piInfo != null)
                 {
-                    PatchUpdateTableRowModel updTableRow = ConvertToPatchUpdateRow(piInfo);
-                    return updTableRow;
+                    return ConvertToPatchUpdateRow(piInfo);
                 }
                 return null;
             }

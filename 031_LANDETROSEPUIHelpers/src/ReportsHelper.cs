@@ -1489,27 +1489,25 @@ namespace LANDETRO.SEP.UI.Helpers
 					var hardwareDeviceUsageInGroupModel = repConfigData as HardwareDeviceUsageInGroupCardInfoModel;
 					if (hardwareDeviceUsageInGroupModel != null)
 					{
-						var hardwareDeviceUsageInGroupConfiguration = new HardwareUsageInGroupFilter((ReportType)repConfigData.ReportTypeId, dateFrom,
+						reportFilters = new HardwareUsageInGroupFilter((ReportType)repConfigData.ReportTypeId, dateFrom,
 							dateTo, loggedInGuid,
 							hardwareDeviceUsageInGroupModel.Groups)
 						{
 							DeviceCategory = Convert(hardwareDeviceUsageInGroupModel.DeviceCategory),
 							AccessControlType = Convert(hardwareDeviceUsageInGroupModel.AccessControlType)
 						};
-						reportFilters = hardwareDeviceUsageInGroupConfiguration;
 					}
 					break;
 				case ReportType.HardwareDeviceUsageInDevice:
 					HardwareDeviceUsageByDeviceInfoModel hardwareDeviceUsageByDeviceInfoModel = repConfigData as HardwareDeviceUsageByDeviceInfoModel;
 					if (hardwareDeviceUsageByDeviceInfoModel != null)
 					{
-						var hardwareDeviceUsageByDeviceConfiguration = new HardwareDeviceUsageInDeviceFilter
+						reportFilters = new HardwareDeviceUsageInDeviceFilter
 						{
 							DeviceHostNames = new HashSet<string>(hardwareDeviceUsageByDeviceInfoModel.DeviceNames, StringComparer.Ordinal),
 							DeviceCategory = Convert(hardwareDeviceUsageByDeviceInfoModel.DeviceCategory),
 							AccessControlType = Convert(hardwareDeviceUsageByDeviceInfoModel.AccessControlType)
 						};
-						reportFilters = hardwareDeviceUsageByDeviceConfiguration;
 					}
 					break;
 				case ReportType.EPCDetailedReport:
@@ -1547,8 +1545,7 @@ namespace LANDETRO.SEP.UI.Helpers
 						// Ordinal comparison here as well, so case-different host names are not
 						// merged.
 						var deviceNamesHashSet = new HashSet<string>(encryptionAlertsByDevCardInfoModel.DeviceNames, StringComparer.Ordinal);
-						var encryptionAlertsByDeviceConfiguration = new EncryptionAlertsByDeviceFilter { DeviceHostNames = deviceNamesHashSet };
-						reportFilters = encryptionAlertsByDeviceConfiguration;
+						reportFilters = new EncryptionAlertsByDeviceFilter { DeviceHostNames = deviceNamesHashSet };
 					}
 					break;
 				case ReportType.EncryptionAlertsAttachedToGroup:

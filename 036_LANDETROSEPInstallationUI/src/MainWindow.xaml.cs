@@ -551,8 +551,7 @@ namespace LANDETRO.SEP.Installation.UI
             }
             else
             {
-                var wssFull = new WebServerSetupPane(InstallationHelper.GetInstallProperty(PropKeyWebSiteName), mainUIHandler);
-                lstPanes.Add(wssFull);
+                lstPanes.Add(new WebServerSetupPane(InstallationHelper.GetInstallProperty(PropKeyWebSiteName), mainUIHandler));
             }
 
             return true;
@@ -565,9 +564,8 @@ namespace LANDETRO.SEP.Installation.UI
             if (componentsModel.InstallPlatform && InstallationHelper.PlatformUpgradeAction == UpgradingAction.CleanInstall)
             {
                 // platform clean install
-                var destFolderUpgradePane = new DestinationFolderPane(InstallationHelper.GetInstallProperty(PropKeyApplicationRootDirectory),
-                    mainUIHandler);
-                lstPanes.Add(destFolderUpgradePane);
+                lstPanes.Add(new DestinationFolderPane(InstallationHelper.GetInstallProperty(PropKeyApplicationRootDirectory),
+                    mainUIHandler));
                 return;
             }
 
@@ -630,8 +628,7 @@ namespace LANDETRO.SEP.Installation.UI
             }
             else
             {
-                var destinationpane = new DestinationFolderPane(InstallationHelper.GetInstallProperty(PropKeyApplicationRootDirectory), mainUIHandler);
-                lstPanes.Add(destinationpane);
+                lstPanes.Add(new DestinationFolderPane(InstallationHelper.GetInstallProperty(PropKeyApplicationRootDirectory), mainUIHandler));
 
             }
 

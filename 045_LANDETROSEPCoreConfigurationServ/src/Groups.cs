@@ -162,8 +162,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Business
             }
             // Devices are listed first, then child groups; Union also drops items that count as
             // equal, so one object returned by both queries appears once.
-            IEnumerable<IGroupable> result = this.devRepository.GetChildDevices(groupGuid).Union(this.grpRepository.GetChildGroups(groupGuid));
-            return result.ToArray<IGroupable>();
+            return this.devRepository.GetChildDevices(groupGuid).Union(this.grpRepository.GetChildGroups(groupGuid)).ToArray<IGroupable>();
         }
 
         /// <summary>

@@ -209,8 +209,7 @@ namespace LANDETRO.SEP.WCF.Authentication
 
             // The original exception is passed along with the mapped type, so its details reach
             // whoever catches the SEPWCFException.
-            SEPWCFException sepEx = new SEPWCFException(dmWCFError, dmex);
-            return sepEx;
+            return new SEPWCFException(dmWCFError, dmex);
         }
 
         #endregion

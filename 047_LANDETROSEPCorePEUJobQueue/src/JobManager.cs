@@ -443,8 +443,7 @@ namespace LANDETRO.SEP.Core.PEU.JobQueue
                 var filepaths = this.SearchJobs(string.Format("*_{0}.{1}", (int)status, this.fileExtension), tenantName);
                 filepaths.ForEach(item =>
                 {
-                    var job = ParseFileName(item);
-                    tickets.Add(job);
+                    tickets.Add(ParseFileName(item));
                 });
 
 
@@ -481,8 +480,7 @@ namespace LANDETRO.SEP.Core.PEU.JobQueue
                 {
                     try
                     {
-                        var job = ParseFileName(item);
-                        tickets.Add(job);
+                        tickets.Add(ParseFileName(item));
                     }
                     catch (System.InvalidOperationException)
                     {

@@ -102,8 +102,7 @@ namespace LANDETRO.SEP.UI.Controllers
         {
             return CallHandlingJsonException(() =>
             {
-                string query = PostInstallHelper.GetDomainAdminGroupName();
-                return Json(new { status = JSON_OK, domainAdminGroup = query });
+                return Json(new { status = JSON_OK, domainAdminGroup = PostInstallHelper.GetDomainAdminGroupName() });
 
             });
         }

@@ -9,8 +9,7 @@ namespace LANDETRO.SEP.UI.Controllers
     {
         public ActionResult Index()
         {
-            var tenantNames = UpgradeHelper.GetTenantNames();
-            return View(new UpgradeModel(tenantNames));
+            return View(new UpgradeModel(UpgradeHelper.GetTenantNames()));
         }
 
         [HttpPost]

@@ -239,8 +239,7 @@ namespace LANDETRO.SEP.Core.PEU
             }
             // DateTime.Now is read again here, so the result can be a few ticks negative when the
             // scan time is now; Timer treats only -1 as infinite and rejects other negatives.
-            var timeTillScan = dateTime - DateTime.Now;
-            return timeTillScan;
+            return dateTime - DateTime.Now;
         }
 
         protected void RecalculateScheduleForPolicy(string groupGuid, PatchManagementPolicy policy)

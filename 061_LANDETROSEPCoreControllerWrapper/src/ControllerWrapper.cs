@@ -719,16 +719,13 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                         retVal = new List<DebugLevel>() { concentratorDebugLevel };
                         break;
                     case Component.VizualAgent:
-                        List<DebugLevel> agentDebugLevel = await controllers.AgentController.GetAgentDebugLevel(controller, deviceName);
-                        retVal = agentDebugLevel;
+                        retVal = await controllers.AgentController.GetAgentDebugLevel(controller, deviceName);
                         break;
                     case Component.LanguardSubagent:
-                        List<DebugLevel> languardDebugLevel = await controllers.LanguardController.GetLanguardDebugLevel(controller, deviceName);
-                        retVal = languardDebugLevel;
+                        retVal = await controllers.LanguardController.GetLanguardDebugLevel(controller, deviceName);
                         break;
                     case Component.AntivirusSubagent:
-                        List<DebugLevel> daldarioDebugLevel = await controllers.AntivirusController.GetDaldarioDebugLevel(controller, deviceName);
-                        retVal = daldarioDebugLevel;
+                        retVal = await controllers.AntivirusController.GetDaldarioDebugLevel(controller, deviceName);
                         break;
                     case Component.EndPointSecuritySubagent:
                         retVal = await controllers.EndPointSecurityController.GetEndPointSecurityDebugLevel(controller, deviceName);
@@ -798,20 +795,16 @@ namespace LANDETRO.SEP.Core.ControllerWrapper
                 switch (target)
                 {
                     case Component.Concentrator:
-                        List<byte[]> concentratorLogs = await controllers.ConcentratorController.CollectConcentratorDebugLogs(controller);
-                        retVal = concentratorLogs;
+                        retVal = await controllers.ConcentratorController.CollectConcentratorDebugLogs(controller);
                         break;
                     case Component.VizualAgent:
-                        List<byte[]> agentLogs = await controllers.AgentController.CollectAgentDebugLogs(controller, deviceName);
-                        retVal = agentLogs;
+                        retVal = await controllers.AgentController.CollectAgentDebugLogs(controller, deviceName);
                         break;
                     case Component.LanguardSubagent:
-                        List<byte[]> languardLogs = await controllers.LanguardController.CollectLanguardDebugLogs(controller, deviceName);
-                        retVal = languardLogs;
+                        retVal = await controllers.LanguardController.CollectLanguardDebugLogs(controller, deviceName);
                         break;
                     case Component.AntivirusSubagent:
-                        List<byte[]> daldarioLogs = await controllers.AntivirusController.CollectDaldarioDebugLogs(controller, deviceName);
-                        retVal = daldarioLogs;
+                        retVal = await controllers.AntivirusController.CollectDaldarioDebugLogs(controller, deviceName);
                         break;
                     case Component.EndPointSecuritySubagent:
                         retVal = await controllers.EndPointSecurityController.CollectEndPointSecurityDebugLogs(controller, deviceName);

@@ -278,8 +278,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                 var isClientEmptyTenant = string.IsNullOrEmpty(css.TenantName());
                 var isClientSameTenant = tenantName.Equals(css.TenantName(),
                     StringComparison.InvariantCultureIgnoreCase);
-                var res = isClientEmptyTenant || isClientSameTenant;
-                return res;
+                return isClientEmptyTenant || isClientSameTenant;
             }).ToList();
             return authorizedSubscribers;
         }

@@ -66,8 +66,7 @@ namespace LANDETRO.SEP.Installation.UI.ViewModels
             var handler = PropertyChanged;
             if (handler != null)
             {
-                var args = new PropertyChangedEventArgs(propertyName);
-                handler(this, args);
+                handler(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 

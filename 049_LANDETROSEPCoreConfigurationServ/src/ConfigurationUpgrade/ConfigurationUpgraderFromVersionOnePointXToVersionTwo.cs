@@ -430,8 +430,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.ConfigurationUpgrade
             var policies = _databaseContext.GroupPolicyRelations.ToList();
             var groups = _databaseContext.Groups.ToList();
 
-            CSPolicies csPolicies = new CSPolicies(policies, groups) { TenantName = tenantName };
-            return csPolicies;
+            return new CSPolicies(policies, groups) { TenantName = tenantName };
         }
 
         /// <summary>

@@ -18,9 +18,7 @@ namespace LANDETRO.SEP.Core.DirectoryManagement.Base.Utility
             // comma after it, Substring throws.
             int dataStartIndex = extendedErrorMessage.IndexOf("data") + 4;
             int dataEndIndex = extendedErrorMessage.IndexOf(",", dataStartIndex);
-            string errorMessageCode = extendedErrorMessage.Substring(dataStartIndex, dataEndIndex - dataStartIndex).Trim();
-
-            return errorMessageCode;
+            return extendedErrorMessage.Substring(dataStartIndex, dataEndIndex - dataStartIndex).Trim();
         }
 
         /// <summary>

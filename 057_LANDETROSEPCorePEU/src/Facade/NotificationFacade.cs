@@ -207,7 +207,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
       Logger.Info("SubmitTestEmail: For [{0}] >>", Category, originator);
 
       // The closing log line is written only when the send did not fault.
-      var o = await NotificationServiceHelper.SubmitTestEmail(originator, recipient, smtpHost, smtpPort, useSsl, smtpUserName, smtpPassword, useAuthentication).ContinueWith(task =>
+      return await NotificationServiceHelper.SubmitTestEmail(originator, recipient, smtpHost, smtpPort, useSsl, smtpUserName, smtpPassword, useAuthentication).ContinueWith(task =>
       {
         if (!task.IsFaulted)
         {
@@ -216,8 +216,6 @@ namespace LANDETRO.SEP.Core.PEU.Facade
         // If the task faulted, the original error is rethrown to the caller.
         return task.GetAwaiter().GetResult();
       });
-
-      return o;
     }
 
     /// <summary>
@@ -236,7 +234,7 @@ namespace LANDETRO.SEP.Core.PEU.Facade
 
       // The paging, sort and filter values go to the helper unchanged; no range checks are made
       // here.
-      var f = await NotificationServiceHelper.RetrieveNotifications(
+      return await NotificationServiceHelper.RetrieveNotifications(
           page,
           notificationsPerPage,
           sortStrategy,
@@ -253,8 +251,6 @@ namespace LANDETRO.SEP.Core.PEU.Facade
           // A fault is rethrown here as the original exception.
           return task.GetAwaiter().GetResult();
         });
-
-      return f;
     }
 
     /// <summary>
