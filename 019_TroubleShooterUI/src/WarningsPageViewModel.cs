@@ -74,19 +74,19 @@ namespace TroubleShooter.UI
                     AddToMessage(WizardStatics.GENERATOR.ProductModel.EventLogs[x].Message);
                 }
                 // Check External Processes
-                for (int xx = 0; xx < WizardStatics.GENERATOR.ProductModel.ExternalProcesses.Count; xx++)
+                for (int i = 0; i < WizardStatics.GENERATOR.ProductModel.ExternalProcesses.Count; i++)
                 {
-                    AddToMessage(WizardStatics.GENERATOR.ProductModel.ExternalProcesses[xx].Message);
+                    AddToMessage(WizardStatics.GENERATOR.ProductModel.ExternalProcesses[i].Message);
                 }
                 // Check File Copy Processes
-                for (int xxx = 0; xxx < WizardStatics.GENERATOR.ProductModel.FileCopyProcesses.Count; xxx++)
+                for (int i = 0; i < WizardStatics.GENERATOR.ProductModel.FileCopyProcesses.Count; i++)
                 {
-                    AddToMessage(WizardStatics.GENERATOR.ProductModel.FileCopyProcesses[xxx].Message);
+                    AddToMessage(WizardStatics.GENERATOR.ProductModel.FileCopyProcesses[i].Message);
                 }
                 // Check Custom Tasks
-                for (int xxxx = 0; xxxx < WizardStatics.GENERATOR.ProductModel.CustomTasks.Count; xxxx++)
+                for (int i = 0; i < WizardStatics.GENERATOR.ProductModel.CustomTasks.Count; i++)
                 {
-                    AddToMessage(WizardStatics.GENERATOR.ProductModel.CustomTasks[xxxx].Message);
+                    AddToMessage(WizardStatics.GENERATOR.ProductModel.CustomTasks[i].Message);
                 }
             }
             catch { }

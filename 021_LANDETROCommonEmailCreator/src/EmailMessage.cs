@@ -113,8 +113,8 @@ namespace LANDETRO.Common.EmailCreator
                     htmlTextMsg.SetHeader("Content-Transfer-Encoding", "quoted-printable");
                     IStream htmlTextStream = (IStream)htmlTextMsg.GetData();
                     // The bytes are UTF-8, matching the charset in the part's content type.
-                    Byte[] bbb = System.Text.Encoding.UTF8.GetBytes(htmlText);
-                    htmlTextStream.Write(bbb, bbb.Length, IntPtr.Zero);
+                    Byte[] htmlBytes = System.Text.Encoding.UTF8.GetBytes(htmlText);
+                    htmlTextStream.Write(htmlBytes, htmlBytes.Length, IntPtr.Zero);
                     // Commit runs before the release, so the written bytes are in the part when
                     // the stream is let go.
                     htmlTextStream.Commit(0);
@@ -126,8 +126,8 @@ namespace LANDETRO.Common.EmailCreator
                     IMimeEntity utfTextMsg = alternativeMsg.AddBodyPart("text/plain; charset=\"utf-8\"");
                     utfTextMsg.SetHeader("Content-Transfer-Encoding", "quoted-printable");
                     IStream utfTextStream = (IStream)utfTextMsg.GetData();
-                    Byte[] aaa = System.Text.Encoding.UTF8.GetBytes(plainText);
-                    utfTextStream.Write(aaa, aaa.Length, IntPtr.Zero);
+                    Byte[] plainTextBytes = System.Text.Encoding.UTF8.GetBytes(plainText);
+                    utfTextStream.Write(plainTextBytes, plainTextBytes.Length, IntPtr.Zero);
 
                     utfTextStream.Commit(0);
                     if (Marshal.IsComObject(utfTextStream)) Marshal.ReleaseComObject(utfTextStream);

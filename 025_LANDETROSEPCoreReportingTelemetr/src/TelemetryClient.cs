@@ -99,9 +99,9 @@ namespace LANDETRO.SEP.Core.Reporting.Telemetry
         {
             IEnumerable<string> tenantNames = Enumerable.Empty<string>();
 
-            using (var telemetryClient = new SEPClient<IProvisioning, SEPFormsInspector>(Authentication.UserPasswordClaimAuthentication))
+            using (var provisioningClient = new SEPClient<IProvisioning, SEPFormsInspector>(Authentication.UserPasswordClaimAuthentication))
             {
-                tenantNames = telemetryClient.Client.GetTenantNames();
+                tenantNames = provisioningClient.Client.GetTenantNames();
             }
 
             return tenantNames;

@@ -261,10 +261,10 @@ namespace LANDETRO.SEP.Store.Core
                         // The device set is fetched from CsCache once per group with the same
                         // tenantName. A null result, or a null device list for a group, is skipped
                         // so that group contributes no names.
-                        CSDevices j = CsCache.GetDevices(tenantName);
-                        if (j != null)
+                        CSDevices tenantDevices = CsCache.GetDevices(tenantName);
+                        if (tenantDevices != null)
                         {
-                            var d = j.GetDevicesForGroup(g);
+                            var d = tenantDevices.GetDevicesForGroup(g);
                             if (d != null)
                             {
                                 devices.AddRange(d.Select(device => device.FriendlyName));

@@ -1048,7 +1048,7 @@ namespace LANDETRO.SEP.Installation.UI
                 if (componentsModel.InstallPlatform)
                 {
                     string AppCmd = Environment.GetEnvironmentVariable("SystemRoot") + "\\System32\\inetsrv\\appcmd.exe";
-                    string[] strArray1 = new string[5]
+                    string[] sectionsToUnlock = new string[5]
                     {
                         "handlers",
                         "windowsAuthentication",
@@ -1062,14 +1062,14 @@ namespace LANDETRO.SEP.Installation.UI
                     if (InstallationHelper.Wow64DisableWow64FsRedirection(ref ptr))
                     {
 
-                        for (int index = 0; index < strArray1.Length; ++index)
+                        for (int index = 0; index < sectionsToUnlock.Length; ++index)
                         {
                             using (Process process = new Process())
                             {
                                 process.StartInfo = new ProcessStartInfo()
                                 {
                                     UseShellExecute = false,
-                                    Arguments = " unlock config /section:" + strArray1[index],
+                                    Arguments = " unlock config /section:" + sectionsToUnlock[index],
                                     FileName = AppCmd,
                                     WindowStyle = ProcessWindowStyle.Maximized,
                                     CreateNoWindow = true,

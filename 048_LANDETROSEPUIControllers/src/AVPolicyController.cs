@@ -35,8 +35,8 @@ namespace LANDETRO.SEP.UI.Controllers
                 // need IsUserAllowedToViewGroups.
                 if (grpGuid.Equals(GroupsHelper.UnClassifiedGroupID,StringComparison.InvariantCultureIgnoreCase) || PermissionsHelper.IsUserAllowedToViewGroups(grpGuid))
                 {
-                    string modifyOn = string.Empty;                    
-                    return Json(new { Result = JSON_OK, SettingsModel = AVHelper.GetPolicyModelSettingsForGrp(grpGuid, out modifyOn) }, JsonRequestBehavior.AllowGet);
+                    string groupName = string.Empty;                    
+                    return Json(new { Result = JSON_OK, SettingsModel = AVHelper.GetPolicyModelSettingsForGrp(grpGuid, out groupName) }, JsonRequestBehavior.AllowGet);
                 }
                 return Json(new { Result = JSON_FAILED, ErrorCode="ACCESS_DENIED"}, JsonRequestBehavior.AllowGet);
             });
@@ -68,10 +68,10 @@ namespace LANDETRO.SEP.UI.Controllers
                 {
                     throw new UIInternalException("AccessDenied");
                 }
-                string modifyOn = string.Empty;
-                // The modification value returned from the helper becomes the file name prefix,
+                string groupName = string.Empty;
+                // The group name returned from the helper becomes the file name prefix,
                 // followed by "_AvPolicy.xml".
-                return new XmlResult(AVHelper.GetPolicyModelSettingsForGrp(grpGuid, out modifyOn), String.Concat(modifyOn,"_AvPolicy.xml"));
+                return new XmlResult(AVHelper.GetPolicyModelSettingsForGrp(grpGuid, out groupName), String.Concat(groupName,"_AvPolicy.xml"));
             });
         }
 
@@ -117,10 +117,10 @@ namespace LANDETRO.SEP.UI.Controllers
                 {
                     throw new UIInternalException("AccessDenied");
                 }
-                string modifyOn = string.Empty;
+                string groupName = string.Empty;
                 // Exports only the exclusion list of the policy; the file name ends in
                 // "_AvPolicyExcLst.xml".
-                return new XmlResult(AVHelper.GetPolicyModelSettingsForGrp(grpGuid, out modifyOn).CustomExclusionList, String.Concat(modifyOn,"_AvPolicyExcLst.xml"));
+                return new XmlResult(AVHelper.GetPolicyModelSettingsForGrp(grpGuid, out groupName).CustomExclusionList, String.Concat(groupName,"_AvPolicyExcLst.xml"));
             });
         }
 

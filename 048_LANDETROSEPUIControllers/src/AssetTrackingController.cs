@@ -40,8 +40,8 @@ namespace LANDETRO.SEP.UI.Controllers
                 {
                     // Filled by the helper as an out argument and not used here; the download
                     // action in AVPolicyController uses it to build a file name.
-                    string modifyOn = string.Empty;
-                    return Json(new { Result = JSON_OK, SettingsModel = AssetTrackingHelper.GetPolicyModelSettingsForGrp(groupGuid, out modifyOn) }, JsonRequestBehavior.AllowGet);
+                    string groupName = string.Empty;
+                    return Json(new { Result = JSON_OK, SettingsModel = AssetTrackingHelper.GetPolicyModelSettingsForGrp(groupGuid, out groupName) }, JsonRequestBehavior.AllowGet);
                 }
                 return Json(new { Result = JSON_FAILED, ErrorCode = "ACCESS_DENIED" }, JsonRequestBehavior.AllowGet);
             });

@@ -263,8 +263,8 @@ namespace LANDETRO.SEP.UI.Controllers
         {
             return CallHandlingJsonException(() =>
             {
-                bool deviceNameValid = DiscoverAllDevices(ref groupGuid, ref deviceName);
-                JobManagerHelper.SendMessageToDevice(deviceName, message, deviceNameValid);                
+                bool allDevicesSelected = DiscoverAllDevices(ref groupGuid, ref deviceName);
+                JobManagerHelper.SendMessageToDevice(deviceName, message, allDevicesSelected);                
                 return Json(new { JSON_OK }, JsonRequestBehavior.AllowGet);
             });
         }
@@ -282,8 +282,8 @@ namespace LANDETRO.SEP.UI.Controllers
                 //NOTE! Small gotcha, if user has an old url with a session open someone can call Run or other actions on it if it is present in the url
                 ValidateToken();
 
-                bool deviceNameValid = DiscoverAllDevices(ref groupGuid, ref deviceName);
-                JobManagerHelper.ShutdownDevice(deviceName, time, deviceNameValid);                
+                bool allDevicesSelected = DiscoverAllDevices(ref groupGuid, ref deviceName);
+                JobManagerHelper.ShutdownDevice(deviceName, time, allDevicesSelected);                
                 return Json(new { JSON_OK }, JsonRequestBehavior.AllowGet);
             });
         }
@@ -308,8 +308,8 @@ namespace LANDETRO.SEP.UI.Controllers
         {
             return CallHandlingJsonException(() =>
             {
-                bool deviceNameValid = DiscoverAllDevices(ref groupGuid, ref deviceName);
-                JobManagerHelper.RebootDevice(deviceName, time, deviceNameValid);                
+                bool allDevicesSelected = DiscoverAllDevices(ref groupGuid, ref deviceName);
+                JobManagerHelper.RebootDevice(deviceName, time, allDevicesSelected);                
                 return Json(new { JSON_OK }, JsonRequestBehavior.AllowGet);
             });
         }
@@ -490,13 +490,13 @@ namespace LANDETRO.SEP.UI.Controllers
                 groupGuid = new List<string>();
             }
 
-            bool deviceNameValid = (deviceName.Count == 1 && deviceName[0].StartsWith("*"));
-            if (!deviceNameValid)
+            bool allDevicesSelected = (deviceName.Count == 1 && deviceName[0].StartsWith("*"));
+            if (!allDevicesSelected)
             {
                 deviceName.AddRange(DevicesHelper.GetDevicesInGroups(groupGuid, groupGuidPredicate));                
             }
 
-            return deviceNameValid;
+            return allDevicesSelected;
         }
 
         /// <summary>

@@ -31,11 +31,11 @@ namespace LANDETRO.SEP.UI.Controllers
                 if (groupGuid.Equals(GroupsHelper.UnClassifiedGroupID, StringComparison.InvariantCultureIgnoreCase)
                     || PermissionsHelper.IsUserAllowedToViewGroups(groupGuid))
                 {
-                    string appliedPolicyGuid = "";
+                    string groupName = "";
                     return Json(new
                     {
                         Result = JSON_OK,
-                        Record = EndPointControlHelper.GetPolicyModelSettingsForGrp(groupGuid, out appliedPolicyGuid)
+                        Record = EndPointControlHelper.GetPolicyModelSettingsForGrp(groupGuid, out groupName)
                     }, JsonRequestBehavior.AllowGet);
                 }
                 
@@ -93,10 +93,10 @@ namespace LANDETRO.SEP.UI.Controllers
                     throw new UIInternalException("AccessDenied");
                 }
 
-                string appliedPolicyGuid = "";
-                var model = EndPointControlHelper.GetPolicyModelSettingsForGrp(groupGuid, out appliedPolicyGuid);
+                string groupName = "";
+                var model = EndPointControlHelper.GetPolicyModelSettingsForGrp(groupGuid, out groupName);
                 model.AllFileTypes = null;
-                return new XmlResult(model, appliedPolicyGuid + "_EcPolicy.xml");
+                return new XmlResult(model, groupName + "_EcPolicy.xml");
             });
         }
 
@@ -160,10 +160,10 @@ namespace LANDETRO.SEP.UI.Controllers
                     throw new UIInternalException("AccessDenied");
                 }
 
-                var policySettings = EndPointControlHelper.GetPolicyModelSettingsForGrp(groupGuid, out string appliedPolicyGuid);
+                var policySettings = EndPointControlHelper.GetPolicyModelSettingsForGrp(groupGuid, out string groupName);
                 var policyRule = policySettings.PolicyRules.Find(r => r.Guid.Equals(policyRuleGuid, StringComparison.CurrentCultureIgnoreCase));
                 return new XmlResult(downloadBlacklist ? policyRule.CustomBlacklistedExceptions : policyRule.CustomWhitelistedExceptions,
-                        appliedPolicyGuid + (downloadBlacklist ? "_EcPolicyCustomBlacklist.xml" : "_EcPolicyCustomWhitelist.xml"));
+                        groupName + (downloadBlacklist ? "_EcPolicyCustomBlacklist.xml" : "_EcPolicyCustomWhitelist.xml"));
             });
         }
 

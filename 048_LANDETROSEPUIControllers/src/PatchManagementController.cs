@@ -34,11 +34,11 @@ namespace LANDETRO.SEP.UI.Controllers
                 if (grpGuid.Equals(GroupsHelper.UnClassifiedGroupID, StringComparison.InvariantCultureIgnoreCase) ||
                     PermissionsHelper.IsUserAllowedToViewGroups(grpGuid))
                 {
-                    string serReason;
+                    string groupName;
                     return Json(new
                     {
                         status = JSON_OK,
-                        data = PatchMgmtHelper.GetPolicyModelSettingsForGrp(grpGuid, out serReason)
+                        data = PatchMgmtHelper.GetPolicyModelSettingsForGrp(grpGuid, out groupName)
                     }, JsonRequestBehavior.AllowGet);
                 }
                 else
@@ -72,8 +72,8 @@ namespace LANDETRO.SEP.UI.Controllers
             {
                 if (PermissionsHelper.IsUserAllowedToViewGroups(grpGuid))
                 {
-                    string serReason;
-                    return new XmlResult(PatchMgmtHelper.GetPolicyModelSettingsForGrp(grpGuid, out serReason), serReason + "_pmpolicy.xml");
+                    string groupName;
+                    return new XmlResult(PatchMgmtHelper.GetPolicyModelSettingsForGrp(grpGuid, out groupName), groupName + "_pmpolicy.xml");
                 }
                 else
                 {

@@ -212,21 +212,21 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal
                                 context.RemoveEntity<AntivirusExclusionEntry>(av, false);
                             });
 
-                            foreach (var approval in device.AvExclusionEntries)
+                            foreach (var exclusion in device.AvExclusionEntries)
                             {
                                 // Exclusions are matched by path, ignoring case, so an edited
                                 // entry updates the stored row instead of being added again.
-                                var existingApproval = existing.AvExclusionEntries.FirstOrDefault(
+                                var existingExclusion = existing.AvExclusionEntries.FirstOrDefault(
                                     av =>
-                                    av.Path.Equals(approval.Path, StringComparison.InvariantCultureIgnoreCase));
+                                    av.Path.Equals(exclusion.Path, StringComparison.InvariantCultureIgnoreCase));
 
-                                if (existingApproval != null)
+                                if (existingExclusion != null)
                                 {
-                                    context.UpdateNavigationProperty<LANDETRO.SEP.Core.ConfigurationService.Base.AntivirusExclusionEntry>(existingApproval, approval);
+                                    context.UpdateNavigationProperty<LANDETRO.SEP.Core.ConfigurationService.Base.AntivirusExclusionEntry>(existingExclusion, exclusion);
                                 }
                                 else if (existing.AvExclusionEntries != null)
                                 {
-                                    existing.AvExclusionEntries.Add(approval);
+                                    existing.AvExclusionEntries.Add(exclusion);
                                 }
                             }
                         }

@@ -343,22 +343,22 @@ namespace LANDETRO.SEP.Store.Telemetry
             };
 
             // The owners sequence is enumerated twice, once in the loop and once by Count().
-            IEnumerable<string> notifications = notificationStore.GetAllNotificationOwners(tenantName);
+            IEnumerable<string> owners = notificationStore.GetAllNotificationOwners(tenantName);
             var deletedCount = 0;
             var readCount = 0;
             var unReadCount = 0;
             // Each owner costs three service calls, one per filter; totals are summed across
             // owners.
-            foreach (var notification in notifications)
+            foreach (var owner in owners)
             {
-                deletedCount += notificationStore.GetNotificationCount(tenantName, deletedFilter, notification);
-                readCount += notificationStore.GetNotificationCount(tenantName, readFilter, notification);
-                unReadCount += notificationStore.GetNotificationCount(tenantName, unreadFilter, notification);
+                deletedCount += notificationStore.GetNotificationCount(tenantName, deletedFilter, owner);
+                readCount += notificationStore.GetNotificationCount(tenantName, readFilter, owner);
+                unReadCount += notificationStore.GetNotificationCount(tenantName, unreadFilter, owner);
             }
 
             // Unique notifications are fetched per tenant rather than per owner.
             var uniqueCount = notificationStore.GetUniqueNotificationsCreated(tenantName);
-            telemetryBlock.PropertyBag.Add("Notifications/Owners", notifications.Count());
+            telemetryBlock.PropertyBag.Add("Notifications/Owners", owners.Count());
             telemetryBlock.PropertyBag.Add("Notifications/TotalDeleted", deletedCount);
             telemetryBlock.PropertyBag.Add("Notifications/TotalRead", readCount);
             telemetryBlock.PropertyBag.Add("Notifications/TotalUnRead", unReadCount);

@@ -160,28 +160,26 @@ namespace LANDETRO.SEP.Core.ConfigurationService
                             foreach (var dbRelation in relations)
                             {
                                 // Persist if any policies are added
-                                var deleted = new List<Policy>(groupPolicies.Value.Where(p => p.ServiceType == dbRelation.ServiceType && !dbRelation.Policies.Contains(p) ) );
+                                var addedPolicies = new List<Policy>(groupPolicies.Value.Where(p => p.ServiceType == dbRelation.ServiceType && !dbRelation.Policies.Contains(p) ) );
 
-                                // Despite its name, this list holds request policies of this
-                                // ServiceType that the stored relation does not contain, so they
-                                // are reported as added. Contains relies on Policy's equality.
-                                if (deleted.Count > 0)
+                                // Contains relies on Policy's equality.
+                                if (addedPolicies.Count > 0)
                                 {
-                                    deleted.ForEach(np => np.TenantName = tenantName);
-                                    newPem.Add(new KeyValuePair<string, List<Policy>>(groupPolicies.Key, deleted));
+                                    addedPolicies.ForEach(np => np.TenantName = tenantName);
+                                    newPem.Add(new KeyValuePair<string, List<Policy>>(groupPolicies.Key, addedPolicies));
                                 }
 
                                 // Persist if any policies are deleted
                                 var newPolicyList = groupPolicies.Value.Where(a => a.ServiceType == dbRelation.ServiceType).ToList();
-                                var added1        = new List<Policy>();
+                                var removedPolicies = new List<Policy>();
                                 // Stored policies of this ServiceType that are missing from the
                                 // request are reported as removed. Only their Guids are kept.
-                                added1            = new List<Policy>(dbRelation.Policies.Where(p => p.ServiceType == dbRelation.ServiceType && !newPolicyList.Contains(p)));
+                                removedPolicies = new List<Policy>(dbRelation.Policies.Where(p => p.ServiceType == dbRelation.ServiceType && !newPolicyList.Contains(p)));
 
-                                if (added1.Count > 0)
+                                if (removedPolicies.Count > 0)
                                 {
-                                    added1.ForEach(dp => dp.TenantName = tenantName);
-                                    deletedPem.Add(new KeyValuePair<string, List<string>>(groupPolicies.Key, added1.Select(p => p.Guid).ToList()));
+                                    removedPolicies.ForEach(dp => dp.TenantName = tenantName);
+                                    deletedPem.Add(new KeyValuePair<string, List<string>>(groupPolicies.Key, removedPolicies.Select(p => p.Guid).ToList()));
                                 }
                             }
                         }

@@ -105,12 +105,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Patch_Management
             return mypatchDate == otherPatchDate;
         }
 
-        /// <summary>
-        /// The parameters compare actions, not dates.
-        /// </summary>
-        private static bool AreActionsEqual(Policies.ApprovalAction mypatchDate, Policies.ApprovalAction otherPatchDate)
+        private static bool AreActionsEqual(Policies.ApprovalAction myAction, Policies.ApprovalAction otherAction)
         {
-            return mypatchDate == otherPatchDate;
+            return myAction == otherAction;
         }
     }
 }

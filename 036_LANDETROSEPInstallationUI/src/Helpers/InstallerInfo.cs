@@ -35,11 +35,11 @@ namespace LANDETRO.SEP.Installation.UI.Helpers
         private string _message = string.Empty;
 
         /// <summary>
-        /// Passes s straight to OnPropertiesChanged.
+        /// Passes propertyName straight to OnPropertiesChanged.
         /// </summary>
-        public void x(string s)
+        public void RaisePropertiesChanged(string propertyName)
         {
-            OnPropertiesChanged(s);
+            OnPropertiesChanged(propertyName);
         }
 
         public int Progress

@@ -709,17 +709,17 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Dal.Repositories
                 // Asset Tracking
                 foreach (var atp in relation.Policies.OfType<AssetTrackingPolicy>())
                 {
-                    var avpEntry = context.Entry(atp);
+                    var atpEntry = context.Entry(atp);
 
-                    avpEntry.Reference(p => p.Schedule).Load();
+                    atpEntry.Reference(p => p.Schedule).Load();
                 }
 
                 // End Point Control
                 foreach (var ecpp in relation.Policies.OfType<EndPointControlProtectionPolicy>())
                 {
-                    var avpEntry = context.Entry(ecpp);
+                    var ecppEntry = context.Entry(ecpp);
 
-                    avpEntry.Collection(p => p.PolicyRules).Load();
+                    ecppEntry.Collection(p => p.PolicyRules).Load();
                     foreach (var rule in ecpp.PolicyRules)
                     {
                         context.Entry(rule).Collection(u => u.PolicyUsers).Load();

@@ -98,25 +98,25 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                                             if (key != null)
                                             {
                                                 string tempStringAddress;
-                                                int temp;
-                                                int temp1;
-                                                string tempStringAddress1;
+                                                int hostStart;
+                                                int hostEnd;
+                                                string addressWithPlaceholder;
 
                                                 tempStringAddress = (string)key.GetValue("WebsiteAddress");
                                                 key.Close();
-                                                temp = tempStringAddress.IndexOf("://") + "://".Length;
-                                                temp1 = tempStringAddress.IndexOf("/", temp); 
-                                                if (temp1 < 0)
+                                                hostStart = tempStringAddress.IndexOf("://") + "://".Length;
+                                                hostEnd = tempStringAddress.IndexOf("/", hostStart); 
+                                                if (hostEnd < 0)
                                                 {
-                                                    temp1 = tempStringAddress.Length;
+                                                    hostEnd = tempStringAddress.Length;
                                                 }
-                                                tempStringAddress1 = tempStringAddress.Substring(0, temp);
-                                                tempStringAddress1 = tempStringAddress1 + "[HOSTNAME_PLACEHOLDER]" + tempStringAddress.Substring(temp1);
+                                                addressWithPlaceholder = tempStringAddress.Substring(0, hostStart);
+                                                addressWithPlaceholder = addressWithPlaceholder + "[HOSTNAME_PLACEHOLDER]" + tempStringAddress.Substring(hostEnd);
 
                                                 // Link form is base/tenant/Reports/GetReportFile
                                                 // with the report GUID and download=true.
                                                 string tempLink = string.Format("{0}/{1}/Reports/GetReportFile?reportGuid={2}&download=true",
-                                                                                    tempStringAddress1,
+                                                                                    addressWithPlaceholder,
                                                                                     reportCreationArgs.TenantName,
                                                                                     result.Guid);
                                                 Logger.Info("Report link: {0}.", Category, tempLink);
