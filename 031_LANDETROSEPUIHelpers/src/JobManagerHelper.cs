@@ -1457,7 +1457,7 @@ namespace LANDETRO.SEP.UI.Helpers
         /// <param name="deviceName">Device name to be filtered by the patch management permission.</param>
         /// <param name="devices">Non mandatory: CSDevices to do a search filter</param>
         /// <exception cref="Exceptions.UIInternalException">Exception thrown if user cannot do specified action for a device.</exception>
-        public static void ThrowExIfDeviceCanManagePM(string deviceName, CSDevices devices = null)
+        public static void ThrowExIfDeviceCannotManagePM(string deviceName, CSDevices devices = null)
         {
             if (devices == null)
             {
@@ -1474,7 +1474,7 @@ namespace LANDETRO.SEP.UI.Helpers
         /// <param name="deviceName">Device name to be filtered by the devices operations management permission.</param>
         /// <param name="devices">Non mandatory: CSDevices to do a search filter</param>
         /// <exception cref="Exceptions.UIInternalException">Exception thrown if user cannot do specified action for a device.</exception>
-        public static void ThrowExIfDeviceCanManageDevicesOps(string deviceName, CSDevices devices = null)
+        public static void ThrowExIfDeviceCannotManageDevicesOps(string deviceName, CSDevices devices = null)
         {
             if(devices == null)
             {
@@ -1519,7 +1519,7 @@ namespace LANDETRO.SEP.UI.Helpers
             }
 
             deviceNames.ForEach(device => {
-                ThrowExIfDeviceCanManageDevicesOps(device, devices);
+                ThrowExIfDeviceCannotManageDevicesOps(device, devices);
 
                 GlobalTryCatch(() =>
                 {
@@ -1568,7 +1568,7 @@ namespace LANDETRO.SEP.UI.Helpers
             int failedForDevices = 0;
 
             deviceNames.ForEach(device => {
-                ThrowExIfDeviceCanManageDevicesOps(device, devices);
+                ThrowExIfDeviceCannotManageDevicesOps(device, devices);
                 GlobalTryCatch(() =>
                 {
                     try
@@ -1609,7 +1609,7 @@ namespace LANDETRO.SEP.UI.Helpers
             }
 
             deviceNames.ForEach(device => {
-                ThrowExIfDeviceCanManageDevicesOps(device, devices);
+                ThrowExIfDeviceCannotManageDevicesOps(device, devices);
                 GlobalTryCatch(() =>
                 {
                     try
@@ -1661,7 +1661,7 @@ namespace LANDETRO.SEP.UI.Helpers
             }
 
             deviceNames.ForEach(device => {
-                ThrowExIfDeviceCanManageDevicesOps(device, devices);
+                ThrowExIfDeviceCannotManageDevicesOps(device, devices);
                 GlobalTryCatch(() =>
                 {
                     try
