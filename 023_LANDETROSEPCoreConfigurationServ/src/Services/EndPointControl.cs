@@ -56,8 +56,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Services
             string description, DeviceCategory category)
         {
             var exceptionList = isBlacklistEntry ? GlobalBlacklistedDevices : GlobalWhitelistedDevices;
-            var matchPath = exceptionList.Find(cee => cee.HardwareID.Equals(hardwareID, StringComparison.InvariantCultureIgnoreCase));
-            if (matchPath == null)
+            var matchingEntry = exceptionList.Find(cee => cee.HardwareID.Equals(hardwareID, StringComparison.InvariantCultureIgnoreCase));
+            if (matchingEntry == null)
             {
                 exceptionList.Add(new DeviceExceptionRow
                 {
@@ -70,7 +70,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Services
             }
             else
             {
-                matchPath.Description = description;
+                matchingEntry.Description = description;
             }
             EntityChanged = true;
         }
@@ -82,10 +82,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Services
         public void EditGlobalExceptionListEntry(bool isBlacklistEntry, String hardwareID, string description)
         {
             var exceptionList = isBlacklistEntry ? GlobalBlacklistedDevices : GlobalWhitelistedDevices;
-            var matchPath = exceptionList.Find(ex => ex.HardwareID.Equals(hardwareID, StringComparison.InvariantCultureIgnoreCase));
-            if (matchPath != null)
+            var matchingEntry = exceptionList.Find(ex => ex.HardwareID.Equals(hardwareID, StringComparison.InvariantCultureIgnoreCase));
+            if (matchingEntry != null)
             {
-                matchPath.Description = description;
+                matchingEntry.Description = description;
                 EntityChanged = true;
             }
         }
@@ -93,10 +93,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Services
         public void RemoveGlobalExceptionListEntry(bool isBlacklistEntry, String hardwareID)
         {
             var exceptionList = isBlacklistEntry ? GlobalBlacklistedDevices : GlobalWhitelistedDevices;
-            var matchPath = exceptionList.Find(ex => ex.HardwareID.Equals(hardwareID, StringComparison.InvariantCultureIgnoreCase));
-            if (matchPath != null)
+            var matchingEntry = exceptionList.Find(ex => ex.HardwareID.Equals(hardwareID, StringComparison.InvariantCultureIgnoreCase));
+            if (matchingEntry != null)
             {
-                exceptionList.Remove(matchPath);
+                exceptionList.Remove(matchingEntry);
                 EntityChanged = true;
             }
         }
