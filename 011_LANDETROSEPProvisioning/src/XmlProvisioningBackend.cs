@@ -38,7 +38,7 @@ namespace LANDETRO.SEP.Provisioning
         const string systemOu = "GFIVP_System";
         const string suGrp = "SuperUsers";
         const string suGrpDisplay = "Super Users";
-        const string ADMIN_PW = "<ADMIN_PASSWORD>";
+        static readonly string ADMIN_PW = ConfigurationManager.AppSettings["TenantAdminPassword"];
         EventWaitHandle dirtyFlag;
         DateTime loadedWriteTime;
         readonly string TENANT_FILENAME = "Tenants.xml";
@@ -901,9 +901,9 @@ namespace LANDETRO.SEP.Provisioning
 
 
 
-            // The admin account always gets the same fixed password. Its group membership is added
-            // only when the account is newly created, so an account that already existed keeps
-            // whatever membership it had.
+            // The admin account gets the password of the TenantAdminPassword setting. Its group
+            // membership is added only when the account is newly created, so an account that
+            // already existed keeps whatever membership it had.
             if (directoryHelper.AddUser(string.Format("Admin{0}", target.TenantName),
                                         string.Format("Administrator@{0}", target.TenantName),
                                         ADMIN_PW,

@@ -23,8 +23,9 @@ namespace Directory.Tests
         /// A tenant with the longest names allowed (15 and 20 characters) is stored with its
         /// directory objects: its OU, administrators group and administrator, and the super user in
         /// SuperUsers, which the tenant's administrators group holds, with the GUIDs and SIDs the domain
-        /// gives; the super user then signs in by account name; a second tenant of the same
-        /// name in other letter case is refused; deleting it removes the tenant and its OU.
+        /// gives; the administrator signs in with the configured password and the super user by
+        /// account name; a second tenant of the same name in other letter case is refused; deleting
+        /// it removes the tenant and its OU.
         /// </summary>
         [Fact]
         public void AddsListsAndDeletesATenant()
@@ -54,6 +55,12 @@ namespace Directory.Tests
             {
                 Assert.Equal(16, admin.Guid.ToByteArray().Length);
                 Assert.StartsWith("S-1-5-21-1000-2000-3000-", new SecurityIdentifier((byte[])admin.Properties["objectSid"].Value, 0).Value);
+            }
+
+            // The tenant's administrator signs in with the password of the host's settings.
+            using (var admin = new DirectoryEntry(Directory.LdapUrl, "Admin" + name, "Tenant!Adm1n"))
+            {
+                admin.RefreshCache();
             }
 
             // The tenant's super user signs in by account name.
