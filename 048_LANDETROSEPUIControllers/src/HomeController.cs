@@ -141,9 +141,7 @@ namespace LANDETRO.SEP.UI.Controllers
                     strLastUpdateDate = InstalledPackages.Updates[0].ReleaseDateString;
                     #endregion
                 }
-                // hasUpdatesAvailable carries the empty flag itself, so it is true when no updates
-                // are available; any client reading this field depends on that meaning.
-                return Json(new { result = JSON_OK, hasUpdatesAvailable = blnisAvailablePackageEmpty, lastUpdateDate = strLastUpdateDate, buildNumber = strCurrentVersion }, JsonRequestBehavior.AllowGet);
+                return Json(new { result = JSON_OK, hasUpdatesAvailable = !blnisAvailablePackageEmpty, lastUpdateDate = strLastUpdateDate, buildNumber = strCurrentVersion }, JsonRequestBehavior.AllowGet);
             });
         }
 

@@ -31,7 +31,23 @@ namespace WebConsole.Tests
             MariaDb.Create(Database);
             string csConfig = Path.Combine(Settings, "CsConfig.xml");
             File.WriteAllText(csConfig, Regex.Replace(File.ReadAllText(csConfig), "database=[^;<]*", "database=" + Database));
-            host = HostCopy.Start(folder, TimeSpan.FromMinutes(3));
+            // The platform-updates engine's folders, which ./start.sh sets for the host: the host copy takes them
+            // from this process as it starts.
+            Updates = Path.Combine(folder, "updates");
+            Directory.CreateDirectory(Updates);
+            string updates = Environment.GetEnvironmentVariable("UPDATERAPI_UPDATES_DIR");
+            string state = Environment.GetEnvironmentVariable("UPDATERAPI_STATE_DIR");
+            Environment.SetEnvironmentVariable("UPDATERAPI_UPDATES_DIR", Updates);
+            Environment.SetEnvironmentVariable("UPDATERAPI_STATE_DIR", Path.Combine(folder, "updater-state"));
+            try
+            {
+                host = HostCopy.Start(folder, TimeSpan.FromMinutes(3));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UPDATERAPI_UPDATES_DIR", updates);
+                Environment.SetEnvironmentVariable("UPDATERAPI_STATE_DIR", state);
+            }
             Site = new Site(Settings);
         }
 
@@ -46,6 +62,12 @@ namespace WebConsole.Tests
         public string Settings { get; }
 
         internal Site Site { get; }
+
+        /// <summary>
+        /// The folder the host's update engine finds new platform updates in (one "x.update" descriptor beside
+        /// its payload each).
+        /// </summary>
+        public string Updates { get; }
 
         /// <summary>
         /// Signs a directory user of scripts/ldap/sep.ldif in to the tenant sep.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Security.Principal;
 using System.Threading;
@@ -55,6 +56,35 @@ namespace WebConsole.Tests
             Assert.Equal("OK", widget["result"]);
             int devices = new RemoteConfiguration("sep", null).CSDevices.Devices.Count;
             Assert.Equal(devices, (int)widget["devicesGrouped"] + (int)widget["devicesNotGrouped"]);
+        }
+
+        /// <summary>
+        /// The updates widget says no platform update is available while the update engine has none, and that
+        /// one is once an update is published.
+        /// </summary>
+        [Fact]
+        public void TheUpdatesWidgetSaysWhetherThePlatformHasUpdatesAvailable()
+        {
+            console.SignIn("aadmin");
+
+            dynamic none = console.Post("Home/GetUpdatesWidgetData");
+            Assert.Equal("OK", none["result"]);
+            Assert.False((bool)none["hasUpdatesAvailable"]);
+
+            File.WriteAllBytes(Path.Combine(console.Updates, "hotfix101.bin"), new byte[] { 1, 2, 3 });
+            File.WriteAllText(Path.Combine(console.Updates, "hotfix101.bin.update"),
+                "product=Security\nsection=binaries\nname=Hotfix 1\npatch=101\nfile=hotfix101.bin\ndate=2026-11-30\nstatus=Important\ndescription=Fixes\n");
+            try
+            {
+                dynamic available = console.Post("Home/GetUpdatesWidgetData");
+                Assert.Equal("OK", available["result"]);
+                Assert.True((bool)available["hasUpdatesAvailable"]);
+            }
+            finally
+            {
+                File.Delete(Path.Combine(console.Updates, "hotfix101.bin.update"));
+                File.Delete(Path.Combine(console.Updates, "hotfix101.bin"));
+            }
         }
 
         [Fact]
