@@ -190,6 +190,7 @@ namespace LANDETRO.SEP.UI.Controllers
 
         [HttpPost]
         [AuthorizeAttribute]
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult SaveServiceSettings(AVServiceStatusModel svcStatModel)
         {
             // The cache is cleared before saving and outside the wrapper, so a failed save still

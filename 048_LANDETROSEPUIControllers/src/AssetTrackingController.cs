@@ -123,6 +123,7 @@ namespace LANDETRO.SEP.UI.Controllers
 
         [HttpPost]
         [AuthorizeAttribute]
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult SaveServiceSettings(ATServiceStatusModel svcStatModel)
         {
             // svcStatModel is dereferenced here, outside the exception wrapper, so a null model

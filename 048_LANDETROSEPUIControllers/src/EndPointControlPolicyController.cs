@@ -327,6 +327,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <param name="importedDictionaryFile">The file to import</param>
         /// <returns></returns>
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult ImportDictionaryTemplateFile(HttpPostedFileBase importedDictionaryFile)
         {
             return CallHandlingJsonException(() =>
@@ -345,6 +346,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// </summary>
         /// <param name="templateModel">The information about the Content Awareness template</param>
         /// <returns>bool as success status</returns>
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult CreateContentAwarenessTemplate(ContentTemplateCreationModel templateModel)
         {
             return CallHandlingJsonException(() =>
@@ -466,6 +468,7 @@ namespace LANDETRO.SEP.UI.Controllers
         /// <returns></returns>
         [Authorize]
         [HttpPost]
+        [ALRADEXAuthorize(UIPermissionType.ModifyGroups)]
         public ActionResult SaveServiceSettings(LANDETRO.SEP.UI.Models.Services.ECServiceStatusModel svcStatModel)
         {
             this.InvalidateCache();

@@ -134,7 +134,7 @@ namespace LANDETRO.SEP.UI.Controllers
             });
         }
 
-        [AuthorizeAttribute, HttpPost]
+        [AuthorizeAttribute, HttpPost, ALRADEXAuthorize(UIPermissionType.ModifyPolicySettings)]
         public ActionResult SaveServiceSettings(ServiceStatusModel svcStatModel)
         {
             InvalidateCache();

@@ -187,7 +187,8 @@ namespace WebConsole.Tests
         /// <summary>
         /// An operations role made in the console with ViewGroups and MoveDevices, assigned to the tenant
         /// administrator for the root group (with a platform role that keeps the roles open to them), lets them
-        /// view the groups and move devices there, and not add a group; taken out of the assignment through the
+        /// view the groups and move devices there, and not add a group, change a service's global settings or import
+        /// a content dictionary (which the administrator's fail-safe permissions allow); taken out of the assignment through the
         /// console, it grants neither from the next call on. The assignment and the roles are taken
         /// back from the configuration service afterwards, whatever the roles held before.
         /// </summary>
@@ -202,6 +203,7 @@ namespace WebConsole.Tests
             }
             console.SignIn("aadmin");
             console.OpenHomePage();
+            Assert.Equal("OK", console.Post("EndPointControlPolicy/ImportDictionaryTemplateFile")["Result"]);
             Assert.Equal("OK", console.Post("RolesPermissions/AddRole", "Name=" + name + "&RoleType=OperationsRole"
                 + "&Permissions.Index=ViewGroups&Permissions[ViewGroups].PermissionType=ViewGroups&Permissions.Index=MoveDevices&Permissions[MoveDevices].PermissionType=MoveDevices")["result"]);
             Assert.Equal("OK", console.Post("RolesPermissions/AddRole", "Name=" + name + "-platform&RoleType=PlatformRole"
@@ -224,6 +226,11 @@ namespace WebConsole.Tests
                 Assert.True(rootGroup["MoveDevsGroupAllowed"]);
                 Assert.False(rootGroup["AddGroupAllowed"]);
                 Assert.Equal("ACCESS_DENIED", console.Post("Groups/AddGroup", "grpName=" + name + "&parentGrpGuid=" + root)["Message"]);
+                foreach (string action in new[] { "EndPointControlPolicy/SaveServiceSettings", "AVPolicy/SaveServiceSettings", "AssetTracking/SaveServiceSettings",
+                    "PatchManagement/SaveServiceSettings", "EndPointControlPolicy/ImportDictionaryTemplateFile", "EndPointControlPolicy/CreateContentAwarenessTemplate" })
+                {
+                    Assert.Equal("Access to the this control is denied", console.Post(action, "jsonresult=true")["message"]);
+                }
 
                 Assert.Equal("OK", console.Post("RolesPermissions/RemoveRoleInAssignment", "objectGuid=" + aadmin + "&roleGuid=" + operations["Guid"])["result"]);
                 rootGroup = ((object[])console.Post("Groups/GetAllGroups"))[0];
