@@ -16,9 +16,9 @@ namespace LANDETRO.SEP.UI.Helpers
         private const string Category = "PermissionsHelper";
 
         /// <summary>
-        /// Returns true when the signed-in user is a superuser or holds any claim whose value
-        /// contains the permission name, compared case-insensitively. It is not tied to a group, so
-        /// a claim granted for one group is enough.
+        /// Returns true when the signed-in user is a superuser or holds a permission claim naming the
+        /// permission, compared case-insensitively. It is not tied to a group, so a claim granted for
+        /// one group is enough.
         /// </summary>
         public static bool IsUserAllowedPermissionType(UIPermissionType PermissionType)
         {
@@ -31,10 +31,9 @@ namespace LANDETRO.SEP.UI.Helpers
                 }
 
                 SEPPrincipal mainThreadPrincipal = Thread.CurrentPrincipal as SEPPrincipal;
-                // This is a substring match, not an equality check. A permission whose name
-                // appears inside another claim value also passes, and a claim carrying a group
-                // guid together with the name counts too.
-                if (mainThreadPrincipal != null && mainThreadPrincipal.Claims.ToList().FirstOrDefault(c => c.Value.ToString().ToLower().Contains(PermissionType.ToString().ToLower())) != null)
+                // A permission claim's value is the group guid and the permission name, tab-separated;
+                // the name must equal the permission's, and claims of other types (names, roles) don't count.
+                if (mainThreadPrincipal != null && mainThreadPrincipal.Claims.ToList().FirstOrDefault(c => c.Type == ClaimTypes.AuthorizationDecision && c.Value.Split('\t').Last().ToLower().Equals(PermissionType.ToString().ToLower())) != null)
                 {
                     return true;
                 }

@@ -1,5 +1,9 @@
 using System;
 using System.Linq;
+using System.Security.Claims;
+using System.Security.Principal;
+using System.Threading;
+using LANDETRO.SEP.Base;
 using LANDETRO.SEP.UI.Helpers;
 using LANDETRO.SEP.UI.Models.Settings.RolesPermissions;
 using Xunit;
@@ -31,6 +35,30 @@ namespace WebConsole.Tests
             Assert.Equal(new[] { "ConfigureSettings" }, platform.Permissions.Cast<cs_rbac_model.PlatformPermission>().Select(p => p.PermissionType.ToString()));
             Assert.Equal(new[] { "ViewGroups", "ManageAV" }, RolesAndPermissionsHelper.GetModel(operations).Permissions.Select(p => p.PermissionType.ToString()));
             Assert.Equal(new[] { "ConfigureSettings" }, RolesAndPermissionsHelper.GetModel(platform).Permissions.Select(p => p.PermissionType.ToString()));
+        }
+
+        /// <summary>
+        /// A user is granted the permissions their permission claims name, not one that their name's claim or
+        /// another permission's name holds.
+        /// </summary>
+        [Fact]
+        public void AUserHasThePermissionsTheirPermissionClaimsNameAndNoOther()
+        {
+            var identity = new SEPFormsIdentity(@"SEP\createreports", "Passw0rd!", "sep");
+            identity.AddClaim(new Claim(ClaimTypes.AuthorizationDecision, "g1\tModifyGroups"));
+            identity.AddClaim(new Claim(ClaimTypes.NameIdentifier, identity.Name));
+            IPrincipal previous = Thread.CurrentPrincipal;
+            Thread.CurrentPrincipal = new SEPPrincipal(identity);
+            try
+            {
+                Assert.True(PermissionsHelper.IsUserAllowedPermissionType(UIPermissionType.ModifyGroups));
+                Assert.False(PermissionsHelper.IsUserAllowedPermissionType(UIPermissionType.Modify));
+                Assert.False(PermissionsHelper.IsUserAllowedPermissionType(UIPermissionType.Create));
+            }
+            finally
+            {
+                Thread.CurrentPrincipal = previous;
+            }
         }
     }
 }
