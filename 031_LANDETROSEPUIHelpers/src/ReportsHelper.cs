@@ -1514,7 +1514,7 @@ namespace LANDETRO.SEP.UI.Helpers
 					EPCDetailedReportCardInfoModel epcDetailedReportCardInfoModel = repConfigData as EPCDetailedReportCardInfoModel;
 					if (epcDetailedReportCardInfoModel != null)
 					{
-						reportFilters = new EPCDetailedReportFilter(ReportType.HardwareDeviceInGroup, dateFrom, dateTo, loggedInGuid, epcDetailedReportCardInfoModel.DeviceNames);
+						reportFilters = new EPCDetailedReportFilter(ReportType.EPCDetailedReport, dateFrom, dateTo, loggedInGuid, epcDetailedReportCardInfoModel.DeviceNames);
 					}
 					break;
 				case ReportType.AllHardwareDevicesByDevice:

@@ -68,6 +68,34 @@ namespace WebConsole.Tests
         }
 
         /// <summary>
+        /// The report options the console posts for an endpoint control detailed report
+        /// (SaveReport_26) become a detailed report's filter over the chosen devices and dates.
+        /// </summary>
+        [Fact]
+        public void DetailedEndpointControlReportOptionsBecomeTheDetailedReportsFilter()
+        {
+            var options = new EPCDetailedReportCardInfoModel
+            {
+                Name = "Devices of the lab",
+                ReportTypeId = (int)ReportType.EPCDetailedReport,
+                DateFromLng = new DateTime(2024, 2, 1).Ticks,
+                DateToLng = new DateTime(2024, 2, 29).Ticks,
+            };
+            options.DeviceNames.Add("PC-01");
+            // The directory guid that the sign-in gives the console's forms identity.
+            var identity = new SEPFormsIdentity("operator", string.Empty, "Acme");
+            typeof(SEPFormsIdentity).GetField("objectGuid", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(identity, Guid.NewGuid().ToString());
+            Thread.CurrentPrincipal = new GenericPrincipal(identity, new string[0]);
+
+            var config = ReportsHelper.CreateReportConfigDataFromModel(options);
+
+            var filter = Assert.IsType<EPCDetailedReportFilter>(config.ReportFilters);
+            Assert.Equal(ReportType.EPCDetailedReport, filter.ReportType);
+            Assert.Equal(new[] { "PC-01" }, filter.DeviceHostNames);
+            Assert.Equal(new DateTime(2024, 2, 29), filter.ToDate);
+        }
+
+        /// <summary>
         /// Every report type the console saves (a SaveReport_N action) has one template in the
         /// site's Reports.xml: its tile posts to that action and names an options view whose form
         /// posts there too; the card of a new report is named from its template, and a type with
