@@ -707,7 +707,7 @@ namespace LANDETRO.SEP.Installation.UI
             {
                 string buildInfo;
                 using (var wc = new WebClient())
-                    buildInfo = wc.DownloadString("http://updates.example/alradex/ong_build.xml");
+                    buildInfo = wc.DownloadString("https://updates.example/alradex/ong_build.xml");
 
                 XmlDocument doc = new XmlDocument { XmlResolver = null };
                 doc.LoadXml(buildInfo);
