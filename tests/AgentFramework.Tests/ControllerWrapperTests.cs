@@ -94,6 +94,25 @@ namespace AgentFramework.Tests
             Assert.NotEmpty(fx.Agent.Operations.FetchedSettings[StandInAgent.AgentOperations.AntivirusService].settings);
         }
 
+        /// <summary>
+        /// The endpoint-control policy an agent is handed: each user's ports and device categories
+        /// all carry their priority.
+        /// </summary>
+        [Fact]
+        public void Endpoint_control_policy_gives_every_port_and_device_category_its_priority()
+        {
+            byte[] zipped = DefaultPolicyGenerator.DefaultEndPointControlPolicyRule.ConvertToPolicySettings().zippedconfig;
+            System.Xml.Linq.XDocument policy;
+            using (var archive = new System.IO.Compression.ZipArchive(new MemoryStream(zipped)))
+            using (Stream settings = archive.GetEntry("_PolicySettings.xml").Open())
+            {
+                policy = System.Xml.Linq.XDocument.Load(settings);
+            }
+            var user = policy.Root.Element("Policy").Element("Users").Elements("User").Single();
+            Assert.Equal(8, user.Element("Ports").Elements("Port").Count(p => (string)p.Attribute("priority") == "1"));
+            Assert.Equal(10, user.Element("DeviceCategories").Elements("Category").Count(c => (string)c.Attribute("priority") == "1"));
+        }
+
         [Fact]
         public async Task Operation_on_a_controller_that_is_not_connected_faults_with_ControllerNotAvailable()
         {

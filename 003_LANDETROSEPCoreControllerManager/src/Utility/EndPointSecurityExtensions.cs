@@ -155,7 +155,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
             Logger.Info("+++SetDeviceCategoryProperty() deviceCategory: {0}, accessLevel: {1}", CAT, deviceCategory.ToString(), accessLevel.ToString());
             controlledCategoryMap[(int)deviceCategory] = "1";
             ecPolicy.AddNewUserDeviceCategory(((int)deviceCategory).ToString());
-            ecPolicy.SetUserPortProperty("priority", "1");
+            ecPolicy.SetUserDeviceCategoryProperty("priority", "1");
 
             if (accessLevel == AccessLevel.Read || accessLevel == AccessLevel.Full || accessLevel == AccessLevel.Write)
                 ecPolicy.SetUserDeviceCategoryProperty("readAccess", "1");
