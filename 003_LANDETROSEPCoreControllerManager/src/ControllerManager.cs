@@ -875,10 +875,13 @@ namespace LANDETRO.SEP.Core.ControllerManager
         #region private Methods
         /// <summary>
         /// Only enabled state, port, protocol, the credentials flag, user name and password are
-        /// compared. Each difference is enough to report a change.
+        /// compared. Each difference is enough to report a change, and so is having no endpoint yet.
         /// </summary>
         private bool HaveCsSettingsChanged(ControllerEndpoint platformEndpoint, ControllerEndpoint myControllerEndpoint)
         {
+            if (myControllerEndpoint == null)
+                return true;
+
             if (platformEndpoint.Enabled != myControllerEndpoint.Enabled)
                 return true;
 
