@@ -38,7 +38,7 @@ namespace LANDETRO.SEP.Core.Reporting
 
         /// <summary>
         /// Holds every tenant's schedules after startup. It is read by the loop thread and changed
-        /// by the add, update and remove callbacks, and no lock is taken around either.
+        /// by the add, update and remove callbacks, each under _lock.
         /// </summary>
         readonly List<ScheduledReportConfigData> scheduledReports;
 
@@ -256,15 +256,23 @@ namespace LANDETRO.SEP.Core.Reporting
 
             // Get the report data for each tenant
             foreach (string tenantName in tenantNames)
-                scheduledReports.AddRange(reportingService.Client.GetAllReportScheduleConfigurations(tenantName));
+            {
+                // The service call stays outside _lock, so no callback waits on it.
+                var tenantSchedules = reportingService.Client.GetAllReportScheduleConfigurations(tenantName);
+                lock (_lock)
+                    scheduledReports.AddRange(tenantSchedules);
+            }
         }
         
         private void PerformReportScheduling()
         {
             Logger.Info("PerformReportScheduling ...", CAT);
 
-            // Works on a snapshot list, so the due reports are fixed before any sending starts.
-            List<ScheduledReportConfigData> reportReadyToGenerate = SelectReportsToGenerate(scheduledReports);
+            // Works on a snapshot list taken under _lock, so the due reports are fixed before any
+            // sending starts.
+            List<ScheduledReportConfigData> reportReadyToGenerate;
+            lock (_lock)
+                reportReadyToGenerate = SelectReportsToGenerate(scheduledReports);
 
             if (reportReadyToGenerate.Count > 0)
             {
@@ -371,7 +379,8 @@ namespace LANDETRO.SEP.Core.Reporting
                 {
                     Logger.Info(">> Scheduled Report with GUID {0} belonging to tenant {1} added to store.", CAT, eventArgs.ReportGuid, eventArgs.TenantName);
 
-                    scheduledReports.Add(scheduleConfiguration);
+                    lock (_lock)
+                        scheduledReports.Add(scheduleConfiguration);
 
                     Logger.Info("<< Scheduled Report with GUID {0} belonging to tenant {1} added to scheduled reports list.", CAT, eventArgs.ReportGuid, eventArgs.TenantName);
                 }
@@ -400,8 +409,9 @@ namespace LANDETRO.SEP.Core.Reporting
 
                     // Matches on both Guid and tenant. An existing entry is left as it is and is
                     // not replaced with the new data.
-                    if (scheduledReports.FirstOrDefault(schedule => schedule.ReportConfiguration.Guid == eventArgs.ReportGuid && schedule.ReportConfiguration.TenantName == eventArgs.TenantName) == null)
-                        scheduledReports.Add(scheduleConfiguration);
+                    lock (_lock)
+                        if (scheduledReports.FirstOrDefault(schedule => schedule.ReportConfiguration.Guid == eventArgs.ReportGuid && schedule.ReportConfiguration.TenantName == eventArgs.TenantName) == null)
+                            scheduledReports.Add(scheduleConfiguration);
 
                     Logger.Info("<< Scheduled Report with GUID {0} belonging to tenant {1} added to scheduled reports list.", CAT, eventArgs.ReportGuid, eventArgs.TenantName);
 
@@ -427,7 +437,8 @@ namespace LANDETRO.SEP.Core.Reporting
                 Logger.Info(">> Scheduled Report with GUID {0} belonging to tenant {1} deleted from the store.", CAT, eventArgs.ReportGuid, eventArgs.TenantName);
 
                 // Removes every schedule with this Guid and tenant, including duplicates.
-                scheduledReports.RemoveAll(reportSchedule => reportSchedule.ReportConfiguration.Guid == eventArgs.ReportGuid && reportSchedule.ReportConfiguration.TenantName == eventArgs.TenantName);
+                lock (_lock)
+                    scheduledReports.RemoveAll(reportSchedule => reportSchedule.ReportConfiguration.Guid == eventArgs.ReportGuid && reportSchedule.ReportConfiguration.TenantName == eventArgs.TenantName);
 
                 Logger.Info("<< Scheduled Report with GUID {0} belonging to tenant {1} deleted from the scheduled reports list.", CAT, eventArgs.ReportGuid, eventArgs.TenantName);
             }
