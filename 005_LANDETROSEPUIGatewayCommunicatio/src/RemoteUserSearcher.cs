@@ -33,7 +33,6 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
 
         public List<User> SearchForUser(string pattern)
         {
-            // The null and 1 arguments are passed through to RemoteFuncCall unchanged.
             return SingletonManagement.RemoteFuncCall<List<User>>(delegate
             {
                 using (SEPClient<IUserSearcher, SEPFormsInspector> proxy = new SEPClient<IUserSearcher, SEPFormsInspector>(Authentication.Form))
@@ -41,7 +40,7 @@ namespace LANDETRO.SEP.UI.Gateway.Communication
                     // A new proxy is opened and disposed for each search.
                     return proxy.Client.SearchForUser(pattern).Result;
                 }
-            }, null, 1);
+            }, this.AuthenticateCallback, 1);
         }			
 		
 
