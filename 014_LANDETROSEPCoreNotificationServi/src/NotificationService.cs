@@ -455,7 +455,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
 
                     TestEmailResult submissionResult = new TestEmailResult();
 
-                    using (ManualResetEvent mre = new ManualResetEvent(true))
+                    using (ManualResetEvent mre = new ManualResetEvent(false))
                     {
                         // submit the test email
                         smtpTest.SendTestEmail(mailMessage, delegate(SMTPTestResult smtpTestResult, SMTPException smtpException)
