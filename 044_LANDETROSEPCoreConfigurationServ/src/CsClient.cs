@@ -526,10 +526,10 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
                                     devicesMoved.Add(new DeviceMove() { DeviceName = origDevice.FriendlyName, DeviceGuid = origDevice.Guid, NewGroup = modifiedDevice.ParentGuid, PreviousGroup = origDevice.ParentGuid });
                                 }
 
-                                // A name is collected when the cached AgentStatus is anything but
-                                // None and the incoming one is None. A device not already in the
+                                // A name is collected when the cached AgentStatus is None and the
+                                // incoming one is anything but None. A device not already in the
                                 // cache is never collected, because origDevice is null for it.
-                                if (origDevice.AgentStatus != AgentStatus.None && modifiedDevice.AgentStatus == AgentStatus.None)
+                                if (origDevice.AgentStatus == AgentStatus.None && modifiedDevice.AgentStatus != AgentStatus.None)
                                 {
                                     newlyInstalled.Add(origDevice.FriendlyName);
                                 }

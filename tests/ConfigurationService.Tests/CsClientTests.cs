@@ -172,6 +172,34 @@ namespace ConfigurationService.Tests
         }
 
         [Fact]
+        public void A_device_whose_agent_goes_from_none_to_installed_is_told_to_a_second_client_as_newly_installed()
+        {
+            Group group = NewGroup("Floor 3");
+            Device device = NewDevice(group.Guid);
+            device.AgentStatus = AgentStatus.None;
+            using (var client = new CsClient())
+            using (var watcher = new CsClient())
+            {
+                AddGroups(client, group);
+                CSDevices devices = client.GetDevices(Tenant);
+                devices.AddDevice(device);
+                client.SetDevices(Tenant, devices);
+
+                var installed = new ManualResetEventSlim();
+                AgentsInstalledArgs seen = null;
+                watcher.AgentsInstalled += (sender, e) => { seen = e; installed.Set(); };
+                Assert.Equal(AgentStatus.None, watcher.GetDevices(Tenant).FindDeviceByGuid(device.Guid).AgentStatus);
+
+                devices = client.GetDevices(Tenant);
+                devices.FindDeviceByGuid(device.Guid).AgentStatus = AgentStatus.Installed;
+                client.SetDevices(Tenant, devices);
+
+                Assert.True(installed.Wait(TimeSpan.FromSeconds(10)), "no AgentsInstalled on the second client");
+                Assert.Equal(device.FriendlyName, seen.NewlyInstalled.Single());
+            }
+        }
+
+        [Fact]
         public void A_group_policy_saved_through_the_client_is_read_back()
         {
             Group group = NewGroup("Workshop");
