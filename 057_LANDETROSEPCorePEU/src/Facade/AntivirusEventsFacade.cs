@@ -399,14 +399,14 @@ namespace LANDETRO.SEP.Core.PEU.Facade
         /// <param name="deviceName">Name of the device</param>
         private void SendNotificationOnScanningSystemRestart(string tenantName, string deviceName)
         {
-            // Unlike GetParentGuidForDevice, there is no null check here. If the device is not
-            // found, reading ParentGuid throws, and no catch in this method handles it.
+            // As in SendUserNotification, a device not in the cache still gets its notification,
+            // just without a group guid.
             Device device = this.PolicyCache.GetDevices(tenantName).FindDeviceByName(deviceName);
 
             var notificationParams = new Dictionary<string, string>();
             notificationParams.Add("[DEVICENAME]", deviceName);
             NotificationData data = new NotificationData(NotificationCategory.Information, NotificationSource.Server, notificationParams, NotificationDetail.UserBasedScanningSystemRestarted);
-            data.DeviceGroupGuid = device.ParentGuid;
+            data.DeviceGroupGuid = device?.ParentGuid ?? string.Empty;
             data.DeviceName = deviceName;
             NotificationServiceHelper.CreateNotification(data, tenantName);
         }
