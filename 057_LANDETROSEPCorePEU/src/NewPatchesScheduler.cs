@@ -200,7 +200,7 @@ namespace LANDETRO.SEP.Core.PEU
 
                         if (!groupScanTimers.ContainsKey(groupPolicyKey))
                         {
-                            groupScanTimers.Add(groupPolicyKey, CreatePolicyTimer(policy));
+                            groupScanTimers.Add(groupPolicyKey, CreatePolicyTimer(groupPolicyKey, policy));
                         }
                         else
                         {
@@ -257,12 +257,13 @@ namespace LANDETRO.SEP.Core.PEU
             }
         }
 
-        protected Timer CreatePolicyTimer(PatchManagementPolicy policy)
+        protected Timer CreatePolicyTimer(string groupPolicyKey, PatchManagementPolicy policy)
         {
             var nextDate = CalculateNextDate(policy);
 
-            // Fires daily at the policy's scan time, starting after the computed delay.
-            return new Timer(RunScan, null, nextDate, TimeSpan.FromDays(1));
+            // Fires daily at the policy's scan time, starting after the computed delay, and scans
+            // only the group and policy of its "groupGuid|policyGuid" key.
+            return new Timer(RunScan, groupPolicyKey, nextDate, TimeSpan.FromDays(1));
         }
 
         /// <summary>
@@ -306,8 +307,8 @@ namespace LANDETRO.SEP.Core.PEU
 
         /// <summary>
         /// For each device whose last scan predates the definitions for its recorded version, runs
-        /// every enabled policy of the group on it. One client is shared across all devices; an
-        /// exception stops the remaining devices in this group.
+        /// the given policy (the scan timer's own) on it if enabled. One client is shared across all
+        /// devices; an exception stops the remaining devices in this group.
         /// </summary>
         private void ProcessDevices(IEnumerable<string> devicesInGroup, string tenantName, PatchManagementPolicy[] groupPolicies)
         {
@@ -395,13 +396,16 @@ namespace LANDETRO.SEP.Core.PEU
                 // iterate patch management policies
                 foreach (var keyPolicyPair in policyCache.Value.GetAllPolicies<PatchManagementPolicy>())
                 {
-                    // Groups where no policy has immediate scanning enabled are skipped before any
-                    // device lookup.
-                    if (!keyPolicyPair.Value.Any(x => x.ImmediateScanOnNewDefs)) continue;
+                    // A policy's timer passes its "groupGuid|policyGuid" key: only that policy of
+                    // that group is taken.
+                    var groupPolicies = keyPolicyPair.Value.Where(x => keyPolicyPair.Key + "|" + x.Guid == (string)obj).ToArray();
 
-                    // The tenant is taken from the group's first policy, so all policies of a
-                    // group are assumed to share one tenant.
-                    var tenantName = keyPolicyPair.Value.First().TenantName;
+                    // Other groups, and a policy with immediate scanning disabled, are skipped before
+                    // any device lookup.
+                    if (!groupPolicies.Any(x => x.ImmediateScanOnNewDefs)) continue;
+
+                    // The tenant is taken from the timer's policy.
+                    var tenantName = groupPolicies.First().TenantName;
                     Logger.Info("PerformCheck: Retrieving all devices in group [{0}]", LoggingCategory, keyPolicyPair.Key);
                     var devicesInGroup = policyCache.Value.GetDevicesForGroup(keyPolicyPair.Key, tenantName);
 
@@ -412,7 +416,7 @@ namespace LANDETRO.SEP.Core.PEU
                         Logger.Info("PerformCheck: Retrieved devices with count of [{0}]", LoggingCategory,
                             devicesGuids.Count.ToString());
                         Logger.Info("PerformCheck: Iterating through all devices", LoggingCategory);
-                        ProcessDevices(devicesGuids, tenantName, keyPolicyPair.Value);  
+                        ProcessDevices(devicesGuids, tenantName, groupPolicies);  
                     }
                     else
                     {
@@ -511,7 +515,7 @@ namespace LANDETRO.SEP.Core.PEU
                                     // flag per policy.
                                     if (!groupScanTimers.ContainsKey(groupPolicyKey))
                                     {
-                                        groupScanTimers.Add(groupPolicyKey, CreatePolicyTimer(policy));
+                                        groupScanTimers.Add(groupPolicyKey, CreatePolicyTimer(groupPolicyKey, policy));
                                     }
                                 }
                             }

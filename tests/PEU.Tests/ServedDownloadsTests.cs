@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
@@ -6,6 +7,9 @@ using System.Linq;
 using System.Net;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using LANDETRO.SEP.Core.ConfigurationService.Base;
+using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.NotificationServices.Base;
 using LANDETRO.SEP.Core.PEU;
 using LANDETRO.SEP.Core.PEU.Base;
@@ -19,7 +23,8 @@ namespace PEU.Tests
     /// <summary>
     /// What the start script serves in place of the maker's message and update servers
     /// (stubs/VendorDownloads), read by the host's own readers: the custom messages by the
-    /// custom-message provider, the patch definitions' dates by NewPatchesScheduler.
+    /// custom-message provider, the patch definitions' dates by NewPatchesScheduler; and what the
+    /// scheduler's scan timer of a group's policy scans.
     /// </summary>
     public class ServedDownloadsTests
     {
@@ -94,6 +99,94 @@ namespace PEU.Tests
             Dictionary<string, DateTime> dates = new Definitions(new ServedFile()).Load();
 
             Assert.Equal(new DateTime(2026, 12, 1), Assert.Single(dates, d => d.Key == "LANSS12.0").Value);
+        }
+
+        /// <summary>A policy cache of the given patch policies per group; records the groups whose devices are asked for (none are there).</summary>
+        private sealed class GroupPolicies : RealProxy
+        {
+            private readonly Dictionary<string, PatchManagementPolicy[]> policies;
+
+            public GroupPolicies(Dictionary<string, PatchManagementPolicy[]> policies)
+                : base(typeof(IPolicyCache))
+            {
+                this.policies = policies;
+            }
+
+            public BlockingCollection<string> AskedGroups { get; } = new BlockingCollection<string>();
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object result = null;
+                if (call.MethodName == "GetAllPolicies")
+                {
+                    result = policies;
+                }
+                else if (call.MethodName == "GetDevicesForGroup")
+                {
+                    AskedGroups.Add((string)call.InArgs[0]);
+                    result = new List<Device>();
+                }
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private sealed class ScanTimers : NewPatchesScheduler
+        {
+            public ScanTimers(GroupPolicies cache, Dictionary<string, PatchManagementPolicy[]> policies)
+                : base((IPolicyCache)cache.GetTransparentProxy(), null)
+            {
+                InitializeGroupScanTimers(policies);
+            }
+
+            /// <summary>Fires the timer of the group's policy now, and no other.</summary>
+            public void FireNow(string groupGuid, string policyGuid)
+            {
+                groupScanTimers[groupGuid + "|" + policyGuid].Change(0, Timeout.Infinite);
+            }
+
+            public void StopTimers()
+            {
+                groupScanTimers.Values.ToList().ForEach(timer => timer.Dispose());
+            }
+        }
+
+        [Fact]
+        public void ScanTimerOfAGroupsPolicyScansThatGroupAlone()
+        {
+            // Two groups, each with a policy that scans on new definitions at the day's last tick.
+            Func<string, PatchManagementPolicy> policy = guid => new PatchManagementPolicy
+            {
+                Guid = guid, TenantName = "sep", ImmediateScanOnNewDefs = true, ImmediateScanTime = new TimeSpan(TimeSpan.TicksPerDay - 1)
+            };
+            var policies = new Dictionary<string, PatchManagementPolicy[]>
+            {
+                { "group-b", new[] { policy("policy-b") } },
+                { "group-a", new[] { policy("policy-a") } },
+            };
+            var cache = new GroupPolicies(policies);
+            var scheduler = new ScanTimers(cache, policies);
+            try
+            {
+                scheduler.FireNow("group-a", "policy-a");
+
+                // The groups are scanned in turn: any other group would be asked for before group-a.
+                var asked = new List<string>();
+                string group;
+                while (cache.AskedGroups.TryTake(out group, TimeSpan.FromSeconds(30)))
+                {
+                    asked.Add(group);
+                    if (group == "group-a")
+                    {
+                        break;
+                    }
+                }
+                Assert.Equal(new[] { "group-a" }, asked);
+            }
+            finally
+            {
+                scheduler.StopTimers();
+            }
         }
     }
 }
