@@ -8,6 +8,7 @@ using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.ConfigurationService.Client;
 using LANDETRO.SEP.Core.NotificationServices.Base;
 using LANDETRO.SEP.Store.API;
+using LANDETRO.SEP.Store.Base.Data.EndpointControl;
 using LANDETRO.SEP.Store.Base.Data.Antivirus.Filters;
 using LANDETRO.SEP.UI.Helpers;
 using LANDETRO.SEP.WCF.Client;
@@ -111,6 +112,58 @@ namespace AgentFramework.Tests
                     .Any(a => Directory.GetFiles(folder).Any(f => Path.GetFileName(f) == a.Description) && a.DeviceName == "USB"), 30),
                     "the device alert was not stored");
             }
+        }
+
+        /// <summary>
+        /// The agent's endpoint-control logs of a full access allowed and one denied are stored as
+        /// device access alerts, the allowed one as allowed and the denied one as blocked.
+        /// </summary>
+        [Fact]
+        public void Device_access_logs_are_stored_as_allowed_or_blocked()
+        {
+            string allowed = Path.Combine(folder, "allowed"), denied = Path.Combine(folder, "denied");
+            var logs = new IntegratorEndPointSecurity.AgentLogs();
+            logs.entries.Add(AccessLog(allowed, IntegratorEndPointSecurity.AgentLogsEntry.MessageType.FullAccessAlowed));
+            logs.entries.Add(AccessLog(denied, IntegratorEndPointSecurity.AgentLogsEntry.MessageType.FullAccessDenied));
+            using (var store = new SEPClient<IEndpointControlStore, SEPFormsInspector>(Authentication.System))
+            {
+                var alerts = new System.Collections.Generic.List<DeviceAccessAlert>();
+                Assert.True(ControllerManagerHost.Eventually(() =>
+                {
+                    fx.Agent.SendAgentRequest(3, AgentOperations.EndPointSecurityService, 3, fx.Agent.Operations.AgentId, ControllerManagerHost.AgentName, global::AgentFramework.ProtoBufDataSerializer.Serialize(logs));
+                    return ControllerManagerHost.Eventually(() =>
+                    {
+                        alerts = store.Client.GetAllAlerts(Tenant).Where(a => a.FilePath == allowed || a.FilePath == denied).ToList();
+                        return alerts.Any(a => a.FilePath == allowed) && alerts.Any(a => a.FilePath == denied);
+                    }, 20);
+                }, 240), "the device access alerts were not stored");
+                Assert.All(alerts, a => Assert.Equal(a.FilePath == allowed ? AccessStatus.Allow : AccessStatus.Block, a.Status));
+            }
+        }
+
+        private static IntegratorEndPointSecurity.AgentLogsEntry AccessLog(string file, IntegratorEndPointSecurity.AgentLogsEntry.MessageType type)
+        {
+            return new IntegratorEndPointSecurity.AgentLogsEntry()
+            {
+                computerName = ControllerManagerHost.AgentName,
+                messageTimestamp = DateTime.Now.ToOADate(),
+                messageType = type,
+                requestedAccess = 3,
+                destination = IntegratorEndPointSecurity.AgentLogsEntry.Destination.DatabaseAndAlerting,
+                userName = Environment.UserName,
+                devicePath = file,
+                applicationName = "",
+                deviceClassName = "USB",
+                deviceClassDescription = "Storage device",
+                categoryName = IntegratorEndPointSecurity.AgentLogsEntry.DeviceCategory.StorageDevices,
+                deviceDescription = Path.GetFileName(file),
+                connectivityPort = IntegratorEndPointSecurity.AgentLogsEntry.DevicePort.USB,
+                productVendorName = "",
+                productId = "",
+                productSerial = "",
+                productName = Path.GetFileName(file),
+                policyGuid = ""
+            };
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 ProductId = evt.ProductId,
                 RequestedAccess = evt.RequestedAccess,
                 Serial = evt.ProductSerial,
-                Status = ((int)evt.MessageType == (int)MessageType.DeniedAlert || (int)evt.MessageType == (int)MessageType.TrustedAlert) ? AccessStatus.Allow : AccessStatus.Block,
+                Status = ((int)evt.MessageType == (int)MessageType.TrustedAlert || (int)evt.MessageType == (int)MessageType.ReadOnlyAllowed || (int)evt.MessageType == (int)MessageType.FullAccessAlowed || (int)evt.MessageType == (int)MessageType.FileInjectionAllowed) ? AccessStatus.Allow : AccessStatus.Block,
                 SystemClass = evt.DeviceClassDescription,
                 UserName = evt.UserName,
                 VendorId = evt.ProductVendorName
