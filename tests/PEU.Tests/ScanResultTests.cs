@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using LANDETRO.SEP.Core.PEU.Base.PatchManagement;
+using LANDETRO.SEP.Core.PEU.Utility;
+using LANDETRO.SEP.Store.Base.Data;
 using Xunit;
 
 namespace PEU.Tests
@@ -66,6 +68,29 @@ namespace PEU.Tests
             DataScanHostTablesTable table = host.Tables.Single();
             Assert.Equal("Software", table.Name);
             Assert.Equal(new[] { "Name:Editor", "Version:1.2" }, table.Record.Single().Field.Select(f => f.Name + ":" + f.Field));
+        }
+
+        /// <summary>
+        /// The host's asset tracking record, as the audit job stores it: each kind of network card in
+        /// its own list.
+        /// </summary>
+        [Fact]
+        public void AssetTrackingKeepsEachKindOfNetworkCardInItsOwnList()
+        {
+            // an audit lists every software table, most of them empty here
+            string tables = string.Concat(("SoftwareDetail SoftwareUpdate AntiPhishingSoftware AntispywareSoftware AntivirusSoftware BackupClientSoftware "
+                + "DataLossPreventionSoftware DeviceAccessControlSoftware DiskEncryptionSoftware FirewallSoftware HealthAgentSoftware InstantMessengerSoftware "
+                + "P2pSoftware PatchManagementSoftware UrlFilteringSoftware VirtualMachineSoftware VpnClientSoftware WebBrowserSoftware").Split(' ').Select(t => "<Table Name='" + t + "' />"));
+            string xml = ScanXml.Replace("<device_virtual>", "<device_software_enumerated><CardName>tap0</CardName></device_software_enumerated><device_virtual>")
+                .Replace("</Tables>", tables + "</Tables><ComputerSystem><FormFactor>0</FormFactor></ComputerSystem><apps_installed /><DisplayAdapters /><HardwareDevices /><StorageDevices />");
+            var data = (Data)new XmlSerializer(typeof(Data)).Deserialize(new StringReader(xml));
+
+            AssetTrackingHardware hardware = data.Scan.Single().hosts.Single().ConvertToAssetTrackingInfo("12.0").Hardware;
+
+            Assert.Equal("eth0", hardware.WiredPhysicalDevices.Single().CardName);
+            Assert.Equal("wlan0", hardware.WirelessPhysicalDevices.Single().CardName);
+            Assert.Equal("veth", hardware.VirtualDevices.Single().CardName);
+            Assert.Equal("tap0", hardware.EnumeratedSoftwareDevices.Single().CardName);
         }
     }
 }

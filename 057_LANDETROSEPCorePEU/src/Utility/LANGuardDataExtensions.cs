@@ -493,7 +493,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             assetInfo.Hardware.WiredPhysicalDevices.AddRange(GetDevices(host, 1));
             assetInfo.Hardware.WirelessPhysicalDevices.AddRange(GetDevices(host, 4));
             assetInfo.Hardware.VirtualDevices.AddRange(GetDevices(host, 2));
-            assetInfo.Hardware.EnumeratedSoftwareDevices.AddRange(GetDevices(host, 1));
+            assetInfo.Hardware.EnumeratedSoftwareDevices.AddRange(GetDevices(host, 3));
 
             // Computer system
             assetInfo.Hardware.ComputerSystem = host.ComputerSystem.ConvertToStore();
