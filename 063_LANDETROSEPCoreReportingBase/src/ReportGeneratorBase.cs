@@ -176,7 +176,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
                         // Ignored patches are never part of an all-statuses report.
                         if (status != PatchStatus.Ignored)
                         {
-                            filters.Add(ResolveSearchFilter(status));
+                            filters.Add(ResolveSearchFilter(AllStatuses));
                             var list = client.Client.GetPatchesByStatusForReporting(filters, status, this.ConfigurationData.TenantName, this.ConfigurationData.ReportFilters.ReportOriginatorGuid, this.ConfigurationData.ReportFilters.DeviceHostNames);
                             // A null result for one status is skipped, so the other statuses still
                             // contribute.

@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Security.Principal;
 using System.Text;
+using System.Threading;
 using LANDETRO.Common.WCF.Base;
+using LANDETRO.SEP.Core.DirectoryManagement.Base;
 using LANDETRO.SEP.Core.Reporting;
 using LANDETRO.SEP.Core.Reporting.Base;
 using LANDETRO.SEP.Core.Reporting.Base.WCF.ReportFilters.Antivirus;
@@ -151,6 +154,51 @@ namespace Reporting.Tests
             Assert.StartsWith("%PDF", text);
             Assert.Contains(first, text);
             Assert.Contains(second, text);
+        }
+
+        /// <summary>
+        /// An updates-by-device report of every status takes the patches found in its dates, whatever date
+        /// field its filter names: a patch found before them and scanned again within them is not listed.
+        /// </summary>
+        [Fact]
+        public void Updates_report_of_every_status_lists_the_patches_found_in_its_dates()
+        {
+            string foundBefore = "KB" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string foundNow = "KB" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            DateTime released = DateTime.UtcNow.Date;
+            Func<string, DateTime, PatchInfo> patch = (title, scanned) => new PatchInfo { Hostname = host.DeviceName, Title = title, Application = "Windows",
+                Vendor = "Microsoft", Status = PatchStatus.Missing, Date = released, ScanDate = scanned };
+            using (var patches = new SEPClient<IPatchReporting, SEPFormsInspector>(Authentication.System))
+            {
+                // The store keeps the date a patch was first found when a later scan finds it again.
+                patches.Client.AddPatchesInfo(ReportingHost.Tenant, new List<PatchInfo> { patch(foundBefore, DateTime.UtcNow.AddDays(-10)) }, true);
+                patches.Client.AddPatchesInfo(ReportingHost.Tenant, new List<PatchInfo> { patch(foundBefore, DateTime.UtcNow), patch(foundNow, DateTime.UtcNow) }, true);
+            }
+
+            string superUser;
+            using (var directory = new SEPClient<IDirectoryManagement, SEPFormsInspector>(Authentication.System))
+            {
+                superUser = directory.Client.GetPerson("ssuper", ReportingHost.Tenant).ObjectGuid;
+            }
+
+            ReportConfigData config = Config(ReportType.MissingUpdatesByDevice, new UpdatesByDeviceFilter(ReportType.MissingUpdatesByDevice, SearchDateField.ScanDate,
+                (PatchStatus)(-1), DateTime.UtcNow, DateTime.UtcNow, new[] { host.DeviceName }, superUser));
+            config.ReportFilters.ReportOriginatorGuid = superUser;
+            // The generator asks the patch store as the signed-in super user, as the console's user does.
+            List<string> listed;
+            IPrincipal principal = Thread.CurrentPrincipal;
+            Thread.CurrentPrincipal = new GenericPrincipal(new FormsIdentity("ssuper", "Passw0rd!", ReportingHost.Tenant), null);
+            try
+            {
+                listed = new PatchesByDeviceReportGenerator(config).GenerateReportInfo()[host.DeviceName].Select(p => p.Title).ToList();
+            }
+            finally
+            {
+                Thread.CurrentPrincipal = principal;
+            }
+
+            Assert.Contains(foundNow, listed);
+            Assert.DoesNotContain(foundBefore, listed);
         }
     }
 }
