@@ -213,9 +213,24 @@ namespace LANDETRO.SEP.Core.Reporting
                     }
                 }	
                 
-                // Called once, only after the client exists, because it reads reportingService. A
-                // failure here leaves the outer catch and ends the thread without scheduling.
-                GetAllScheduledReports();
+                // Called only after the client exists, because it reads reportingService. A failure
+                // here is retried every 10 seconds until the schedules are loaded or the plugin stops.
+                bool scheduledReportsLoaded = false;
+
+                while (!scheduledReportsLoaded && !stopRunningSchedule)
+                {
+                    try
+                    {
+                        GetAllScheduledReports();
+
+                        scheduledReportsLoaded = true;
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Warn("Scheduled reports could not be loaded... retrying shortly: {0}", CAT, ex.ToString());
+                        autoResetEvent.WaitOne(TimeSpan.FromSeconds(10));
+                    }
+                }
 
                 while (!stopRunningSchedule)
                 {

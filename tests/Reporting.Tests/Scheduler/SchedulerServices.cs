@@ -321,6 +321,10 @@ namespace Reporting.Tests
     /// </summary>
     public class SchedulerProvisioning : WCFServiceBase, IProvisioning
     {
+        /// <summary>
+        /// How many of the next tenant listings fail, as a provisioning service that is not ready yet.
+        /// </summary>
+        public static int Failures;
 
         public bool TenantExists(string tenantName)
         {
@@ -364,6 +368,11 @@ namespace Reporting.Tests
 
         public IEnumerable<string> GetTenantNames()
         {
+            if (System.Threading.Interlocked.Decrement(ref Failures) >= 0)
+            {
+                throw new InvalidOperationException("The tenants are not loaded yet.");
+            }
+
             return new[] { SchedulerTests.Tenant };
         }
 

@@ -25,6 +25,7 @@ namespace Reporting.Tests
         [Fact]
         public void A_due_schedule_is_asked_of_the_job_engine_and_moved_to_its_next_run()
         {
+            Reset();
             var filter = new EncryptionAlertsByDeviceFilter { DeviceHostNames = new HashSet<string> { "pc1" }, FromDate = new DateTime(2024, 1, 1), ToDate = new DateTime(2024, 1, 31), ReportOriginatorGuid = "user" };
             var config = new ReportConfigData("Weekly", "d", "user", (int)ReportType.EncryptionAlertsByDevice, ReportDocumentType.Pdf,
                 ReportAccessType.Private, new[] { "user" }, new string[0], filter, false, false, false) { TenantName = Tenant };
@@ -71,6 +72,101 @@ namespace Reporting.Tests
             Assert.Equal(config.Guid, update.ReportConfiguration.Guid);
             Assert.Equal(due, update.LastGenerationTime);
             Assert.Equal(due.Date.AddDays(7) + due.TimeOfDay, update.NextGenerationTime);
+        }
+
+        [Fact]
+        public void Schedules_that_fail_to_load_at_start_are_loaded_again_and_a_due_one_is_asked_of_the_job_engine()
+        {
+            Reset();
+            ScheduledReportConfigData schedule = Schedule(DateTime.Now.AddMinutes(-5));
+            lock (SchedulerReportingService.Schedules)
+            {
+                SchedulerReportingService.Schedules.Add(schedule);
+            }
+
+            // The provisioning service is not ready when the scheduler first asks for the tenants.
+            SchedulerProvisioning.Failures = 1;
+            Run(scheduler => WaitFor(() => Count(SchedulerReportingService.Updates) > 0, TimeSpan.FromSeconds(40)));
+
+            Assert.Equal(schedule.ReportConfiguration.Guid, SchedulerJobEngine.Requests.Single().Item2.Guid);
+        }
+
+        /// <summary>
+        /// A weekly schedule of the test tenant whose next run is the time given.
+        /// </summary>
+        private static ScheduledReportConfigData Schedule(DateTime next)
+        {
+            var filter = new EncryptionAlertsByDeviceFilter { DeviceHostNames = new HashSet<string> { "pc1" }, FromDate = new DateTime(2024, 1, 1), ToDate = new DateTime(2024, 1, 31), ReportOriginatorGuid = "user" };
+            var config = new ReportConfigData("Weekly", "d", "user", (int)ReportType.EncryptionAlertsByDevice, ReportDocumentType.Pdf,
+                ReportAccessType.Private, new[] { "user" }, new string[0], filter, false, false, false) { TenantName = Tenant };
+            return new ScheduledReportConfigData(config, ReportOccurrence.Weekly, next, ScheduledReportConfigData.NeverDateTime,
+                new HashSet<DailyScheduleData> { new DailyScheduleData(next.DayOfWeek, next) });
+        }
+
+        /// <summary>
+        /// Publishes the services, starts a scheduler, runs the given wait while it runs, and stops it.
+        /// </summary>
+        private static void Run(Action<ReportingScheduler> running)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "reporting-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var publisher = new WCFServicePublisher();
+            var scheduler = new ReportingScheduler();
+            try
+            {
+                Publish(folder, typeof(SchedulerReportingService), typeof(SchedulerJobEngine), typeof(SchedulerProvisioning));
+                var host = new QuietHost(folder);
+                Assert.True(publisher.Init(host) && publisher.Start());
+
+                Assert.True(scheduler.Init(host));
+                Assert.True(scheduler.Start());
+                running(scheduler);
+            }
+            finally
+            {
+                scheduler.Stop();
+                publisher.Stop();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private static bool WaitFor(Func<bool> condition, TimeSpan timeout)
+        {
+            var watch = Stopwatch.StartNew();
+            while (watch.Elapsed < timeout)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+
+                Thread.Sleep(100);
+            }
+
+            return condition();
+        }
+
+        /// <summary>
+        /// Empties what the services hold from an earlier test.
+        /// </summary>
+        private static void Reset()
+        {
+            lock (SchedulerReportingService.Schedules)
+            {
+                SchedulerReportingService.Schedules.Clear();
+            }
+
+            lock (SchedulerReportingService.Updates)
+            {
+                SchedulerReportingService.Updates.Clear();
+            }
+
+            lock (SchedulerJobEngine.Requests)
+            {
+                SchedulerJobEngine.Requests.Clear();
+            }
+
+            SchedulerProvisioning.Failures = 0;
         }
 
         private static int Count<T>(List<T> list)
