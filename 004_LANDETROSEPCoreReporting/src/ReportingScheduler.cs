@@ -328,7 +328,7 @@ namespace LANDETRO.SEP.Core.Reporting
             report.CalculateNextGenerationDate(DateTime.Now);
             
             // Persists the new times. This may raise an update notification back to this instance,
-            // and the handler only adds a schedule that is not already in the list.
+            // and the handler replaces the schedule in the list with the stored one.
             reportingService.Client.UpdateReportScheduleConfiguration(report.ReportConfiguration.TenantName, report);
         }
 
@@ -422,11 +422,12 @@ namespace LANDETRO.SEP.Core.Reporting
                 {
                     Logger.Info(">> Scheduled Report with GUID {0} belonging to tenant {1} updated within the store.", CAT, eventArgs.ReportGuid, eventArgs.TenantName);
 
-                    // Matches on both Guid and tenant. An existing entry is left as it is and is
-                    // not replaced with the new data.
+                    // Matches on both Guid and tenant. An existing entry is replaced with the new data.
                     lock (_lock)
-                        if (scheduledReports.FirstOrDefault(schedule => schedule.ReportConfiguration.Guid == eventArgs.ReportGuid && schedule.ReportConfiguration.TenantName == eventArgs.TenantName) == null)
-                            scheduledReports.Add(scheduleConfiguration);
+                    {
+                        scheduledReports.RemoveAll(schedule => schedule.ReportConfiguration.Guid == eventArgs.ReportGuid && schedule.ReportConfiguration.TenantName == eventArgs.TenantName);
+                        scheduledReports.Add(scheduleConfiguration);
+                    }
 
                     Logger.Info("<< Scheduled Report with GUID {0} belonging to tenant {1} added to scheduled reports list.", CAT, eventArgs.ReportGuid, eventArgs.TenantName);
 

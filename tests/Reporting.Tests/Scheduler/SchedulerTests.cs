@@ -91,6 +91,33 @@ namespace Reporting.Tests
             Assert.Equal(schedule.ReportConfiguration.Guid, SchedulerJobEngine.Requests.Single().Item2.Guid);
         }
 
+        [Fact]
+        public void A_schedule_changed_to_an_earlier_time_is_asked_of_the_job_engine_at_that_time()
+        {
+            Reset();
+            ScheduledReportConfigData due = Schedule(DateTime.Now.AddMinutes(-5));
+            ScheduledReportConfigData changed = Schedule(DateTime.Now.AddDays(1));
+            lock (SchedulerReportingService.Schedules)
+            {
+                SchedulerReportingService.Schedules.Add(due);
+                SchedulerReportingService.Schedules.Add(changed);
+            }
+
+            DateTime now = DateTime.Now.AddMinutes(-5);
+            var update = new ScheduledReportConfigData(changed.ReportConfiguration, ReportOccurrence.Weekly, now, ScheduledReportConfigData.NeverDateTime,
+                new HashSet<DailyScheduleData> { new DailyScheduleData(now.DayOfWeek, now) });
+            Run(scheduler =>
+            {
+                // The first pass has run once the due schedule is written back; then the user moves the
+                // other schedule to now, and the next pass, a minute on, finds it due.
+                Assert.True(WaitFor(() => Count(SchedulerReportingService.Updates) > 0, TimeSpan.FromSeconds(30)));
+                scheduler.OnReportScheduleConfigurationUpdated(new ReportingEventArgs(changed.ReportConfiguration.Guid, Tenant, update));
+                WaitFor(() => Count(SchedulerReportingService.Updates) > 1, TimeSpan.FromSeconds(90));
+            });
+
+            Assert.Equal(new[] { due.ReportConfiguration.Guid, changed.ReportConfiguration.Guid }, SchedulerJobEngine.Requests.Select(request => request.Item2.Guid));
+        }
+
         /// <summary>
         /// A weekly schedule of the test tenant whose next run is the time given.
         /// </summary>
