@@ -263,6 +263,10 @@ namespace LANDETRO.SEP.Core.Reporting
 
         private void GetAllScheduledReports()
         {
+            // Schedules held from an earlier load, before a restart or a failed load, are dropped first.
+            lock (_lock)
+                scheduledReports.Clear();
+
             // Copied into a list inside the using block so the provisioning client can be disposed
             // before the per-tenant calls.
             IEnumerable<string> tenantNames = Enumerable.Empty<string>();

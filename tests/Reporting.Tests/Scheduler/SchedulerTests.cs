@@ -118,6 +118,37 @@ namespace Reporting.Tests
             Assert.Equal(new[] { due.ReportConfiguration.Guid, changed.ReportConfiguration.Guid }, SchedulerJobEngine.Requests.Select(request => request.Item2.Guid));
         }
 
+        [Fact]
+        public void A_schedule_due_after_a_restart_is_asked_of_the_job_engine_once()
+        {
+            Reset();
+            ScheduledReportConfigData soon = Schedule(DateTime.Now.AddSeconds(5));
+            ScheduledReportConfigData due = Schedule(DateTime.Now.AddMinutes(-5));
+            lock (SchedulerReportingService.Schedules)
+            {
+                SchedulerReportingService.Schedules.Add(soon);
+                SchedulerReportingService.Schedules.Add(due);
+            }
+
+            Run(scheduler =>
+            {
+                // The first pass has run once the due schedule is written back; the plug-in is then
+                // stopped and started again after the other schedule's time.
+                Assert.True(WaitFor(() => Count(SchedulerReportingService.Updates) > 0, TimeSpan.FromSeconds(30)));
+                scheduler.Stop();
+                Thread.Sleep(TimeSpan.FromSeconds(Math.Max(0, (soon.NextGenerationTime - DateTime.Now).TotalSeconds) + 1));
+                lock (SchedulerReportingService.Schedules)
+                {
+                    SchedulerReportingService.Schedules.Remove(due);
+                }
+
+                Assert.True(scheduler.Start());
+                WaitFor(() => Count(SchedulerReportingService.Updates) > 2, TimeSpan.FromSeconds(15));
+            });
+
+            Assert.Equal(new[] { due.ReportConfiguration.Guid, soon.ReportConfiguration.Guid }, SchedulerJobEngine.Requests.Select(request => request.Item2.Guid));
+        }
+
         /// <summary>
         /// A weekly schedule of the test tenant whose next run is the time given.
         /// </summary>
