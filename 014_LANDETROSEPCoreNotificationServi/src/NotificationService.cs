@@ -900,7 +900,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
 
         private static bool DontSendEmail(Notification notification, AntivirusPolicy avPolicy)
         {
-            if (notification.Source != NotificationSource.AntiVirus)
+            if (notification.Source != NotificationSource.AntiVirus || avPolicy == null)
             {
                 return false;
             }

@@ -129,6 +129,27 @@ namespace Mail.Tests
         }
 
         /// <summary>
+        /// A notification on a group with no antivirus policy is mailed to the owners who are
+        /// notification administrators.
+        /// </summary>
+        [Fact]
+        public void NotificationOnAGroupWithoutAnAntivirusPolicyIsMailedToItsNotificationAdministrator()
+        {
+            string device = "pc-" + Guid.NewGuid().ToString("N");
+            int before = services.MailServer.WaitForMessages(0, TimeSpan.Zero).Count;
+
+            List<string> received = InMailFolder(NotificationDetail.EPMalwareDetected, () =>
+            {
+                new NotificationService().CreateNotification(new NotificationData(NotificationCategory.Critical, NotificationSource.AntiVirus,
+                    new Dictionary<string, string>(), NotificationDetail.EPMalwareDetected, services.UnprotectedGroup, device), NotificationServices.Tenant);
+                return services.MailServer.WaitForMessages(before + 1, TimeSpan.FromSeconds(30));
+            });
+
+            MimeMessage message = MailFolder.Parse(Assert.Single(received.Skip(before)));
+            Assert.Equal("jdoe@sep.test", ((MailboxAddress)message.To.Single()).Address);
+        }
+
+        /// <summary>
         /// The group's antivirus policy decides whether its owners want mail: with its alerts off,
         /// the notification is stored for them and nothing is sent.
         /// </summary>

@@ -74,6 +74,7 @@ namespace Mail.Tests
                 new Group("Mail", string.Empty, string.Empty, MailGroup, Group.ROOT_GRP_GUID, 0) { EntityChanged = true },
                 new Group("Silent", string.Empty, string.Empty, SilentGroup, Group.ROOT_GRP_GUID, 1) { EntityChanged = true },
                 new Group("Staff", string.Empty, string.Empty, StaffGroup, Group.ROOT_GRP_GUID, 2) { EntityChanged = true },
+                new Group("Unprotected", string.Empty, string.Empty, UnprotectedGroup, Group.ROOT_GRP_GUID, 3) { EntityChanged = true },
             };
             CSGroups groups = setup.GetGroupsForTenant(Tenant);
             Array.ForEach(mailGroups, groups.AddGroup);
@@ -91,7 +92,7 @@ namespace Mail.Tests
                 assignment.GroupRoleRelations.RemoveAll(relation => mailGroups.Any(group => group.Guid == relation.Group.GroupGuid));
             }
 
-            rbac.AddRoleAssignment(ObjectGuid("cn=Staff,ou=Groups"), ADObjectType.Group, operations.Guid, StaffGroup);
+            rbac.AddRoleAssignment(ObjectGuid("cn=Staff,ou=Groups"), ADObjectType.Group, operations.Guid, StaffGroup, UnprotectedGroup);
             setup.SetRoleBasedAccessForTenant(Tenant, rbac);
 
             CSPolicies policies = setup.GetPoliciesForTenant(Tenant);
@@ -100,7 +101,10 @@ namespace Mail.Tests
                 var policy = new AntivirusPolicy { Name = group.DisplayName, Guid = Guid.NewGuid().ToString(), EnableAlerts = group.Guid != SilentGroup, NotifyUsersWithAccess = group.Guid == StaffGroup };
                 policy.AlertRecipients.Add(new Recipient("security@test.local"));
                 policies.SetupPoliciesForGroup(group, false, true, Service.AntiVirus);
-                policies.AddPolicy(policy, group.Guid, Service.AntiVirus);
+                if (group.Guid != UnprotectedGroup)
+                {
+                    policies.AddPolicy(policy, group.Guid, Service.AntiVirus);
+                }
             }
 
             setup.SetPoliciesForTenant(Tenant, policies);
@@ -159,6 +163,12 @@ namespace Mail.Tests
         /// owners; of Staff only John Doe is a notification administrator of the tenant.
         /// </summary>
         public string StaffGroup { get; } = Guid.NewGuid().ToString();
+
+        /// <summary>
+        /// A device group managed by the directory group Staff, with an antivirus relation but no
+        /// antivirus policy.
+        /// </summary>
+        public string UnprotectedGroup { get; } = Guid.NewGuid().ToString();
 
         internal SmtpListener MailServer { get; }
 
