@@ -1117,7 +1117,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
                     csClient.GetPolicies(tenantName).GetEffectivePolicies<PatchManagementPolicy>()
                     .Where(group => group.Key == notification.DeviceGroupGuid)
                     .FirstOrDefault()
-                    .Value.FirstOrDefault();
+                    .Value?.FirstOrDefault();
 
                 if (patchMangement != null && !patchMangement.EnableAlerts)
                 {
@@ -1143,7 +1143,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
                     csClient.GetPolicies(tenantName).GetEffectivePolicies<AntivirusPolicy>()
                     .Where(group => group.Key == notification.DeviceGroupGuid)
                     .FirstOrDefault()
-                    .Value.FirstOrDefault();
+                    .Value?.FirstOrDefault();
 
                 if (avPolicy != null && !avPolicy.EnableAlerts)
                 {
@@ -1176,8 +1176,8 @@ namespace LANDETRO.SEP.Core.NotificationServices
                     csClient.GetPolicies(tenantName).GetEffectivePolicies<EndPointControlProtectionPolicy>()
                     .Where(group => group.Key == notification.DeviceGroupGuid)
                     .FirstOrDefault()
-                    .Value.FirstOrDefault()
-                    .PolicyRules.Find(rule => rule.Guid.Equals(policyRuleGuid, StringComparison.InvariantCultureIgnoreCase));
+                    .Value?.FirstOrDefault()
+                    ?.PolicyRules.Find(rule => rule.Guid.Equals(policyRuleGuid, StringComparison.InvariantCultureIgnoreCase));
 
 
                 if(policyRule == null)

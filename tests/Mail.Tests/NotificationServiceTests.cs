@@ -150,6 +150,25 @@ namespace Mail.Tests
         }
 
         /// <summary>
+        /// A mail notification on a group with no antivirus relation at all is created for its owner;
+        /// it goes to the owners who are notification administrators, here none.
+        /// </summary>
+        [Fact]
+        public void MailNotificationOnAGroupWithoutPoliciesIsCreatedForItsOwner()
+        {
+            string device = "pc-" + Guid.NewGuid().ToString("N");
+
+            InMailFolder(NotificationDetail.EPMalwareDetected, () =>
+            {
+                new NotificationService().CreateNotification(new NotificationData(NotificationCategory.Critical, NotificationSource.AntiVirus,
+                    new Dictionary<string, string>(), NotificationDetail.EPMalwareDetected, services.AntivirusGroup, device), NotificationServices.Tenant);
+                return true;
+            });
+
+            Assert.Contains(Listed(services.AntivirusManager, NotificationServices.Tenant), n => n.Notification.DeviceName == device);
+        }
+
+        /// <summary>
         /// The group's antivirus policy decides whether its owners want mail: with its alerts off,
         /// the notification is stored for them and nothing is sent.
         /// </summary>
