@@ -838,7 +838,7 @@ namespace LANDETRO.SEP.Core.NotificationServices
         {
             bool canSendEmail = true;
             
-            if(notification.Source == NotificationSource.PatchManagement)
+            if(notification.Source == NotificationSource.PatchManagement && patchManagement != null)
             {
                 if((notification.Reason == NotificationDetail.DevicePatchFailed && !patchManagement.SendAlertOnFailedPatchInstall) ||
                    !patchManagement.EnableAlerts)
