@@ -137,6 +137,29 @@ namespace ConfigurationService.Tests
         }
 
         [Fact]
+        public void The_effective_relation_of_a_disabled_inheriting_group_leaves_its_parent_enabled()
+        {
+            Group parent = AddGroup("Head office");
+            var child = new Group("Head office desks", string.Empty, string.Empty, Guid.NewGuid().ToString(), parent.Guid, 0) { EntityChanged = true };
+            CSGroups groups = fixture.Service.GetGroupsForTenant(Tenant);
+            groups.AddGroup(child);
+            fixture.Service.SetGroupsForTenant(Tenant, groups);
+            CSPolicies policies = fixture.Service.GetPoliciesForTenant(Tenant);
+            policies.SetupPoliciesForGroup(parent, false, true, Service.AntiVirus);
+            policies.AddPolicy(new AntivirusPolicy { Name = "Head office antivirus", Guid = Guid.NewGuid().ToString() }, parent.Guid, Service.AntiVirus);
+            policies.SetupPoliciesForGroup(child, true, false, Service.AntiVirus);
+            fixture.Service.SetPoliciesForTenant(Tenant, policies);
+
+            policies = fixture.Service.GetPoliciesForTenant(Tenant);
+            GroupPolicyRelation effective = policies.FindEffectiveGroupPolicyRelation(child.Guid, Service.AntiVirus);
+            fixture.Service.SetPoliciesForTenant(Tenant, policies);
+
+            Assert.Equal(parent.Guid, effective.Group.Guid);
+            Assert.False(effective.Enabled);
+            Assert.True(fixture.Service.FindGroupPolicyRelation(Tenant, parent.Guid, Service.AntiVirus).Enabled);
+        }
+
+        [Fact]
         public void The_tenant_settings_are_saved_and_read_back()
         {
             CSSettings settings = fixture.Service.GetSettingsForTenant(Tenant);

@@ -448,9 +448,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
         }
 
         /// <summary>
-        /// Follows Inherited links up through the parent groups. Each step copies the child's
-        /// Enabled flag onto the parent's relation object itself, which changes it for every other
-        /// user. A cycle in ParentGuid would recurse until the stack overflows.
+        /// Follows Inherited links up through the parent groups. Each step returns a copy of the
+        /// parent's relation carrying the child's Enabled flag, so the parent's own relation is left
+        /// as it is. A cycle in ParentGuid would recurse until the stack overflows.
         /// </summary>
         private GroupPolicyRelation GetEffectiveRelationForGroup(string groupGuid, Service forService)
         {
@@ -476,7 +476,7 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
                 }
                 GroupPolicyRelation grin = GetEffectiveRelationForGroup(grp.ParentGuid, forService);
                 if (grin != null)
-                    grin.Enabled = relation.Enabled;
+                    grin = new GroupPolicyRelation { Id = grin.Id, Guid = grin.Guid, TenantName = grin.TenantName, Group = grin.Group, GroupId = grin.GroupId, ServiceType = grin.ServiceType, Inherited = grin.Inherited, Policies = grin.Policies, Enabled = relation.Enabled };
                 return grin;
             }
             return relation;
@@ -532,9 +532,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.CSObjects
 
             foreach (Group subgroup in subgroups)
             {
-                // Unlike GetEffectiveRelationForGroup, this walk leaves Enabled unchanged and
-                // stops at a group that is missing from Groups, returning that group's own
-                // inherited relation.
+                // Unlike GetEffectiveRelationForGroup, this walk returns the ancestor's relation
+                // with its own Enabled flag and stops at a group that is missing from Groups,
+                // returning that group's own inherited relation.
                 GroupPolicyRelation relation = GetEffectiveRelation(subgroup.Guid, Policy.ToService(typeof(T)));
                 if (relation != null)
                 {
