@@ -192,13 +192,13 @@ namespace LANDETRO.SEP.UI.Models
         }
 
         /// <summary>
-        /// Pads to two digits, for example 9 h 5 min gives "09:05". Any time with zero hours,
-        /// including 00:30, returns the default "17:00".
+        /// Pads to two digits, for example 9 h 5 min gives "09:05" and half past midnight "00:30".
+        /// A time with negative hours returns the default "17:00".
         /// </summary>
         public static string GetStringFromTimeSpan(TimeSpan time)
         {
             string timeOfDay_Str = "";
-            if (time.Hours > 0)
+            if (time.Hours >= 0)
             {
                 if (time.Hours < 10)
                 { timeOfDay_Str = "0" + time.Hours + ":"; } else { timeOfDay_Str = time.Hours + ":"; }

@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
 using LANDETRO.SEP.UI.Helpers;
 using LANDETRO.SEP.UI.Models.Account;
+using LANDETRO.SEP.UI.Models.Group.Policies;
 using Xunit;
 
 namespace WebConsole.Tests
@@ -74,6 +76,25 @@ namespace WebConsole.Tests
             Assert.StartsWith("http://127.0.0.1:", settings.ServerAddress);
             Assert.EndsWith("/", settings.ServerAddress);
             Assert.StartsWith(site, settings.LocalPath);
+        }
+
+        [Fact]
+        public void APatchPolicyScheduledInTheMidnightHourKeepsItsTimesThroughTheConsolesModel()
+        {
+            var model = new PatchMgmtModel
+            {
+                Time = "00:30",
+                ImmediateScanTime = "00:00",
+                WeeklyDaysOfWeek = new List<DayOfWeekEnumModel>(),
+                Vendors = new List<VendorModel>(),
+                AlertEmailRecipients = new List<string>(),
+                DigestEmailRecipients = new List<string>()
+            };
+
+            PatchMgmtModel shown = PatchMgmtHelper.GetModel(PatchMgmtHelper.ConvertModel(model));
+
+            Assert.Equal("00:30", shown.Time);
+            Assert.Equal("00:00", shown.ImmediateScanTime);
         }
 
         private static RouteCollection Routes()
