@@ -77,9 +77,9 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Base.Policies
 		/// <param name="serviceType">Type of the service.</param>
 		public Policy(string name, string guid, bool enabled, Service serviceType)
 		{
-			// The enabled argument is not stored by this constructor.
 			Name = name;
 			Guid = guid;
+			Enabled = enabled;
 			ServiceType = serviceType;
 
 			InitializeEntityChanged();
