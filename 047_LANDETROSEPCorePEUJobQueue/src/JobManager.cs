@@ -756,8 +756,9 @@ namespace LANDETRO.SEP.Core.PEU.JobQueue
                         Logger.Info("UpdateJobStatus >> [lockObject] fullFilePath [{0}], job status [{1}]", Category, fullFilePath == null ? string.Empty : fullFilePath, jobStatus);
                         using (FileStream fsOutput = new FileStream(tempFileFullPath, FileMode.Create, FileAccess.ReadWrite))
                         {
-                            // ReadObject has already consumed the stream, so CopyTo starts from
-                            // the stream's current position. It may copy little or nothing.
+                            // ReadObject has already consumed the stream, so it is rewound and
+                            // the temp copy holds the whole original content.
+                            fsInput.Position = 0;
                             fsInput.CopyTo(fsOutput);
                             Logger.Info("UpdateJobStatus >> [lockObject] tempFileFullPath [{0}], job status [{1}]", Category, tempFileFullPath, jobStatus);
                         }
