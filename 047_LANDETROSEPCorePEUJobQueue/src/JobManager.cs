@@ -276,9 +276,13 @@ namespace LANDETRO.SEP.Core.PEU.JobQueue
                                 }
 
                                 // This moves the file from New to Picked and returns the rewritten
-                                // job. It can return null if the file turns out to be corrupt, and
-                                // the next line would then throw.
+                                // job. It returns null if the file turns out to be corrupt, which
+                                // it deletes, and the next file is tried.
                                 job = this.UpdateJobStatus(jobFile.FullName, SEPJobStatus.Picked);
+                                if (job == null)
+                                {
+                                    continue;
+                                }
                                 Logger.Info("DequeueJob: Job dequeued [{0}] <<", Category, job.JobArguments.GetArgumentsHash(TruncateHashLength));
                                 // Only one job is handed out per call.
                                 break;

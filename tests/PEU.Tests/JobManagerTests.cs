@@ -147,6 +147,21 @@ namespace PEU.Tests
         }
 
         [Fact]
+        public void ACorruptQueuedJobIsSkippedForTheNextJob()
+        {
+            string tenantDir = Path.Combine(folder.Root, "tenantA");
+            Directory.CreateDirectory(tenantDir);
+            string corrupt = Path.Combine(tenantDir, "4_bad_" + (int)SEPJobStatus.New + ".json");
+            File.WriteAllText(corrupt, "{\"JobType\":");
+            File.SetLastWriteTime(corrupt, DateTime.Now.AddMinutes(-5));
+
+            var manager = new JobManager();
+            manager.EnqueueJob(MessageJob("pc1"));
+            SEPJob picked = manager.DequeueJob();
+            Assert.Equal("pc1", picked.JobArguments.DeviceName);
+        }
+
+        [Fact]
         public void OnlyFinishedOrWaitingJobsAreDeleted()
         {
             var manager = new JobManager();
