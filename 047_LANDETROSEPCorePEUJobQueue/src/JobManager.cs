@@ -540,7 +540,7 @@ namespace LANDETRO.SEP.Core.PEU.JobQueue
                 // This passes the caller's JobFailure along so it is stored in the rewritten file.
                 var updatedJob = this.UpdateJobStatus(path.FullName, jobStatus, job.JobFailure);
                 Logger.Info("UpdateJobStatus: jobStatus={0}, jobFailureType is {1}", Category, jobStatus, job.JobFailure == null ? string.Empty : job.JobFailure.JobFailureType.ToString());
-                ticket = new SEPJobTicket(updatedJob.JobArguments.GetArgumentsHash(TruncateHashLength), updatedJob.JobType, jobStatus, job.JobArguments.TenantName, job is SEPDelayedJob);
+                ticket = new SEPJobTicket(updatedJob.JobArguments.GetArgumentsHash(TruncateHashLength), updatedJob.JobType, jobStatus, job.JobArguments.TenantName, updatedJob is SEPDelayedJob);
             }
             catch (Exception ex)
             {

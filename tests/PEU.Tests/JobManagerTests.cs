@@ -147,6 +147,18 @@ namespace PEU.Tests
         }
 
         [Fact]
+        public void APickedDelayedJobsTicketFindsItsPlainJobFile()
+        {
+            var manager = new JobManager();
+            var delayed = new SEPDelayedJob(SEPJobType.UpdateDevice, new SEPJobChangeArgs("pc1", "tenantA", true), DateTime.Now.AddSeconds(-1));
+            manager.EnqueueJob(delayed);
+
+            SEPJobTicket picked = manager.UpdateJobStatus(delayed, SEPJobStatus.Picked);
+            Assert.False(picked.IsDelayedJob);
+            Assert.NotNull(manager.GetJob(picked));
+        }
+
+        [Fact]
         public void ACorruptQueuedJobIsSkippedForTheNextJob()
         {
             string tenantDir = Path.Combine(folder.Root, "tenantA");
