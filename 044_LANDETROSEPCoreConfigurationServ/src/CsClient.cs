@@ -39,6 +39,12 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
         private CSDatabaseConfig                    _databaseConfigCache = null;
         private CSPlatform                          platformCache    = null;
 
+        /// <summary>
+        /// Guards the tenant entries of the cache dictionaries: the tenant load task adds to them
+        /// while other threads look tenants up.
+        /// </summary>
+        private readonly object cacheLock = new object();
+
         private readonly System.Threading.Timer cacheInvalidationTimer;
         
         public event EventHandler<ConfigurationServiceEventArgs<Policy>> PoliciesChanged = null;
@@ -226,7 +232,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
             // The tenant key must exist. The Dictionary indexer throws KeyNotFoundException for a
             // tenant absent from the cache, and a tenant added after load stays absent until a
             // reload or tenant initialization.
-            return devicesCache[pTenantName];
+            lock (cacheLock)
+                return devicesCache[pTenantName];
         }
         public void SetDevices(String pTenantName, CSDevices devices)
         {
@@ -269,7 +276,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
             {
                 groupsCache = LoadGroupsFromService();
             }
-            return groupsCache[pTenantName];
+            lock (cacheLock)
+                return groupsCache[pTenantName];
         }
         public void SetGroups(String pTenantName, CSGroups groups)
         {
@@ -308,7 +316,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
             {
                 policiesCache = LoadPoliciesFromService();
             }
-            return policiesCache[pTenantName];
+            lock (cacheLock)
+                return policiesCache[pTenantName];
         }
         public void SetPolicies(String pTenantName, CSPolicies policies)
         {
@@ -343,7 +352,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
             {
                 rbacCache = LoadRbacFromService();
             }
-            return rbacCache[pTenantName];
+            lock (cacheLock)
+                return rbacCache[pTenantName];
         }
         public void SetRoleBasedAccess(String pTenantName, CSRoleBasedAccess rbac)
         {
@@ -380,7 +390,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
             {
                 settingsCache = LoadSettingsFromService();
             }
-            return settingsCache[pTenantName];
+            lock (cacheLock)
+                return settingsCache[pTenantName];
         }
         public void SetSettings(String pTenantName, CSSettings settings)
         {
@@ -417,7 +428,8 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
             {
                 servicesCache = LoadServicesFromService();
             }
-            return servicesCache[pTenantName];
+            lock (cacheLock)
+                return servicesCache[pTenantName];
         }
         public void SetServices(String pTenantName, CSServices settings)
         {
@@ -1228,22 +1240,28 @@ namespace LANDETRO.SEP.Core.ConfigurationService.Client
                 // throws, the caches before it already hold the new tenant and the ones after it
                 // do not.
                 CSDevices devices = cs.GetDevicesForTenant(pTenantName);
-                this.devicesCache.AddOrUpdateCsObject(devices, pTenantName);
+                lock (cacheLock)
+                    this.devicesCache.AddOrUpdateCsObject(devices, pTenantName);
 
                 CSGroups groups = cs.GetGroupsForTenant(pTenantName);
-                this.groupsCache.AddOrUpdateCsObject(groups, pTenantName);
+                lock (cacheLock)
+                    this.groupsCache.AddOrUpdateCsObject(groups, pTenantName);
 
                 CSPolicies policies = cs.GetPoliciesForTenant(pTenantName);
-                this.policiesCache.AddOrUpdateCsObject(policies, pTenantName);
+                lock (cacheLock)
+                    this.policiesCache.AddOrUpdateCsObject(policies, pTenantName);
 
                 CSRoleBasedAccess rbac = cs.GetRoleBasedAccessForTenant(pTenantName);
-                this.rbacCache.AddOrUpdateCsObject(rbac, pTenantName);
+                lock (cacheLock)
+                    this.rbacCache.AddOrUpdateCsObject(rbac, pTenantName);
 
                 CSSettings settings = cs.GetSettingsForTenant(pTenantName);
-                this.settingsCache.AddOrUpdateCsObject(settings, pTenantName);
+                lock (cacheLock)
+                    this.settingsCache.AddOrUpdateCsObject(settings, pTenantName);
 
                 CSServices services = cs.GetServicesForTenant(pTenantName);
-                this.servicesCache.AddOrUpdateCsObject(services, pTenantName);
+                lock (cacheLock)
+                    this.servicesCache.AddOrUpdateCsObject(services, pTenantName);
             }
             catch (Exception ex)
             {
