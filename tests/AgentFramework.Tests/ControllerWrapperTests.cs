@@ -113,6 +113,25 @@ namespace AgentFramework.Tests
             Assert.Equal(10, user.Element("DeviceCategories").Elements("Category").Count(c => (string)c.Attribute("priority") == "1"));
         }
 
+        /// <summary>
+        /// A rule other than the default one that names no users still converts, with its file types.
+        /// </summary>
+        [Fact]
+        public void Endpoint_control_policy_of_a_rule_without_users_keeps_its_file_types()
+        {
+            var rule = new EndPointControlPolicyRule { RuleName = "No users", PolicyUsers = null };
+            rule.FileTypes.Add(new FileType { Extension = "txt" });
+
+            byte[] zipped = rule.ConvertToPolicySettings().zippedconfig;
+            System.Xml.Linq.XDocument policy;
+            using (var archive = new System.IO.Compression.ZipArchive(new MemoryStream(zipped)))
+            using (Stream settings = archive.GetEntry("_PolicySettings.xml").Open())
+            {
+                policy = System.Xml.Linq.XDocument.Load(settings);
+            }
+            Assert.Contains(policy.Descendants("File"), f => (string)f.Attribute("type") == "txt");
+        }
+
         [Fact]
         public async Task Operation_on_a_controller_that_is_not_connected_faults_with_ControllerNotAvailable()
         {

@@ -597,25 +597,25 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
 
             }
             
-            AddFileFilterTypes(ecPolicy, policyRule.FileTypes, policyRule.PolicyUsers, policyRule.FileFilterRestrictionType);
+            AddFileFilterTypes(ecPolicy, policyRule.FileTypes, policyRule.PolicyUsers ?? new List<UserRow>(), policyRule.FileFilterRestrictionType);
 
             if (policyRule.EnableContentAwareness && policyRule.ContentTemplates != null)
             {
-                AddContentFilters(ecPolicy, policyRule.ContentTemplates, policyRule.PolicyUsers);
+                AddContentFilters(ecPolicy, policyRule.ContentTemplates, policyRule.PolicyUsers ?? new List<UserRow>());
             }
 
             AddFileOptions(ecPolicy, policyRule.FileOptionsOperation, policyRule.MaxFileSize, policyRule.SearchArchives, policyRule.MaxArchiveNestingLevel);
 
             if (policyRule.IsVolumeEncryptionEnabled)
             {
-                SetVolumeEncryption(ecPolicy, policyRule.VolumeEncryptionRecoveryKey, policyRule.VolumeEncryptionOperation, policyRule.VolumeEncryptionIsPasswordSecurityEnabled, policyRule.VolumeEncryptionMinimumPasswordLength, policyRule.VolumeEncryptionAlgorithm, policyRule.PolicyUsers);
-                SetTravelerOperation(ecPolicy, policyRule.VolumeEncryptionTravelerOperation, policyRule.PolicyUsers);
+                SetVolumeEncryption(ecPolicy, policyRule.VolumeEncryptionRecoveryKey, policyRule.VolumeEncryptionOperation, policyRule.VolumeEncryptionIsPasswordSecurityEnabled, policyRule.VolumeEncryptionMinimumPasswordLength, policyRule.VolumeEncryptionAlgorithm, policyRule.PolicyUsers ?? new List<UserRow>());
+                SetTravelerOperation(ecPolicy, policyRule.VolumeEncryptionTravelerOperation, policyRule.PolicyUsers ?? new List<UserRow>());
                 SetVolumeEncryptionSupport(ecPolicy);
             }
 
             if (policyRule.EnableBitLockerEncryptionSupport)
             {
-                SetBitlockerEncryptionSupport(ecPolicy, policyRule.BitLockerFileRestrictionType, policyRule.BitLockerFileRestrictionMode, policyRule.BitLockerRestrictedFileTypes, policyRule.PolicyUsers, policyRule.BitLockerAccessType);
+                SetBitlockerEncryptionSupport(ecPolicy, policyRule.BitLockerFileRestrictionType, policyRule.BitLockerFileRestrictionMode, policyRule.BitLockerRestrictedFileTypes, policyRule.PolicyUsers ?? new List<UserRow>(), policyRule.BitLockerAccessType);
             }            
             SetLogger(ecPolicy, policyRule.EnableAlerts);
             SetAlerting(ecPolicy, false);
