@@ -132,6 +132,39 @@ namespace AgentFramework.Tests
             Assert.Contains(policy.Descendants("File"), f => (string)f.Attribute("type") == "txt");
         }
 
+        /// <summary>
+        /// The content templates and dictionaries go into the policy while another reader has them open.
+        /// </summary>
+        [Fact]
+        public void Endpoint_control_policy_takes_templates_and_dictionaries_that_another_reader_holds_open()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "epc-" + Guid.NewGuid().ToString("N"));
+            string dictionaries = Path.Combine(folder, "Dictionaries");
+            Directory.CreateDirectory(dictionaries);
+            string templates = Path.Combine(folder, "contentTemplates.xml");
+            File.WriteAllText(templates, "<Templates />");
+            File.WriteAllText(Path.Combine(dictionaries, "words.txt"), "secret");
+
+            try
+            {
+                byte[] zipped;
+                using (File.Open(templates, FileMode.Open, FileAccess.Read, FileShare.Read))
+                using (File.Open(Path.Combine(dictionaries, "words.txt"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    zipped = DefaultPolicyGenerator.DefaultEndPointControlPolicyRule.ConvertToPolicySettings(dictionaries, null, templates, null).zippedconfig;
+                }
+                using (var archive = new System.IO.Compression.ZipArchive(new MemoryStream(zipped)))
+                {
+                    Assert.NotNull(archive.GetEntry("_toolcfg_contentTemplates.xml"));
+                    Assert.NotNull(archive.GetEntry("_dictionaries.zip"));
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         [Fact]
         public async Task Operation_on_a_controller_that_is_not_connected_faults_with_ControllerNotAvailable()
         {

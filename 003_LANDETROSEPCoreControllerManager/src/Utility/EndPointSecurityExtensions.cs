@@ -671,7 +671,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
 
             if (!string.IsNullOrEmpty(customPath) && System.IO.File.Exists(customPath))
             {
-                fileStream = System.IO.File.Open(customPath, FileMode.Open);
+                fileStream = System.IO.File.Open(customPath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 Logger.Info("Content templates file found in custom location. Path: {0}", CAT, customPath);
             }
             else
@@ -681,7 +681,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
 
             if (fileStream == null && !string.IsNullOrEmpty(defaultPath) && System.IO.File.Exists(defaultPath))
             {
-                fileStream = System.IO.File.Open(defaultPath, FileMode.Open);
+                fileStream = System.IO.File.Open(defaultPath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 Logger.Info("Content templates file found in default location. Path: {0}", CAT, defaultPath);
             }
             else
@@ -752,7 +752,7 @@ namespace LANDETRO.SEP.Core.ControllerManager.Utility
                         if (System.IO.File.Exists(filePath))
                         {
                             Logger.Info("AddDictionaries(). filePath: {0} found.", CAT, filePath);
-                            fileStream = System.IO.File.Open(filePath, FileMode.Open);
+                            fileStream = System.IO.File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                         }
                         else
                         {
