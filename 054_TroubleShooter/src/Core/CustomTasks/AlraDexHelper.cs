@@ -65,12 +65,16 @@ namespace TroubleShooter.Core.CustomTasks
 
         public AlraDexHelper(string username, string password)
         {
-            Authenticate(username, password);
+            AUTH_STATUS status = Authenticate(username, password);
+            if (status != AUTH_STATUS.Success)
+                throw new InvalidOperationException(String.Format("Authenticate failed: {0}", status));
         }
 
         public AlraDexHelper(string username, string password, string installPath)
         {
-            Authenticate(username, password);
+            AUTH_STATUS status = Authenticate(username, password);
+            if (status != AUTH_STATUS.Success)
+                throw new InvalidOperationException(String.Format("Authenticate failed: {0}", status));
             SetWCFClientSettings(installPath);
         }
         #endregion C'tors
