@@ -72,10 +72,10 @@ namespace TroubleShooter.Core.CustomTasks
 
         public AlraDexHelper(string username, string password, string installPath)
         {
+            SetWCFClientSettings(installPath);
             AUTH_STATUS status = Authenticate(username, password);
             if (status != AUTH_STATUS.Success)
                 throw new InvalidOperationException(String.Format("Authenticate failed: {0}", status));
-            SetWCFClientSettings(installPath);
         }
         #endregion C'tors
 
