@@ -156,6 +156,24 @@ namespace Reporting.Tests
             Assert.Contains(second, text);
         }
 
+        [Fact]
+        public void Encryption_alerts_report_names_the_device_of_each_stored_alert()
+        {
+            string device = "USB drive " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var store = new SEPClient<IEndpointControlStore, SEPFormsInspector>(Authentication.System))
+            {
+                store.Client.AddDeviceAccessAlert(new DeviceAccessAlert
+                {
+                    ComputerName = host.DeviceName, UserName = "user", Date = DateTime.UtcNow, Status = AccessStatus.Encrypted,
+                    Device = LANDETRO.SEP.Store.Base.Data.EndpointControl.DeviceCategory.StorageDevices, Description = device
+                }, ReportingHost.Tenant);
+            }
+
+            string text = Generate(Config(ReportType.EncryptionAlertsAttachedToGroup, new EncryptionAlertsAttachedToGroupFilter { Groups = new List<string> { host.GroupGuid } }));
+
+            Assert.Contains(device, text);
+        }
+
         /// <summary>
         /// An updates-by-device report of every status takes the patches found in its dates, whatever date
         /// field its filter names: a patch found before them and scanned again within them is not listed.

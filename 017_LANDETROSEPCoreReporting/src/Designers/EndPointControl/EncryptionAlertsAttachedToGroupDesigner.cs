@@ -118,12 +118,12 @@ namespace LANDETRO.SEP.Core.Reporting.Designers.EndPointControl
 
                         if (rowData == null)
                         {
-                            // DeviceName and ComputerName both take row.ComputerName. Group records
-                            // the dictionary key the alert came from.
+                            // DeviceName takes the device's description and ComputerName the
+                            // computer's name. Group records the dictionary key the alert came from.
                             rowData = new EncryptionAlertsRowTableModel
                             {
                                 Group = grpResults.Key,
-                                DeviceName = row.ComputerName,
+                                DeviceName = row.Description,
                                 DateTime = row.Date,
                                 UserName = CheckIfValueIsNull(row.UserName),
                                 ComputerName = CheckIfValueIsNull(row.ComputerName),
