@@ -439,10 +439,18 @@ namespace LANDETRO.SEP.Core.PEU
         private void Process(object obj)
         {
             IEnumerable<string> tenants = Enumerable.Empty<string>();
-            // A failure here is not caught and escapes the timer callback.
-            using (var client = new SEPClient<IProvisioning, SEPFormsInspector>(Authentication.Certificate))
+            // A failure to list the tenants is logged and leaves the list empty, so the
+            // definitions wait for the timer's next run.
+            try
             {
-                tenants = client.Client.GetTenantNames();
+                using (var client = new SEPClient<IProvisioning, SEPFormsInspector>(Authentication.Certificate))
+                {
+                    tenants = client.Client.GetTenantNames();
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.Error("Process: Failed to retrieve tenant names with [{0}]", LoggingCategory, e.ToString());
             }
             foreach (var t in tenants)
             {

@@ -2,12 +2,15 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Text.RegularExpressions;
 using System.Threading;
+using System.Xml.Linq;
 using LANDETRO.SEP.Core.ConfigurationService.Base;
 using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.NotificationServices.Base;
@@ -99,6 +102,36 @@ namespace PEU.Tests
             Dictionary<string, DateTime> dates = new Definitions(new ServedFile()).Load();
 
             Assert.Equal(new DateTime(2026, 12, 1), Assert.Single(dates, d => d.Key == "LANSS12.0").Value);
+        }
+
+        /// <summary>
+        /// The host running NewPatchesScheduler alone, its definitions due at once: the provisioning
+        /// service that lists the tenants does not answer, and the host goes on running.
+        /// </summary>
+        [Fact]
+        public void HostGoesOnWhenTheDefinitionsTimerFindsNoProvisioningService()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "peu-definitions-" + Guid.NewGuid().ToString("N"));
+            string settings = HostCopy.Make(folder, "Jobs", "Reports");
+            string plugins = Path.Combine(settings, "ASettings.xml");
+            XDocument document = XDocument.Load(plugins);
+            foreach (XElement plugin in document.Root.Elements("PlugIn"))
+            {
+                plugin.Element("Enabled").Value = (string)plugin.Element("StartupObject") == typeof(NewPatchesScheduler).FullName ? "true" : "false";
+            }
+            document.Save(plugins);
+            string config = Path.Combine(folder, "ML.Svc.exe.config");
+            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "key=\"NewPatchesSchedulerDue\" value=\"\\d+\"", "key=\"NewPatchesSchedulerDue\" value=\"0\""));
+
+            Process host = HostCopy.Start(folder, TimeSpan.FromSeconds(60));
+            try
+            {
+                Assert.False(host.WaitForExit(20000), "the host ended");
+            }
+            finally
+            {
+                HostCopy.Stop(host, folder);
+            }
         }
 
         /// <summary>A policy cache of the given patch policies per group; records the groups whose devices are asked for (none are there).</summary>
