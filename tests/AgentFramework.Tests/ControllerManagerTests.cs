@@ -8,6 +8,8 @@ using LANDETRO.SEP.Core.ConfigurationService.Base.Policies;
 using LANDETRO.SEP.Core.ConfigurationService.Client;
 using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.SEP.Core.PEU;
+using LANDETRO.SEP.Core.PEU.API;
+using LANDETRO.SEP.Core.PEU.Base;
 using LANDETRO.SEP.Core.PEU.Utility;
 using LANDETRO.SEP.Store.API;
 using LANDETRO.SEP.Store.Base;
@@ -203,6 +205,32 @@ namespace AgentFramework.Tests
             {
                 Environment.SetEnvironmentVariable("LANDETRO_WCF_SERVICE_HOST", null);
             }
+        }
+
+        /// <summary>
+        /// Patch management is removed, through the job engine, from the agent's device, which has
+        /// no status entry for light asset tracking (the other service of the same subagent) as
+        /// enrolled devices have none: the job succeeds and the subagent is gone from the agent.
+        /// </summary>
+        [Fact]
+        public async Task Patch_management_removal_from_the_enrolled_device_removes_its_subagent()
+        {
+            SEPJobTicket ticket;
+            using (var agent = new SEPClient<IAgent, SEPFormsInspector>(Authentication.System))
+            {
+                ticket = agent.Client.UninstallService(SEPPEUServiceType.PatchManagement, AgentName, Tenant);
+            }
+
+            SEPJobStatus status = SEPJobStatus.New;
+            using (var jobs = new SEPClient<IJob, SEPFormsInspector>(Authentication.System))
+            {
+                Assert.True(ControllerManagerHost.Eventually(() => (status = jobs.Client.GetJobStatus(ticket)) == SEPJobStatus.Succeeded || status == SEPJobStatus.Failed, 60), "the job is still " + status);
+            }
+
+            Assert.Equal(SEPJobStatus.Succeeded, status);
+            await Assert.ThrowsAsync<FaultException<WrapperAgentException>>(() => fx.Manager.GetSubagentInfo(Subagents.Languard, Tenant, AgentName));
+            // back on the agent for the other tests
+            await fx.Manager.InstallSubagent(Subagents.Languard, Tenant, AgentName);
         }
 
         /// <summary>

@@ -477,8 +477,8 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                 job.UpdateFileJobStatus(this.Convert(args.ServicesTypes[0], false));
 
                 // AssetTracking and PatchManagement share one subagent, so it is removed only when
-                // the other service is NotInstalled or InstallationFailed. Every other service
-                // type always counts as the only user.
+                // the other service is NotInstalled or InstallationFailed or has no status entry.
+                // Every other service type always counts as the only user.
                 if (this.IsOnlyServiceUsingSubagent(tenantName, deviceName, args.ServicesTypes[0]))
                 {
                     Logger.Info("UninstallServiceAsync: Uninstalling subagent", Category);
@@ -895,15 +895,15 @@ namespace LANDETRO.SEP.Core.PEU.Facade
         private bool IsOnlyServiceUsingSubagent(string tenantName, string deviceName, SEPPEUServiceType serviceType)
         {
             bool result = true;
-            // This assumes the device already has a status entry for the other service. A missing
-            // entry makes serviceStatus null, and the comparison below then throws.
+            // A device with no status entry for the other service counts as not using it.
             if (serviceType == SEPPEUServiceType.AssetTracking || serviceType == SEPPEUServiceType.PatchManagement)
             {
                 SEPPEUServiceType otherSubAgent = serviceType == SEPPEUServiceType.AssetTracking ? SEPPEUServiceType.PatchManagement : SEPPEUServiceType.AssetTracking;
                 var device = PolicyCache.GetDevices(tenantName).FindDeviceByName(deviceName);
                 var csService = this.PEUService2CSService(otherSubAgent);
                 var serviceStatus = device.ServiceStatuses.Find(item => item.Service == csService);
-                return serviceStatus.SubagentStatus == AgentStatus.NotYetInstalled ||
+                return serviceStatus == null ||
+                            serviceStatus.SubagentStatus == AgentStatus.NotYetInstalled ||
                             serviceStatus.SubagentStatus == AgentStatus.InstallFailed;
             }
             return result;
