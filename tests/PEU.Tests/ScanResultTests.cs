@@ -92,5 +92,27 @@ namespace PEU.Tests
             Assert.Equal("veth", hardware.VirtualDevices.Single().CardName);
             Assert.Equal("tap0", hardware.EnumeratedSoftwareDevices.Single().CardName);
         }
+
+        /// <summary>
+        /// A software update that the audit lists without its definitions' time is kept with the rest
+        /// of the host's software.
+        /// </summary>
+        [Fact]
+        public void AssetTrackingKeepsASoftwareUpdateWithoutItsDefinitionTime()
+        {
+            string tables = string.Concat(("SoftwareDetail AntiPhishingSoftware AntispywareSoftware AntivirusSoftware BackupClientSoftware "
+                + "DataLossPreventionSoftware DeviceAccessControlSoftware DiskEncryptionSoftware FirewallSoftware HealthAgentSoftware InstantMessengerSoftware "
+                + "P2pSoftware PatchManagementSoftware UrlFilteringSoftware VirtualMachineSoftware VpnClientSoftware WebBrowserSoftware").Split(' ').Select(t => "<Table Name='" + t + "' />"));
+            string xml = ScanXml.Replace("<Field Name='Name'>Editor</Field>", "<Field Name='SoftwareID'>7</Field><Field Name='Name'>Editor</Field>")
+                .Replace("</Tables>", "<Table Name='SoftwareUpdate'><Record><Field Name='SoftwareID'>7</Field><Field Name='DefinitionVersion'>1.0.5</Field></Record></Table>"
+                    + tables + "</Tables><ComputerSystem><FormFactor>0</FormFactor></ComputerSystem><apps_installed /><DisplayAdapters /><HardwareDevices /><StorageDevices />");
+            var data = (Data)new XmlSerializer(typeof(Data)).Deserialize(new StringReader(xml));
+
+            AssetTrackingSpecificSoftware software = data.Scan.Single().hosts.Single().ConvertToAssetTrackingInfo("12.0").Software.SpecificSoftware;
+
+            AssetTrackingSoftwareUpdate update = software.SoftwareUpdate.Single();
+            Assert.Equal("1.0.5", update.DefinitionVersion);
+            Assert.Equal("Editor", update.Software.Name);
+        }
     }
 }

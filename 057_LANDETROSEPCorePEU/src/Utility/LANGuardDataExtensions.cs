@@ -1258,7 +1258,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 return new Store.Base.Data.AssetTrackingSoftwareUpdate()
                 {
                     DefinitionSignature = DefinitionSignature,
-                    DefinitionTime = DateTime.ParseExact(DefinitionTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.CurrentCulture),
+                    DefinitionTime = !string.IsNullOrEmpty(DefinitionTime) ? DateTime.ParseExact(DefinitionTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.CurrentCulture) : DateTime.MinValue,
                     DefinitionVersion = DefinitionVersion,
                     EngineVersion = EngineVersion,
                     IsEngineLatest = ConvertBoolean(IsEngineLatest),
