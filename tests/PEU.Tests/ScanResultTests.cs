@@ -114,5 +114,25 @@ namespace PEU.Tests
             Assert.Equal("1.0.5", update.DefinitionVersion);
             Assert.Equal("Editor", update.Software.Name);
         }
+
+        /// <summary>
+        /// An installed application the scan flags as unauthorized is stored as not authorized, and
+        /// one it does not flag as authorized.
+        /// </summary>
+        [Fact]
+        public void AssetTrackingStoresAnApplicationFlaggedUnauthorizedAsNotAuthorized()
+        {
+            string tables = string.Concat(("SoftwareDetail SoftwareUpdate AntiPhishingSoftware AntispywareSoftware AntivirusSoftware BackupClientSoftware "
+                + "DataLossPreventionSoftware DeviceAccessControlSoftware DiskEncryptionSoftware FirewallSoftware HealthAgentSoftware InstantMessengerSoftware "
+                + "P2pSoftware PatchManagementSoftware UrlFilteringSoftware VirtualMachineSoftware VpnClientSoftware WebBrowserSoftware").Split(' ').Select(t => "<Table Name='" + t + "' />"));
+            string xml = ScanXml.Replace("</Tables>", tables + "</Tables><ComputerSystem><FormFactor>0</FormFactor></ComputerSystem>"
+                + "<apps_installed><app name='Game' unauthorized='1' /><app name='Editor' unauthorized='0' /></apps_installed><DisplayAdapters /><HardwareDevices /><StorageDevices />");
+            var data = (Data)new XmlSerializer(typeof(Data)).Deserialize(new StringReader(xml));
+
+            var applications = data.Scan.Single().hosts.Single().ConvertToAssetTrackingInfo("12.0").Software.GenericSoftware;
+
+            Assert.Equal(AssetTrackingBool.False, applications.Single(a => a.Name == "Game").IsAuthorized);
+            Assert.Equal(AssetTrackingBool.True, applications.Single(a => a.Name == "Editor").IsAuthorized);
+        }
     }
 }

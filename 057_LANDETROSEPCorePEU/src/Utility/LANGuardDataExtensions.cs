@@ -648,7 +648,8 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 ApprovedForSilentUninstall = ConvertSilentUninstall(installedApp.ApprovedForSilentUninstal),
                 Group = installedApp.Group,
                 InstallDate = !string.IsNullOrEmpty(installedApp.InstallDate) ? DateTime.ParseExact(installedApp.InstallDate, DATE_FORMAT, CultureInfo.CurrentCulture) : (DateTime?)null,
-                IsAuthorized = ConvertBoolean(installedApp.unauthorized.ToString()),
+                // The scan flags an unauthorized application with 1, so authorized is its opposite.
+                IsAuthorized = ConvertBoolean((1 - installedApp.unauthorized).ToString()),
                 IsRealTime = ConvertRealtimeMode(installedApp.is_real_time),
                 IsUpToDate = ConvertUpdatedStatus(installedApp.is_up_to_date),
                 LastUpdate = !string.IsNullOrEmpty(installedApp.last_update) ? DateTime.ParseExact(installedApp.last_update, DATE_FORMAT, CultureInfo.CurrentCulture) : (DateTime?)null,
