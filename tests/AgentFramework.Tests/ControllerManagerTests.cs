@@ -10,6 +10,7 @@ using LANDETRO.SEP.Core.ControllerManager.Base;
 using LANDETRO.SEP.Core.PEU;
 using LANDETRO.SEP.Core.PEU.API;
 using LANDETRO.SEP.Core.PEU.Base;
+using LANDETRO.SEP.Core.PEU.Facade;
 using LANDETRO.SEP.Core.PEU.Utility;
 using LANDETRO.SEP.Store.API;
 using LANDETRO.SEP.Store.Base;
@@ -156,6 +157,63 @@ namespace AgentFramework.Tests
                         && fetched.settings != null && fetched.settings.Length > 0;
                 }
             }, 20), "the agent did not get the policy's settings");
+        }
+
+        /// <summary>
+        /// Two changed devices with antivirus reach the antivirus events facade, the first in a group
+        /// whose antivirus set holds no policy, the second (the agent's, moved into a group of a policy
+        /// of its own): the agent is still told of its new group's policy, and fetches it.
+        /// </summary>
+        [Fact]
+        public void Changed_device_after_one_in_a_group_without_antivirus_policies_is_told_its_policy()
+        {
+            string emptyGroup = Guid.NewGuid().ToString(), policyGroup = Guid.NewGuid().ToString();
+            AntivirusPolicy policy = DefaultPolicyGenerator.DefaultAntivirusPolicy;
+            using (var cs = new CsClient((string)null, true))
+            using (cs.WriteLock("AgentFramework.Tests"))
+            {
+                // two groups of their own with antivirus on: one with no antivirus policy, one with a new policy
+                CSGroups groups = cs.GetGroups(Tenant);
+                var empty = new Group("No antivirus policy " + emptyGroup.Substring(0, 8), string.Empty, string.Empty, emptyGroup, Group.ROOT_GRP_GUID, 0) { EntityChanged = true };
+                var withPolicy = new Group("Antivirus policy " + policyGroup.Substring(0, 8), string.Empty, string.Empty, policyGroup, Group.ROOT_GRP_GUID, 0) { EntityChanged = true };
+                groups.AddGroup(empty);
+                groups.AddGroup(withPolicy);
+                cs.SetGroups(Tenant, groups);
+                CSPolicies policies = cs.Policies[Tenant];
+                policies.SetupPoliciesForGroup(empty, false, true, Service.AntiVirus);
+                policies.SetupPoliciesForGroup(withPolicy, false, true, Service.AntiVirus);
+                policies.AddPolicy(policy, policyGroup, Service.AntiVirus);
+                cs.SetPolicies(Tenant, policies);
+            }
+
+            var facade = new AntivirusEventsFacade();
+            Assert.True(ControllerManagerHost.Eventually(() => facade.PolicyCache.GetPolicyForGroup(emptyGroup, Service.AntiVirus, Tenant) != null
+                && facade.PolicyCache.GetPolicyForGroup(policyGroup, Service.AntiVirus, Tenant) != null, 30), "the new groups did not reach the cache");
+            var other = new Device { Guid = Guid.NewGuid().ToString(), FriendlyName = "NOPOLICYPC", ParentGuid = emptyGroup, TenantName = Tenant };
+            other.ServiceStatuses.Add(new ServiceStatus(Service.AntiVirus, true, AgentStatus.NotYetInstalled));
+            Device moved = AgentDevice();
+            moved.ParentGuid = policyGroup;
+            var changes = new ConfigurationServiceEventArgs<Device>();
+            changes.Changes.Modified.Add(other);
+            changes.Changes.Modified.Add(moved);
+
+            // the agent says when it has fetched the new policy's settings
+            var fetched = new System.Threading.ManualResetEventSlim();
+            Action<string> log = fx.Agent.Log;
+            fx.Agent.Log = line => { log?.Invoke(line); if (line.StartsWith("settings of policy " + policy.Guid + " fetched")) fetched.Set(); };
+            // the facade's calls go as the service host's own (as in Policy_change_without_identity_inside_the_service_host_reaches_the_agent)
+            Environment.SetEnvironmentVariable("LANDETRO_WCF_SERVICE_HOST", "1");
+            try
+            {
+                facade.OnDevicesChanged(this, changes);
+
+                Assert.True(fetched.Wait(TimeSpan.FromSeconds(20)), "the agent was not told of its policy");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LANDETRO_WCF_SERVICE_HOST", null);
+                fx.Agent.Log = log;
+            }
         }
 
         /// <summary>

@@ -106,15 +106,14 @@ namespace LANDETRO.SEP.Core.PEU.Facade
                         if (device.GetStatusForService(Service.AntiVirus) != null)
                         {
                             var policy = PolicyCache.GetPolicyForGroup(device.ParentGuid, Service.AntiVirus, device.TenantName);
-                            // A group without an antivirus policy has nothing to tell its devices.
-                            if (policy == null)
+                            // A group without an antivirus policy, or with an empty antivirus
+                            // set, has nothing to tell its devices.
+                            if (policy == null || policy.Policies.Count == 0)
                             {
                                 continue;
                             }
 
-                            // This takes the first policy of the group's antivirus set. An empty
-                            // Policies list throws and, through the catch below, ends notification
-                            // for the remaining modified devices as well.
+                            // This takes the first policy of the group's antivirus set.
                             var policyGuid = policy.Policies[0].Guid;
 
                             Logger.Info("OnDevicesChanged: Change - Notifying [{0}] for tenant [{1}] for policy [{2}]  ", Category, device.FriendlyName, device.TenantName, policyGuid);
