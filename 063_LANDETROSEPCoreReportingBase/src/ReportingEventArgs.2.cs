@@ -10,7 +10,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
     /// will called be called after the 'CompletionNotify' event happens causing the service result to be null
     /// when getting the callback.
     /// </remarks>
-    public class ReportingEventArgs
+    public partial class ReportingEventArgs
     {
         /// <summary>
         /// The information of the report

@@ -12,7 +12,7 @@ namespace LANDETRO.SEP.Core.Reporting.Base
     /// email immediately.
     /// </summary>
     [DataContract]
-    public class ReportingEventArgs : EventArgs
+    public partial class ReportingEventArgs : EventArgs
     {
         /// <summary>
         /// The private fields carry DataMember, so serialization uses the fields and not the
