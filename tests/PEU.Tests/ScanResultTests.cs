@@ -71,6 +71,23 @@ namespace PEU.Tests
         }
 
         /// <summary>
+        /// A missing hotfix that the scan lists without a date is converted with the host's other
+        /// patches.
+        /// </summary>
+        [Fact]
+        public void PatchesInfoKeepsAMissingHotfixWithoutADate()
+        {
+            string xml = ScanXml.Replace("<hotfixes>", "<alerts><missing_hotfixes><product><hotfix><title>KB3</title></hotfix></product></missing_hotfixes></alerts><hotfixes>");
+            var data = (Data)new XmlSerializer(typeof(Data)).Deserialize(new StringReader(xml));
+
+            var patches = data.Scan.Single().hosts.Single().ConvertToPatchesInfo("12.0");
+
+            LANDETRO.SEP.Store.Base.PatchInfo missing = patches.Single(p => p.Title == "KB3");
+            Assert.Equal(DateTime.MinValue, missing.Date);
+            Assert.Equal(3, patches.Count);
+        }
+
+        /// <summary>
         /// The host's asset tracking record, as the audit job stores it: each kind of network card in
         /// its own list.
         /// </summary>

@@ -142,7 +142,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 AffectedSoftware = patch.AppliesTo,
                 Application = patch.Product,
                 BulletinID = patch.bulletinid,
-                Date = patch.date.Value,
+                Date = patch.date.HasValue ? patch.date.Value : DateTime.MinValue,
                 Descriptions = localizedDescriptions,
                 Hostname = ToFriendlyHostName(hostname),
                 Impact = impact,
@@ -349,7 +349,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         {
             List<LANDETRO.SEP.Store.Base.PatchInfo> ToReturn = new List<LANDETRO.SEP.Store.Base.PatchInfo>();
             // A null input returns null, not an empty list. Each hotfix goes through
-            // ConvertToPatchInfo, which needs a date to be present.
+            // ConvertToPatchInfo, which gives a hotfix without a date DateTime.MinValue.
             if (missingProducts == null)
             {
                 return null;
