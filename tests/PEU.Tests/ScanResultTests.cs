@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
@@ -150,6 +151,36 @@ namespace PEU.Tests
 
             Assert.Equal(AssetTrackingBool.False, applications.Single(a => a.Name == "Game").IsAuthorized);
             Assert.Equal(AssetTrackingBool.True, applications.Single(a => a.Name == "Editor").IsAuthorized);
+        }
+
+        /// <summary>
+        /// The scan's dates are read in their own fixed formats whatever the server's culture.
+        /// </summary>
+        [Fact]
+        public void AssetTrackingReadsTheScanDatesUnderAnotherCulture()
+        {
+            string tables = string.Concat(("SoftwareDetail SoftwareUpdate AntiPhishingSoftware AntispywareSoftware AntivirusSoftware BackupClientSoftware "
+                + "DataLossPreventionSoftware DeviceAccessControlSoftware DiskEncryptionSoftware FirewallSoftware HealthAgentSoftware InstantMessengerSoftware "
+                + "P2pSoftware PatchManagementSoftware UrlFilteringSoftware VirtualMachineSoftware VpnClientSoftware WebBrowserSoftware").Split(' ').Select(t => "<Table Name='" + t + "' />"));
+            string xml = ScanXml.Replace("<Field Name='Name'>Editor</Field>", "<Field Name='ExpirationDate'>2027/3/4 17:15:00</Field><Field Name='Name'>Editor</Field>")
+                .Replace("</Tables>", tables + "</Tables><ComputerSystem><FormFactor>0</FormFactor></ComputerSystem>"
+                + "<apps_installed><app name='Editor' InstallDate='3/4/2026 09:15:00 AM' /></apps_installed><DisplayAdapters /><HardwareDevices /><StorageDevices />");
+            var data = (Data)new XmlSerializer(typeof(Data)).Deserialize(new StringReader(xml));
+
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            AssetTrackingSoftware software;
+            try
+            {
+                software = data.Scan.Single().hosts.Single().ConvertToAssetTrackingInfo("12.0").Software;
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Equal(new DateTime(2027, 3, 4, 17, 15, 0), software.SpecificSoftware.Software.Single().ExpirationDate);
+            Assert.Equal(new DateTime(2026, 3, 4, 9, 15, 0), software.GenericSoftware.Single().InstallDate);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
         private const string CAT = "LANGuardDataExtensions";
         #region Constants
         /// <summary>
-        /// This is the 12-hour scan date format with an AM/PM designator, parsed in the current
+        /// This is the 12-hour scan date format with an AM/PM designator, parsed in the invariant
         /// culture.
         /// </summary>
         private static string DATE_FORMAT = "M/d/yyyy hh:mm:ss tt";
@@ -647,12 +647,12 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 ApplicationType = ConvertApplicationType(installedApp.appType),
                 ApprovedForSilentUninstall = ConvertSilentUninstall(installedApp.ApprovedForSilentUninstal),
                 Group = installedApp.Group,
-                InstallDate = !string.IsNullOrEmpty(installedApp.InstallDate) ? DateTime.ParseExact(installedApp.InstallDate, DATE_FORMAT, CultureInfo.CurrentCulture) : (DateTime?)null,
+                InstallDate = !string.IsNullOrEmpty(installedApp.InstallDate) ? DateTime.ParseExact(installedApp.InstallDate, DATE_FORMAT, CultureInfo.InvariantCulture) : (DateTime?)null,
                 // The scan flags an unauthorized application with 1, so authorized is its opposite.
                 IsAuthorized = ConvertBoolean((1 - installedApp.unauthorized).ToString()),
                 IsRealTime = ConvertRealtimeMode(installedApp.is_real_time),
                 IsUpToDate = ConvertUpdatedStatus(installedApp.is_up_to_date),
-                LastUpdate = !string.IsNullOrEmpty(installedApp.last_update) ? DateTime.ParseExact(installedApp.last_update, DATE_FORMAT, CultureInfo.CurrentCulture) : (DateTime?)null,
+                LastUpdate = !string.IsNullOrEmpty(installedApp.last_update) ? DateTime.ParseExact(installedApp.last_update, DATE_FORMAT, CultureInfo.InvariantCulture) : (DateTime?)null,
                 Name = installedApp.name,
                 ProductKey = installedApp.ProductKey,
                 Publisher = installedApp.publisher,
@@ -703,7 +703,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             {
                 // Unlike the parses in the other converters, a bad OS install date is logged and
                 // left null, and conversion continues.
-                if (!DateTime.TryParseExact(system.OsInstallDate, DATE_FORMAT, CultureInfo.CurrentCulture, DateTimeStyles.None, out dt))
+                if (!DateTime.TryParseExact(system.OsInstallDate, DATE_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                 {
                     Logger.Error("Cannot parse OsInstallDate={0} with format={1}", system.OsInstallDate, DATE_FORMAT, CAT);
                 }
@@ -718,7 +718,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             {
                 // A bad warranty expiration is handled the same way: it is logged, left null, and
                 // conversion continues.
-                if (!DateTime.TryParseExact(system.WarrantyExpiration, DATE_FORMAT, CultureInfo.CurrentCulture, DateTimeStyles.None, out dt))
+                if (!DateTime.TryParseExact(system.WarrantyExpiration, DATE_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                 {
                     Logger.Error("Cannot parse WarrantyExpiration={0} with format={1}", system.WarrantyExpiration, DATE_FORMAT, CAT);
                 }
@@ -806,7 +806,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
             {
                 BiosName = motherboard.BiosName,
                 BiosReleaseDate = !string.IsNullOrEmpty(motherboard.BiosReleaseDate) ?
-                    DateTime.ParseExact(motherboard.BiosReleaseDate, BIOS_DATE_FORMATS, CultureInfo.CurrentCulture, DateTimeStyles.None) : (DateTime?)null,
+                    DateTime.ParseExact(motherboard.BiosReleaseDate, BIOS_DATE_FORMATS, CultureInfo.InvariantCulture, DateTimeStyles.None) : (DateTime?)null,
                 BiosSerialNumber = motherboard.BiosSerialNumber,
                 BiosVendor = motherboard.BiosVendor,
                 BiosVersion = motherboard.BiosVersion,
@@ -1193,7 +1193,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 LANDETRO.SEP.Store.Base.Data.Software software = new LANDETRO.SEP.Store.Base.Data.Software()
                 {
                     LanguardId = SoftwareID,
-                    ExpirationDate = !string.IsNullOrEmpty(ExpirationDate) ? DateTime.ParseExact(ExpirationDate, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.CurrentCulture) : (DateTime?)null,
+                    ExpirationDate = !string.IsNullOrEmpty(ExpirationDate) ? DateTime.ParseExact(ExpirationDate, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.InvariantCulture) : (DateTime?)null,
                     GuiLanguageId = GuiLanguageID.ParseIntOrDefault(),
                     InstallDir = InstallDir,
                     IsAuthentic = ConvertSoftwareAuthenticity(IsAuthentic),
@@ -1259,7 +1259,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 return new Store.Base.Data.AssetTrackingSoftwareUpdate()
                 {
                     DefinitionSignature = DefinitionSignature,
-                    DefinitionTime = !string.IsNullOrEmpty(DefinitionTime) ? DateTime.ParseExact(DefinitionTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.CurrentCulture) : DateTime.MinValue,
+                    DefinitionTime = !string.IsNullOrEmpty(DefinitionTime) ? DateTime.ParseExact(DefinitionTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.InvariantCulture) : DateTime.MinValue,
                     DefinitionVersion = DefinitionVersion,
                     EngineVersion = EngineVersion,
                     IsEngineLatest = ConvertBoolean(IsEngineLatest),
@@ -1304,11 +1304,11 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 {
                     DefinitionFilesDirectories = DefinitionFilesDirectories,
                     DefinitionFilesSignatures = DefinitionFilesSignatures,
-                    DefinitionFilesTimestamp = !string.IsNullOrEmpty(DefinitionFilesFileTimestamp) ? DateTime.ParseExact(DefinitionFilesFileTimestamp, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.CurrentCulture) : (DateTime?)null,
+                    DefinitionFilesTimestamp = !string.IsNullOrEmpty(DefinitionFilesFileTimestamp) ? DateTime.ParseExact(DefinitionFilesFileTimestamp, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.InvariantCulture) : (DateTime?)null,
                     DefinitionFilesVersion = DefinitionFilesVersion,
                     EngineVersion = EngineVersion,
                     IsRealtimeProtectionEnabled = ConvertBoolean(IsRealTimeProtectionEnabled),
-                    LastFullSystemScanTime = !string.IsNullOrEmpty(LastFullSystemScanTime) ? DateTime.ParseExact(LastFullSystemScanTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.CurrentCulture) : (DateTime?)null,
+                    LastFullSystemScanTime = !string.IsNullOrEmpty(LastFullSystemScanTime) ? DateTime.ParseExact(LastFullSystemScanTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.InvariantCulture) : (DateTime?)null,
                 };
             }
         }
@@ -1329,12 +1329,12 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 return new Store.Base.Data.AntivirusSoftware()
                 {
                     DefinitionFilesDirectories = DefinitionFilesDirectories,
-                    DefinitionFilesTimestamp = !string.IsNullOrEmpty(DefinitionFilesFileTimestamp) ? DateTime.ParseExact(DefinitionFilesFileTimestamp, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.CurrentCulture) : (DateTime?)null,
+                    DefinitionFilesTimestamp = !string.IsNullOrEmpty(DefinitionFilesFileTimestamp) ? DateTime.ParseExact(DefinitionFilesFileTimestamp, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.InvariantCulture) : (DateTime?)null,
                     DefinitionFilesSignatures = DefinitionFilesSignatures,
                     DefinitionFilesVersion = DefinitionFilesVersion,
                     EngineVersion = EngineVersion,
                     IsRealtimeProtectionEnabled = ConvertBoolean(IsRealTimeProtectionEnabled),
-                    LastFullSystemScanTime = !string.IsNullOrEmpty(LastFullSystemScanTime) ? DateTime.ParseExact(LastFullSystemScanTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.CurrentCulture) : (DateTime?)null,
+                    LastFullSystemScanTime = !string.IsNullOrEmpty(LastFullSystemScanTime) ? DateTime.ParseExact(LastFullSystemScanTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.InvariantCulture) : (DateTime?)null,
                 };
             }
         }
@@ -1466,7 +1466,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 {
                     AgentIsEnabled = ConvertBoolean(AgentIsEnabled),
                     AutomaticUpdatesStatus = ConvertAutomaticUpdatesStatus(AutomaticUpdatesStatus),
-                    LastScanTime = !string.IsNullOrEmpty(LastScanTime) ? DateTime.ParseExact(LastScanTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.CurrentCulture) : (DateTime?)null,
+                    LastScanTime = !string.IsNullOrEmpty(LastScanTime) ? DateTime.ParseExact(LastScanTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.InvariantCulture) : (DateTime?)null,
                     UpdateServerPath = UpdateServerPath,
                     UpdateServerType = ConvertUpdateServerType(UpdateServerType),
                 };
@@ -1500,7 +1500,7 @@ namespace LANDETRO.SEP.Core.PEU.Utility
                 return new Store.Base.Data.UrlFilteringSoftware()
                 {
                     IsEnabled = ConvertBoolean(IsEnabled),
-                    LastUpdateTime = !string.IsNullOrEmpty(LastUpdateTime) ? DateTime.ParseExact(LastUpdateTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.CurrentCulture) : (DateTime?)null,
+                    LastUpdateTime = !string.IsNullOrEmpty(LastUpdateTime) ? DateTime.ParseExact(LastUpdateTime, LANGuardDataExtensions.RECORD_DATE_FORMAT, CultureInfo.InvariantCulture) : (DateTime?)null,
                 };
             }
         }
