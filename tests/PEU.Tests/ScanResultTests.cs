@@ -165,20 +165,23 @@ namespace PEU.Tests
             string xml = ScanXml.Replace("<Field Name='Name'>Editor</Field>", "<Field Name='ExpirationDate'>2027/3/4 17:15:00</Field><Field Name='Name'>Editor</Field>")
                 .Replace("</Tables>", tables + "</Tables><ComputerSystem><FormFactor>0</FormFactor></ComputerSystem>"
                 + "<apps_installed><app name='Editor' InstallDate='3/4/2026 09:15:00 AM' /></apps_installed><DisplayAdapters /><HardwareDevices /><StorageDevices />");
-            var data = (Data)new XmlSerializer(typeof(Data)).Deserialize(new StringReader(xml));
+            DataScanHost host = ((Data)new XmlSerializer(typeof(Data)).Deserialize(new StringReader(xml))).Scan.Single().hosts.Single();
 
             CultureInfo culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             AssetTrackingSoftware software;
+            DateTime scanDate;
             try
             {
-                software = data.Scan.Single().hosts.Single().ConvertToAssetTrackingInfo("12.0").Software;
+                scanDate = host.StartTimeParsed;
+                software = host.ConvertToAssetTrackingInfo("12.0").Software;
             }
             finally
             {
                 CultureInfo.CurrentCulture = culture;
             }
 
+            Assert.Equal(new DateTime(2026, 3, 4, 9, 15, 0), scanDate);
             Assert.Equal(new DateTime(2027, 3, 4, 17, 15, 0), software.SpecificSoftware.Software.Single().ExpirationDate);
             Assert.Equal(new DateTime(2026, 3, 4, 9, 15, 0), software.GenericSoftware.Single().InstallDate);
         }

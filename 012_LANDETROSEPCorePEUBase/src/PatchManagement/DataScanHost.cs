@@ -326,13 +326,12 @@ namespace LANDETRO.SEP.Core.PEU.Base.PatchManagement
                 // forces a fresh parse on the next read.
                 if (endTimeParsed == default(DateTime))
                 {
-                    // The null provider means the current culture supplies the AM/PM designators
-                    // and separators. The same text can therefore parse on one machine and fail on
-                    // another. The return value is ignored, so failure shows up only as the
-                    // default DateTime.
+                    // The invariant culture supplies the AM/PM designators and separators, so the
+                    // same text parses on every machine. The return value is ignored, so failure
+                    // shows up only as the default DateTime.
                     DateTime.TryParseExact(this.endTimeField,
                     dateTimeFormats.Value.ToArray(),
-                    null,
+                    CultureInfo.InvariantCulture,
                     DateTimeStyles.None,
                     out endTimeParsed);
                 }                
@@ -611,11 +610,11 @@ namespace LANDETRO.SEP.Core.PEU.Base.PatchManagement
                 // yields default(DateTime) and is retried on each read.
                 if (startTimeParsed == default(DateTime))
                 {
-                    // Parsing depends on the current culture because no provider is passed. The
-                    // result of TryParseExact is not checked.
+                    // Parsing uses the invariant culture, as EndTimeParsed does. The result of
+                    // TryParseExact is not checked.
                     DateTime.TryParseExact(this.startTimeField,
                     dateTimeFormats.Value.ToArray(),
-                    null,
+                    CultureInfo.InvariantCulture,
                     DateTimeStyles.None,
                     out startTimeParsed);
                 }
