@@ -540,9 +540,18 @@ namespace LANDETRO.SEP.Core.PEU
                             {
                                 foreach (var policy in keyValuePair.Value.OfType<PatchManagementPolicy>())
                                 {
-                                    // Modified policies only get their time recalculated; a policy
-                                    // with no timer yet just logs a warning.
-                                    RecalculateScheduleForPolicy(keyValuePair.Key, policy);
+                                    // A modified policy with no timer yet (immediate scanning was
+                                    // off when the timers were made) gets one, as an added policy
+                                    // does; otherwise its time is recalculated.
+                                    var groupPolicyKey = keyValuePair.Key + "|" + policy.Guid;
+                                    if (!groupScanTimers.ContainsKey(groupPolicyKey))
+                                    {
+                                        groupScanTimers.Add(groupPolicyKey, CreatePolicyTimer(groupPolicyKey, policy));
+                                    }
+                                    else
+                                    {
+                                        RecalculateScheduleForPolicy(keyValuePair.Key, policy);
+                                    }
                                 }
                             }
                         }

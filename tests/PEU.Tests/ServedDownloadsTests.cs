@@ -178,6 +178,14 @@ namespace PEU.Tests
                 groupScanTimers[groupGuid + "|" + policyGuid].Change(0, Timeout.Infinite);
             }
 
+            /// <summary>Tells the scheduler that the group's policy was modified.</summary>
+            public void Modified(string groupGuid, PatchManagementPolicy policy)
+            {
+                var changes = new ConfigurationServiceEventArgs<KeyValuePair<string, List<Policy>>>();
+                changes.Changes.Modified.Add(new KeyValuePair<string, List<Policy>>(groupGuid, new List<Policy> { policy }));
+                UpdateSchedules(null, new PolicyEventArgs { ListOfModifiedPolicies = changes });
+            }
+
             public void StopTimers()
             {
                 groupScanTimers.Values.ToList().ForEach(timer => timer.Dispose());
@@ -215,6 +223,32 @@ namespace PEU.Tests
                     }
                 }
                 Assert.Equal(new[] { "group-a" }, asked);
+            }
+            finally
+            {
+                scheduler.StopTimers();
+            }
+        }
+
+        [Fact]
+        public void PolicyModifiedToScanOnNewDefinitionsGetsAScanTimer()
+        {
+            Func<bool, PatchManagementPolicy> policy = immediate => new PatchManagementPolicy
+            {
+                Guid = "policy-a", TenantName = "sep", ImmediateScanOnNewDefs = immediate, ImmediateScanTime = new TimeSpan(TimeSpan.TicksPerDay - 1)
+            };
+            var policies = new Dictionary<string, PatchManagementPolicy[]> { { "group-a", new[] { policy(false) } } };
+            var cache = new GroupPolicies(policies);
+            var scheduler = new ScanTimers(cache, policies);
+            try
+            {
+                policies["group-a"] = new[] { policy(true) };
+                scheduler.Modified("group-a", policies["group-a"][0]);
+                scheduler.FireNow("group-a", "policy-a");
+
+                string group;
+                Assert.True(cache.AskedGroups.TryTake(out group, TimeSpan.FromSeconds(30)));
+                Assert.Equal("group-a", group);
             }
             finally
             {
