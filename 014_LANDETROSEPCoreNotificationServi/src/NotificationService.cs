@@ -1070,6 +1070,11 @@ namespace LANDETRO.SEP.Core.NotificationServices
                 string senderEmail = availableSMTPListeners[tenantName].SMTPSettings.OriginatorEmail;
                 TemplateEmailObject teo = EmailTemplateResolver.Instance.ResolveNotificationTemplate(
                     notification, arguments, details, tenantName);
+
+                foreach (AttachmentInfo attachment in attachments)
+                {
+                    Attach(teo, new FileInfo(attachment.FilePath), attachment.ContentType, attachment.IsCompressed);
+                }
                     
                 foreach(string recipient in recipients)
                 {
@@ -1079,11 +1084,6 @@ namespace LANDETRO.SEP.Core.NotificationServices
                     };
 
                     envelope.AddRecipient(recipient);
-
-                    foreach (AttachmentInfo attachment in attachments)
-                    {
-                        Attach(teo, new FileInfo(attachment.FilePath), attachment.ContentType, attachment.IsCompressed);
-                    }
 
                     teo.Submit(envelope, viaSmtp: true);
                 }

@@ -107,6 +107,30 @@ namespace Mail.Tests
         }
 
         /// <summary>
+        /// A notification for a policy with two recipients reaches each of them with the
+        /// notification's attachment once.
+        /// </summary>
+        [Fact]
+        public void EachPolicyRecipientGetsTheAttachmentOnce()
+        {
+            string device = "pc-" + Guid.NewGuid().ToString("N");
+            string log = Path.Combine(MailFolder.Root, "scan.log");
+            File.WriteAllText(log, "Trojan found\r\n");
+            int before = services.MailServer.WaitForMessages(0, TimeSpan.Zero).Count;
+
+            List<string> received = InMailFolder(NotificationDetail.EPMalwareDetected, () =>
+            {
+                new NotificationService().CreateNotification(new NotificationData(NotificationCategory.Critical, NotificationSource.AntiVirus,
+                    new Dictionary<string, string>(), NotificationDetail.EPMalwareDetected, services.TeamGroup, device,
+                    new[] { new AttachmentInfo("text/plain", log, false) }), NotificationServices.Tenant);
+                return services.MailServer.WaitForMessages(before + 2, TimeSpan.FromSeconds(30));
+            });
+
+            Assert.Equal(2, received.Count - before);
+            Assert.All(received.Skip(before), mail => Assert.Equal("scan.log", MailFolder.Parse(mail).Attachments.OfType<MimePart>().Single().FileName));
+        }
+
+        /// <summary>
         /// A notification on a group owned by a directory group, whose policy mails the owners, reaches
         /// the SMTP server at the directory address of the member who is a notification administrator.
         /// </summary>

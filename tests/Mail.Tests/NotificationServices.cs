@@ -75,6 +75,7 @@ namespace Mail.Tests
                 new Group("Silent", string.Empty, string.Empty, SilentGroup, Group.ROOT_GRP_GUID, 1) { EntityChanged = true },
                 new Group("Staff", string.Empty, string.Empty, StaffGroup, Group.ROOT_GRP_GUID, 2) { EntityChanged = true },
                 new Group("Unprotected", string.Empty, string.Empty, UnprotectedGroup, Group.ROOT_GRP_GUID, 3) { EntityChanged = true },
+                new Group("Team", string.Empty, string.Empty, TeamGroup, Group.ROOT_GRP_GUID, 4) { EntityChanged = true },
             };
             CSGroups groups = setup.GetGroupsForTenant(Tenant);
             Array.ForEach(mailGroups, groups.AddGroup);
@@ -83,7 +84,7 @@ namespace Mail.Tests
             var rbac = setup.GetRoleBasedAccessForTenant(Tenant);
             Role operations = rbac.Roles.First(role => role.RoleType == RoleType.Operations);
             rbac.AddRoleAssignment(AntivirusManager, ADObjectType.User, operations.Guid, AntivirusGroup);
-            rbac.AddRoleAssignment(MailManager, ADObjectType.User, operations.Guid, MailGroup, SilentGroup);
+            rbac.AddRoleAssignment(MailManager, ADObjectType.User, operations.Guid, MailGroup, SilentGroup, TeamGroup);
 
             // A new group takes the role assignments of its parent: the administrators' directory
             // group is taken off the mail groups.
@@ -100,6 +101,11 @@ namespace Mail.Tests
             {
                 var policy = new AntivirusPolicy { Name = group.DisplayName, Guid = Guid.NewGuid().ToString(), EnableAlerts = group.Guid != SilentGroup, NotifyUsersWithAccess = group.Guid == StaffGroup };
                 policy.AlertRecipients.Add(new Recipient("security@test.local"));
+                if (group.Guid == TeamGroup)
+                {
+                    policy.AlertRecipients.Add(new Recipient("team@test.local"));
+                }
+
                 policies.SetupPoliciesForGroup(group, false, true, Service.AntiVirus);
                 if (group.Guid != UnprotectedGroup)
                 {
@@ -169,6 +175,11 @@ namespace Mail.Tests
         /// antivirus policy.
         /// </summary>
         public string UnprotectedGroup { get; } = Guid.NewGuid().ToString();
+
+        /// <summary>
+        /// A device group like the mail group, whose antivirus policy sends alerts to two recipients.
+        /// </summary>
+        public string TeamGroup { get; } = Guid.NewGuid().ToString();
 
         internal SmtpListener MailServer { get; }
 
