@@ -1455,7 +1455,13 @@ namespace LANDETRO.SEP.Core.NotificationServices
 
             if(smtpOptions != null)
             {
-                availableSMTPListeners[tenantName].UpdateSMTPSettings(smtpOptions);
+                // A tenant's sender not made yet reads the changed settings from the configuration client when it is made.
+                SMTPQueueSender smtpListener;
+                if(availableSMTPListeners.TryGetValue(tenantName, out smtpListener))
+                {
+                    smtpListener.UpdateSMTPSettings(smtpOptions);
+                }
+
                 EmailCreatorService.Instance().TenantPathInfo[tenantName] = smtpOptions.EmailTransmissionPickupPath;
             }
             else

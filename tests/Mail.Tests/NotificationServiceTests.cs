@@ -4,12 +4,15 @@ namespace Mail.Tests
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using LANDETRO.Common.EmailCreator;
+    using LANDETRO.SEP.Core.ConfigurationService.Base;
     using LANDETRO.SEP.Core.NotificationServices;
     using LANDETRO.SEP.Core.NotificationServices.Base;
     using LANDETRO.SEP.Store.Base;
     using LANDETRO.SEP.Store.Core;
     using MimeKit;
     using Xunit;
+    using Settings = LANDETRO.SEP.Core.ConfigurationService.Base.Settings.Settings;
 
     [Collection("NotificationServices")]
     public class NotificationServiceTests
@@ -326,6 +329,21 @@ namespace Mail.Tests
                 Assert.Equal("to@test.local", ((MailboxAddress)message.To.Single()).Address);
                 Assert.Contains("your SMTP configuration is correct", message.TextBody);
             }
+        }
+
+        /// <summary>
+        /// A settings change for a tenant that has not mailed yet records the tenant's pickup folder;
+        /// its SMTP sender, made with its first mail, reads the changed settings then.
+        /// </summary>
+        [Fact]
+        public void SettingsChangeForATenantWithoutASenderRecordsItsPickupFolder()
+        {
+            var changes = new ConfigurationServiceEventArgs<Settings>();
+            changes.Changes.Modified.Add(new Settings { SmtpServerAddress = "127.0.0.1" });
+
+            NotificationService.UpdateSMTPSettings("NotMailedYet", changes);
+
+            Assert.Equal(Path.Combine("PickUpDirectory", "NotMailedYet"), EmailCreatorService.Instance().TenantPathInfo["NotMailedYet"]);
         }
 
         [Fact]
