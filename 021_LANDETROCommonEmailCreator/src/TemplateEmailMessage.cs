@@ -27,6 +27,7 @@ namespace LANDETRO.Common.EmailCreator
         StringBuilder subject;
         StringBuilder plainTextBody;
         StringBuilder htmlTextBody;
+        bool bodyAdded;
         private EmailCreatorService notificationServiceHost;
 
         static string LoggingCategory = "TemplateEmailMessage";
@@ -284,10 +285,12 @@ namespace LANDETRO.Common.EmailCreator
             BodyExtractor bE = new BodyExtractor(msg);
             IMimeEntity related = bE.FindPart("multipart/related");
 
-            IMimeEntity aRoot = related.AddBodyPart("multipart/alternative");
+            // The bodies, images and static attachments go into the message with its first submit;
+            // a later submit sends the same message to its own envelope.
+            IMimeEntity aRoot = bodyAdded ? null : related.AddBodyPart("multipart/alternative");
             IMimeEntity global = (msg as IMimeEntity);
 
-            bool hasValidNotification = false;
+            bool hasValidNotification = bodyAdded;
 
             if (subject != null)
             {
@@ -296,7 +299,7 @@ namespace LANDETRO.Common.EmailCreator
                 hasValidNotification = true;
             }
 
-            if (plainTextBody != null)
+            if (plainTextBody != null && !bodyAdded)
             {
                 IMimeEntity rawMsg = aRoot.AddBodyPart("text/plain; charset=\"utf-8\"");
                 rawMsg.SetHeader("Content-Transfer-Encoding", "quoted-printable");
@@ -308,7 +311,7 @@ namespace LANDETRO.Common.EmailCreator
                 hasValidNotification = true;
             }
 
-            if (htmlTextBody != null)
+            if (htmlTextBody != null && !bodyAdded)
             {
                 IMimeEntity rawMsg = aRoot.AddBodyPart("text/html; charset=\"utf-8\"");
                 rawMsg.SetHeader("Content-Transfer-Encoding", "quoted-printable");
@@ -322,11 +325,15 @@ namespace LANDETRO.Common.EmailCreator
 
             if (hasValidNotification)
             {
-                Logger.Info("Submit: adding images...", LoggingCategory);
-                AppendImgs(related);
+                if (!bodyAdded)
+                {
+                    Logger.Info("Submit: adding images...", LoggingCategory);
+                    AppendImgs(related);
 
-                Logger.Info("Submit: adding static attachments...", LoggingCategory);
-                AppendAttachments(msg);
+                    Logger.Info("Submit: adding static attachments...", LoggingCategory);
+                    AppendAttachments(msg);
+                    bodyAdded = true;
+                }
 
                 Logger.Info("Submit: sender[{0}]", LoggingCategory, envelope.Sender);
                 global.SetHeader("From", envelope.Sender);

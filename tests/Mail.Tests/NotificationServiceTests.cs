@@ -111,10 +111,10 @@ namespace Mail.Tests
 
         /// <summary>
         /// A notification for a policy with two recipients reaches each of them with the
-        /// notification's attachment once.
+        /// notification's body and attachment once.
         /// </summary>
         [Fact]
-        public void EachPolicyRecipientGetsTheAttachmentOnce()
+        public void EachPolicyRecipientGetsTheBodyAndAttachmentOnce()
         {
             string device = "pc-" + Guid.NewGuid().ToString("N");
             string log = Path.Combine(MailFolder.Root, "scan.log");
@@ -130,7 +130,12 @@ namespace Mail.Tests
             });
 
             Assert.Equal(2, received.Count - before);
-            Assert.All(received.Skip(before), mail => Assert.Equal("scan.log", MailFolder.Parse(mail).Attachments.OfType<MimePart>().Single().FileName));
+            Assert.All(received.Skip(before), mail =>
+            {
+                MimeMessage message = MailFolder.Parse(mail);
+                Assert.Equal("scan.log", message.Attachments.OfType<MimePart>().Single().FileName);
+                Assert.Single(message.BodyParts.OfType<TextPart>(), part => part.IsHtml);
+            });
         }
 
         /// <summary>
